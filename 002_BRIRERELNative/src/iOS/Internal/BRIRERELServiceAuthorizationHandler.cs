@@ -1,0 +1,26 @@
+using System;
+using AOT;
+
+namespace BRIREREL.Native.iOS.Internal
+{
+    /// <summary>
+    /// One-shot shared completion. The status int is cast by position into
+    /// ServiceAuthorizationStatus.
+    /// </summary>
+    public static class BRIRERELServiceAuthorizationHandler
+    {
+        public static Action<ServiceAuthorizationStatus> Handler;
+        [MonoPInvokeCallback(typeof(DJIiOSNativeCallback))]
+        public static void OnServiceAuthorization(int status, string msg)
+        {
+            Handler?.Invoke((ServiceAuthorizationStatus) status);
+            if (Handler != null)
+            {
+                foreach (Action<ServiceAuthorizationStatus> handler in Handler.GetInvocationList())
+                {
+                    Handler -= handler;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,34 @@
+namespace COMMON
+{
+    /// <summary>
+    /// Numbering starts at 1, so an unset field (0) matches no configuration.
+    /// </summary>
+    public enum ConfigurationType
+    {
+        SinglePlayer = 1,                                   // 单人体验
+        MultiPlayer = 2,                                    // 3D对战
+        LAB = 3,                                            // 机甲体验
+    }
+
+
+    public enum LabEnvironment
+    {
+        TestEnvironment,                                    // 测试环境
+        ExperienceEnvironment,                              // 体验环境
+        DevelopmentEnvironment,                             // 开发环境
+        DevelopmentEnvironment_Kimmy,                       // 开发环境
+        DevelopmentEnvironment_Chester,                     // 开发环境
+        DevelopmentEnvironment_Gerry,                       // 开发环境
+        DevelopmentEnvironment_Custom,                      // 自定义环境
+    }
+
+    /// <summary>
+    /// Normal is -1 so that 0 can mean FpvSkill. Values 1 to 9 are unused.
+    /// </summary>
+    public enum BrirerelScratchProjectSkillType
+    {
+        Normal = -1,
+        FpvSkill = 0,               //通用模块-行驶
+        ApmSkill = 10,              //微巡模块-无人机行驶
+    }
+}

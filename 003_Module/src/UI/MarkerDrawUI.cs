@@ -1,0 +1,34 @@
+using UnityEngine;
+
+using BRIREREL.EventDispatcher;
+using BRIREREL.GameData.EventCode;
+using UI.Component;
+
+using Robomaster.Debug;
+using Robomaster.GameLogic;
+using Robomaster.Networking;
+using Debuger;
+
+namespace UI
+{
+    public enum Marker_Status
+    {
+        /// <summary>
+        /// None is 0 and means nothing is recognized.
+        /// </summary>
+        None, //无识别
+        Detected, //检测到
+        Mirage, //假象
+        Lost //丢失
+    }
+
+    public enum StyleType
+    {
+        /// <summary>
+        /// Bottom is 0.
+        /// </summary>
+        Bottom,
+        RightBottom,
+        RightBottomOut
+    }
+}
