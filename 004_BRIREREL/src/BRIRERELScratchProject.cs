@@ -7,6 +7,7 @@ using System.Linq;
 using UnityEngine;
 using BRIREREL.Foundations;
 using System.Globalization;
+using Base.AppService;
 
 namespace BRIREREL
 {

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using BRIREREL.Foundations;
 using BRIREREL.Robot.Service.Internal;
+using ValnoRex;
 
 namespace BRIREREL.Robot.Service
 {
@@ -179,7 +180,7 @@ namespace BRIREREL.Robot.Service
 
         public void OnRecvUDPServerError(DJIUDPServerErrorCode code)
         {
-            var isUDPError = code != DJIUDPServerErrorCode.None;
+            var isUDPError = code != DJIUDPServerErrorCode.NoError;
             if (mUDPErrorCount >= 10 && UDPServerError != isUDPError)
             {
                 UDPServerError = isUDPError;

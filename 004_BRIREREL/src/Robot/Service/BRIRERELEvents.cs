@@ -32,10 +32,13 @@ namespace BRIREREL.Robot.Service
             StopListening = 5,
 
             Activation = 6,
+            BRIRERELActivationEventType = Activation,
 
             LocalAblum = 7,
 
             FirmwareUpgrade = 8,
+
+            OnevtData = 9,
 
             // 连接
             Connection = 100,
@@ -43,8 +46,12 @@ namespace BRIREREL.Robot.Service
             // 安全性
             Security = 101,
 
+            RCLOST = 102,
+
             // 打印日志
             PrintLog = 200,
+            RDK = 201,
+            BRIRERELUnityEventType_Debug = 202,
 
             // 视频数据
             StartVideo = 300,

@@ -1,0 +1,128 @@
+namespace BRIREREL
+{
+    // Values the app and the robot exchange as numbers; each member keeps its value.
+
+    public enum BRIRERELAbilitiesSendDevice
+    {
+        App = 0,
+        Robot = 1,
+    }
+
+    public enum BRIRERELAddressingStep
+    {
+        Start_IDLE = 0,
+        Start = 1,
+        START_ADDRESSING = 2,
+        AddressingStart = 3,
+        Address = 4,
+        AddressingSet = 5,
+        SET_ENTRY = 6,
+        BRIREREL_ADDRESSING_STEP_SET_ALL_SERVO = 7,
+        WAITING_RING = 8,
+        BeginChange = 9,
+        Auto = 10,
+        Reset = 11,
+        AddressingEnd = 12,
+        END_ADDRESSING = 13,
+        End = 14,
+        Stop = 15,
+        Exit_IDLE = 16,
+    }
+
+    public enum BRIRERELAppPage
+    {
+        PAGE_UNKNOW = 0,
+        Launch = 1,
+        PAGE_HOME = 2,
+        PageGame = 3,
+        ScratchPage = 4,
+        APP_MULTIPLAYER = 5,
+        App_BattlePage = 6,
+        BATTLE_LOBBY = 7,
+        BATTLE_RACE = 8,
+        BATTLE_RACE_PLAYING = 9,
+        BATTLE_ARENA = 10,
+        BATTLE_ARENA_PLAYING = 11,
+        BATTLE_TEAM = 12,
+        BATTLE_TEAM_PLAYING = 13,
+        WholeBodyInteractionPage1 = 14,
+        WholeBodyInteractionPage2 = 15,
+        CameraWorkingMode = 16,
+        CameraNotWorkingMode = 17,
+    }
+
+    public enum BRIRERELAppScene
+    {
+        NONE_SCENE = 0,
+        SCENE_DEFAULT = 1,
+        BATTLE_USER = 2,
+        ProgramablePage = 3,
+        SCENE_KEYCODE_ROBOFLOW = 4,
+    }
+
+    public enum BRIRERELAppSupportedDevice
+    {
+        BRIRERELAppSupportedNone = 0,
+        BRIRERELAppSupportedDeviceRobomaster = 1,
+    }
+
+    public enum BRIRERELArmorUnderAttackType
+    {
+        collision = 0,
+        waterBomb = 1,
+    }
+
+    public enum BRIRERELControlScratchType
+    {
+        BRIRERELControlScratchTypeLoadAndStart = 0,
+        BRIRERELControlScratchTypeStopCurrentScript = 1,
+        GuidSignRemove = 2,
+    }
+
+    public enum BRIRERELDetectionType
+    {
+        BRIRERELDetectionTypeDefault = 0,
+        NONE = 0,
+        Nothing = 0,
+        Off = 0,
+        SafeMode = 1,
+        Aim = 2,
+        Tracking = 3,
+        Marker = 4,
+        MarkerMultiPoint = 5,
+        FACE = 6,
+        HUMAN_BODY = 7,
+        GESTURE = 8,
+        ALL = 9,
+        Unknown = 255,
+    }
+
+    public enum BRIRERELExternalAccessoryType
+    {
+        Speaker = 0,
+    }
+
+    public enum BRIRERELGunType
+    {
+        TransModulAmmo = 0,
+        Infrared = 1,
+    }
+
+    public enum ChassisMode
+    {
+        FREE = 0,
+        CHASSIS_FOLLOW_GIMBAL = 1,
+        GIMBAL_FOLLOW_CHASSIS = 2,
+        FPV = 3,
+        Defense = 4,
+        UNKNOWN = 255,
+    }
+
+    public enum BRIRERELConnectionCommandSubType
+    {
+        eConnectionCommand_Start = 0,
+        eConnectionCommand_Stop = 1,
+        eConnectionCommand_SetHostAddr = 2,
+        eConnectionCommand_ResetPort = 3,
+    }
+}
