@@ -2,6 +2,7 @@
 // When the environment variable BRIREREL_WEB_STANDIN names a server (e.g. http://127.0.0.1:5080),
 // every request for an outside host goes to that server instead, with the host kept as the first
 // part of the path: https://flight.example/api/x -> http://127.0.0.1:5080/flight.example/api/x.
+// Without it, a request for an outside host fails as a connection error: none is ever called.
 // Requests finish on the main thread, at the end of a frame.
 using System;
 using System.Collections.Generic;
@@ -119,11 +120,6 @@ namespace UnityEngine.Networking
         {
             return new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData) { contentType = "application/octet-stream" });
         }
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            var body = Encoding.UTF8.GetBytes(EscapeURL(postData ?? "").Replace("%3d", "=").Replace("%26", "&"));
-            return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(body) { contentType = "application/x-www-form-urlencoded" });
-        }
         public static UnityWebRequest Post(string uri, Dictionary<string, string> formFields)
         {
             var form = new WWWForm();
@@ -139,13 +135,17 @@ namespace UnityEngine.Networking
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s).Replace("%20", "+"); }
         public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s.Replace("+", " ")); }
 
-        /// <summary>Where a request for the given URL really goes (the stand-in server for an outside host).</summary>
+        /// <summary>
+        /// Where a request for the given URL really goes: the stand-in server for an outside host,
+        /// or nowhere (null) when no stand-in server is named.
+        /// </summary>
         public static string Route(string url)
         {
-            var standIn = Environment.GetEnvironmentVariable("BRIREREL_WEB_STANDIN");
-            if (string.IsNullOrEmpty(standIn) || !Uri.TryCreate(url, UriKind.Absolute, out var u)) return url;
+            if (!Uri.TryCreate(url, UriKind.Absolute, out var u)) return url;
             if (u.Scheme != "http" && u.Scheme != "https") return url;
             if (u.IsLoopback) return url;
+            var standIn = Environment.GetEnvironmentVariable("BRIREREL_WEB_STANDIN");
+            if (string.IsNullOrEmpty(standIn)) return null;
             return standIn.TrimEnd('/') + "/" + u.Host + u.PathAndQuery;
         }
 
@@ -175,7 +175,14 @@ namespace UnityEngine.Networking
                     else { mPendingError = "Cannot connect to destination host"; mPendingResult = Result.ConnectionError; }
                     return;
                 }
-                using (var msg = new HttpRequestMessage(new HttpMethod(method), Route(url)))
+                var target = Route(url);
+                if (target == null)
+                {
+                    mPendingError = "Cannot resolve destination host";
+                    mPendingResult = Result.ConnectionError;
+                    return;
+                }
+                using (var msg = new HttpRequestMessage(new HttpMethod(method), target))
                 {
                     if (uploadHandler?.data != null)
                     {

@@ -1,0 +1,44 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.InteropServices;
+using BRIREREL.Server;
+using Microsoft.AspNetCore.Builder;
+
+namespace BRIREREL.Tests
+{
+    /// <summary>The outside stand-ins as the tests drive them: the natives' variables and the web server.</summary>
+    internal static class StandIns
+    {
+        private static WebApplication sServer;
+
+        [DllImport("libc", EntryPoint = "setenv")]
+        private static extern int setenv(string name, string value, int overwrite);
+
+        /// <summary>Sets a variable the C stand-ins read; a managed SetEnvironmentVariable does not reach them.</summary>
+        public static void SetNativeVariable(string name, string value)
+        {
+            setenv(name, value, 1);
+            Environment.SetEnvironmentVariable(name, value);
+        }
+
+        /// <summary>Starts the web stand-in once, answering country DE, and sends the app's outside requests to it.</summary>
+        public static string StartWebStandIn()
+        {
+            if (sServer == null)
+                sServer = WebStandIn.Start("--urls", "http://127.0.0.1:0", "--Geoip:CountryCode=DE", "--Geoip:CountryName=Germany");
+            Environment.SetEnvironmentVariable("BRIREREL_WEB_STANDIN", sServer.BaseUrl());
+            return sServer.BaseUrl();
+        }
+
+        /// <summary>A local address on which nothing answers.</summary>
+        public static string UnansweredUrl()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return "http://127.0.0.1:" + port;
+        }
+    }
+}
