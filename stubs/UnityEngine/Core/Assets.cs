@@ -35,11 +35,27 @@ namespace UnityEngine
         }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain, bool linear) : this(width, height, format, mipChain) { }
 
+        /// <summary>A texture for frames another library draws into; here it is a blank one of that size.</summary>
+        public static Texture2D CreateExternalTexture(int width, int height, TextureFormat format, bool mipChain, bool linear, IntPtr nativeTex)
+        {
+            return new Texture2D(width, height, format, mipChain);
+        }
+
         public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); t.SetPixels32(Enumerable.Repeat(new Color32(255, 255, 255, 255), 16).ToArray()); return t; } }
         public static Texture2D blackTexture { get { return new Texture2D(4, 4); } }
 
         public Color GetPixel(int x, int y) { return InRange(x, y) ? (Color)mPixels[y * width + x] : Color.clear; }
         public void SetPixel(int x, int y, Color c) { if (InRange(x, y)) mPixels[y * width + x] = c; }
+        /// <summary>The colour at a point given in 0..1 of the width and height, mixed from the four nearest pixels.</summary>
+        public Color GetPixelBilinear(float u, float v)
+        {
+            if (width <= 0 || height <= 0) return Color.clear;
+            float x = Mathf.Clamp(u * width - 0.5f, 0, width - 1), y = Mathf.Clamp(v * height - 0.5f, 0, height - 1);
+            int x0 = (int)x, y0 = (int)y, x1 = Math.Min(x0 + 1, width - 1), y1 = Math.Min(y0 + 1, height - 1);
+            var bottom = Color.Lerp(GetPixel(x0, y0), GetPixel(x1, y0), x - x0);
+            var top = Color.Lerp(GetPixel(x0, y1), GetPixel(x1, y1), x - x0);
+            return Color.Lerp(bottom, top, y - y0);
+        }
         private bool InRange(int x, int y) { return x >= 0 && y >= 0 && x < width && y < height; }
         public Color[] GetPixels() { return Array.ConvertAll(mPixels, c => (Color)c); }
         public Color32[] GetPixels32() { return (Color32[])mPixels.Clone(); }
@@ -104,8 +120,10 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { }
         public static RenderTexture active { get; set; }
-        public bool Create() { return true; }
-        public void Release() { }
+        private bool mCreated;
+        public bool Create() { mCreated = true; return true; }
+        public bool IsCreated() { return mCreated; }
+        public void Release() { mCreated = false; }
         public static RenderTexture GetTemporary(int width, int height, int depth = 0) { return new RenderTexture(width, height, depth); }
         public static void ReleaseTemporary(RenderTexture temp) { }
     }
@@ -175,6 +193,12 @@ namespace UnityEngine
         public void SetTexture(string name, Texture value) { mValues[name] = value; }
         public Texture GetTexture(string name) { return mValues.TryGetValue(name, out var v) ? v as Texture : null; }
         public bool HasProperty(string name) { return mValues.ContainsKey(name); }
+        public void CopyPropertiesFromMaterial(Material mat)
+        {
+            if (mat == null) return;
+            color = mat.color; mainTexture = mat.mainTexture; mainTextureOffset = mat.mainTextureOffset; mainTextureScale = mat.mainTextureScale;
+            foreach (var p in mat.mValues) mValues[p.Key] = p.Value;
+        }
         public void EnableKeyword(string keyword) { }
         public void DisableKeyword(string keyword) { }
     }
