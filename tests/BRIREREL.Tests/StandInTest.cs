@@ -9,7 +9,8 @@ namespace BRIREREL.Tests
 {
     /// <summary>
     /// Each test starts from an empty scene with a fresh persistent data folder, as a first start
-    /// of the app would.
+    /// of the app would. Objects kept by DontDestroyOnLoad outlive the test, as the app's
+    /// process-wide singletons do; a test that makes others (a LogicState root) destroys them.
     /// </summary>
     public abstract class StandInTest : IDisposable
     {

@@ -53,10 +53,13 @@ namespace UnityEngine.StandIn
             PlayerPrefs.Save();
         }
 
-        /// <summary>Clears the scene and re-reads the folders and prefs from the environment (for tests).</summary>
+        /// <summary>Clears the scene as a scene load does (objects kept by DontDestroyOnLoad stay,
+        /// as the process-wide singletons that own them do) and re-reads the folders and prefs from
+        /// the environment (for tests). A test that makes kept objects destroys them itself.</summary>
         public static void Reset()
         {
-            Engine.Shutdown();
+            Engine.UnloadScene();
+            Engine.RunDestroys(true);
             Application.QuitRequested = false;
             Application.ResetPaths();
             PlayerPrefs.Reload();
