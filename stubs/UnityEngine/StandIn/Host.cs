@@ -111,6 +111,20 @@ namespace UnityEngine.StandIn
             return sb.ToString();
         }
 
+        private static readonly List<KeyValuePair<Type, Func<Component, string>>> sDescribers = new List<KeyValuePair<Type, Func<Component, string>>>();
+
+        /// <summary>Lets the host show something of an app component in Tree() (e.g. a state).</summary>
+        public static void Describe<T>(Func<T, string> describe) where T : Component
+        {
+            sDescribers.Add(new KeyValuePair<Type, Func<Component, string>>(typeof(T), c => describe((T)c)));
+        }
+
+        private static string Describer(Component c)
+        {
+            foreach (var d in sDescribers) if (d.Key.IsInstanceOfType(c)) return d.Value(c);
+            return null;
+        }
+
         private static void Print(Transform t, int depth, StringBuilder sb)
         {
             if (!t.gameObject.activeInHierarchy) return;
@@ -119,7 +133,7 @@ namespace UnityEngine.StandIn
             foreach (var c in t.gameObject.components)
             {
                 if (c is Transform || c.destroyed) continue;
-                var d = c.Describe();
+                var d = c.Describe() ?? Describer(c);
                 parts.Add(d == null ? c.GetType().Name : c.GetType().Name + " " + d);
             }
             if (parts.Count > 0) sb.Append(" [").Append(string.Join(", ", parts)).Append(']');
