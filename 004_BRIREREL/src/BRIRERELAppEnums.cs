@@ -125,4 +125,24 @@ namespace BRIREREL
         eConnectionCommand_SetHostAddr = 2,
         eConnectionCommand_ResetPort = 3,
     }
+
+    /// <summary>
+    /// Subtypes of the Activation event: the first seven go from the app to the robot, the rest
+    /// come from the robot.
+    /// </summary>
+    public enum BRIRERELActivationEventSubTypes
+    {
+        SetAPPVersion = 0,
+        SetUserToken = 1,
+        SetFirmwareVersion = 2,
+        SetProduceType = 3,
+        ActivateServer = 4,
+        DoActivation = 5,
+        ActivateCancel = 6,
+        RecvSerialNumber = 7,
+        RequestForegroundActivation = 8,
+        RequestBackgroundActivation = 9,
+        RobotActivateStatus = 10,
+        CrossActivateResult = 11,
+    }
 }

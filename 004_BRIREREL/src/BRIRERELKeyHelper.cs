@@ -69,7 +69,7 @@ namespace BRIREREL
         /// Keys whose integer value is KeyCount or higher are never scanned. Indexing mAttributes
         /// with such a key throws IndexOutOfRangeException.
         /// </summary>
-        private const int KeyCount = 342;
+        private const int KeyCount = (int)BRIRERELKeys.BRIRERELKeysCount;
 
         private static Dictionary<uint, BRIRERELKeys> mKeyMap = new Dictionary<uint, BRIRERELKeys>();
         private static KeyPropertyAttribute[] mAttributes = new KeyPropertyAttribute[KeyCount];
@@ -142,12 +142,14 @@ namespace BRIREREL
                 return;
             }
 
-            // The loop walks every integer up to KeyCount. Values that have no named enum member
-            // fail GetMember and are skipped.
+            // The loop walks every integer up to KeyCount. A value can have other spellings besides
+            // the member that carries the attribute, and ToString may give any of them, so the
+            // member is looked up by value among those with a KeyProperty.
             for (BRIRERELKeys key = BRIRERELKeys.BRIRERELKeyNone; (int)key < KeyCount; ++key)
             {
                 BRIRERELKeys k = key;
-                MemberInfo[] infos = typeof(BRIRERELKeys).GetMember(k.ToString());
+                MemberInfo[] infos = Array.FindAll(typeof(BRIRERELKeys).GetFields(BindingFlags.Public | BindingFlags.Static),
+                    f => (BRIRERELKeys)f.GetValue(null) == k && f.IsDefined(typeof(KeyPropertyAttribute), false));
                 if (infos == null || infos.Length == 0) continue;
                 MemberInfo info = infos[0];
                 if (info == null) continue;

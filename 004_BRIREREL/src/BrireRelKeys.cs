@@ -867,11 +867,572 @@ public enum BRIRERELKeys
 	[KeyProperty(0x1500000B, typeof(DJILEDColorParamValue), KeyAccessType.AccessType_Write)]
 	BRIRERELRobomasterSensorAdapterLEDColor,
 
+    /// <summary>
+    /// Keys added after the first list, grouped by module byte. Each takes the next free index in
+    /// its module, and they stay just before BRIRERELKeysCount so the earlier values keep their
+    /// place.
+    /// </summary>
+    [KeyProperty(0x01000020u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELCameraExposureMode,
+    [KeyProperty(0x01000021u, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Read | KeyAccessType.AccessType_Write)]
+    BRIRERELCameraAudio,
+    [KeyProperty(0x01000022u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELCameraSoundOnApp,
+    [KeyProperty(0x01000023u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELCameraSoundOnSD,
+    [KeyProperty(0x01000024u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Write)]
+    BRIRERELCameraSoundOnAppState,
+    [KeyProperty(0x01000025u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Write)]
+    BRIRERELCameraSoundOnSDEffect,
+    [KeyProperty(0x01000026u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Write)]
+    BRIRERELCameraSoundOnSDStart,
+    [KeyProperty(0x01000027u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Write)]
+    BRIRERELCameraSoundOnSDState,
+    [KeyProperty(0x01000028u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Write)]
+    BRIRERELCameraTestID,
+    [KeyProperty(0x01000029u, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Read | KeyAccessType.AccessType_Write)]
+    BRIRERELCameraTestSwitchSounEnable,
+    [KeyProperty(0x0100002Au, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read | KeyAccessType.AccessType_Write)]
+    BRIRERELCameraVideoSize,
+    [KeyProperty(0x0100002Bu, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELCamera_SSD_File_Num,
+    [KeyProperty(0x0100002Cu, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Write)]
+    AUDIO_ROAR_ALGORITHM_ON,
+    [KeyProperty(0x0100002Du, typeof(BRIRERELStringParamValue), KeyAccessType.AccessType_Read)]
+    VideoTransferSpeed,
+    [KeyProperty(0x0200002Fu, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Action)]
+    BRIRERELMainControllerControlGimbal,
+    [KeyProperty(0x02000030u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Action)]
+    BRIRERELMainControllerSpeedTypeDegree,
+    [KeyProperty(0x02000031u, typeof(BRIRERELVector2DIntParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterMainControllerArmGimbalAttitude,
+    [KeyProperty(0x02000032u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Action)]
+    MC_ChassisSetting_UpdateSpeed,
+    [KeyProperty(0x02000033u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Action)]
+    MC_ChassisSetting_UpdateSpeed_FPV,
+    [KeyProperty(0x02000034u, typeof(BRIRERELStringParamValue), KeyAccessType.AccessType_Read)]
+    MCLog,
+    [KeyProperty(0x03000002u, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELController5ButtonValue,
+    [KeyProperty(0x03000003u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELController12ButtonValue,
+    [KeyProperty(0x03000004u, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Read)]
+    RemoteControllerIsNormalMode,
+    [KeyProperty(0x03000005u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read)]
+    RemoteControllerPower,
+    [KeyProperty(0x04000014u, typeof(BRIRERELStringParamValue), KeyAccessType.AccessType_Read)]
+    GimbalLog,
+    [KeyProperty(0x0500005Du, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterSystemWarning,
+    [KeyProperty(0x0500005Eu, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterSystemBattleStart,
+    [KeyProperty(0x0500005Fu, typeof(void), KeyAccessType.AccessType_Action)]
+    BRIRERELRobomasterSystemStopMotion,
+    [KeyProperty(0x05000060u, typeof(void), KeyAccessType.AccessType_Action)]
+    BRIRERELRobomasterSystemDefaultState,
+    [KeyProperty(0x05000061u, typeof(BRIRERELListParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterSystemWorkingDevicesState,
+    [KeyProperty(0x05000062u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Action)]
+    BRIRERELRobomasterSystemChassisMoveSpeed,
+    [KeyProperty(0x05000063u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Action)]
+    BRIRERELRobomasterSystemChassisVelocitySpeed,
+    [KeyProperty(0x05000064u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Action)]
+    BRIRERELRobomasterSystemRobotMode,
+    [KeyProperty(0x05000065u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Write)]
+    BRIRERELRobomasterSystemControllerMode,
+    [KeyProperty(0x05000066u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Action)]
+    BRIRERELRobomasterSystemBarrelFire,
+    [KeyProperty(0x05000067u, typeof(void), KeyAccessType.AccessType_Action)]
+    BRIRERELRobomasterSystemOpenGimbalAutoCalibrationSensor,
+    [KeyProperty(0x05000068u, typeof(BRIRERELListParamValue), KeyAccessType.AccessType_Write)]
+    BRIRERELRobomasterSystemJudgeConfig,
+    [KeyProperty(0x05000069u, typeof(BRIRERELListParamValue), KeyAccessType.AccessType_Write)]
+    BRIRERELRobomasterSystemBattleInfo,
+    [KeyProperty(0x0500006Au, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterSystemIsReady,
+    [KeyProperty(0x0500006Bu, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterSystemDefenseEnabled,
+    [KeyProperty(0x0500006Cu, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterSystemRelocateEnabled,
+    [KeyProperty(0x0500006Du, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterSystemFlipEnabled,
+    [KeyProperty(0x0500006Eu, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterSystemJoystickIntercepteEnabled,
+    [KeyProperty(0x0500006Fu, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterSystemDetectionEnabled,
+    [KeyProperty(0x05000070u, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterSystemEscapeEnabled,
+    [KeyProperty(0x05000071u, typeof(BRIRERELFloatParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterSystemCurrentBarrelTemperature,
+    [KeyProperty(0x05000072u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterSystemCurrentHeatValue,
+    [KeyProperty(0x05000073u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterSystemCurrentHeatValueLimit,
+    [KeyProperty(0x05000074u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterSystemTimeRemained,
+    [KeyProperty(0x05000075u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterSystemMotionMode,
+    [KeyProperty(0x05000076u, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterSpeakerPlayBegin,
+    [KeyProperty(0x05000077u, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterSpeakerPlayEnd,
+    [KeyProperty(0x05000078u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELSystemFreeMemory,
+    [KeyProperty(0x05000079u, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELSystemTemperature,
+    [KeyProperty(0x0500007Au, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELSystemTemperatureRF,
+    [KeyProperty(0x0500007Bu, typeof(BRIRERELStringParamValue), KeyAccessType.AccessType_Read)]
+    Chip1860Log,
+    [KeyProperty(0x0500007Cu, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Read)]
+    BATTLE_STATUS,
+    [KeyProperty(0x0500007Du, typeof(void), KeyAccessType.AccessType_Read)]
+    BATTLE_BULLET_HOLE,
+    [KeyProperty(0x0500007Eu, typeof(void), KeyAccessType.AccessType_Read)]
+    BATTLE_INFRARED_RAYS_LIGHT_UP,
+    [KeyProperty(0x06000013u, typeof(BRIRERELVisionRunningStatusParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELVisionEnemyColor,
+    [KeyProperty(0x06000014u, typeof(BRIRERELVisionRunningStatusParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELVisionSentryRedDetection,
+    [KeyProperty(0x06000015u, typeof(BRIRERELVisionRunningStatusParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELVisionSentryBlueDetection,
+    [KeyProperty(0x06000016u, typeof(BRIRERELVisionRunningStatusParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELVisionSentryLock,
+    [KeyProperty(0x06000017u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Action)]
+    VisionAction,
+    [KeyProperty(0x0800000Eu, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterWiFiLinkSupported5GProducts,
+    [KeyProperty(0x0800000Fu, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterWiFiLinkSecondaryLightness,
+    [KeyProperty(0x08000010u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterSecondaryOSDTxSignalQuality,
+    [KeyProperty(0x08000011u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterSystemOSDTxSignalQuality,
+    [KeyProperty(0x08000012u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterSystemOSDRXSignalQuality,
+    [KeyProperty(0x0B000004u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read | KeyAccessType.AccessType_Write)]
+    IsPerceptionKeyPointsDisplayEnabled,
+    [KeyProperty(0x0F000007u, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterClawArmorAttacked,
+    [KeyProperty(0x0F000008u, typeof(BRIRERELStringParamValue), KeyAccessType.AccessType_Read)]
+    RobomasterClawDeviceName,
+    [KeyProperty(0x0F000009u, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Action)]
+    RobomasterClawPowerOnOff,
+    [KeyProperty(0x10000008u, typeof(void), KeyAccessType.AccessType_Action)]
+    SdrEnableFirmUpdate,
+    [KeyProperty(0x10000009u, typeof(BRIRERELCountryCodeParamValue), KeyAccessType.AccessType_Write)]
+    SdrSetCountryCode,
+    [KeyProperty(0x1100000Bu, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterArmArmorAttacked,
+    [KeyProperty(0x1100000Cu, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Read)]
+    BRIRERELRobomasterArmUnderAttackStatus,
+    [KeyProperty(0x1100000Du, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Action)]
+    RoboticArmPowerOnOff,
+    [KeyProperty(0x12000005u, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read)]
+    InfraredShootCount,
+    [KeyProperty(0x1300000Au, typeof(BRIRERELStringParamValue), KeyAccessType.AccessType_Read)]
+    RobomasterTOFDeviceName1,
+    [KeyProperty(0x1300000Bu, typeof(BRIRERELStringParamValue), KeyAccessType.AccessType_Read)]
+    RobomasterTOFDeviceName2,
+    [KeyProperty(0x1300000Cu, typeof(BRIRERELStringParamValue), KeyAccessType.AccessType_Read)]
+    RobomasterTOFDeviceName3,
+    [KeyProperty(0x1300000Du, typeof(BRIRERELStringParamValue), KeyAccessType.AccessType_Read)]
+    RobomasterTOFDeviceName4,
+    [KeyProperty(0x1300000Eu, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Action)]
+    RobomasterTOFPowerOnOff,
+    [KeyProperty(0x1400000Bu, typeof(BRIRERELStringParamValue), KeyAccessType.AccessType_Read)]
+    RobomasterServoDeviceName1,
+    [KeyProperty(0x1400000Cu, typeof(BRIRERELStringParamValue), KeyAccessType.AccessType_Read)]
+    RobomasterServoDeviceName2,
+    [KeyProperty(0x1400000Du, typeof(BRIRERELStringParamValue), KeyAccessType.AccessType_Read)]
+    RobomasterServoDeviceName3,
+    [KeyProperty(0x1400000Eu, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Action)]
+    RobomasterServoPowerOnOff,
+    [KeyProperty(0x1500000Cu, typeof(BRIRERELStringParamValue), KeyAccessType.AccessType_Read)]
+    RobomasterSensorAdapterDeviceName1,
+    [KeyProperty(0x1500000Du, typeof(BRIRERELStringParamValue), KeyAccessType.AccessType_Read)]
+    RobomasterSensorAdapterDeviceName2,
+    [KeyProperty(0x1500000Eu, typeof(BRIRERELStringParamValue), KeyAccessType.AccessType_Read)]
+    RobomasterSensorAdapterDeviceName3,
+    [KeyProperty(0x1500000Fu, typeof(BRIRERELStringParamValue), KeyAccessType.AccessType_Read)]
+    RobomasterSensorAdapterDeviceName4,
+    [KeyProperty(0x15000010u, typeof(BRIRERELStringParamValue), KeyAccessType.AccessType_Read)]
+    RobomasterSensorAdapterDeviceName5,
+    [KeyProperty(0x15000011u, typeof(BRIRERELStringParamValue), KeyAccessType.AccessType_Read)]
+    RobomasterSensorAdapterDeviceName6,
+    [KeyProperty(0x15000012u, typeof(BRIRERELBoolParamValue), KeyAccessType.AccessType_Action)]
+    RobomasterSensorAdapterPowerOnOff,
+
 	/// <summary>
 	/// This member holds the number of members declared before it, BRIRERELKeyNone included. It
-	/// stays correct only while it remains last and no member above has an explicit value other
-	/// than the leading 0. It has no KeyProperty and is not a real key.
+	/// stays correct only while every key with a KeyProperty comes before it and none of them has
+	/// an explicit value other than the leading 0; the other spellings after it take explicit
+	/// values and are not counted. It has no KeyProperty and is not a real key.
 	/// </summary>
-	BRIRERELKeysCount
+	BRIRERELKeysCount,
+
+    /// <summary>
+    /// Other spellings of the keys above that the app's parts use. Each equals the member it
+    /// names, so it carries that member's id, value type and access; they come after
+    /// BRIRERELKeysCount so they do not shift it.
+    /// </summary>
+    WirelessLinkChannelAutomaticSelectEnabled = BRIRERELAirLinkConnection,
+    BRIRERELRobomasterSystemCountryCode = BRIRERELAirLinkCountryCode,
+    WirelessLinkCountryCode = BRIRERELAirLinkCountryCode,
+    AirLinkSignalQuality = BRIRERELAirLinkSignalQuality,
+    SignalQuality = BRIRERELAirLinkSignalQuality,
+    WiFiLink_SignalQuality = BRIRERELAirLinkSignalQuality,
+    WiFiSignalQuality = BRIRERELAirLinkSignalQuality,
+    WifiSignalQuality = BRIRERELAirLinkSignalQuality,
+    BRIRERELRobomasterArmorCancelResetID = BRIRERELArmorCancelResetID,
+    DEF_CMD_Reset_Armor_ID_cancel = BRIRERELArmorCancelResetID,
+    BRIRERELRobomasterArmorEnterResetID = BRIRERELArmorEnterResetID,
+    DEF_CMD_Reset_Armor_ID_startup = BRIRERELArmorEnterResetID,
+    ArmorFirmwareVersion1 = BRIRERELArmorFirmwareVersion1,
+    ArmorFirmwareVersion2 = BRIRERELArmorFirmwareVersion2,
+    ArmorFirmwareVersion3 = BRIRERELArmorFirmwareVersion3,
+    ArmorFirmwareVersion4 = BRIRERELArmorFirmwareVersion4,
+    ArmorFirmwareVersion5 = BRIRERELArmorFirmwareVersion5,
+    ArmorFirmwareVersion6 = BRIRERELArmorFirmwareVersion6,
+    ARMORRESETIDNEXT = BRIRERELArmorResetStatus,
+    BRIRERELRobomasterArmorResetIDSkip = BRIRERELArmorSkipCurrentID,
+    BATTLE_HP_DEDUCTION_REASON = BRIRERELArmorUnderAttack,
+    BRIRERELArmorUnderAttackParamValue = BRIRERELArmorUnderAttack,
+    BRIRERELRobomasterSystemUnderAttack = BRIRERELArmorUnderAttack,
+    MobileAppDataArmorUnderAttack = BRIRERELArmorUnderAttack,
+    RobomasterArmor = BRIRERELArmorUnderAttack,
+    BRIRERELCameraAntiFlickerType = BRIRERELCameraAntiFlicker,
+    Camera_IsConnected = BRIRERELCameraConnection,
+    BRIRERELCameraRecordingTimeInSeconds = BRIRERELCameraCurrentRecordingTimeInSeconds,
+    BATTLE_CAMERA_ZOOM = BRIRERELCameraDigitalZoomFactor,
+    BRIRERELCameraDigitalZoomLevel = BRIRERELCameraDigitalZoomFactor,
+    RobomasterCameraDigitalZoom = BRIRERELCameraDigitalZoomFactor,
+    CameraFirmwareVersion = BRIRERELCameraFirmwareVersion,
+    BRIRERELCameraSDCardFormat = BRIRERELCameraFormatSDCard,
+    RecordingState = BRIRERELCameraIsRecording,
+    RecordVideo = BRIRERELCameraIsRecording,
+    TakePhoto = BRIRERELCameraIsShootingPhoto,
+    Camera_StorageState_AvailableCaptureCount = BRIRERELCameraSDCardAvailablePhotoCount,
+    Camera_StorageState_AvailableRecordingTimeInSeconds = BRIRERELCameraSDCardAvailableRecordingTimeInSeconds,
+    Camera_StorageState_SDCardStateError = BRIRERELCameraSDCardHasError,
+    CameraStoragePilotKitInsertStatus = BRIRERELCameraSDCardIsFormatting,
+    Camera_StorageState_SDCardPresent = BRIRERELCameraSDCardIsInserted,
+    CameraStoragePilotKitIsInsert = BRIRERELCameraSDCardIsInserted,
+    BRIRERELCameraSDFreeMemory = BRIRERELCameraSDCardRemaingSpaceInMB,
+    CameraRemainingSpace = BRIRERELCameraSDCardRemaingSpaceInMB,
+    BRIRERELCameraAction_KeySwitchCamera = BRIRERELCameraSwitch,
+    BRIRERELCameraVideoResolutionFramerate = BRIRERELCameraVideoFormat,
+    BRIRERELCameraRecordBitRate = BRIRERELCameraVideoTransRate,
+    BRIRERELMainControllerAngleAbsoluteUpDown = BRIRERELGimbalAngleFrontPitchRotation,
+    BRIRERELMainControllerAngleAbsoluteRightFront = BRIRERELGimbalAngleFrontYawRotation,
+    BRIRERELMainControllerAngleRelativeCentral = BRIRERELGimbalAngleIncrementRotation,
+    BATTLE_GIMBAL_INFO = BRIRERELGimbalAttitude,
+    BRIRERELMainControllerGimbalAttitude = BRIRERELGimbalAttitude,
+    GIMBAL_ATTITUDE = BRIRERELGimbalAttitude,
+    GimbalAngles = BRIRERELGimbalAttitude,
+    GimbalAttitude = BRIRERELGimbalAttitude,
+    SDK_FPV_Gimbal_Attitude = BRIRERELGimbalAttitude,
+    GimbalStartAutoCalibration = BRIRERELGimbalAutoCalibrate,
+    StartGimbalCalibration = BRIRERELGimbalCalibration,
+    GimbalCalibrateProgress = BRIRERELGimbalCalibrationProgress,
+    GimbalCalibrationProgress = BRIRERELGimbalCalibrationProgress,
+    GimbalCalibrationStatus = BRIRERELGimbalCalibrationStatus,
+    GimbalConnection = BRIRERELGimbalConnection,
+    GimbalControlMode = BRIRERELGimbalControlMode,
+    GimbalElectromagneticFirmwareVersion = BRIRERELGimbalESCFirmwareVersion,
+    GimbalFirmwareVersion = BRIRERELGimbalFirmwareVersion,
+    BRIRERELMainControllerGimbalReset = BRIRERELGimbalResetPosition,
+    ResetGimbal = BRIRERELGimbalResetPosition,
+    BRIRERELMainControllerSpeedRotation = BRIRERELGimbalSpeedRotation,
+    GimbalMode = BRIRERELGimbalWorkMode,
+    ARM_SERVOS_ID = BRIRERELMainControllerArmServoID,
+    ArmServoID = BRIRERELMainControllerArmServoID,
+    ArmServoIDParam = BRIRERELMainControllerArmServoID,
+    BRIRERELRobomasterArmServoID = BRIRERELMainControllerArmServoID,
+    DJIKEY_ARM_SERVO_ID = BRIRERELMainControllerArmServoID,
+    MC_ChassisCarControlMode = BRIRERELMainControllerChassisCarControlMode,
+    BRIRERELRobomasterSystemChassisPositionExAction = BRIRERELMainControllerChassisPosition,
+    FlightControllerVersion = BRIRERELMainControllerFirmwareVersion,
+    BRIRERELMainCtrlerGimbalAddressing = BRIRERELMainControllerServoAddressing,
+    BRIRERELRobomasterSystemChannelsControl = BRIRERELMainControllerVirtualStick,
+    BRIRERELMainControllerChassisWheelSpeed = BRIRERELMainControllerWheelSpeed,
+    PerceptionSystemFirmwareVersion = BRIRERELPerceptionFirmwareVersion,
+    PerceptionMarkerResult = BRIRERELPerceptionMarkerResult,
+    DIJKey_For_Revison_Of_Product = BRIRERELProductType,
+    Product = BRIRERELProductType,
+    ProductParam = BRIRERELProductType,
+    BRIRERELRobomasterArmCalibrate = BRIRERELRobomasterArmCalibration,
+    ARM_CONNECT = BRIRERELRobomasterArmConnection,
+    ARM_CONNECTION = BRIRERELRobomasterArmConnection,
+    ArmConnect = BRIRERELRobomasterArmConnection,
+    RmRoboticArmStatus = BRIRERELRobomasterArmConnection,
+    RobomasterArmConnection = BRIRERELRobomasterArmConnection,
+    RoboticArmConnection = BRIRERELRobomasterArmConnection,
+    RoboticArmConnectState = BRIRERELRobomasterArmConnection,
+    RoboticArmControlMode = BRIRERELRobomasterArmControlMode,
+    BRIRERELRobomasterArmControl = BRIRERELRobomasterArmCtrl,
+    RobomasterArmPositionSubscribe = BRIRERELRobomasterArmPositionSubscribe,
+    ROBOTIC_ARM_POSITION = BRIRERELRobomasterArmPositionSubscribe,
+    ARM_REACH_LIMIT_X = BRIRERELRobomasterArmReachLimitX,
+    ARM_REACH_LIMIT_Y = BRIRERELRobomasterArmReachLimitY,
+    BatteryFirmwareVersion = BRIRERELRobomasterBatteryFirmwareVersion,
+    Battery_Power_Percent = BRIRERELRobomasterBatteryPowerPercent,
+    BatteryPercent = BRIRERELRobomasterBatteryPowerPercent,
+    BatteryPowerPercentage = BRIRERELRobomasterBatteryPowerPercent,
+    BATTETYPERSENT = BRIRERELRobomasterBatteryPowerPercent,
+    BRIRERELRobomasterSystemBattery = BRIRERELRobomasterBatteryPowerPercent,
+    RmBatteryPowerPercent = BRIRERELRobomasterBatteryPowerPercent,
+    RobotPower = BRIRERELRobomasterBatteryPowerPercent,
+    BRIRERELRobomasterEnumsRebootDevice = BRIRERELRobomasterBatteryReboot,
+    BRIRERELRobomasterSystemShutdown = BRIRERELRobomasterBatteryShutdown,
+    BRIRERELMainControllerChassisMode = BRIRERELRobomasterChassisMode,
+    ROBOMASTER_CHASSIS_CURRENT_MODE = BRIRERELRobomasterChassisMode,
+    BRIRERELMainControllerChassisSpeed = BRIRERELRobomasterChassisSpeed,
+    ROBOMASTER_CHASSIS_CURRENT_SPEED = BRIRERELRobomasterChassisSpeed,
+    CLAW_CONNECTION = BRIRERELRobomasterClawConnection,
+    ClawFirmwareVersionConnnected = BRIRERELRobomasterClawConnection,
+    GimmalConnected = BRIRERELRobomasterClawConnection,
+    GrappleConnectState = BRIRERELRobomasterClawConnection,
+    RobomasterClawConnection = BRIRERELRobomasterClawConnection,
+    BRIRERELRobomasterClawControl = BRIRERELRobomasterClawCtrl,
+    ClawFirmwareVersion = BRIRERELRobomasterClawFirmwareVersion,
+    CLAW_INFO_SUBSCRIBE = BRIRERELRobomasterClawInfoSubscribe,
+    RobomasterClawInfoSubscribe = BRIRERELRobomasterClawInfoSubscribe,
+    ROBOTIC_ARM_SUBSCRIBE = BRIRERELRobomasterEnableArmInfoSubscribe,
+    CLAW_SUBSCRIBE = BRIRERELRobomasterEnableClawInfoSubscribe,
+    GamePadActivationSettings = BRIRERELRobomasterGamePadActivationSettings,
+    RobomasterGamePadActivationSettings = BRIRERELRobomasterGamePadActivationSettings,
+    BatteryLevelForGamepad = BRIRERELRobomasterGamePadBatteryPercent,
+    GAMEPAD_BATTERYPERCENT = BRIRERELRobomasterGamePadBatteryPercent,
+    GamepadBatteryPercent = BRIRERELRobomasterGamePadBatteryPercent,
+    GamePadBatteryRemaining = BRIRERELRobomasterGamePadBatteryPercent,
+    GAMEPAD_BATTERYWARNING = BRIRERELRobomasterGamePadBatteryWarning,
+    LOWBATTERY = BRIRERELRobomasterGamePadBatteryWarning,
+    GAMEPAD_C1 = BRIRERELRobomasterGamePadC1,
+    GAMEPAD_C2 = BRIRERELRobomasterGamePadC2,
+    FireDeviceList = BRIRERELRobomasterGamePadConnection,
+    GAMEPAD_CONNECT = BRIRERELRobomasterGamePadConnection,
+    IsGamepadConnected = BRIRERELRobomasterGamePadConnection,
+    PairingStateForGamepad = BRIRERELRobomasterGamePadConnection,
+    GamePad_AltitudeLinearRatio = BRIRERELRobomasterGamePadCtrlSensitivityPitch,
+    GamePad_YawRotationRatio = BRIRERELRobomasterGamePadCtrlSensitivityYaw,
+    GAMEPAD_FIRE = BRIRERELRobomasterGamePadFire,
+    GAMEPADQueryVersion = BRIRERELRobomasterGamePadFirmwareVersion,
+    RobomasterGamePadFirmwareVersion = BRIRERELRobomasterGamePadFirmwareVersion,
+    GAMEPAD_FN = BRIRERELRobomasterGamePadFn,
+    GAMEPAD_KEYBOARDCONNECT = BRIRERELRobomasterGamePadHasKeyboard,
+    GAMEPAD_MOUSECONNECT = BRIRERELRobomasterGamePadHasMouse,
+    GAMEPAD_MOUSELEFTBUTTON = BRIRERELRobomasterGamePadMouseLeftButton,
+    GAMEPAD_MOUSERIGHTBUTTON = BRIRERELRobomasterGamePadMouseRightButton,
+    GAMEPAD_NOCALIBRATE = BRIRERELRobomasterGamePadNoCalibrate,
+    GAMEPAD_NOTATMIDDLE = BRIRERELRobomasterGamePadNotAtMiddle,
+    InfraredShoot = BRIRERELRobomasterInfraredGunInfraredGunFire,
+    BRIRERELMainControllerEscEncodingFlag = BRIRERELRobomasterMainControllerEscEncodeFlag,
+    BRIRERELMainControllerEscEncodingStatus = BRIRERELRobomasterMainControllerEscEncodingStatus,
+    EscEncodingStatus = BRIRERELRobomasterMainControllerEscEncodingStatus,
+    BRIRERELMainControllerIMUCalibrationCurrSide = BRIRERELRobomasterMainControllerIMUCalibrationCurrSide,
+    IMUCalibrationCurrSide = BRIRERELRobomasterMainControllerIMUCalibrationCurrSide,
+    BRIRERELMainControllerIMUCalibrationFailCode = BRIRERELRobomasterMainControllerIMUCalibrationFailCode,
+    IMUCalibrationAbnormality = BRIRERELRobomasterMainControllerIMUCalibrationFailCode,
+    BRIRERELMainControllerIMUCalibrationFinishFlag = BRIRERELRobomasterMainControllerIMUCalibrationFinishFlag,
+    IMUCalibrationInfo = BRIRERELRobomasterMainControllerIMUCalibrationFinishFlag,
+    BRIRERELMainControllerIMUCalibrationProgress = BRIRERELRobomasterMainControllerIMUCalibrationProgress,
+    IMUCalibrationProgress = BRIRERELRobomasterMainControllerIMUCalibrationProgress,
+    BRIRERELMainControllerIMUCalibrationStatus = BRIRERELRobomasterMainControllerIMUCalibrationState,
+    IMUCalibrationStatus = BRIRERELRobomasterMainControllerIMUCalibrationState,
+    BRIRERELRobomasterOpenCalibration = BRIRERELRobomasterMainControllerStartIMUCalibration,
+    BRIRERELRobomasterCloseCalibration = BRIRERELRobomasterMainControllerStopIMUCalibration,
+    BRIRERELRobomasterSensorAdapterDataSubscribe = BRIRERELRobomasterSensorAdapterInfoSubscribe,
+    RobomasterSensorAdapterInfoSubscribe = BRIRERELRobomasterSensorAdapterInfoSubscribe,
+    BRIRERELRobomasterSystemSensorAdapterLEDColor = BRIRERELRobomasterSensorAdapterLEDColor,
+    RobomasterSensorAdapterOnlineModules = BRIRERELRobomasterSensorAdapterOnlineModules,
+    RobomasterServoInfoSubscribe = BRIRERELRobomasterServoInfoSubscribe,
+    BRIRERELRobomasterSystemArmLEDColor = BRIRERELRobomasterServoLEDColor,
+    RobomasterServoOnlineModules = BRIRERELRobomasterServoOnlineModules,
+    SERVO_ONLINE_MODULES = BRIRERELRobomasterServoOnlineModules,
+    ServoOnlineModules = BRIRERELRobomasterServoOnlineModules,
+    SimulateServoOnlineModules = BRIRERELRobomasterServoOnlineModules,
+    SenderSystemAbilitiesAttack = BRIRERELRobomasterSystemAbilitiesAttack,
+    BRIRERELRobomasterClawAddressing = BRIRERELRobomasterSystemAddressing,
+    DEF_CMD_SET_ADDRESSING_PARAM = BRIRERELRobomasterSystemAddressing,
+    BRIRERELRobomasterAppStatus = BRIRERELRobomasterSystemAppStatus,
+    RobomasterFire = BRIRERELRobomasterSystemBarrelFire,
+    RobomasterBuffActive = BRIRERELRobomasterSystemBuffs,
+    Robomaster1860FirmwareVersionCan = BRIRERELRobomasterSystemCANFirmwareVersion,
+    BRIRERELRobomasterSystemSkillTable = BRIRERELRobomasterSystemConfigSkillTable,
+    Connect = BRIRERELRobomasterSystemConnection,
+    Connection = BRIRERELRobomasterSystemConnection,
+    ConnectionState = BRIRERELRobomasterSystemConnection,
+    ConnectState = BRIRERELRobomasterSystemConnection,
+    ConnectStatus = BRIRERELRobomasterSystemConnection,
+    DJIKEY_ROBOT_ISCONNECT = BRIRERELRobomasterSystemConnection,
+    IS_CONNECT = BRIRERELRobomasterSystemConnection,
+    IS_ROBOT_CONNECTED = BRIRERELRobomasterSystemConnection,
+    ISCONNECT = BRIRERELRobomasterSystemConnection,
+    IsConnected = BRIRERELRobomasterSystemConnection,
+    MASTER_CHASSIS_Connect = BRIRERELRobomasterSystemConnection,
+    MFBProperty_IsRobot = BRIRERELRobomasterSystemConnection,
+    ON_CONNECT = BRIRERELRobomasterSystemConnection,
+    RobomasterSystem_Connection = BRIRERELRobomasterSystemConnection,
+    ROBOT_CONNECT = BRIRERELRobomasterSystemConnection,
+    RobotConnect = BRIRERELRobomasterSystemConnection,
+    RobotConnectState = BRIRERELRobomasterSystemConnection,
+    ROBOTISCONNECT = BRIRERELRobomasterSystemConnection,
+    RobotIsConnect = BRIRERELRobomasterSystemConnection,
+    SDK_Flight_Control_Active = BRIRERELRobomasterSystemConnection,
+    System_Connection = BRIRERELRobomasterSystemConnection,
+    SystemConnection = BRIRERELRobomasterSystemConnection,
+    BRIRERELRobomasterControlScratch = BRIRERELRobomasterSystemControlScratch,
+    Control_Scratch = BRIRERELRobomasterSystemControlScratch,
+    BATTLE_AMMO_INFO = BRIRERELRobomasterSystemCurrentBullets,
+    BRIRERELRobomasterSystemProjectileRemained = BRIRERELRobomasterSystemCurrentBullets,
+    BATTLE_ROBOT_CURR_HP = BRIRERELRobomasterSystemCurrentHP,
+    CurrentHp = BRIRERELRobomasterSystemCurrentHP,
+    HP = BRIRERELRobomasterSystemCurrentHP,
+    RobomasterSystem_CurrentHP = BRIRERELRobomasterSystemCurrentHP,
+    RobomasterSystemCurrentHP = BRIRERELRobomasterSystemCurrentHP,
+    RobomasterCustomSkill = BRIRERELRobomasterSystemCustomSkillInfo,
+    BRIRERELRobomasterSystemCustomUIAttributeInfo = BRIRERELRobomasterSystemCustomUIAttribute,
+    DJIKEY_CUSTOMUI_ATTRIBUTE_INFO = BRIRERELRobomasterSystemCustomUIAttribute,
+    BRIRERELRobomasterSystemCustomFunctionEvent = BRIRERELRobomasterSystemCustomUIFunctionEvent,
+    ACTION_APP_DEACTIVATION = BRIRERELRobomasterSystemDeactivate,
+    BRIRERELRobomasterSystemEnableAcceleratorInfoPush = BRIRERELRobomasterSystemEnableAcceleratorSubscribe,
+    GrogAccelerometerInfo = BRIRERELRobomasterSystemEnableAcceleratorSubscribe,
+    BRIRERELRobomasterSystemEnableGyroAttitudeAnglePush = BRIRERELRobomasterSystemEnableGyroAttitudeAngleSubscribe,
+    GrogGyroAttitudeAnglePushEnabled = BRIRERELRobomasterSystemEnableGyroAttitudeAngleSubscribe,
+    BRIRERELRobomasterSystemEnableGyroRotationRatePush = BRIRERELRobomasterSystemEnableGyroRotationRateSubscribe,
+    GrogGyroRotationRatePushEnabled = BRIRERELRobomasterSystemEnableGyroRotationRateSubscribe,
+    GET_SYSTEM_EXCEPTIONS = BRIRERELRobomasterSystemExceptions,
+    RobomasterSystemExceptions = BRIRERELRobomasterSystemExceptions,
+    ROBOTMASTER_SYSTEM_EXECTIONS = BRIRERELRobomasterSystemExceptions,
+    FirmwareVersion = BRIRERELRobomasterSystemFirmwareVersion,
+    Robomaster1860FirmwareVersion = BRIRERELRobomasterSystemFirmwareVersion,
+    AIRobot_GetLightColor = BRIRERELRobomasterSystemGameColorConfig,
+    BRIRERELRobomasterSystemPlayerColor = BRIRERELRobomasterSystemGameColorConfig,
+    GameColorConfig = BRIRERELRobomasterSystemGameColorConfig,
+    BRIRERELRobomasterSystemGameResult = BRIRERELRobomasterSystemGameEnd,
+    GameRoleConfig = BRIRERELRobomasterSystemGameRoleConfig,
+    RM_ROBOT_OVERHEAT_COOL_DOWN = BRIRERELRobomasterSystemGunCoolDown,
+    Control_InquiryDspMd5 = BRIRERELRobomasterSystemInquiryDspMd5,
+    Control_InquiryDspResourceMd5 = BRIRERELRobomasterSystemInquiryDspResourceMd5,
+    Control_InstallScratchSkill = BRIRERELRobomasterSystemInstallScratchSkill,
+    ROBOENCRYPTED = BRIRERELRobomasterSystemIsEncryptedFirmware,
+    LowerPowerConsumption = BRIRERELRobomasterSystemIsLowPowerConsumption,
+    Die = BRIRERELRobomasterSystemKill,
+    AllLEDColor = BRIRERELRobomasterSystemLEDColor,
+    BRIRERELRobomasterSystemArmorLedControl = BRIRERELRobomasterSystemLEDColor,
+    BRIRERELRobomasterSystemLeftHeadLightBrightness = BRIRERELRobomasterSystemLeftHeadlightBrightness,
+    LowPowerConsumption = BRIRERELRobomasterSystemLowPowerConsumption,
+    BRIRERELRobomasterSystemMobileAcceleratorInfo = BRIRERELRobomasterSystemMobileAccelerInfo,
+    BRIRERELRobomasterSystemMobileGyroAttitudeAngle = BRIRERELRobomasterSystemMobileGyroAttitudeAngleInfo,
+    BRIRERELRobomasterSystemMobileGyroRotationRate = BRIRERELRobomasterSystemMobileGyroRotationRateInfo,
+    MediaFilePlaybackCtrlPlay = BRIRERELRobomasterSystemPlaySound,
+    MediaFilePlaybackStatus = BRIRERELRobomasterSystemPlaySoundStatus,
+    MediaFilePlaybackTransformFile = BRIRERELRobomasterSystemPushFile,
+    FPVReturnEnable = BRIRERELRobomasterSystemReturnEnabled,
+    RobomasterSystem_ReturnEnabled = BRIRERELRobomasterSystemReturnEnabled,
+    ResetHp = BRIRERELRobomasterSystemRevive,
+    BRIRERELRobomasterSystemRightHeadLightBrightness = BRIRERELRobomasterSystemRightHeadlightBrightness,
+    Control_Scratch_Callback = BRIRERELRobomasterSystemScratchCallback,
+    BRIRERELRobomasterSystemScratchError = BRIRERELRobomasterSystemScratchErrorInfo,
+    ScratchErrorInformation = BRIRERELRobomasterSystemScratchErrorInfo,
+    BRIRERELRobomasterSystemScratchLog = BRIRERELRobomasterSystemScratchExecuteState,
+    ScratchExecutionLog = BRIRERELRobomasterSystemScratchExecuteState,
+    Robomaster1860FirmwareVersionSk = BRIRERELRobomasterSystemScratchFirmwareVersion,
+    ScratchOutputInformation = BRIRERELRobomasterSystemScratchOutputInfo,
+    DJIKEY_IS_SCRATCH_RUNNING = BRIRERELRobomasterSystemScratchState,
+    IS_SCRATCH_RUNNING = BRIRERELRobomasterSystemScratchState,
+    ScratchState = BRIRERELRobomasterSystemScratchState,
+    BRIRERELSystemSerialNumber = BRIRERELRobomasterSystemSerialNumber,
+    BRIRERELCameraSightBeadPosition = BRIRERELRobomasterSystemSightBeadPosition,
+    Sight_Position = BRIRERELRobomasterSystemSightBeadPosition,
+    VisionOverlayRedicleAtNormalizedFocalPoint = BRIRERELRobomasterSystemSightBeadPosition,
+    Robot_System_Sound_Enabled = BRIRERELRobomasterSystemSoundEnabled,
+    BRIRERELRobomasterSpeakerLanguage = BRIRERELRobomasterSystemSpeakerLanguage,
+    SpeakerLanguage = BRIRERELRobomasterSystemSpeakerLanguage,
+    BRIRERELRobomasterSpeakerVolume = BRIRERELRobomasterSystemSpeakerVolumn,
+    SpeakerVolume = BRIRERELRobomasterSystemSpeakerVolumn,
+    BRIRERELRobomasterSystemAbilitiesCustomStop = BRIRERELRobomasterSystemStopSinglePlayerCustomSkill,
+    CA_BRIRERELLeftWheelSpeed = BRIRERELRobomasterSystemTaskStatus,
+    ROBOMASTER_SYSTEM_TOTAL_DRIVING_TIME = BRIRERELRobomasterSystemTotalDrivingTime,
+    BATTLE_ROBOT_MAX_HP = BRIRERELRobomasterSystemTotalHP,
+    MaxHP = BRIRERELRobomasterSystemTotalHP,
+    RobomasterSystem_TotalHP = BRIRERELRobomasterSystemTotalHP,
+    RobomasterSystemTotalHP = BRIRERELRobomasterSystemTotalHP,
+    TotalHp = BRIRERELRobomasterSystemTotalHP,
+    ROBOMASTER_SYSTEM_TOTAL_MILEAGE = BRIRERELRobomasterSystemTotalMileage,
+    BATTLE_INFRARED_RAYS_HIT = BRIRERELRobomasterSystemUnderAbilitiesAttack,
+    BRIRERELRobomasterSystemAbilityAttackDeviceID = BRIRERELRobomasterSystemUnderAbilitiesAttack,
+    MobileAppDataSystemAbilitiesAttack = BRIRERELRobomasterSystemUnderAbilitiesAttack,
+    RobomasterInfraredRay = BRIRERELRobomasterSystemUnderAbilitiesAttack,
+    Control_UninstallProgramableSkill = BRIRERELRobomasterSystemUninstallScratchSkill,
+    Control_UploadScratch = BRIRERELRobomasterSystemUploadScratch,
+    Control_ScratchByFTP = BRIRERELRobomasterSystemUploadScratchByFTP,
+    GET_WORKING_DEVICES = BRIRERELRobomasterSystemWorkingDevices,
+    OnlineModules = BRIRERELRobomasterSystemWorkingDevices,
+    RobomasterSystemWorkingDevices = BRIRERELRobomasterSystemWorkingDevices,
+    RobotComponentList = BRIRERELRobomasterSystemWorkingDevices,
+    BRIRERELRobomasterTOFDistance = BRIRERELRobomasterTOFInfoSubscribe,
+    RobomasterTOFInfoSubscribe = BRIRERELRobomasterTOFInfoSubscribe,
+    RobomasterTOFOnlineModules = BRIRERELRobomasterTOFOnlineModules,
+    TOFOnlineModules = BRIRERELRobomasterTOFOnlineModules,
+    WaterGunFirmwareVersion = BRIRERELRobomasterWaterGunFirmwareVersion,
+    ShootInfoFrequency = BRIRERELRobomasterWaterGunShootFrequency,
+    ShootInfoSpeed = BRIRERELRobomasterWaterGunShootSpeed,
+    Shoot = BRIRERELRobomasterWaterGunWaterGunFire,
+    BRIRERELRobomasterSystemAttackAction = BRIRERELRobomasterWaterGunWaterGunFireWithTimes,
+    BRIRERELVisionAutoAimLock = BRIRERELVisionAimbotRunningStatus,
+    DebugRectInfo = BRIRERELVisionDebugRect,
+    BRIRERELVisionAlgorithmDetectionEnable = BRIRERELVisionDetectionEnable,
+    VisionSetting = BRIRERELVisionDetectionEnable,
+    VisionSystemFirmwareVersion = BRIRERELVisionFirmwareVersion,
+    HmsStatus = BRIRERELVisionHeadAndShoulderStatus,
+    BRIRERELRobomasterSystemLaserXY = BRIRERELVisionLaserPosition,
+    RobomasterLaserPosition = BRIRERELVisionLaserPosition,
+    VisionMarker = BRIRERELVisionMarkerRunningStatus,
+    BRIRERELVisionPeaceBlueDistance = BRIRERELVisionTrackingDistance,
+    BRIRERELVisionPeaceBlue = BRIRERELVisionUserTrackingRect,
+    SafeModeSetData = BRIRERELVisionUserTrackingRect,
+    WiFiLink_ChannelSelectionMode = BRIRERELWiFiLinkChannelSelectionMode,
+    WiFiLinkChannelSelectionMode = BRIRERELWiFiLinkChannelSelectionMode,
+    WiFiLink_CurrentChannelNumber = BRIRERELWiFiLinkCurrentChannelNumber,
+    WiFiLinkChannel = BRIRERELWiFiLinkCurrentChannelNumber,
+    WiFiSettingClear = BRIRERELWiFiLinkDeleteNetworkConfig,
+    MainLinkQuality = BRIRERELWiFiLinkInterference,
+    BRIRERELRobomasterWiFiLinkMode = BRIRERELWiFiLinkMode,
+    LinkMode = BRIRERELWiFiLinkMode,
+    RobotLinkMode = BRIRERELWiFiLinkMode,
+    SystemConnectionType = BRIRERELWiFiLinkMode,
+    WifiConnectMode = BRIRERELWiFiLinkMode,
+    WiFiLink_WorkMode = BRIRERELWiFiLinkMode,
+    WifiLinkMode = BRIRERELWiFiLinkMode,
+    WiFiMode = BRIRERELWiFiLinkMode,
+    BRIRERELRobomasterWiFiLinkPassword = BRIRERELWiFiLinkPassword,
+    RmWifiPassword = BRIRERELWiFiLinkPassword,
+    WiFiLink_Password = BRIRERELWiFiLinkPassword,
+    WiFiPassword = BRIRERELWiFiLinkPassword,
+    BRIRERELRobomasterWiFiLinkReboot = BRIRERELWiFiLinkReboot,
+    WiFiLink_SNR = BRIRERELWiFiLinkSNR,
+    WiFiLinkSNR = BRIRERELWiFiLinkSNR,
+    BRIRERELWiFiLinkSNREEnabled = BRIRERELWiFiLinkSNRPushEnabled,
+    WiFiEnableSNRInfo = BRIRERELWiFiLinkSNRPushEnabled,
+    BRIRERELRobomasterWiFiLinkSSID = BRIRERELWiFiLinkSSID,
+    RmWifiSSID = BRIRERELWiFiLinkSSID,
+    WiFiLink_SSID = BRIRERELWiFiLinkSSID,
+    WiFiSSID = BRIRERELWiFiLinkSSID,
+    ElectronicTurnFirmwareVersion1 = DJIESCFirmwareVersion1,
+    ElectronicTurnFirmwareVersion2 = DJIESCFirmwareVersion2,
+    ElectronicTurnFirmwareVersion3 = DJIESCFirmwareVersion3,
+    ElectronicTurnFirmwareVersion4 = DJIESCFirmwareVersion4,
+    MC_EscInfo_M1 = DJIESCMotorInfomation1,
+    MC_EscInfo_M2 = DJIESCMotorInfomation2,
+    MC_EscInfo_M3 = DJIESCMotorInfomation3,
+    MC_EscInfo_M4 = DJIESCMotorInfomation4,
+    SdrSetBandWidth = DJISDRLinkBandwidth,
+    SdrSetFrequencySelectionMode = DJISDRLinkChannelSelectionMode,
+    SdrSetFrequency = DJISDRLinkCurrentFreqPoint,
+    SdrSupportedFreqBandIs5G = DJISDRLinkIsDualFreqSupported,
+    SdrSNRValue = DJISDRLinkSNR,
+    FlightControllerLog = MCLog,
 }
 }

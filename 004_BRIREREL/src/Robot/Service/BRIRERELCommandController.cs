@@ -222,7 +222,7 @@ namespace BRIREREL.Robot.Service
             BRIRERELUnityBridge.Instance().SendEvent(m_GetEvent, IntPtr.Zero, seq);
         }
 
-        public void SetValueForKey(BRIRERELKeys key, BRIRERELParamValue paramValue, Action<BRIRERELResult> callback)
+        public void SetValueForKey(BRIRERELKeys key, BRIRERELParamValue paramValue, Action<BRIRERELResult> callback = null)
         {
             if (!BRIRERELKeyHelper.HasAccessType(key, KeyAccessType.AccessType_Write))
             {
@@ -263,7 +263,7 @@ namespace BRIREREL.Robot.Service
             }
         }
 
-        public void SetValueForKey(BRIRERELKeys key, long value, Action<BRIRERELResult> callback)
+        public void SetValueForKey(BRIRERELKeys key, long value, Action<BRIRERELResult> callback = null)
         {
             if (!BRIRERELKeyHelper.HasAccessType(key, KeyAccessType.AccessType_Write))
             {
@@ -308,7 +308,7 @@ namespace BRIREREL.Robot.Service
             BRIRERELUnityBridge.Instance().SendEvent(m_SetEvent, valueStr, seq);
         }
 
-        public void performAction(BRIRERELKeys key, Action<BRIRERELResult> callback)
+        public void performAction(BRIRERELKeys key, Action<BRIRERELResult> callback = null)
         {
             if (!BRIRERELKeyHelper.HasAccessType(key, KeyAccessType.AccessType_Action))
             {
@@ -321,6 +321,15 @@ namespace BRIREREL.Robot.Service
 
             m_ActionEvent.ResetSubType(keyValue);
             BRIRERELUnityBridge.Instance().SendEvent(m_ActionEvent, IntPtr.Zero, seq);
+        }
+
+        /// <summary>
+        /// An action with a value and no callback. It is generic so that a bare null argument still
+        /// binds to the callback overload above.
+        /// </summary>
+        public void performAction<T>(BRIRERELKeys key, T paramValue) where T : BRIRERELParamValue
+        {
+            performAction(key, paramValue, null);
         }
 
         public void performAction(BRIRERELKeys key, BRIRERELParamValue paramValue, Action<BRIRERELResult> callback)
@@ -368,7 +377,7 @@ namespace BRIREREL.Robot.Service
             }
         }
 
-        public void performAction(BRIRERELKeys key, long value, Action<BRIRERELResult> callback)
+        public void performAction(BRIRERELKeys key, long value, Action<BRIRERELResult> callback = null)
         {
             if (!BRIRERELKeyHelper.HasAccessType(key, KeyAccessType.AccessType_Action))
             {

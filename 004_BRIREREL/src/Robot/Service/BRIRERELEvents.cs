@@ -73,6 +73,22 @@ namespace BRIREREL.Robot.Service
             NativeFunctions = 500,
         }
 
+        /// <summary>
+        /// Subtypes of the RDK event.
+        /// </summary>
+        public enum BRIRERELUnityEventInfoType
+        {
+            DebugInfo = 0,
+        }
+
+        /// <summary>
+        /// Subtypes of pushes the robot sends outside the key protocol.
+        /// </summary>
+        public enum BRIRERELListenType
+        {
+            GrogAccelerometerPush = 0,
+        }
+
         public enum BRIRERELUnityDataType
         {
             String = 0,

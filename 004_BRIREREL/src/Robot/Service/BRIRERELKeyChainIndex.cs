@@ -41,6 +41,21 @@ namespace BRIREREL.Robot.Service
 
         BRIRERELPushSecretForDebug = 15,
 
-        BRIRERELPushSecretForRelease = 16
+        BRIRERELPushSecretForRelease = 16,
+
+        // Other spellings of the slots above that the app's parts use.
+        DJIKEYChainIndexUserCenterUatAppSecretKey = DJIUCSecretKeyForDebug,
+        DJIKEYChainIndexUserCenterAppSecretKey = DJIUCSecretKeyForRelease,
+        DJIKEYChainIndexUserCenterAppSecretVector = DJIUCParamEncryptVector,
+        WiFiAlliance = BRIRERELGamePadActivateSignatureKey,
+        DspEncryptKey = BRIRERELDspEncryptKey,
+        DspEncryptVector = BRIRERELDspEncryptVector,
+        kJUdpProtocol = BRIRERELDspEncryptKey,
+        kJUdpProtocol_Vector = BRIRERELDspEncryptVector,
+        URLLogin = BRIRERELBulletinSignatureKey,
+        BRIRERELDevice_Agreement = BRIRERELBulletinSecretID,
+        BRIRERELAnalyticsEncodeKey = BRIRERELAnalyticsEncryptKey,
+        INDEX_MASTERY_TRACKING_DEBUG = BRIRERELMasterBoardEncryptKeyForDebug,
+        INDEX_MASTERY_TRACKING = BRIRERELMasterBoardEncryptKeyForRelease
     }
 }

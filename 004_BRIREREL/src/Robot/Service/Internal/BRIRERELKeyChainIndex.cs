@@ -29,6 +29,9 @@ namespace BRIREREL.Robot.Service.Internal
 
         BRIRERELBulletinSignatureKey = 7,
 
-        BRIRERELBulletinSecretID = 8
+        BRIRERELBulletinSecretID = 8,
+
+        // Another spelling of a slot above that the app's parts use.
+        BRIRERELKeyChainIndex_HTTP_Access = BRIRERELRobotActivateSignatureKey
     }
 }

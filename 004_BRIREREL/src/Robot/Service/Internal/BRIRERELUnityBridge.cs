@@ -155,7 +155,7 @@ namespace BRIREREL.Robot.Service.Internal
                 var type = (BRIRERELUnityEventType)Enum.Parse(typeof(BRIRERELUnityEventType), item);
                 e.Reset(type, 0);
                 // register
-                UnitySetEventCallback(e.GetCode(), UnityEventCallback);
+                UnitySetEventCallback(e.GetCode(), sUnityEventCallback);
             }
         }
 
@@ -222,6 +222,10 @@ namespace BRIREREL.Robot.Service.Internal
         // callback
         private delegate void UnityEventCallbackFunc(ulong e, IntPtr data, int length, ulong tag);
         
+        // One delegate kept for the life of the program: the native side holds its pointer, and a
+        // delegate made anew for each registration could be collected while still registered.
+        private static readonly UnityEventCallbackFunc sUnityEventCallback = UnityEventCallback;
+
         [MonoPInvokeCallback(typeof(UnityEventCallbackFunc))]
         private static void UnityEventCallback(ulong e, IntPtr ptr, int length, ulong tag)
         {
