@@ -53,10 +53,13 @@ namespace UnityEngine.StandIn
             PlayerPrefs.Save();
         }
 
-        /// <summary>Clears the scene and re-reads the folders and prefs from the environment (for tests).</summary>
+        /// <summary>Clears the scene as a scene load does (objects kept by DontDestroyOnLoad stay,
+        /// as the process-wide singletons that own them do) and re-reads the folders and prefs from
+        /// the environment (for tests). A test that makes kept objects destroys them itself.</summary>
         public static void Reset()
         {
-            Engine.Shutdown();
+            Engine.UnloadScene();
+            Engine.RunDestroys(true);
             Application.QuitRequested = false;
             Application.ResetPaths();
             PlayerPrefs.Reload();
@@ -108,6 +111,20 @@ namespace UnityEngine.StandIn
             return sb.ToString();
         }
 
+        private static readonly List<KeyValuePair<Type, Func<Component, string>>> sDescribers = new List<KeyValuePair<Type, Func<Component, string>>>();
+
+        /// <summary>Lets the host show something of an app component in Tree() (e.g. a state).</summary>
+        public static void Describe<T>(Func<T, string> describe) where T : Component
+        {
+            sDescribers.Add(new KeyValuePair<Type, Func<Component, string>>(typeof(T), c => describe((T)c)));
+        }
+
+        private static string Describer(Component c)
+        {
+            foreach (var d in sDescribers) if (d.Key.IsInstanceOfType(c)) return d.Value(c);
+            return null;
+        }
+
         private static void Print(Transform t, int depth, StringBuilder sb)
         {
             if (!t.gameObject.activeInHierarchy) return;
@@ -116,7 +133,7 @@ namespace UnityEngine.StandIn
             foreach (var c in t.gameObject.components)
             {
                 if (c is Transform || c.destroyed) continue;
-                var d = c.Describe();
+                var d = c.Describe() ?? Describer(c);
                 parts.Add(d == null ? c.GetType().Name : c.GetType().Name + " " + d);
             }
             if (parts.Count > 0) sb.Append(" [").Append(string.Join(", ", parts)).Append(']');
