@@ -1,9 +1,153 @@
+using System;
 using System.Collections.Generic;
+using System.Net.Sockets;
 using System.Reflection;
+using BRIREREL.Foundations;
+using BRIREREL.Robot.Service.Internal;
+using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 
 namespace BRIREREL.Tests
 {
+    /// <summary>J71-J73: the robot protocol through the service manager, against the robot stand-in.</summary>
+    public class RobotTests : StandInTest
+    {
+        private readonly int mMainThread = Environment.CurrentManagedThreadId;
+
+        public RobotTests()
+        {
+            // As the app's start does: the main-thread dispatcher first, then the services.
+            new GameObject("LogicRoot").AddComponent<BRIRERELThreading>();
+            BRIRERELServiceManager.Instance.Init();
+        }
+
+        public override void Dispose()
+        {
+            BRIRERELServiceManager.Instance.UnInitSingleton();
+            // The connection controller's coroutine object is kept across scenes; this test made it.
+            GameObject tool;
+            while ((tool = Host.Find("CoroutineTool_BRIRERELConnectionController")) != null)
+            {
+                UnityEngine.Object.DestroyImmediate(tool);
+            }
+            base.Dispose();
+        }
+
+        private class Recorder : IEventHandler
+        {
+            public readonly List<uint> SubTypes = new List<uint>();
+            public void OnEventCallback(BRIRERELUnityEvent e, IntPtr data, int length, ulong tag)
+            {
+                lock (SubTypes) SubTypes.Add(e.SubType);
+            }
+        }
+
+        private static byte[] Broadcast(ulong appId, bool pairing, int length = 24)
+        {
+            var data = new byte[length];
+            data[0] = 0x5A;
+            data[1] = 0x5B;
+            data[2] = (byte)(pairing ? 1 : 0);
+            new byte[] { 127, 0, 0, 1 }.CopyTo(data, 6);
+            new byte[] { 0x60, 0x60, 0x1F, 0x00, 0x00, 0x01 }.CopyTo(data, 10);
+            if (length >= 24) BitConverter.GetBytes(appId).CopyTo(data, 16);
+            return data;
+        }
+
+        private static void SendToApp(byte[] packet)
+        {
+            using (var udp = new UdpClient())
+            {
+                udp.Send(packet, packet.Length, "127.0.0.1", 45678);
+            }
+        }
+
+        [Fact]
+        public void J71_get_set_listen_and_action_through_the_command_controller()
+        {
+            var command = BRIRERELServiceManager.Instance.Command;
+            var key = BRIRERELKeys.BRIRERELRobomasterSystemSpeakerVolumn;
+            var pushed = new List<long>();
+            command.StartListeningOnKey(key, this, r => { if (r.Succeeded) pushed.Add(r.Value.LongValue); });
+
+            BRIRERELResult set = null, got = null, acted = null;
+            command.SetValueForKey(key, new BRIRERELLongParamValue(7), r => set = r);
+            Assert.True(Host.RunUntil(() => set != null && pushed.Contains(7), 3));
+            Assert.True(set.Succeeded);
+
+            command.GetValueForKey(key, r => got = r);
+            command.performAction(BRIRERELKeys.BRIRERELCameraStartShootPhoto, r => acted = r);
+            Assert.True(Host.RunUntil(() => got != null && acted != null, 3));
+            Assert.Equal(7, got.Value.LongValue);
+            Assert.True(acted.Succeeded);
+        }
+
+        [Fact]
+        public void J72_bridge_events_reach_the_handler_of_their_type_and_the_main_thread()
+        {
+            var activation = new Recorder();
+            var connection = new Recorder();
+            var bridge = BRIRERELUnityBridge.Instance();
+            bridge.RegisterEventHandler(activation, BRIRERELUnityEventType.Activation);
+            bridge.RegisterEventHandler(connection, BRIRERELUnityEventType.Connection);
+            int listenedOn = -1;
+            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemConnection, this,
+                r => { if (r.Succeeded && r.Value.BoolValue) listenedOn = Environment.CurrentManagedThreadId; });
+
+            bridge.SendEvent(new BRIRERELUnityEvent(BRIRERELUnityEventType.Connection, (uint)BRIRERELConnectionCommandSubType.eConnectionCommand_SetHostAddr), "127.0.0.1", 0);
+            bridge.SendEvent(new BRIRERELUnityEvent(BRIRERELUnityEventType.Connection, (uint)BRIRERELConnectionCommandSubType.eConnectionCommand_Start));
+
+            Assert.True(Host.RunUntil(() => listenedOn != -1, 3));
+            Assert.Equal(mMainThread, listenedOn);
+            lock (activation.SubTypes)
+            {
+                Assert.Equal(new uint[] { (uint)BRIRERELActivationEventSubTypes.RecvSerialNumber, (uint)BRIRERELActivationEventSubTypes.RobotActivateStatus },
+                    activation.SubTypes);
+            }
+            Assert.Empty(connection.SubTypes);
+            bridge.UnregisterEventHandler(activation);
+            bridge.UnregisterEventHandler(connection);
+        }
+
+        [Fact]
+        public void J73_a_pairing_broadcast_with_this_apps_id_points_the_robot_at_its_sender()
+        {
+            var connection = BRIRERELServiceManager.Instance.Connection;
+            var pointedAt = new List<string>();
+            connection.OnConnectIPChanged += pointedAt.Add;
+            bool linked = false;
+            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELAirLinkConnection, this,
+                r => linked = r.Succeeded && r.Value.BoolValue);
+
+            SendToApp(BRIRERELCommonAlgorithm.SimpleEncrypt(Broadcast(connection.AppID, true, 20)));
+            SendToApp(Broadcast(connection.AppID, true));
+            SendToApp(BRIRERELCommonAlgorithm.SimpleEncrypt(Broadcast(connection.AppID + 1, true)));
+            Host.Run(0.5);
+            Assert.Empty(pointedAt);
+            Assert.False(linked);
+
+            SendToApp(BRIRERELCommonAlgorithm.SimpleEncrypt(Broadcast(connection.AppID, true)));
+            Assert.True(Host.RunUntil(() => linked, 3));
+            Assert.Equal(new[] { "127.0.0.1" }, pointedAt);
+            Assert.Equal("127.0.0.1", connection.CurrentConnectIP);
+        }
+
+        [Fact]
+        public void A_key_the_robot_does_not_know_is_answered_with_an_error_that_reaches_the_callback_as_failed()
+        {
+            var command = BRIRERELServiceManager.Instance.Command;
+            BRIRERELResult got = null, set = null;
+            command.GetValueForKey(BRIRERELKeys.BRIRERELRobomasterArmConnection, r => got = r);
+            command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterArmControlMode, 1, r => set = r);
+            Assert.True(Host.RunUntil(() => got != null && set != null, 3));
+            Assert.False(got.Succeeded);
+            Assert.NotEqual(0, got.ErrorCode);
+            Assert.False(set.Succeeded);
+            Assert.False(command.GetAvailableValueForKey(BRIRERELKeys.BRIRERELRobomasterArmConnection).Succeeded);
+        }
+    }
+
     /// <summary>The key table the protocol rests on: ids and the other spellings of keys.</summary>
     public class RobotKeyTests
     {
