@@ -118,6 +118,58 @@ namespace BRIREREL
         UNKNOWN = 255,
     }
 
+    /// <summary>
+    /// Values of the camera mode key: 0 takes photos, 1 records video.
+    /// </summary>
+    public enum BRIRERELCameraMode
+    {
+        CAMERA_MODE_CAPTURE = 0,
+        CAMERA_MODE_RECORD_VIDEO = 1,
+    }
+
+    /// <summary>
+    /// The player number a skill-table entry is for.
+    /// </summary>
+    public enum BRIRERELPlayerID
+    {
+        kPlayerNumber_0 = 0,
+        kPlayerNumber_1 = 1,
+        kPlayerNumber_2 = 2,
+        kPlayerNumber_3 = 3,
+        kPlayerNumber_4 = 4,
+        kPlayerNumber_5 = 5,
+        kPlayerNumber_6 = 6,
+        kPlayerNumber_7 = 7,
+        kPlayerNumber_8 = 8,
+        kPlayerNumber_9 = 9,
+    }
+
+    /// <summary>
+    /// The armor LEDs an LED colour is for, one bit each; Custom marks an LED that is none of
+    /// them.
+    /// </summary>
+    public enum BRIRERELArmorLED
+    {
+        armor_led_id_1 = 0x01,
+        armor_led_id_2 = 0x02,
+        armor_led_id_3 = 0x04,
+        armor_led_id_4 = 0x08,
+        armor_led_id_5 = 0x10,
+        armor_led_id_6 = 0x20,
+        armor_led_id_all = 0x3F,
+        BRIRERELArmorLEDAll = armor_led_id_all,
+        BRIRERELArmorLEDCustom = 0x40,
+    }
+
+    /// <summary>
+    /// Values of the vision action key.
+    /// </summary>
+    public enum BRIRERELActionType
+    {
+        MarkerEnable = 0,
+        TrackingEnable = 1,
+    }
+
     public enum BRIRERELConnectionCommandSubType
     {
         eConnectionCommand_Start = 0,
