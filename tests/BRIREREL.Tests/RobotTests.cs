@@ -98,7 +98,7 @@ namespace BRIREREL.Tests
             bridge.SendEvent(new BRIRERELUnityEvent(BRIRERELUnityEventType.Connection, (uint)BRIRERELConnectionCommandSubType.eConnectionCommand_SetHostAddr), "127.0.0.1", 0);
             bridge.SendEvent(new BRIRERELUnityEvent(BRIRERELUnityEventType.Connection, (uint)BRIRERELConnectionCommandSubType.eConnectionCommand_Start));
 
-            Assert.True(Host.RunUntil(() => listenedOn != -1, 3));
+            Assert.True(Host.RunUntil(() => { lock (activation.SubTypes) return listenedOn != -1 && activation.SubTypes.Count >= 2; }, 3));
             Assert.Equal(mMainThread, listenedOn);
             lock (activation.SubTypes)
             {
