@@ -142,7 +142,7 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
+        public enum ContentType { Standard, Password = 7 }
         public delegate char OnValidateInput(string text, int charIndex, char addedChar);
         public class OnChangeEvent : UnityEvent<string> { }
         public class SubmitEvent : UnityEvent<string> { }
@@ -154,21 +154,22 @@ namespace UnityEngine.UI
         public bool isFocused { get; private set; }
         public ContentType contentType { get; set; }
 
-        public string text { get { return mText; } set { SetText(value, true); } }
-
-        private void SetText(string value, bool notify)
+        public string text
         {
-            value = value ?? "";
-            if (value == mText) return;
-            mText = value;
-            if (notify) onValueChanged.Invoke(mText);
+            get { return mText; }
+            set
+            {
+                if ((value ?? "") == mText) return;
+                mText = value ?? "";
+                onValueChanged.Invoke(mText);
+            }
         }
 
         public void ActivateInputField() { isFocused = true; Select(); }
 
         /// <summary>A person typing: the field takes the focus, the typed text replaces what was
-        /// there one character at a time (each through onValidateInput,
-        /// each a change), then the edit ends and the focus goes.</summary>
+        /// there one character at a time (each through onValidateInput, each a change), then the
+        /// edit ends and the focus goes.</summary>
         internal void TypeText(string typed)
         {
             ActivateInputField();
@@ -192,11 +193,8 @@ namespace UnityEngine.UI
     {
         public class OptionData
         {
-            public OptionData() { }
             public OptionData(string text) { this.text = text; }
-            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
             public string text { get; set; }
-            public Sprite image { get; set; }
         }
         public class DropdownEvent : UnityEvent<int> { }
 
@@ -217,7 +215,6 @@ namespace UnityEngine.UI
         }
 
         public void AddOptions(List<string> texts) { mOptions.AddRange(texts.Select(t => new OptionData(t))); }
-        public void AddOptions(List<OptionData> data) { mOptions.AddRange(data); }
 
         internal override string Describe()
         {
