@@ -58,8 +58,11 @@ namespace UnityEngine
         }
         private bool InRange(int x, int y) { return x >= 0 && y >= 0 && x < width && y < height; }
         public Color[] GetPixels() { return Array.ConvertAll(mPixels, c => (Color)c); }
+        /// <summary>There are no smaller mip levels kept: each level is the full picture.</summary>
+        public Color[] GetPixels(int miplevel) { return GetPixels(); }
         public Color32[] GetPixels32() { return (Color32[])mPixels.Clone(); }
         public void SetPixels(Color[] colors) { mPixels = Array.ConvertAll(colors, c => (Color32)c); }
+        public void SetPixels(Color[] colors, int miplevel) { SetPixels(colors); }
         public void SetPixels32(Color32[] colors) { mPixels = (Color32[])colors.Clone(); }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }

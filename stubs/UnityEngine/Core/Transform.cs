@@ -108,6 +108,8 @@ namespace UnityEngine
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
         public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
         public void Rotate(Vector3 axis, float angle, Space relativeTo) { Rotate(axis * angle, relativeTo); }
+        /// <summary>Turns about an axis through its own position (Unity's old two-argument form).</summary>
+        public void RotateAround(Vector3 axis, float angle) { RotateAround(position, axis, angle); }
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             var q = Quaternion.AngleAxis(angle, axis);
