@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Text;
 using LOGIC;
 using System.IO;  
-using UI.UIData;
 
 namespace COMMON
 {

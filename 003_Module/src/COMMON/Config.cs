@@ -1,16 +1,5 @@
 namespace COMMON
 {
-    /// <summary>
-    /// Numbering starts at 1, so an unset field (0) matches no configuration.
-    /// </summary>
-    public enum ConfigurationType
-    {
-        SinglePlayer = 1,                                   // 单人体验
-        MultiPlayer = 2,                                    // 3D对战
-        LAB = 3,                                            // 机甲体验
-    }
-
-
     public enum LabEnvironment
     {
         TestEnvironment,                                    // 测试环境

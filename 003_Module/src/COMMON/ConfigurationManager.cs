@@ -4,7 +4,6 @@ using System.Text;
 using Base.TOOL;
 using LOGIC;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 namespace COMMON
 {

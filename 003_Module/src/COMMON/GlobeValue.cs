@@ -1,7 +1,5 @@
 using UnityEngine;
-using UI.UIData;
 using LOGIC;
-using Base.EventCenter;
 
 namespace COMMON
 {

@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using BRIREREL.Robot.Service.Internal;
+using Module.MediaLibrary;
+using UnityEngine;
+
+namespace BRIREREL
+{
+    /// <summary>
+    /// The photos and videos taken from the robot's camera, kept in the album folder
+    /// (persistentDataPath/Media/), each with its thumbnail beside it ("name.thum.jpg"). Taking a
+    /// photo or recording is asked of the robot bridge (LocalAblum events), which writes the
+    /// files into the folder it is given.
+    /// </summary>
+    public class BRIRERELLocalAlbumController
+    {
+        private const string kThumbnailSuffix = ".thum.jpg";
+
+        public static string AlbumPath
+        {
+            get { return Application.persistentDataPath + Path.DirectorySeparatorChar + "Media" + Path.DirectorySeparatorChar; }
+        }
+
+        public void StartTakePhoto()
+        {
+            Send(BRIRERELLocalAblumKeys.StartTakePhoto);
+        }
+
+        public void StartRecording()
+        {
+            Send(BRIRERELLocalAblumKeys.StartRecording);
+        }
+
+        public void StopRecording()
+        {
+            Send(BRIRERELLocalAblumKeys.StopRecording);
+        }
+
+        public List<AlbumFileEntity> LoadAlbumFiles()
+        {
+            var files = new List<AlbumFileEntity>();
+            if (!Directory.Exists(AlbumPath))
+            {
+                return files;
+            }
+            foreach (var path in Directory.GetFiles(AlbumPath))
+            {
+                if (path.EndsWith(kThumbnailSuffix, StringComparison.OrdinalIgnoreCase))
+                {
+                    continue;
+                }
+                string extension = Path.GetExtension(path).ToLowerInvariant();
+                files.Add(new AlbumFileEntity
+                {
+                    filePath = path,
+                    thumbnailPath = path + kThumbnailSuffix,
+                    fileName = Path.GetFileName(path),
+                    isPicture = extension == ".jpg" || extension == ".png",
+                });
+            }
+            return files;
+        }
+
+        public void DeleteFiles(List<AlbumFileEntity> files)
+        {
+            foreach (var file in files)
+            {
+                File.Delete(file.filePath);
+                File.Delete(file.thumbnailPath);
+            }
+        }
+
+        /// <summary>Calls back with whether the full file is there, and its path.</summary>
+        public void LoadOrignalFile(AlbumFileEntity file, Action<bool, string> completion)
+        {
+            completion?.Invoke(File.Exists(file.filePath), file.filePath);
+        }
+
+        private static void Send(BRIRERELLocalAblumKeys key)
+        {
+            Directory.CreateDirectory(AlbumPath);
+            var bridge = BRIRERELUnityBridge.Instance();
+            bridge.SendEvent(new BRIRERELUnityEvent(BRIRERELUnityEventType.LocalAblum, (uint)BRIRERELLocalAblumKeys.Path), AlbumPath, 0);
+            bridge.SendEvent(new BRIRERELUnityEvent(BRIRERELUnityEventType.LocalAblum, (uint)key), AlbumPath, 0);
+        }
+    }
+}
