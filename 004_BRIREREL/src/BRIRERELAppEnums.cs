@@ -197,4 +197,11 @@ namespace BRIREREL
         RobotActivateStatus = 10,
         CrossActivateResult = 11,
     }
+
+    public enum BRIRERELArmControlMode
+    {
+        Mute = 0,
+        Work = 1,
+        Invalid = 255,
+    }
 }
