@@ -129,7 +129,12 @@ namespace BRIREREL
     {
         Unknown = 0,
         RoboMaster_S1 = 1,
-        RoboMaster_S1_EDU = 2
+        RoboMaster_S1_EDU = 2,
+        // Other names the app's parts give these two, and a product of its own.
+        RMEDU = RoboMaster_S1_EDU,
+        BRIRERELProductType_Game1 = RoboMaster_S1,
+        BRIRERELProductType_Game4 = RoboMaster_S1_EDU,
+        Air3S = 3
     }
 
     public enum BRIRERELRmEnableFunctionType
@@ -140,7 +145,9 @@ namespace BRIREREL
         Blooded = 2,
         MovementControl = 3,
         GunControl = 4,
-        OffControlFunction = 5
+        OffControlFunction = 5,
+        ConnectStatusToApp = 6,
+        RmFunctionTypeUAV2HostDetection = 7
     }
 
     public enum BRIRERELRobotDeviceType
@@ -181,7 +188,19 @@ namespace BRIREREL
         LeftArmor = 6147,
         RightArmor = 6148,
         LeftHeadArmor = 6149,
-        RightHeadArmor = 6150
+        RightHeadArmor = 6150,
+        // Devices the app's parts name that have no id above: ids of their own (0x2000 on), each
+        // once, since the controller keeps one entry per value.
+        ESC = 8192,
+        Gripper = 8193,
+        LEDStrip = 8194,
+        AI = 8195,
+        RMVision1 = 8196,
+        RMVision2 = 8197,
+        Beast = 8198,
+        BeastMotor = 8199,
+        Firmware = 8200,
+        MOBILEAPP = 8201
     }
 
     public enum DJISDRBandwidth

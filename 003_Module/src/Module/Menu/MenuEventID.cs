@@ -1,5 +1,3 @@
-using BRIREREL.EventDispatcher;
-
 namespace Module.Menu
 {
     public enum MenuEventID

@@ -1,5 +1,3 @@
-using BRIREREL.EventDispatcher;
-
 namespace Module.Tutorial
 {
     /// <summary>

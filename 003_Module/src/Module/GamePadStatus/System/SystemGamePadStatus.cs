@@ -8,7 +8,6 @@ using COMMON;
 using BRIREREL;
 using Base.CONTROL;
 using BRIREREL.Foundations;
-using Module.MainPage.Model;
 
 namespace Module.GamePadStatus.System
 {

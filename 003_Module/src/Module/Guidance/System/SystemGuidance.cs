@@ -178,7 +178,7 @@ namespace Module.Guidance.System {
         class StateNone : State<SystemGuidance> {
             public override void Enter(SystemGuidance root) {
                 root.InitilizeStep();
-                bool isLogin = Singleton<AccountManager>.Instance.isLogin;
+                bool isLogin = BRIREREL.Foundations.Singleton<AccountManager>.Instance.isLogin;
             }
             /// <summary>
             /// Leaving none tells the view to play Step0.

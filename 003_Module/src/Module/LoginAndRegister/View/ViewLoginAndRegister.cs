@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Module.UI;
+using UI;
 using COMMON;
 using System;
 using Base.AppService;
@@ -13,7 +13,6 @@ using System.Text.RegularExpressions;
 using BRIREREL.Foundations;
 using UnityEngineEx;
 using Base.TOOL;
-using Base.Engine;
 using BRIREREL.Base.Service;
 
 namespace Module.LoginAndRegister.View
@@ -1505,20 +1504,20 @@ namespace Module.LoginAndRegister.View
         public void OnRegisterStep3PrivarcyLabelClick()
         {
             // Falls back to the English URL when none exists for the current language.
-            string url = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(BRIRERELServerURL.UserCenterPrivacyPolicy, Languages.CurrentLanguageType, false);
+            string url = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(BRIRERELServerURL.UserCenterPrivacyPolicy, (BRIRERELServerLanguage)Languages.CurrentLanguageType, false);
             if (string.IsNullOrEmpty(url))
             {
-                url = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(BRIRERELServerURL.UserCenterPrivacyPolicy, BRIRERELLanguageType.en, false);
+                url = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(BRIRERELServerURL.UserCenterPrivacyPolicy, BRIRERELServerLanguage.English, false);
             }
             Application.OpenURL(url);
         }
         public void OnRegisterStep3UsagelabelClick()
         {
             // Same English fallback as the privacy link.
-            string url = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(BRIRERELServerURL.UserCenterTermOfUse, Languages.CurrentLanguageType, false);
+            string url = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(BRIRERELServerURL.UserCenterTermOfUse, (BRIRERELServerLanguage)Languages.CurrentLanguageType, false);
             if (string.IsNullOrEmpty(url))
             {
-                url = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(BRIRERELServerURL.UserCenterTermOfUse, BRIRERELLanguageType.en, false);
+                url = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(BRIRERELServerURL.UserCenterTermOfUse, BRIRERELServerLanguage.English, false);
             }
             Application.OpenURL(url);
         }
@@ -1527,7 +1526,7 @@ namespace Module.LoginAndRegister.View
         #region 工具方法
         private bool IsEmail(string str_Email)
         {
-            return System.Text.RegularExpressions.Regex.IsMatch(str_Email, @"^([\w-\.]+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([\w-]+\.)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\]?)$");
+            return global::System.Text.RegularExpressions.Regex.IsMatch(str_Email, @"^([\w-\.]+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([\w-]+\.)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\]?)$");
         }
         #endregion
 

@@ -18,7 +18,7 @@ namespace Module.Menu.System
         {
             // Loading tips, the UI open event and the frame rate are set before the controller is
             // used.
-            Loading.SetTipInfo(ModuleType.MT_Menu);
+            COMMON.Loading.SetTipInfo(ModuleType.MT_Menu);
             // 设置UI
             COMMON.EventMachine.SendEvent(CommonEventID.Event_UIView_Open, ModuleType.MT_Menu);
             

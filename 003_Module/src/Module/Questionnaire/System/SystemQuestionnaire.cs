@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Base.AppService;
 using Base.TOOL;
+using BRIREREL.Base.Service;
 using COMMON;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -119,7 +120,7 @@ namespace Module.Questionnaire.System
 			UnityWebRequest request = UnityWebRequest.Get(strGetUrl);
 			request.method = "GET";
 			request.timeout = 10;
-			request.SetRequestHeader("Token", Singleton<AccountManager>.Instance.GetCurrentToken());
+			request.SetRequestHeader("Token", BRIREREL.Foundations.Singleton<AccountManager>.Instance.GetCurrentToken());
 			request.SetRequestHeader("Content-Type", "application/json");
 			request.SetRequestHeader("Accept", "application/json");
 			yield return request.SendWebRequest();

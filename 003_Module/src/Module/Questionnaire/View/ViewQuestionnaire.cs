@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Text;
 using Base.AppService;
 using Base.TOOL;
+using BRIREREL.Base.Service;
 using COMMON;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -204,7 +205,7 @@ namespace Module.Questionnaire.View
 			request.timeout = 10;
 			request.SetRequestHeader("Content-Type", "application/json");
 			request.SetRequestHeader("Accept", "application/json");
-			request.SetRequestHeader("Token", Singleton<AccountManager>.Instance.GetCurrentToken());
+			request.SetRequestHeader("Token", BRIREREL.Foundations.Singleton<AccountManager>.Instance.GetCurrentToken());
 			yield return request.SendWebRequest();
 			string text = "";
 			// HTTP and network errors are only logged. The body text is parsed either way, and a

@@ -4,6 +4,7 @@ using COMMON;
 using BRIREREL;
 using BRIREREL.Base.Service;
 using BRIREREL.Foundations;
+using LOGIC;
 using UnityEngine;
 using UnityEngine.Networking;
 

@@ -1,4 +1,5 @@
 using Base.AppService;
+using BRIREREL.Foundations;
 using UnityEngine;
 using UnityEngine.UI;
 
