@@ -26,7 +26,7 @@ namespace BRIREREL.Player
 
             // Tree() shows the start-up state machine's current state on the root object.
             var machine = typeof(LOGIC.LogicRoot).GetField("mStateMachine", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-            Host.Describe<LOGIC.LogicRoot>(root => "state " + ((Base.TOOL.StateMachine<LOGIC.LogicRoot>)machine.GetValue(root))?.CurrentStateKey());
+            Host.Describe<LOGIC.LogicRoot>(root => "state " + ((global::Base.TOOL.StateMachine<LOGIC.LogicRoot>)machine.GetValue(root))?.CurrentStateKey());
 
             var canvas = new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
             canvas.AddComponent<UI.UIViewRoot>();
