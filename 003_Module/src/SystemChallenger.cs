@@ -1,7 +1,5 @@
 using Base.TOOL;
 using COMMON;
-using Logic;
-using RobotService;
 using UnityEngine;
 
 public class SystemChallenger : MonoBehaviour

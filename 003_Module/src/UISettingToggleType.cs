@@ -2,7 +2,6 @@ using System.Timers;
 using UnityEngine;
 using UnityEngine.UI;
 using Newtonsoft.Json;
-using BRIREREL.WindowsSDK;
 
 public class UISettingToggleType : MonoBehaviour
 {

@@ -1,13 +1,6 @@
 using UnityEngine;
 
-using BRIREREL.EventDispatcher;
-using BRIREREL.GameData.EventCode;
-using UI.Component;
 
-using Robomaster.Debug;
-using Robomaster.GameLogic;
-using Robomaster.Networking;
-using Debuger;
 
 namespace UI
 {

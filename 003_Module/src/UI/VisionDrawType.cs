@@ -1,4 +1,3 @@
-using Robomaster.Scene;
 
 namespace UI
 {

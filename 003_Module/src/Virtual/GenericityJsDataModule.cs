@@ -4,11 +4,7 @@ using BRIREREL;
 using Newtonsoft.Json;
 using UnityEngine;
 using System;
-using ShuffleKits;
-using Base.UI;
 using Base;
-using Base.UI.VIEW;
-using MRocker;
 using Newtonsoft.Json.Linq;
 
 namespace Virtual

@@ -1,7 +1,6 @@
 using Base.CONTROL;
 using COMMON;
 using BRIREREL;
-using HomeTown;
 using UnityEngine;
 
 namespace Virtual

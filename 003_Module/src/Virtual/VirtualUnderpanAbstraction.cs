@@ -1,11 +1,8 @@
-using BaseRC.CONTROL;
 using UnityEngine;
 using BRIREREL;
 using Base.CONTROL;
 using Base.TOOL;
 using UnityEngine.UI;
-using Base.UI;
-using Base.UI.VIEW;
 using Base;
 
 namespace Virtual

@@ -1,7 +1,5 @@
-using Ceto;
 using COMMON;
 using BRIREREL;
-using HomeTown;
 
 namespace Virtual
 {

@@ -1,7 +1,6 @@
 using COMMON;
 using BRIREREL;
 using BRIREREL.Foundations;
-using HomeTown;
 using System;
 using UnityEngine;
 

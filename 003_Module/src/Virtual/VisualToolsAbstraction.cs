@@ -1,6 +1,5 @@
 using Base.CONTROL;
 using Base.TOOL;
-using Battlehub.RTGizmos;
 using BRIREREL;
 
 namespace Virtual
