@@ -8,9 +8,9 @@ namespace Module.MediaLibrary
     /// </summary>
     public class DragProxy : UnityEngine.MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IDragHandler
     {
-        public System.Action<PointerEventData> OnPointerDownAction;
-        public System.Action<PointerEventData> OnPointerUpAction;
-        public System.Action<PointerEventData> OnDragAction;
+        public global::System.Action<PointerEventData> OnPointerDownAction;
+        public global::System.Action<PointerEventData> OnPointerUpAction;
+        public global::System.Action<PointerEventData> OnDragAction;
 
         bool isDown;
         public void OnPointerDown(PointerEventData eventData)
