@@ -55,7 +55,17 @@ using System.Collections.Generic;
         BRIRERELServiceUserGetScore,
         BRIRERELServiceUserGetRank,
         BRIRERELServiceUserGetTopRank,
-        BRIRERELServiceUserDeleteScore
+        BRIRERELServiceUserDeleteScore,
+        // The EDU robot's pages (from the second URL table, 003_Module/src/Internal).
+        RoboAcademyVideoCourses_EDU,
+        RoboAcademyBlockGuide_EDU,
+        AfterSaleProductSupport_EDU,
+        AfterSaleFixSupport_EDU,
+        AfterSaleInstruction_EDU,
+        AfterSaleMarkerDownload_EDU,
+        AfterSaleOnlineService_EDU,
+        AfterSaleTeachingVideos_EDU,
+        AfterSaleForum_EDU
     };
 
     public interface INetwork

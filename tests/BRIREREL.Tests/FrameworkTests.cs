@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using Base.AppService;
 using COMMON;
 using Xunit;
@@ -34,6 +35,31 @@ namespace BRIREREL.Tests
             string hex = AESCrypt.encryptAES("robot settings", key, iv, true);
             Assert.Equal("robot settings", AESCrypt.decryptAES(hex, key, iv, true));
             Assert.Equal("", AESCrypt.decryptAES(hex, "ffffffffffffffff", iv, true));
+        }
+
+        [Fact]
+        public void The_judge_configuration_is_saved_encrypted_and_read_back()
+        {
+            // The file key comes from the robot bridge's key store, as at the app's start.
+            BRIRERELServiceManager.Instance.Init();
+            string path = Common.DataPath + "/SinglePlayerConfiguration.xml";
+            var gun = new[] { "SinglePlayerConfigurationData", "JudgeConfiguration", "Gun", "value" };
+            try
+            {
+                ConfigurationManager.LoadConfigurationFormXml();
+                ConfigurationManager.SetValue(0, gun);
+                ConfigurationManager.SaveSinglePlayerSettingToXml();
+                Assert.DoesNotContain("JudgeConfiguration", File.ReadAllText(path));
+
+                ConfigurationManager.SetValue(1, gun);
+                ConfigurationManager.LoadConfigurationFormXml();
+                Assert.Equal(0, ConfigurationManager.GetValue<int>(gun));
+            }
+            finally
+            {
+                File.Delete(path);
+                BRIRERELServiceManager.Instance.UnInitSingleton();
+            }
         }
     }
 }

@@ -292,6 +292,72 @@ namespace BRIREREL.Base.Service.Internal
                 urlInfo.DebugURL = "https://flight-staging.example/api/v2/user/score";
                 urlInfo.ReleaseURL = "https://api.example/api/v2/user/score";
                 m_urlDict.Add(BRIRERELServerURL.BRIRERELServiceUserDeleteScore, urlInfo);
+                // RoboAcademyVideoCourses_EDU
+                urlInfo = new URLInfo();
+                urlInfo.DebugURL = "https://www.product-site.example/cn/robomaster-ep/video";
+                urlInfo.ReleaseURL = "https://www.product-site.example/cn/robomaster-ep/video";
+                m_urlDict.Add(BRIRERELServerURL.RoboAcademyVideoCourses_EDU, urlInfo);
+                // RoboAcademyBlockGuide_EDU
+                urlInfo = new URLInfo();
+                urlInfo.DebugURL = "https://www.product-site.example/robomaster-ep/downloads";
+                urlInfo.ReleaseURL = "https://www.product-site.example/robomaster-ep/downloads";
+                m_urlDict.Add(BRIRERELServerURL.RoboAcademyBlockGuide_EDU, urlInfo);
+                // AfterSaleProductSupport_EDU
+                urlInfo = new URLInfo();
+                urlInfo.DebugURL = "https://www.product-site.example/support/product/robomaster-ep";
+                urlInfo.ReleaseURL = "https://www.product-site.example/support/product/robomaster-ep";
+                urlInfo.Extras.Add(0, "");
+                urlInfo.Extras.Add(1, "");
+                urlInfo.Extras.Add(2, "");
+                m_urlDict.Add(BRIRERELServerURL.AfterSaleProductSupport_EDU, urlInfo);
+                // AfterSaleFixSupport_EDU
+                urlInfo = new URLInfo();
+                urlInfo.DebugURL = "https://repair.example/repair/index";
+                urlInfo.ReleaseURL = "https://repair.example/repair/index";
+                urlInfo.Extras.Add(0, "?lang=cn");
+                urlInfo.Extras.Add(1, "?lang=en");
+                urlInfo.Extras.Add(2, "?lang=jp");
+                m_urlDict.Add(BRIRERELServerURL.AfterSaleFixSupport_EDU, urlInfo);
+                // AfterSaleInstruction_EDU
+                urlInfo = new URLInfo();
+                urlInfo.DebugURL = "https://www.product-site.example/robomaster-ep/downloads";
+                urlInfo.ReleaseURL = "https://www.product-site.example/robomaster-ep/downloads";
+                urlInfo.Extras.Add(0, "");
+                urlInfo.Extras.Add(1, "");
+                urlInfo.Extras.Add(2, "");
+                m_urlDict.Add(BRIRERELServerURL.AfterSaleInstruction_EDU, urlInfo);
+                // AfterSaleMarkerDownload_EDU
+                urlInfo = new URLInfo();
+                urlInfo.DebugURL = "https://www.product-site.example/robomaster-ep/downloads";
+                urlInfo.ReleaseURL = "https://www.product-site.example/robomaster-ep/downloads";
+                urlInfo.Extras.Add(0, "");
+                urlInfo.Extras.Add(1, "");
+                urlInfo.Extras.Add(2, "");
+                m_urlDict.Add(BRIRERELServerURL.AfterSaleMarkerDownload_EDU, urlInfo);
+                // AfterSaleOnlineService_EDU
+                urlInfo = new URLInfo();
+                urlInfo.DebugURL = "";
+                urlInfo.ReleaseURL = "";
+                urlInfo.Extras.Add(0, "https://repair.example/EchatRobotWeb/cn/ECHATROBOT/echat?pro=robomaster");
+                urlInfo.Extras.Add(1, "https://repair.example/EchatRobotWeb/en/ECHATROBOT/echat?pro=robomaster");
+                urlInfo.Extras.Add(2, "https://chat-en.example/visitor/support/chat.html?companyId=26&echatTag=JP_RoboMaster_S1&lan=ja");
+                m_urlDict.Add(BRIRERELServerURL.AfterSaleOnlineService_EDU, urlInfo);
+                // AfterSaleTeachingVideos_EDU
+                urlInfo = new URLInfo();
+                urlInfo.DebugURL = "https://www.product-site.example/robomaster-ep/video";
+                urlInfo.ReleaseURL = "https://www.product-site.example/robomaster-ep/video";
+                urlInfo.Extras.Add(0, "");
+                urlInfo.Extras.Add(1, "");
+                urlInfo.Extras.Add(2, "");
+                m_urlDict.Add(BRIRERELServerURL.AfterSaleTeachingVideos_EDU, urlInfo);
+                // AfterSaleForum_EDU
+                urlInfo = new URLInfo();
+                urlInfo.DebugURL = "";
+                urlInfo.ReleaseURL = "";
+                urlInfo.Extras.Add(0, "https://bbs.example/forum.php?mod=forumdisplay&fid=2&filter=typeid&typeid=322");
+                urlInfo.Extras.Add(1, "https://forum.example/forum.php?mod=forumdisplay&fid=129&filter=typeid&typeid=702");
+                urlInfo.Extras.Add(2, "https://forum.example/forum.php?mod=forumdisplay&fid=129&filter=typeid&typeid=702");
+                m_urlDict.Add(BRIRERELServerURL.AfterSaleForum_EDU, urlInfo);
 
             }
         }

@@ -7,8 +7,6 @@ using BRIREREL.Robot.Service;
 using COMMON;
 using Base.CONTROL;
 using Base.AppService;
-using BRIREREL.Kernels.ActivationCheck.All;
-using BRIREREL.System.Service;
 using BRIREREL.Foundations;
 using BRIREREL.Activation;
 
@@ -100,7 +98,7 @@ namespace BRIREREL
             {
                 mRobotActivation.SetProductType(ActivateServerProductType.RoboMaster);
             }
-            else if (type == BRIRERELProductType.RoboMaster_EDU_S1)
+            else if (type == BRIRERELProductType.RoboMaster_S1_EDU)
             {
                 mRobotActivation.SetProductType(BRIRERELActivationController.ActivateServerProductType.RoboMasterEDU);
             }

@@ -399,7 +399,7 @@ namespace BRIREREL
             service.Destroy();
             mHttpServices.Remove(service);
             //处理
-            if (error == BRIRERELHttpError.NoError)
+            if (error == BRIRERELHttpError.None)
             {
                 if (string.IsNullOrEmpty(message))
                 {

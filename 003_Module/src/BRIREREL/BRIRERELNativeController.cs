@@ -228,7 +228,7 @@ namespace BRIREREL
             {
                 // On cancel or failure the callback leaves the window hidden, because ShowWindow
                 // is reached only on success.
-                if (result == BRIRERELNativeResult.Success)
+                if (result == BRIRERELNativeResult.Succeeded)
                 {
                     // The native callback may arrive off the main thread, so listeners and
                     // ShowWindow are run through the main-thread dispatcher.

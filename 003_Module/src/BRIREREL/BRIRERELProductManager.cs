@@ -45,7 +45,7 @@ namespace BRIREREL
             }
         }
 
-        BRIRERELProductParamValue mProductParamValue = new BRIRERELProductParamValue(BRIRERELProductCategory.None, BRIRERELProductType.NONE);
+        BRIRERELProductParamValue mProductParamValue = new BRIRERELProductParamValue(BRIRERELProductCategory.Unknown, BRIRERELProductType.Unknown);
         List<BRIRERELRobotDeviceType> mComponentList = new List<BRIRERELRobotDeviceType>();
 
         /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MathEx.UnityEngine;
 
 namespace BRIREREL
 {

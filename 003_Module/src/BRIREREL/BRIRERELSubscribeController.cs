@@ -1,4 +1,5 @@
 using COMMON;
+using BRIREREL.Foundations;
 using Base.TOOL;
 
 using System.Collections.Generic;
@@ -21,7 +22,7 @@ namespace BRIREREL
         bool mSubscribeGyroRotationRate;
         bool mSubscribeGPSInfo;
 
-        Base.CONTROL.IControl mControl;
+        global::Base.CONTROL.IControl mControl;
         Vector3 mCurrentAccelerometerInfo;
         Vector3 mCurrentGyroAttitudeAngle;
         Vector3 mCurrentGyroRotationRate;

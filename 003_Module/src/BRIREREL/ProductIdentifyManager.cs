@@ -1,6 +1,6 @@
 using COMMON;
+using BRIREREL.Foundations;
 using BRIREREL.Robot.Service;
-using BRIREREL.Universal.Bussiness;
 using System;
 using UnityEngine;
 using static Base.CONTROL.IControl;
@@ -20,9 +20,9 @@ namespace BRIREREL
         public BRIRERELProductCategory Category { get { return mProductParamValue.productCategory; } }
         public BRIRERELProductType ProductType { get { return mProductParamValue.productType; } }
 
-        private Base.CONTROL.IControl mController;
+        private global::Base.CONTROL.IControl mController;
 
-        private BRIRERELProductParamValue mProductParamValue = new BRIRERELProductParamValue(BRIRERELProductCategory.None, BRIRERELProductType.None);
+        private BRIRERELProductParamValue mProductParamValue = new BRIRERELProductParamValue(BRIRERELProductCategory.Unknown, BRIRERELProductType.Unknown);
 
         private readonly string LatestProductTypeKey = "LatestProductTypeKey";
         private readonly string LatestProductCategoryKey = "LatestProductCategoryKey";
@@ -32,7 +32,7 @@ namespace BRIREREL
         private void Awake()
         {
             s_Manager = this;
-            this.mController = Base.CONTROL.ControllerFactory.GetControl(GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.Simulator : Base.CONTROL.ConnectMode.Regular);
+            this.mController = global::Base.CONTROL.ControllerFactory.GetControl(GlobeValue.IsSimulator ? global::Base.CONTROL.ConnectMode.Simulator : global::Base.CONTROL.ConnectMode.Regular);
 
             BRIRERELProductManager.defaultManager().OnProductChanged += OnProductChanged;
             mController.AddListener(BRIRERELKeys.ConnectState, OnRobotConnect, this);
@@ -56,7 +56,7 @@ namespace BRIREREL
         private void OnProductChanged(BRIRERELProductCategory category, BRIRERELProductType productType)
         {
             // 产品类型不变时不弹出确认框
-            if (productType != mProductParamValue.productType && productType != BRIRERELProductType.None && mController.GetCurrState() != BRIRERELAppPage.Launch)
+            if (productType != mProductParamValue.productType && productType != BRIRERELProductType.Unknown && mController.GetCurrState() != BRIRERELAppPage.Launch)
             {
                 InfoShow.ShowPrompt(Languages.GetTextByKey("product_identify_product_type_change"), () =>
                 {
@@ -69,7 +69,7 @@ namespace BRIREREL
         private void SetProductType(BRIRERELProductCategory category, BRIRERELProductType productType)
         {
             mProductParamValue.productCategory = category;
-            if (productType != BRIRERELProductType.None)
+            if (productType != BRIRERELProductType.Unknown)
             {
                 mProductParamValue.productType = productType;
             }

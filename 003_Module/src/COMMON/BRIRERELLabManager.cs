@@ -8,7 +8,6 @@ using BRIREREL;
 using BRIREREL.Foundations;
 using BRIREREL.Robot.Service;
 using System.IO;
-using Debuger;
 
 namespace COMMON
 {
@@ -123,7 +122,7 @@ namespace COMMON
 				var blockList = new List<BRIRERELScratchProject>();
 				foreach (var project in ScratchProjects)
 				{
-					if (project.CodeType == DspCodeType.Block)
+					if (project.CodeType == DspCodeType.Scratch)
 					{
 						blockList.Add(project);
 					}
@@ -453,7 +452,7 @@ namespace COMMON
 		{
 			var title = "未命名-";
 			var regString = "^未命名-(\\d+)$";
-			if (Languages.CurrentLanguageType != Languages.LanguageType.Chinese)
+			if (Languages.CurrentLanguageType != BRIRERELLanguageType.zh)
 			{
 				title = "Untitled-";
 				regString = "^Untitled-(\\d+)$";

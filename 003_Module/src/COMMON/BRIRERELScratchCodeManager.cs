@@ -5,7 +5,6 @@ using UnityEngine;
 using BRIREREL;
 using BRIREREL.Foundations;
 using BRIREREL.Robot.Service;
-using Debuger;
 
 namespace COMMON
 {

@@ -72,7 +72,7 @@ namespace COMMON
 				Guides.Add(name, project);
 			}
 			project.Title = name;
-			project.CodeType = DspCodeType.Block;
+			project.CodeType = DspCodeType.Scratch;
 			project.ScratchDescription = scratchDescription;
 			project.SaveWithAesEncrypt(PathGuideWithName(name), mEncryptKey, mEncryptVector);
 		}

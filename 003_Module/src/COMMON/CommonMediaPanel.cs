@@ -2,7 +2,6 @@ using Base.CONTROL;
 using Base.TOOL;
 using BRIREREL;
 using BRIREREL.Robot.Advance;
-using BRIREREL.WindowCommon;
 using UnityEngine;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;

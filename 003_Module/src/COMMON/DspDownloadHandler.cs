@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Collections;
-using Debuger;
 using BRIREREL;
 using BRIREREL.Foundations;
 using UnityEngine;

@@ -3,6 +3,7 @@ using BRIREREL.Base.Service;
 using BRIREREL.Foundations;
 using Base.AppService;
 using ValnoRex;
+using BRIRERELThreading = ValnoRex.BRIRERELThreading;
 using Base.TOOL;
 using System;
 using System.Collections;

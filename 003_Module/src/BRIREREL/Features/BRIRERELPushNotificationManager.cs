@@ -1,5 +1,4 @@
 using Base.AppService;
-using Base.TOOL;
 using COMMON;
 using BRIREREL.Base.Service;
 using BRIREREL.Foundations;

@@ -7,9 +7,9 @@ namespace BRIREREL.Foundations
     {
         private const string kAppIDKey = "BRIRERELAppID";
 
-        public static long TimeFrom1970InSeconds()
+        public static ulong TimeFrom1970InSeconds()
         {
-            return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            return (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         }
 
         public static DateTime DateTimeFromUnixTime(ulong seconds)

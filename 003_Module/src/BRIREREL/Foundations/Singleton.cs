@@ -1,13 +1,15 @@
-using System;
+using UnityEngine;
 
 namespace BRIREREL.Foundations
 {
     /// <summary>
-    /// A plain (non-component) singleton, made on first use of Instance.
+    /// A component singleton made on first use of Instance: the one in the scene, or one on an
+    /// object of its own kept across scenes (so subclasses get Awake and a gameObject).
     /// </summary>
-    public abstract class Singleton<T> where T : Singleton<T>
+    public abstract class Singleton<T> : MonoBehaviour where T : Singleton<T>
     {
         private static T sInstance;
+        private static bool sMadeObject;
         private static readonly object sLock = new object();
 
         public static T Instance
@@ -16,17 +18,34 @@ namespace BRIREREL.Foundations
             {
                 lock (sLock)
                 {
-                    return sInstance ?? (sInstance = (T)Activator.CreateInstance(typeof(T), true));
+                    if (sInstance == null)
+                    {
+                        sInstance = FindObjectOfType<T>();
+                        if (sInstance == null)
+                        {
+                            var go = new GameObject(typeof(T).Name);
+                            DontDestroyOnLoad(go);
+                            sInstance = go.AddComponent<T>();
+                            sMadeObject = true;
+                        }
+                    }
+                    return sInstance;
                 }
             }
         }
 
-        /// <summary>Forgets the instance, so the next Instance makes a new one.</summary>
+        /// <summary>Removes the instance (with the object Instance made for it), so the next Instance
+    /// makes a new one.</summary>
         protected static void ReleaseInstance()
         {
             lock (sLock)
             {
+                if (sInstance != null)
+                {
+                    DestroyImmediate(sMadeObject ? (Object)sInstance.gameObject : sInstance);
+                }
                 sInstance = null;
+                sMadeObject = false;
             }
         }
     }

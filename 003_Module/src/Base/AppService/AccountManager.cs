@@ -2,7 +2,6 @@ using System;
 using COMMON;
 using BRIREREL.Foundations;
 using UnityEngine;
-using zxing.common.reedsolomon;
 
 namespace Base.AppService {
     /// <summary>

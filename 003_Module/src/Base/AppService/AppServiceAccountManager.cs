@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using BRIREREL;
-using VALBEDOR;
 using BRIREREL.Foundations;
-using BRIREREL.Communication;
 
 
 namespace Base.AppService {

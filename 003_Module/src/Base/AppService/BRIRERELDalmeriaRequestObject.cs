@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using COMMON;
 using BRIREREL;
+using BRIREREL.Base.Service;
 
 namespace Base.AppService {
     /// <summary>

@@ -3,13 +3,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using Base.AppDB;
-using Base.AppService.Community;
 using Base.TOOL;
 using UnityEngine;
-using BRIREREL.Communication;
 using BRIREREL.Foundations;
-using VALBEDOR;
 using Newtonsoft.Json.Linq;
 using UnityEngine.Networking;
 

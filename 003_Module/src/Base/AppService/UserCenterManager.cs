@@ -16,9 +16,8 @@ namespace Base.AppService
     using UnityEngine;
     using UnityEngine.UI;
 
-    using Base.TOOL;
-
-    using Debuger;
+    using BRIREREL.Base.Service;
+    using BRIREREL.Foundations;
 
 public class UserCenterManager
     {
@@ -435,7 +434,7 @@ public class UserCenterManager
             }
             verifyCodeRandomKey = randomStringBuilder.ToString();
             string url = BRIRERELServerURLManager.defaultManager().GetURLString(BRIRERELServerURL.UserCenterSendRandomCode, NetworkConst.isDebug) + randomStringBuilder;
-            U3DSingleton<DalmeriaManager>.Instance.GetImage(url, completion, failure);
+            TOOL.U3DSingleton<DalmeriaManager>.Instance.GetImage(url, completion, failure);
         }
 
         #endregion
@@ -594,7 +593,7 @@ public class UserCenterManager
 
             var request = BRIRERELDalmeriaRequestObject.requestWithMethod(requestBase, (DalmeriaError)null);
 
-            U3DSingleton<DalmeriaManager>.Instance.doAccountRequest(request,null, sucess, failure);
+            TOOL.U3DSingleton<DalmeriaManager>.Instance.doAccountRequest(request,null, sucess, failure);
         }
 
         ///<summary>
@@ -615,7 +614,7 @@ public class UserCenterManager
             };
             var request = BRIRERELDalmeriaRequestObject.requestWithMethod(requestBase, (DalmeriaError)null);
 
-            U3DSingleton<DalmeriaManager>.Instance.doAccountRequest(request,null, sucess, failure);
+            TOOL.U3DSingleton<DalmeriaManager>.Instance.doAccountRequest(request,null, sucess, failure);
         }
 
         /// <summary>

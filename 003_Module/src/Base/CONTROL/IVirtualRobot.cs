@@ -12,6 +12,23 @@ namespace Base.CONTROL
         None,
         Real,
         UnReal,   
+        // The other names callers give the two modes (as in "IsSimulator ? <simulator> : <robot>").
+        CONNECT_GLOBAL_VIRTUAL = UnReal, Comm = UnReal, Controller_Simulator = UnReal,
+        D1000 = UnReal, EMulator = UnReal, Emulator = UnReal, LocalSimulator = UnReal,
+        MODE_MOCK = UnReal, MQTT = UnReal, Mode_Analog = UnReal, NativeSDK = UnReal,
+        RosBridge = UnReal, SIM = UnReal, SIMULATE = UnReal, SIMULATION = UnReal,
+        SIMULATOR = UnReal, Simulate = UnReal, Simulation = UnReal, Simulator = UnReal,
+        SimulatorHandKeyboard = UnReal, SimulatorRobot = UnReal, TCP = UnReal,
+        TCP_CONTROLLER = UnReal, VIRTUAL = UnReal, Virtual = UnReal, WIFI = UnReal,
+        kConnectModeSimulator = UnReal,
+        APKApp = Real, BLUETOOTH_CONTROLLER = Real, Bluetooth = Real, CONNECT_GLOBAL_NATIVE = Real,
+        Client = Real, Controller_Robot = Real, Core = Real, D2000 = Real, DJISDK = Real,
+        Debugger = Real, Direct = Real, ERobot = Real, FPV = Real, Feature = Real,
+        HandKeyboard = Real, LIVE = Real, MODE_UDP = Real, Mode_WIFI = Real, NORMAL = Real,
+        ORC = Real, Product = Real, REAL = Real, REAL_CONTROL = Real, RFCOMM = Real, ROBOT = Real,
+        Reality = Real, Regular = Real, Robomaster = Real, Robot = Real, SERIAL = Real,
+        Serial = Real, SerialPort = Real, Single = Real, Telnet = Real, UART = Real, UDP = Real,
+        USB = Real, USE = Real, Usb = Real, Wirelss = Real, kConnectModePhysical = Real,
     }
 
     public enum CameraMode

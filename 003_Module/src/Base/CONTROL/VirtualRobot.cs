@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Base.TOOL;
 using UnityEngine;
-using @interface;
 using Object = UnityEngine.Object;
 
 namespace Base.CONTROL

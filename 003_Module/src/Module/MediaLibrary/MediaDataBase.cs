@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using BRIREREL.Foundations;
 
 namespace Module.MediaLibrary
 {

@@ -35,7 +35,6 @@ namespace BRIREREL.Robot.Advance
                 sInstance = this;
             }
             mAudioSource = gameObject.AddComponent<AudioSource>();
-            mAudioSource.playOnAwake = false;
             mAudioSource.loop = true;
         }
 

@@ -181,7 +181,7 @@ namespace Module.Battle.System
                 localPlayerData.FindChild(new string[] { "AvatarID" }).Value = mAvatarID;
                 localPlayerData.FindChild(new string[] { "TeamNum" }).Value = mTeamNum;
                 localPlayerData.FindChild(new string[] { "ColorID" }).Value = ColorID;
-                Base.CONTROL.ControllerFactory.GetControl(GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.UDP : Base.CONTROL.ConnectMode.RFCOMM).SendRobotColor(GlobeValue.CommonRobotColors[ColorID]);
+                Base.CONTROL.ControllerFactory.GetControl(GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.UnReal : Base.CONTROL.ConnectMode.RFCOMM).SendRobotColor(GlobeValue.CommonRobotColors[ColorID]);
             }
             EventMachine.SendEvent(BattleEventID.EventID_UpdateLobbyPlayer, new object[] { netId.Value, mName, mIsHost, mIsReady, mTeamID, mAvatarID, isLocalPlayer, ColorID});
 

@@ -36,7 +36,7 @@ namespace Module.RMConnection.View
         void Awake()
         {
             // In the simulator the status comes over UDP; otherwise the Core connection is used.
-            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UDP : ConnectMode.Core);
+            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Core);
 
             mRMConnected = transform.Find("Connecting").gameObject;
             mRMDisconnected = transform.Find("Disconnected").gameObject;

@@ -23,7 +23,7 @@ namespace Module.VersionComparison.System
                 if (mController == null)
                 {
                     
-                    mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Comm : ConnectMode.WIFI);
+                    mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Comm : ConnectMode.Real);
                 }
                 return mController;
             }
