@@ -1,7 +1,11 @@
 using System.Collections.Generic;
 using System.IO;
 using Base.AppService;
+using Base.TOOL;
 using COMMON;
+using LOGIC;
+using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 
 namespace BRIREREL.Tests
@@ -9,10 +13,69 @@ namespace BRIREREL.Tests
     /// <summary>The framework rules every job rests on: events, states, clocks, encrypted files.</summary>
     public class FrameworkTests : StandInTest
     {
+        private enum Step { First, Second }
+
+        /// <summary>The app's logic root with a state table of its own, as LogicState gives the app's.</summary>
+        private class Root : LogicRoot
+        {
+            public readonly List<string> Calls = new List<string>();
+
+            protected override void RegisterStates()
+            {
+                mStateMachine.Add(Step.First, new Recording("First"));
+                mStateMachine.Add(Step.Second, new Recording("Second"));
+                mStateMachine.SetCurrentState(Step.First);
+            }
+
+            private class Recording : State<LogicRoot>
+            {
+                private readonly string mName;
+                public Recording(string name) { mName = name; }
+                public override void Enter(LogicRoot owner) { ((Root)owner).Calls.Add("enter " + mName); }
+                public override void Execute(LogicRoot owner) { ((Root)owner).Calls.Add("execute " + mName); }
+                public override void Exit(LogicRoot owner) { ((Root)owner).Calls.Add("exit " + mName); }
+            }
+        }
+
+        private Root mRoot;
+
+        private Root StartRoot()
+        {
+            return mRoot = new GameObject("LogicRoot").AddComponent<Root>();
+        }
+
         public override void Dispose()
         {
             EventMachine.SetNull();
+            if (mRoot != null)
+            {
+                // The root keeps itself across scenes; each test makes its own.
+                Object.DestroyImmediate(mRoot.gameObject);
+            }
             base.Dispose();
+        }
+
+        [Fact]
+        public void The_logic_root_changes_state_exiting_the_old_and_entering_the_new()
+        {
+            var root = StartRoot();
+            Host.Step();
+            root.ChangeState(Step.Second);
+            Host.Step();
+            Assert.Equal(new[] { "enter First", "execute First", "exit First", "enter Second", "execute Second" }, root.Calls);
+        }
+
+        [Fact]
+        public void A_clock_fires_once_after_its_delay()
+        {
+            StartRoot();
+            int fired = 0;
+            Singleton<ClockMachine>.It.CreateClock(0.5f, () => fired++);
+            Host.Run(0.3);
+            Assert.Equal(0, fired);
+            Assert.True(Host.RunUntil(() => fired > 0, 2));
+            Host.Run(0.6);
+            Assert.Equal(1, fired);
         }
 
         [Fact]

@@ -7,7 +7,6 @@ using BRIREREL;
 using BRIREREL.Base.Service;
 using BRIREREL.Robot.Advance;
 using BRIREREL.Features;
-using BRIREREL.Setting;
 using Module.Account;
 
 namespace LOGIC
