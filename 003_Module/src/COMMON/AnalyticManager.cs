@@ -75,7 +75,7 @@ namespace COMMON
             Base.Analytic.AnalyticTool.Start();
             // Version and device events are delayed 2 seconds after the analytics tool starts
             // rather than sent immediately.
-            Singleton<ClockMachine>.It.CreateClock(2.0f, () =>
+            Base.TOOL.Singleton<ClockMachine>.It.CreateClock(2.0f, () =>
             {
                 AnalyticAPPVesion();                // 统计app版本
                 AnalyticDeviceType();               // 统计机型
