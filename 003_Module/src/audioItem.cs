@@ -1,4 +1,5 @@
 using COMMON;
+using BRIREREL.Foundations;
 using Module.LAB;
 using System;
 using UnityEngine;

@@ -55,7 +55,7 @@ namespace Virtual
 			createTime = project.CreatDate;
 			appMinVersion = project.AppMinVersion;
 
-			switch (Singleton<COMMON.BRIRERELLabManager>.Instance.SkillTypeForProject(project))
+			switch (BRIREREL.Foundations.Singleton<COMMON.BRIRERELLabManager>.Instance.SkillTypeForProject(project))
 			{
 				case COMMON.BrirerelScratchProjectSkillType.Normal:
 					type = 0;
