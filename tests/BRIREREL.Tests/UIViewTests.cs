@@ -1,0 +1,53 @@
+using COMMON;
+using UI;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+namespace BRIREREL.Tests
+{
+    /// <summary>The UI root: a view's prefab opened under it and closed again by the events the app sends.</summary>
+    public class UIViewTests : StandInTest
+    {
+        private GameObject mCanvas;
+
+        public override void Dispose()
+        {
+            // The root keeps itself across scene loads, so the test removes it.
+            if (mCanvas != null) Object.DestroyImmediate(mCanvas);
+            EventMachine.SetNull();
+            base.Dispose();
+        }
+
+        [Fact]
+        public void A_view_prefab_opens_under_the_root_once_and_closes_by_event()
+        {
+            mCanvas = new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler));
+            var root = mCanvas.AddComponent<UIViewRoot>();
+            Host.Step();
+
+            EventMachine.SendEvent(CommonEventID.Event_UIView_Open, ModuleType.MT_Support);
+            EventMachine.SendEvent(CommonEventID.Event_UIView_Open, ModuleType.MT_Support);
+            Host.Step();
+            Transform view = mCanvas.transform.Find("ViewSupport");
+            Assert.NotNull(view);
+            Assert.True(view.gameObject.activeInHierarchy);
+            Assert.Equal(view, mCanvas.transform.GetChild(mCanvas.transform.childCount - 1));
+            Assert.Equal(1, CountChildren("ViewSupport"));
+            Assert.True(root.ViewIsExist(ModuleType.MT_Support));
+
+            EventMachine.SendEvent(CommonEventID.Event_UIView_Close, ModuleType.MT_Support);
+            Assert.Null(mCanvas.transform.Find("ViewSupport"));
+            Assert.False(root.ViewIsExist(ModuleType.MT_Support));
+        }
+
+        private int CountChildren(string name)
+        {
+            int n = 0;
+            for (int i = 0; i < mCanvas.transform.childCount; i++)
+                if (mCanvas.transform.GetChild(i).name == name) n++;
+            return n;
+        }
+    }
+}
