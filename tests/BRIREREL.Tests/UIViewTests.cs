@@ -23,7 +23,8 @@ namespace BRIREREL.Tests
         [Fact]
         public void A_view_prefab_opens_under_the_root_once_and_closes_by_event()
         {
-            mCanvas = new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler));
+            // Named as the app finds it (GameObject.Find("UIViewRoot")).
+            mCanvas = new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler));
             var root = mCanvas.AddComponent<UIViewRoot>();
             Host.Step();
 
