@@ -16,7 +16,8 @@ namespace BRIREREL
         AttackByHand = 4,
         SendInfread = 5,
         ArmorSetting = 6,
-        Dynamic = 7
+        Dynamic = 7,
+        DJILEDControlMode_Both = 8
     }
 
     public enum DJILEDFlashMode
@@ -24,7 +25,10 @@ namespace BRIREREL
         AlwaysOff = 0,
         AlwaysOn = 1,
         Breath = 2,
-        Flash = 3
+        Flash = 3,
+        DJILEDFlashMode_Off = AlwaysOff,
+        DJILEDFlashMode_ON = AlwaysOn,
+        DJILEDFlashMode_Marquee = 4
     }
 
     public enum DJILEDLightEffect
@@ -181,7 +185,27 @@ namespace BRIREREL
         LeftArmor = 6147,
         RightArmor = 6148,
         LeftHeadArmor = 6149,
-        RightHeadArmor = 6150
+        RightHeadArmor = 6150,
+        // The device ids under the names the app's controller reads them by.
+        BRIREREL_System_ID_AllDevice = 65535,
+        BRIREREL_System_ID_MainControllerIndex = Chassis,
+        BRIREREL_System_ID_GimbalIndex = Gimbal,
+        BRIREREL_System_ID_MainGimbalIndex = Gimbal,
+        BRIREREL_System_ID_ArmorIndex = BackArmor,
+        BRIREREL_System_ID_MainArmorIndex = BackArmor,
+        BRIREREL_System_ID_TofIndex = TOF1,
+        BRIREREL_System_ID_RoboticArmMainGimbalIndex = Arm,
+        BRIREREL_System_ID_RMCMainIndex = Claw,
+        BRIREREL_System_ID_RMCServoIndex = Servo1,
+        BRIREREL_System_ID_RoboticArmGimbalServoIndex = Servo2,
+        BRIREREL_System_ID_RoboticArmServoIndex = Servo3,
+        BRIREREL_System_ID_RoboticArmTofIndex = TOF2,
+        BRIREREL_System_ID_SensorAdapterMainIndex = SensorAdapter1,
+        BRIREREL_System_ID_SensorAdapterAirMachineIndex = SensorAdapter2,
+        BRIREREL_System_ID_SensorAdapterHumidityIndex = SensorAdapter3,
+        BRIREREL_System_ID_SensorAdapterTempIndex = SensorAdapter4,
+        BRIREREL_System_ID_SensorAdapterUVIndex = SensorAdapter5,
+        BRIREREL_System_ID_SensorAdapterLightIndex = SensorAdapter6
     }
 
     public enum DJISDRBandwidth
@@ -252,7 +276,10 @@ namespace BRIREREL
         Executing = 2,
         CustomSkillRunning = 3,
         OfflineSkillRunning = 4,
-        Error = 5
+        Error = 5,
+        CCSRUNNING = Executing,
+        CCSRUNNING_CUSTOM = CustomSkillRunning,
+        CCSFINISHED = Idle
     }
 
     public enum BRIRERELShareResult
@@ -273,7 +300,9 @@ namespace BRIREREL
         MagneticStorm = 1108,
         ReverseOperation = 1109,
         BulletInvalid = 1117,
-        Dazzled = 1119
+        Dazzled = 1119,
+        kInvincible = 1101,
+        kDamageMultiplied = 1102
     }
 
     public enum BRIRERELSystemGameEndType
@@ -305,14 +334,16 @@ namespace BRIREREL
         /// </summary>
         Runing = 0,
         Success = 1,
-        Fail = 2
+        Fail = 2,
+        BRIRERELTaskStatus_Begin = Runing
     }
 
     public enum BRIRERELTaskType
     {
         ChassisPosition = 1,
         GimbalReset = 2,
-        GimbalAngle = 3
+        GimbalAngle = 3,
+        BRIREREL_TASK_TYPE_POSITION = ChassisPosition
     }
 
     public enum BRIRERELVideoKeys
@@ -432,5 +463,21 @@ namespace BRIREREL
         AccessType_Read = 1,
         AccessType_Write = 2,
         AccessType_Action = 4
+    }
+
+    /// <summary>
+    /// Values of the camera's video resolution and frame-rate key.
+    /// </summary>
+    public enum BRIRERELCameraVideoFormat
+    {
+        VIDEO_RESOLUTION_720_30FPS = 0,
+        VIDEO_RESOLUTION_720_60FPS = 1,
+    }
+
+    /// <summary>
+    /// Values of the camera's anti-flicker key.
+    /// </summary>
+    public enum BRIRERELCameraAntiFlickerType
+    {
     }
 }
