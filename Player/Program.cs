@@ -1,8 +1,8 @@
 // The start of the app, as a Unity player would start it: it makes what the first scene holds
-// (the LogicState component on a root object, UIViewRoot on a canvas), then runs frames about
+// (the LogicState component on a root object, UIViewRoot on the canvas object of that name), then runs frames about
 // 30 times a second. The person's input comes on standard input, one command a line:
 //   wait SECONDS | click PATH | type PATH TEXT | toggle PATH on|off | slide PATH VALUE | tree [PATH] | quit
-// Paths are object names from a root object ("Canvas/ViewMenu/..."). At the end of input it quits.
+// Paths are object names from a root object ("UIViewRoot/ViewMenu/..."). At the end of input it quits.
 // Unless BRIREREL_WEB_STANDIN names a server, the local web stand-in is started here on a free port.
 using System;
 using System.Collections.Concurrent;
@@ -28,7 +28,7 @@ namespace BRIREREL.Player
             var machine = typeof(LOGIC.LogicRoot).GetField("mStateMachine", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
             Host.Describe<LOGIC.LogicRoot>(root => "state " + ((Base.TOOL.StateMachine<LOGIC.LogicRoot>)machine.GetValue(root))?.CurrentStateKey());
 
-            var canvas = new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
+            var canvas = new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
             canvas.AddComponent<UI.UIViewRoot>();
             new GameObject("LogicRoot").AddComponent<LOGIC.LogicState>();
 
