@@ -242,7 +242,14 @@ namespace BRIREREL
         InstallSkillTimeout = 5,
         UninstallSkillSucceed = 6,
         UninstallSkillFailed = 7,
-        UninstallSkillTimeout = 8
+        UninstallSkillTimeout = 8,
+        // The names the upload system gives these, and the upload failures it tells apart.
+        SUCCESS = Success,
+        APMSUCCESS = InstallSkillSucceed,
+        APMFAIL = InstallSkillFailed,
+        FTPAIL = 9,
+        MD5FAIL = 10,
+        APPFAIL = 11
     }
 
     public enum BRIRERELScratchState

@@ -70,7 +70,7 @@ namespace Module.FirmwareUpgrade
             if (File.Exists(fileName))
             {
                 var stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
-                var sr = new StreamReader(stream, System.Text.Encoding.GetEncoding("utf-8"));
+                var sr = new StreamReader(stream, global::System.Text.Encoding.GetEncoding("utf-8"));
                 string content = sr.ReadToEnd();
                 sr.Close();
                 stream.Close();
@@ -159,7 +159,7 @@ namespace Module.FirmwareUpgrade
                         // Filename is dir + release version + "/" + node text, for example "fw/" +
                         // "01.02.03" + "/" + "a.bin" becomes "fw/01.02.03/a.bin". dir must end
                         // with a separator.
-                        var sbFilename = new System.Text.StringBuilder();
+                        var sbFilename = new global::System.Text.StringBuilder();
                         sbFilename.Append(dir);
                         sbFilename.Append(pCfgRelease.version);
                         sbFilename.Append("/");

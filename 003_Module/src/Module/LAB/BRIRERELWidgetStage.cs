@@ -2,7 +2,6 @@ using BRIREREL;
 using COMMON;
 using System.Collections.Generic;
 using UnityEngine;
-using Base.MESSAGE;
 using Base.TOOL;
 
 namespace Module.LAB

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Base.CONTROL.Device;
 using Base.TOOL;
 using BRIREREL;
 using COMMON;

@@ -1,6 +1,5 @@
 using System;
 
-using BRIREREL.EventDispatcher;
 
 //*************************************************************************
 // Module LAB事件定义

@@ -4,6 +4,8 @@ using COMMON;
 using Base.CONTROL;
 using Base.TOOL;
 using BRIREREL;
+using BRIREREL.Foundations;
+using BRIREREL.Base.Service;
 using Base;
 using LOGIC;
 using UnityEngine;
@@ -13,6 +15,8 @@ using Base.AppService;
 
 namespace Module.DeviceActivation.System
 {
+    using InfoShow = COMMON.InfoShow;
+    using Waitting = COMMON.Waitting;
     /// <summary>
     /// Drives the activation flow for a newly bound robot: it waits for the robot's activation
     /// request, then runs internet check, server validation and on-robot activation in that order,
@@ -386,7 +390,7 @@ namespace Module.DeviceActivation.System
                         yield return 0;
                     }
                 }
-                if (mActivationController.GetRobotActivation().errorCode != RMActivationErrorCode.Success)
+                if (mActivationController.GetRobotActivation().errorCode != RMActivationErrorCode.None)
                 {
                     Debuger.LogError("Server Activation Info : " + mActivationController.GetRobotActivation().errorCode);
                 }

@@ -8,6 +8,7 @@ using UnityEngine.UI;
 
 namespace Module.DeviceActivation.View
 {
+    using InfoShow = COMMON.InfoShow;
     /// <summary>
     /// 设备激活View层
     /// </summary>

@@ -18,10 +18,13 @@ using BRIREREL.Base.Service;
 using BRIREREL.Foundations;
 using UnityEngine;
 using UnityEngine.Networking;
+using BRIRERELThreading = ValnoRex.BRIRERELThreading;
 
 
 namespace Module.FirmwareUpgrade.System
 {
+    using InfoShow = COMMON.InfoShow;
+    using Toast = COMMON.Toast;
     public class SystemFirmwareUpgrade : ISystem
     {
         private static string sProductid = "xw607";
@@ -104,9 +107,9 @@ namespace Module.FirmwareUpgrade.System
         // 切换了产品就要重新检测  只有登陆了  才可以真正检测
         public void start()
         {
-            mIsLogin = Singleton<AccountManager>.Instance.CheckIsLogin();
-            mToken = Singleton<AccountManager>.Instance.SignProfileModel.token;
-            mNickName = Singleton<AccountManager>.Instance.SignProfileModel.email;
+            mIsLogin = BRIREREL.Foundations.Singleton<AccountManager>.Instance.CheckIsLogin();
+            mToken = BRIREREL.Foundations.Singleton<AccountManager>.Instance.SignProfileModel.token;
+            mNickName = BRIREREL.Foundations.Singleton<AccountManager>.Instance.SignProfileModel.email;
 
             mFirmwareUpgradeAPIS.Clear();
             foreach (KeyValuePair<BRIRERELLanguageType, List<VersionFile>> pair in mVersionFileDic)
@@ -240,7 +243,7 @@ namespace Module.FirmwareUpgrade.System
             Debug.Log("切换到 " + productType + " 的设备固件升级");
             switch (productType)
             {
-                case BRIRERELProductType.UnknowDevice:
+                case BRIRERELProductType.Unknown:
                     sProductid = "xw607";
                     mServerFirmwareRelease.Reset();
                     mDeviceFirmwareRelease.Reset();
@@ -250,7 +253,7 @@ namespace Module.FirmwareUpgrade.System
                     sEncryptedFirmwareUpgradeDirectory = Common.DataPath + "FirmwareUpgradeEncrypted/";
                     sEncryptedAppLocalCfgPath = Common.DataPath + "FirmwareUpgradeEncrypted/applocalcfg.cfg";
                     break;
-                case BRIRERELProductType.DJIRM:
+                case BRIRERELProductType.RoboMaster_S1:
                     sProductid = "xw607";
                     mServerFirmwareRelease.Reset();
                     mDeviceFirmwareRelease.Reset();
@@ -323,8 +326,8 @@ namespace Module.FirmwareUpgrade.System
         {
             Debug.Log("登陆成功");
             mIsLogin = true;
-            mToken = Singleton<AccountManager>.Instance.SignProfileModel.token;
-            mNickName = Singleton<AccountManager>.Instance.SignProfileModel.email;
+            mToken = BRIREREL.Foundations.Singleton<AccountManager>.Instance.SignProfileModel.token;
+            mNickName = BRIREREL.Foundations.Singleton<AccountManager>.Instance.SignProfileModel.email;
             SetCurrentProductID(mCurrentProducType);
             mStateMachine.ChangeState(FirmwareUpgradeState.Initialize);
         }
@@ -738,7 +741,7 @@ namespace Module.FirmwareUpgrade.System
                 {
                     dic.Add("lan", "ja");
                 }
-                else if (pType == BRIRERELLanguageType.zhHans || pType == BRIRERELLanguageType.zhHant)
+                else if (pType == BRIRERELLanguageType.zh || pType == BRIRERELLanguageType.zhHant)
                 {
                     dic.Add("lan", "zh_cn");
                 }
@@ -1021,7 +1024,7 @@ namespace Module.FirmwareUpgrade.System
                 return "";
             }
             object o = null;
-            if (Languages.CurrentLanguageType == BRIRERELLanguageType.zhHans || Languages.CurrentLanguageType == BRIRERELLanguageType.zhHant)
+            if (Languages.CurrentLanguageType == BRIRERELLanguageType.zh || Languages.CurrentLanguageType == BRIRERELLanguageType.zhHant)
             {
                 target.release_note.TryGetValue("zh_cn", out o);
             }
@@ -1329,10 +1332,10 @@ namespace Module.FirmwareUpgrade.System
         private bool GetMotorDeviceAllOnline()
         {
             List<BRIRERELRobotDeviceType> onlineDeivce = mController.GetWorkingDeviceIDList();
-            if (onlineDeivce.Contains(BRIRERELRobotDeviceType.Chassis_Motor0) &&
-                onlineDeivce.Contains(BRIRERELRobotDeviceType.Chassis_Motor1) &&
-                onlineDeivce.Contains(BRIRERELRobotDeviceType.Chassis_Motor2) &&
-                onlineDeivce.Contains(BRIRERELRobotDeviceType.Chassis_Motor3))
+            if (onlineDeivce.Contains(BRIRERELRobotDeviceType.ESC0) &&
+                onlineDeivce.Contains(BRIRERELRobotDeviceType.ESC1) &&
+                onlineDeivce.Contains(BRIRERELRobotDeviceType.ESC2) &&
+                onlineDeivce.Contains(BRIRERELRobotDeviceType.ESC3))
             {
                 return true;
             }
@@ -1673,7 +1676,7 @@ namespace Module.FirmwareUpgrade.System
             }
             public void OnWiFiSSIDChanged(string newSSID)
             {
-                if (mRoot.mController.GetLinkMode() == LinkMode.WIFI)
+                if (mRoot.mController.GetLinkMode() == LinkMode.Station)
                 {
                     if (!string.Equals(mTartSSID, newSSID) && !hadPopupTips)
                     {

@@ -6,6 +6,7 @@ using System;
 
 namespace Module.FirmwareUpgrade.View
 {
+    using InfoShow = COMMON.InfoShow;
     public class ViewFirmwareUpgrade : UIView
     {
         public Sprite mPopupError;

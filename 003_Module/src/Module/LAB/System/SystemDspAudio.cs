@@ -10,7 +10,6 @@ using COMMON;
 using LOGIC;
 using System.Threading;
 using System.IO;
-using Foundations;
 using UnityEngine.Events;
 
 namespace Module.LAB.System
@@ -54,7 +53,7 @@ namespace Module.LAB.System
 
         void UpdateAudioPlayProgress()
         {
-            AudioSource mAudioSource = Singleton<COMMON.BRIRERELLabManager>.Instance.GetAudioSource();
+            AudioSource mAudioSource = BRIREREL.Foundations.Singleton<COMMON.BRIRERELLabManager>.Instance.GetAudioSource();
             if (mAudioSource != null && mAudioSource.clip != null)
             {
                 float k_time = mAudioSource.time;
@@ -90,7 +89,7 @@ namespace Module.LAB.System
 
         void StopCustomAudo(params object[] args)
         {
-            Singleton<BRIRERELLabManager>.Instance.StopAudio();
+            BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.StopAudio();
         }
 
         void PlayAudio(params object[] args)
@@ -117,7 +116,7 @@ namespace Module.LAB.System
             if (null == mOpusDecoder)
             {
                 //初始化解码器
-                mOpusDecoder = OpusDecoder.Create(mSamplingRate, 1);
+                mOpusDecoder = new OpusDecoder(mSamplingRate, 1);
             }
             short[] pcm = new short[mFrameSize];
             mOpusDecoder.Decode(compressedPacket, 0, lenght, pcm, 0, mFrameSize);
@@ -232,7 +231,7 @@ namespace Module.LAB.System
                  {
                      AudioClip clip  = AudioClip.Create("temp", clipdata.Length, 1, mSamplingRate, false);
                      clip.SetData(clipdata,0);
-                     Singleton<BRIRERELLabManager>.Instance.PlayAudio(clip);
+                     BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.PlayAudio(clip);
                      AudioIsPlaying = true;
                  });
             }

@@ -6,7 +6,6 @@ using COMMON;
 using BRIREREL;
 using BRIREREL.Base.Service;
 using BRIREREL.Foundations;
-using BRIREREL.Foundations.SystemInterface;
 using LOGIC;
 using Module.LAB.Virtual;
 using Newtonsoft.Json;
@@ -87,7 +86,7 @@ namespace Module.LAB.System
 		private IControl mController;
 		public void start()
 		{       
-			Loading.SetTipInfo(ModuleType.MT_LAB);
+			COMMON.Loading.SetTipInfo(ModuleType.MT_LAB);
 			EventMachine.SendEvent(CommonEventID.Event_UIView_Open, ModuleType.MT_LAB);
 			//子模块连接蓝牙
 			mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ?ConnectMode.Virtual: ConnectMode.Bluetooth);

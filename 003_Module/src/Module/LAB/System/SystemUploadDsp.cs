@@ -6,8 +6,6 @@ using Base.TOOL;
 using COMMON;
 using BRIREREL;
 using BRIREREL.Foundations;
-using BRIREREL.Foundations.SystemInterface;
-using BRIREREL.GameEngine.Foundations;
 using LOGIC;
 using Module.LAB.Virtual;
 using UnityEngine;
@@ -85,7 +83,7 @@ namespace Module.LAB.System
         {
             UninstallSkillWithSkillIndex(new object[] { 10 , null});
             UninstallSkillWithSkillIndex(new object[] { 0 , null});
-            foreach (KeyValuePair<string, BRIRERELScratchProject> pair in Singleton<BRIRERELLabManager>.Instance.SkillProjects)
+            foreach (KeyValuePair<string, BRIRERELScratchProject> pair in BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.SkillProjects)
             {
                 BRIRERELScratchProject project = pair.Value;
                 Action<bool> resultCallBack = (b1) =>
@@ -135,8 +133,8 @@ namespace Module.LAB.System
             
             bool success = value.resultCode == BRIRERELScratchResult.SUCCESS;
             EventMachine.SendEvent(LABEventID.Event_DidUploadedScratch, success, value.key);
-            BRIRERELScratchProject project = Singleton<BRIRERELLabManager>.Instance.GetProjectByGuid(value.key);
-            int index = Singleton<BRIRERELLabManager>.Instance.ScratchProjects.IndexOf(project);
+            BRIRERELScratchProject project = BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.GetProjectByGuid(value.key);
+            int index = BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.ScratchProjects.IndexOf(project);
             EventMachine.SendEvent(LABEventID.Event_UpdateScratch , index);
             #region 清除ftp缓存
             
@@ -211,7 +209,7 @@ namespace Module.LAB.System
             Debug.Log("upload dsp :"+guid);
             Action<bool> uploadCallBack = (Action<bool>)args[1];
             BRIRERELUploadScratchParamValue value = new BRIRERELUploadScratchParamValue();
-            BRIRERELScratchProject project = Singleton<BRIRERELLabManager>.Instance.GetProjectByGuid(guid);
+            BRIRERELScratchProject project = BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.GetProjectByGuid(guid);
             value.guid = guid;
             // -1 means upload only, with no skill slot.
             value.SkillIndex = -1;
@@ -279,11 +277,11 @@ namespace Module.LAB.System
                         }
                     }
 
-                    Singleton<BRIRERELLabManager>.Instance.SaveProjectForFTPTemp(projectToUpload, folderPath);
+                    BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.SaveProjectForFTPTemp(projectToUpload, folderPath);
                 }
                 else
                 {
-                    Singleton<BRIRERELLabManager>.Instance.SaveProjectForFTPTemp(project, folderPath);
+                    BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.SaveProjectForFTPTemp(project, folderPath);
                 }
 
                 BRIRERELUploadScratchByFTPParamValue value = new BRIRERELUploadScratchByFTPParamValue();
@@ -306,7 +304,7 @@ namespace Module.LAB.System
                     {
                         AudioList.Add(new BRIRERELDspResourceMd5Struct(audioList[i].AudioID, audioList[i].Md5));
                     }
-                    BRIRERELInquiryDspResourceMd5ParamValue value1 = new BRIRERELInquiryDspResourceMd5ParamValue(project.GuidNum, BRIRERELInquiryDspResourceMd5ParamValue.EResourceType.Audio, AudioList);
+                    BRIRERELInquiryDspResourceMd5ParamValue value1 = new BRIRERELInquiryDspResourceMd5ParamValue(project.GuidNum, BRIRERELInquiryDspResourceMd5ParamValue.EResourceType.EAudio, AudioList);
                     BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.Control_InquiryDspResourceMd5, value1, result =>
                     {
                         if (result.Succeeded)
@@ -370,7 +368,7 @@ namespace Module.LAB.System
                 int skillIndex = (int)args[1];
                 Action<bool> resultCallBack = (Action<bool>)args[2];
                 Debug.Log("install dsp :" + guid+" at index : "+skillIndex.ToString());
-                BRIRERELScratchProject project = Singleton<BRIRERELLabManager>.Instance.GetProjectByGuid(guid);
+                BRIRERELScratchProject project = BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.GetProjectByGuid(guid);
                 if (project == null)
                 {
                     Debug.LogError("install skill failed : cannot find project , project guid : "+guid);

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using Base.TOOL;
 using COMMON;
 using Module.LAB.Virtual;
-using COMMON.UTIL;
 using System;
 
 namespace Module.LAB.View {

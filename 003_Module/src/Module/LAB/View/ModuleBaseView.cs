@@ -12,6 +12,8 @@ using Module.LAB.Virtual;
 
 namespace Module.LAB.View
 {
+    using Toast = COMMON.Toast;
+    using Waitting = COMMON.Waitting;
     public class ModuleBaseView : MonoBehaviour
     {
         private GameObject webPage;

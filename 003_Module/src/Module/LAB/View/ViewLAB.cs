@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Environment;
 using COMMON;
 using UI;
 using BRIREREL;

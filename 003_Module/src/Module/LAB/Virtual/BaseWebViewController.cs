@@ -10,6 +10,7 @@ using System.IO;
 using System;
 using Base.TOOL;
 using Module.Account;
+using CoroutineTool = BRIREREL.Foundations.CoroutineTool;
 
 
 namespace Module.LAB.Virtual

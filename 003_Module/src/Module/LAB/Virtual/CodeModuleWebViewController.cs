@@ -14,6 +14,7 @@ using UnityEngine.Networking;
 
 namespace Module.LAB.Virtual
 {
+    using Toast = COMMON.Toast;
     public class CodeModuleWebViewController : BaseWebViewController
     {
         private LABScriptState m_currentScriptState = LABScriptState.Complete;

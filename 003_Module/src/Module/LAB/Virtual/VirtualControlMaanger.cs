@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Base.CONTROL;
 using Base.TOOL;
 using COMMON;
-using COMMON.LoadingView;
 using BRIREREL;
 using Module.LAB.Virtual;
 using Newtonsoft.Json;
@@ -12,6 +11,7 @@ using UnityEngine;
 
 namespace Module.LAB.Virtual
 {
+    using Toast = COMMON.Toast;
     public class VirtualControlManager : U3DSingleton<VirtualControlManager>
     {
         IControl realControl;
@@ -402,7 +402,7 @@ namespace Module.LAB.Virtual
         /// <returns><c>true</c>, if code with type was sent , <c>false</c> otherwise.</returns>
         /// <param name="key">Key.</param>
         /// <param name="sign">Sign.</param>
-        public bool RunCodeWithControlType(string key, string sign, Action<bool> callback)
+        public bool RunCodeWithControlType(string key, string sign, Action<bool> callback = null)
         {
             // The return value is always true; whether the run request succeeded is reported only
             // through the callback.

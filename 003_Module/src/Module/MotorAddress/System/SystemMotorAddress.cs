@@ -95,10 +95,10 @@ namespace Module.MotorAddress.System
             }
 
             var deviceTypes = (List<BRIRERELRobotDeviceType>)args[0];
-            if (!deviceTypes.Contains(BRIRERELRobotDeviceType.MOTOR_1)
-                || !deviceTypes.Contains(BRIRERELRobotDeviceType.MOTOR_2)
-                || !deviceTypes.Contains(BRIRERELRobotDeviceType.MOTOR_3)
-                || !deviceTypes.Contains(BRIRERELRobotDeviceType.MOTOR_4))
+            if (!deviceTypes.Contains(BRIRERELRobotDeviceType.ESC0)
+                || !deviceTypes.Contains(BRIRERELRobotDeviceType.ESC1)
+                || !deviceTypes.Contains(BRIRERELRobotDeviceType.ESC2)
+                || !deviceTypes.Contains(BRIRERELRobotDeviceType.ESC3))
             {
                 EventMachine.SendEvent(CommonEventID.Event_GuidanceStep, "MotorAddress", 1);
 

@@ -9,6 +9,7 @@ using UnityEngine.UI;
 
 namespace Module.MotorAddress.View
 {
+    using InfoShow = COMMON.InfoShow;
     /// <summary>
     /// Drives the three screens: Stage0 intro, Stage1 addressing progress per wheel, Stage2
     /// per-wheel spin test. All child lookups go by fixed hierarchy paths, so renaming a child
@@ -127,7 +128,7 @@ namespace Module.MotorAddress.View
                 {
                     EventMachine.SendEvent(CommonEventID.Event_UIView_Close, ModuleType.MT_MotorAddress);
                 },
-                type: Languages.GetTextByKey("common_popup_normal"));
+                title: Languages.GetTextByKey("common_popup_normal"));
         }
 
         public void OnStage1ResetButtonClick()

@@ -14,6 +14,7 @@ using BRIREREL.Features;
 
 namespace Module.RMConnection.System
 {
+    using Toast = COMMON.Toast;
     /// <summary>
     /// Caches robot connection, signal, Wi-Fi mode, SSID and battery values from controller
     /// callbacks, and answers the Get* events by re-sending the cached value as the matching change
@@ -278,7 +279,7 @@ namespace Module.RMConnection.System
             Debug.Log("OnUDPServerError: error:" + error);
             if (error)
             {
-                InfoShow.ShowPrompt(Languages.GetTextByKey("setting_system_udp_port_error"));
+                COMMON.InfoShow.ShowPrompt(Languages.GetTextByKey("setting_system_udp_port_error"));
             }
         }
         

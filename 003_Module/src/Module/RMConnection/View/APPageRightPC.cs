@@ -1,5 +1,4 @@
 using Base.TOOL;
-using Base.UI.VirtualTouch;
 using COMMON;
 using DG.Tweening;
 using BRIREREL;

@@ -1,19 +1,8 @@
 using UnityEngine;
 
-using Robomaster.GameLogic;
-using Robomaster.Networking;
-using Robomaster.Scene;
 
-using BRIREREL.EventDispatcher;
-using BRIREREL.GameData;
-using BRIREREL.GameData.EventCode;
-using Social;
 
 using Module.RMConnection;
-using Communication.ProtocolMessage;
-using Communication.ProtocolMessageSet;
-using ProtocolStructures;
-using ProtocolStructures.Common;
 
 namespace Module.RMConnection.View
 {

@@ -1,6 +1,4 @@
 using Base.TOOL;
-using Base.UI.VirtualTouch;
-using Base.Util;
 using COMMON;
 using BRIREREL;
 using BRIREREL.Base.Service;
@@ -14,6 +12,7 @@ using ZXing.Common;
 
 namespace Module.RMConnection.View
 {
+    using Toast = COMMON.Toast;
     /// <summary>
     /// Right-hand pane of the router guide: page 1 shows the current network, page 2 takes its
     /// password, page 3 shows that network and password as a QR code.

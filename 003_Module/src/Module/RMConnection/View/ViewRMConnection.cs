@@ -5,6 +5,7 @@ using UnityEngine.UI;
 
 namespace Module.RMConnection.View
 {
+    using Toast = COMMON.Toast;
     /// <summary>
     /// Hosts the connection screen and pauses robot control and firing for as long as this object
     /// exists.

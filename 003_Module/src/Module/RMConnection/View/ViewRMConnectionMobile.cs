@@ -247,7 +247,7 @@ namespace Module.RMConnection.View
         {
             Debug.Log("ViewRMConnectionMobile----->:OnPairCompletedAction");
 
-            Toast.MakeMessage(Languages.GetTextByKey("common_connect_sucess_toast"), ToastSheme.Sucess);
+            COMMON.Toast.MakeMessage(Languages.GetTextByKey("common_connect_sucess_toast"), ToastSheme.Sucess);
             EventMachine.SendEvent(CommonEventID.Event_UIView_Close, ModuleType.MT_RMConnection);
         }
         #endregion

@@ -96,7 +96,7 @@ namespace Module.RMConnection.View
                 // here, so it stays zero.
                 if (Time.realtimeSinceStartup - mAndroidRequestPermissionTime > 1)
                 {
-                    InfoShow.ShowSelectPrompt(Languages.GetTextByKey("location_permission_title"), () => {
+                    COMMON.InfoShow.ShowSelectPrompt(Languages.GetTextByKey("location_permission_title"), () => {
                         BRIRERELControllerManager.Instance().GetNativeController().OpenSettingsView(BRIRERELOpenAppSettingPage.AppDetailSetting);
                     }, () => {
                     },

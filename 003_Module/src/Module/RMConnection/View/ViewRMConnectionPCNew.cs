@@ -6,11 +6,9 @@ using Base.TOOL;
 using UI;
 using ZXing;
 using Base.CONTROL;
-using Debuger;
 using BRIREREL.Robot.Service;
 using BRIREREL.Base.Service;
 using Newtonsoft.Json;
-using BRIREREL.BRIRERELModule.BaseModel;
 using BRIREREL;
 using ZXing.Common;
 using BRIREREL.Foundations;
@@ -322,7 +320,7 @@ namespace Module.RMConnection.View
             // Only an empty name is rejected; an empty password still makes a QR code.
             if (string.IsNullOrEmpty(wifiName))
             {
-                InfoShow.ShowPrompt(
+                COMMON.InfoShow.ShowPrompt(
                     Languages.GetTextByKey("setting_connect_ap_set_wifi_name_tips"), null, "", "");
                 return;
             }
