@@ -113,7 +113,10 @@ namespace BRIREREL
         Stop = 0,
         Interrupt = 1,
         Fuse = 2,
-        Ignore = 3
+        Ignore = 3,
+        // The names the voice-message panel gives these: a play from its list, and the stop.
+        ListMode = Interrupt,
+        SingleMode = Stop
     }
 
     public enum BRIRERELProductCategory
@@ -254,6 +257,13 @@ namespace BRIREREL
 
     public enum BRIRERELScratchState
     {
+        // The names the LAB pages give these states, and the two states only they tell apart.
+        Complete = Idle, COMMAND_IDLE = Idle, Stop = Idle, SCRATCHSTATE_STOPPED = Idle,
+        Uploading = Downloading, COMMAND_READY = Downloading,
+        Running = Executing, COMMAND_UPLOADING = Executing,
+        ONLINE_MODULE_EXECUTION = CustomSkillRunning,
+        OFFLINE_MODULE_EXECUTION = OfflineSkillRunning,
+        Stopping = 6, PRETREATMENT = 7,
         Idle = 0,
         Downloading = 1,
         Executing = 2,
@@ -392,7 +402,9 @@ namespace BRIREREL
     public enum DspCodeType
     {
         Scratch = 0,
-        Python = 1
+        Python = 1,
+        // The names the LAB pages give these.
+        Block = Scratch, BLOCK = Scratch, PythonCode = Python
     }
 
     public enum GimbalCalibrationStatus

@@ -367,7 +367,7 @@ namespace RecordAudio
         {
             if (mOpusEncoder == null)
             {
-                mOpusEncoder = OpusEncoder.Create(mSamplingRate, 1, OpusApplication.OPUS_APPLICATION_AUDIO);
+                mOpusEncoder = new OpusEncoder(mSamplingRate, 1, OpusApplication.OPUS_APPLICATION_AUDIO);
                 mOpusEncoder.Bitrate = mBitRate;
             }
 
@@ -398,7 +398,7 @@ namespace RecordAudio
             int inLength = inSamlplerData.Length;
             int outLength = mFrameSize;
             FloatArrayToShortArray(inSamlplerData, (uint)inSamlplerData.Length, ref InSablplerBuffer);
-            mSpeexResamlpler.Process(0, InSablplerBuffer, 0, ref inLength, ResamlplerBuffer, 0, ref outLength);
+            mSpeexResamlpler.Process(0, InSablplerBuffer, ref inLength, ResamlplerBuffer, ref outLength);
             // If the resampler returns less than a frame, the previous frame's samples remain in
             // mShortFrameRecord.
             if (outLength >= mFrameSize)

@@ -806,7 +806,7 @@ namespace RecordAudio
             else
             {
                 Debug.Log("取消录制");
-                if (recordAudioStopType == EAudioRecordStop.ENotLongEnouth)
+                if (recordAudioStopType == EAudioRecordStop.EMinRecordStop)
                 {
                     Toast.MakeMessage(Languages.GetTextByKey("record_audio_length_limit"), ToastSheme.Warning);
                 }
@@ -956,7 +956,7 @@ namespace RecordAudio
         {
             if (mOpusDecoder == null)
             {
-                mOpusDecoder = OpusDecoder.Create(mSamplingRate, 1);
+                mOpusDecoder = new OpusDecoder(mSamplingRate, 1);
             }
             // Each packet decodes to at most mFrameSize mono samples, 960 at 48 kHz, which is 20
             // ms of audio.

@@ -92,7 +92,7 @@ namespace Module.LAB
             // and would fail on an unregistered widget.
             LABCustomUIDataBase.Instance.AddWidget(this);
             BRIRERELWidgetBase widgetBase = LABCustomUIDataBase.Instance.GenerateWidgetGameObject(widgetType, widgetIndex);
-            EventMachine.SendEvent(LABCustomUIEvent.CreateWidgetUI, widgetBase);
+            COMMON.EventMachine.SendEvent(LABCustomUIEvent.CreateWidgetUI, widgetBase);
             // The widget is renamed after its GameObject exists, to a name such as "Button_2";
             // before that, SetName does nothing.
             SetName(widgetType.ToString() + "_" + widgetIndex);

@@ -170,10 +170,10 @@ public class BRIRERELWidgetToggle : BRIRERELWidgetBase
     void OnValueChanged(bool value)
     {
         var _value = getBRIRERELCustomUIFunctionEventInfoParamValue();
-        _value.eventType = (Byte)WidgetEventType.WidgetEventTypeValueChanged;
+        _value.eventType = (Byte)BRIRERELWidgetToggleEventType.OnValueChanged;
 
         var valueParam = new BRIRERELCustomUIParamStruct();
-        valueParam.type = (byte)WidgetParamAttributeType.Bool;
+        valueParam.type = (byte)BRIRERELWidgetParamType.Bool;
         // Booleans are sent as the strings "1" and "0".
         valueParam.value = value ? "1" : "0";
 

@@ -316,7 +316,12 @@ namespace Module.LAB.Virtual
         NotConnected = 0, //未连接
         AP=1, //AP
         Station=2, //Station
-        RC=3 //RC
+        RC=3, //RC
+        // The names the web view controllers give these: no connection, a direct Wi-Fi link, and
+        // the robot on a router (BRIRERELConnectMode.BM).
+        WebViewConnectNothing = NotConnected,
+        WIFI = AP,
+        BM = Station
     }
 
     public enum WebViewSubscribeEventType

@@ -124,7 +124,7 @@ namespace Module.LAB.System
 			if (reachable)
 			{
 				// The token is checked only when the network becomes reachable.
-				Singleton<AccountManager>.Instance.CheckIsTokenInvalid(null);
+				BRIREREL.Foundations.Singleton<AccountManager>.Instance.CheckIsTokenInvalid(null);
 			}
 		}
 		

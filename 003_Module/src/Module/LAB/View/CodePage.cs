@@ -74,11 +74,11 @@ public class CodePage : MonoBehaviour
         EventMachine.SendEvent(CommonEventID.Event_GetRobotIsConnect);
 
 
-        if (Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject != null)
+        if (BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject != null)
         {        
-            TittleText.text = Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject.Title;
+            TittleText.text = BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject.Title;
 
-            var desc = Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject.ScratchDescription;
+            var desc = BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject.ScratchDescription;
         }
         else
         {
@@ -280,7 +280,7 @@ public class CodePage : MonoBehaviour
         {
             Debug.Log("RUN the code on real car");
             // Requires a current project; a null CurrentEditingProject throws here.
-            needRunKey = Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject.GuidNum;
+            needRunKey = BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject.GuidNum;
             UpdateState(LABScriptState.Uploading);
             TimeoutUnavailableState(true, mUploadingTimeoutKey);
         }

@@ -144,7 +144,7 @@ namespace Module.LAB.View
             // every non-ASCII character is 3 UTF-8 bytes. For example, "ab" plus 2 such characters
             // gives 8 bytes, so (8-4)/2 = 2 wide, 8-6 = 2 other, and a sum of 6.
             string sumText = text + addedChar;
-            int byteCount = System.Text.Encoding.UTF8.GetBytes(sumText).Length;
+            int byteCount = global::System.Text.Encoding.UTF8.GetBytes(sumText).Length;
             int chineseCount = (byteCount - sumText.Length) / 2;
 
             int otherCount = byteCount - chineseCount * 3;

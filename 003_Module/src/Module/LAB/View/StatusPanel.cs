@@ -10,6 +10,7 @@ using DG.Tweening;
 using Base.TOOL;
 using Base.CONTROL;
 using Module.Account;
+using Virtual;
 using BRIREREL;
 
 namespace Module.LAB.View
@@ -202,7 +203,7 @@ namespace Module.LAB.View
         /// </summary>
         void UpdateVariableValue(List<BRIRERELScratchListVariableInfo> variableListInfos, List<BRIRERELScratchVariableInfo> variableInfos)
         {
-            if (Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject == null)
+            if (BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject == null)
             {
                 return;
             }
@@ -223,8 +224,8 @@ namespace Module.LAB.View
                 });
             }
 
-            variableListNamesList = Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject.ArrayList;
-            variableNamesList = Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject.VariableList;
+            variableListNamesList = BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject.ArrayList;
+            variableNamesList = BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject.VariableList;
             if (isRuningBlock)
             {
                 if (variableListNamesList != null && variableListNamesList.Count > 0 && variableListInfos != null)
@@ -367,13 +368,13 @@ namespace Module.LAB.View
             // Clears first. Cells destroyed this frame still match Find by name, so two cells with
             // the same name can briefly exist.
             ClearVariableValue();
-            if(Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject == null)
+            if(BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject == null)
             {
                 Debug.Log("statusPanel----->:CurrentEditingProject为空");
                 return;
             }
-            this.variableListNamesList = Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject.ArrayList;
-            this.variableNamesList = Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject.VariableList;
+            this.variableListNamesList = BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject.ArrayList;
+            this.variableNamesList = BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject.VariableList;
             if (variableListNamesList != null)
             {
                 for (int i = 0; i < variableListNamesList.Count; i++)

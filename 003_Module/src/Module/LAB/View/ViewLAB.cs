@@ -6,6 +6,7 @@ using BRIREREL;
 using Base.TOOL;
 using Virtual;
 using Module.Account;
+using BRIREREL.Base.Service;
 
 namespace Module.LAB.View
 {
@@ -109,7 +110,7 @@ namespace Module.LAB.View
 			var urlType = BRIRERELServerURL.RoboAcademyVideoCourses;
 
 			// Education products get their own page for the same link.
-			if (GetCurrentProductType() == BRIRERELProductType.Education)
+			if (GetCurrentProductType() == BRIRERELProductType.RoboMaster_S1_EDU)
 			{
 				urlType = BRIRERELServerURL.RoboAcademyVideoCourses_EDU;
 			}
@@ -122,7 +123,7 @@ namespace Module.LAB.View
 			EventMachine.SendEvent(COMMON.CommonEventID.Event_Analytic, "rm_app_page", "academy_programeguide");
 			var urlType = BRIRERELServerURL.RoboAcademyBlockGuide;
 
-			if (GetCurrentProductType() == BRIRERELProductType.Education)
+			if (GetCurrentProductType() == BRIRERELProductType.RoboMaster_S1_EDU)
 			{
 				urlType = BRIRERELServerURL.RoboAcademyBlockGuide_EDU;
 			}

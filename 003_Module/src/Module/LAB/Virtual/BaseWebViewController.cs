@@ -115,7 +115,7 @@ namespace Module.LAB.Virtual
         /// <summary>
         /// 添加监听
         /// </summary>
-        protected void SubscribeEvent(WebViewSubscribeEventType eventType, string functionName)
+        protected void SubscribeEvent(WebViewSubscribeEventType eventType, string functionName = "")
         {
             if (m_subscribedMap.ContainsKey(eventType))
             {
@@ -1118,7 +1118,7 @@ namespace Module.LAB.Virtual
                 return;
             }
 
-            TokenParam param = new TokenParam(Singleton<Base.AppService.AccountManager>.Instance.GetCurrentToken());
+            TokenParam param = new TokenParam(BRIREREL.Foundations.Singleton<Base.AppService.AccountManager>.Instance.GetCurrentToken());
             m_webView.EvaluateJS("jsbridge." + cbID + "(" + JsonConvert.SerializeObject(param) + ");");
         }
 
@@ -1208,9 +1208,9 @@ namespace Module.LAB.Virtual
 
             WWWForm postForm = new WWWForm();
             postForm.AddField("dataSource", "YOUR_DATA_SOURCE_ID");
-            string token = Singleton<Base.AppService.AccountManager>.Instance.GetCurrentToken();
+            string token = BRIREREL.Foundations.Singleton<Base.AppService.AccountManager>.Instance.GetCurrentToken();
             postForm.AddField("paramsData","{\"token\":\""+ token +"\",\"orderId\":\""+orderId+"\"}");
-            byte[] logBytes = System.Text.Encoding.ASCII.GetBytes("Cannot find a log file.");
+            byte[] logBytes = global::System.Text.Encoding.ASCII.GetBytes("Cannot find a log file.");
             if (File.Exists(U3DSingleton<UnityOutLog>.Instance.getOutPath()))
             {
                 U3DSingleton<UnityOutLog>.Instance.PauseLog();
@@ -1376,7 +1376,7 @@ namespace Module.LAB.Virtual
                             bias++;
                             tempPath = String.Format("{0}({1})", kv.Value, bias);
                         }
-                        editingProject.AddAudioNode(tempPath, "opus", GetTimeFromFileName(kv.Value).ToString(), System.Convert.ToBase64String(audioData));
+                        editingProject.AddAudioNode(tempPath, "opus", GetTimeFromFileName(kv.Value).ToString(), global::System.Convert.ToBase64String(audioData));
                     }
                 }
 			}
@@ -1421,7 +1421,7 @@ namespace Module.LAB.Virtual
             string type = editingProject.GetAudioDataTypeByAudioId(audioId);
             if (!string.IsNullOrEmpty(audioData))
             {
-                byte[] rawData = System.Convert.FromBase64String(audioData);
+                byte[] rawData = global::System.Convert.FromBase64String(audioData);
                 Action<int> cb = (progress) =>
                 {
                     string innerCode = "jsbridge." + evt + "(JSON.parse('" + progress.ToString() + "'));";
@@ -1769,7 +1769,7 @@ namespace Module.LAB.Virtual
             {
                 if (mScratchOutputInfos.Count > 0)
                 {
-                    System.Text.StringBuilder builder = new System.Text.StringBuilder();
+                    global::System.Text.StringBuilder builder = new global::System.Text.StringBuilder();
                     builder.Append("jsbridge.printMessage([");
                     for (int i = 0; i < mScratchOutputInfos.Count; i++)
                     {

@@ -34,7 +34,7 @@ namespace Module.LAB.Virtual
             if (m_webView == null)
             {
                 CreateWebView(pParent);
-                if (Singleton<BRIRERELLabManager>.Instance.mLabEnvironment == LabEnvironment.Standard)
+                if (Singleton<BRIRERELLabManager>.Instance.mLabEnvironment == LabEnvironment.TestEnvironment)
                 {
                     LoadUrl();
                 }
@@ -56,15 +56,15 @@ namespace Module.LAB.Virtual
         {
             switch (result)
             {
-                case BRIRERELNativeResult.Success:
+                case BRIRERELNativeResult.Succeeded:
                     Toast.MakeDirectMessage(Languages.GetTextByKey("common_save_file_sucess"),
                         ToastSheme.Sucess);
                     break;
-                case BRIRERELNativeResult.Fail:
+                case BRIRERELNativeResult.Failed:
                     Toast.MakeDirectMessage(Languages.GetTextByKey("common_save_file_failed"),
                         ToastSheme.Error);
                     break;
-                case BRIRERELNativeResult.PermissionDenied:
+                case BRIRERELNativeResult.NoPermission:
                     Toast.MakeMessage(Languages.GetTextByKey("media_toast_share_no_permission"),
                         ToastSheme.Error);
                     break;

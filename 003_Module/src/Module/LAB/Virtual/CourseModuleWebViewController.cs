@@ -6,6 +6,7 @@ using Newtonsoft.Json;
 using UnityEngine;
 using Virtual;
 using COMMON;
+using BRIREREL.Foundations;
 
 namespace Module.LAB.Virtual
 {
@@ -48,7 +49,7 @@ namespace Module.LAB.Virtual
 			if (m_webView == null)
 			{
 				CreateWebView(pParent);
-                if (Singleton <BRIRERELLabManager>.Instance.mCourseEnvironment != LabEnvironment.ReleaseEnvironment)
+                if (Singleton <BRIRERELLabManager>.Instance.mCourseEnvironment != LabEnvironment.TestEnvironment)
                 {
                     // Non-release builds first probe a test server and fall back to the bundled
                     // page if it does not answer.
@@ -568,7 +569,7 @@ namespace Module.LAB.Virtual
 		{
 			// The "#/guide" fragment is kept inside the combined path, and the file scheme is
 			// prepended by hand.
-			return "file://" + System.IO.Path.Combine(Application.streamingAssetsPath, "visual_programming/workbench.html#/guide");
+			return "file://" + global::System.IO.Path.Combine(Application.streamingAssetsPath, "visual_programming/workbench.html#/guide");
 		}
 
 		protected override void OnConnectionTypeChanged(WebViewConnectionType connectionType)

@@ -90,7 +90,7 @@ namespace Module.LAB.Virtual
 
 		void SendToken()
 		{
-			var token = Singleton<AccountManager>.Instance.GetCurrentToken();
+			var token = BRIREREL.Foundations.Singleton<AccountManager>.Instance.GetCurrentToken();
             Debug.Log("token : " + (string.IsNullOrEmpty(token) ? "empty" : "set"));
 			// The token is quoted with single quotes for direct use as a JS argument.
 			m_webView.EvaluateJS("jsbridge.loadFeedBack(" + JsonConvert.ToString(token, '\'') + ");");

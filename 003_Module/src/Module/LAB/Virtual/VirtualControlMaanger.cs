@@ -279,7 +279,7 @@ namespace Module.LAB.Virtual
                 }
                 // A null project means the file could not be imported and counts as a failure;
                 // only a non-null project is broadcast to the pages.
-                BRIRERELScratchProject project = Singleton<BRIRERELLabManager>.Instance.OnReceivedDspFile(path);
+                BRIRERELScratchProject project = BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.OnReceivedDspFile(path);
                 if (project != null)
                 {
                     // This raises GetDspPath, which this class also listens for, so each imported
@@ -431,7 +431,7 @@ namespace Module.LAB.Virtual
         public void Init()
         {
             // Clearing the editing project first means the code page opens without a program.
-            Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject = null;
+            BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject = null;
             LoadWebPageWithType(WebPageType.CodePage, 0, 0, 0, 0, GameObject.Find("ViewLAB").GetComponent<RectTransform>());
             this.SetVisibility(false);
             LoadWebPageWithType(WebPageType.CoursePage, 0, 0, 0, 0, GameObject.Find("ViewLAB").GetComponent<RectTransform>());

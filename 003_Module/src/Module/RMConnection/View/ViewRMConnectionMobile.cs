@@ -130,7 +130,7 @@ namespace Module.RMConnection.View
                     break;
                 case RMWifiMode.AP:
                     break;
-                case RMWifiMode.WifiFine:
+                case RMWifiMode.Station:
                     break;
             }
         }

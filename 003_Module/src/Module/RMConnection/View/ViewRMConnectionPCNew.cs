@@ -124,8 +124,8 @@ namespace Module.RMConnection.View
             //StationMode开始检查以太网的配置
             switch (BRIRERELServiceManager.Instance.Connection.NetworkInterfaceType)
             {
-                case BRIRERELNetworkInterfaceType.None:
-                case BRIRERELNetworkInterfaceType.WiFi:
+                case BRIRERELNetworkInterfaceType.Unknown:
+                case BRIRERELNetworkInterfaceType.Wireless:
                     transform.Find("ModePage/StationPanel/Step1/IntroText/TapToggle").GetComponent<TapToggle>().SetType(0);
                     OnWireLessOrWireTapTpggle1(true);
                     break;
@@ -203,7 +203,7 @@ namespace Module.RMConnection.View
             // never left on screen.
             QRCodeImage.gameObject.SetActive(false);
             WifiInfoText.gameObject.SetActive(true);
-            BRIRERELServiceManager.Instance.Connection.NetworkInterfaceType = BRIRERELNetworkInterfaceType.WiFi;
+            BRIRERELServiceManager.Instance.Connection.NetworkInterfaceType = BRIRERELNetworkInterfaceType.Wireless;
         }
 
         /// <summary>
