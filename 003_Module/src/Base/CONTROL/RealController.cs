@@ -1310,7 +1310,7 @@ namespace Base.CONTROL
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemBattery, result.Value.LongValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemBattery, result.Value.IntValue);
                     }
                 }, true);
             }

@@ -263,7 +263,7 @@ namespace Module.FirmwareUpgrade.System
                     sEncryptedFirmwareUpgradeDirectory = Common.DataPath + "FirmwareUpgradeEncrypted/";
                     sEncryptedAppLocalCfgPath = Common.DataPath + "FirmwareUpgradeEncrypted/applocalcfg.cfg";
                     break;
-                case BRIRERELProductType.RMEDU:
+                case BRIRERELProductType.RoboMaster_S1_EDU:
                     sProductid = "xw607edu";
                     mServerFirmwareRelease.Reset();
                     mDeviceFirmwareRelease.Reset();
