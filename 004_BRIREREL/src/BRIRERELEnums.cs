@@ -117,7 +117,10 @@ namespace BRIREREL
         Stop = 0,
         Interrupt = 1,
         Fuse = 2,
-        Ignore = 3
+        Ignore = 3,
+        // The names the voice-message panel gives these: a play from its list, and the stop.
+        ListMode = Interrupt,
+        SingleMode = Stop
     }
 
     public enum BRIRERELProductCategory
@@ -266,11 +269,25 @@ namespace BRIREREL
         InstallSkillTimeout = 5,
         UninstallSkillSucceed = 6,
         UninstallSkillFailed = 7,
-        UninstallSkillTimeout = 8
+        UninstallSkillTimeout = 8,
+        // The names the upload system gives these, and the upload failures it tells apart.
+        SUCCESS = Success,
+        APMSUCCESS = InstallSkillSucceed,
+        APMFAIL = InstallSkillFailed,
+        FTPAIL = 9,
+        MD5FAIL = 10,
+        APPFAIL = 11
     }
 
     public enum BRIRERELScratchState
     {
+        // The names the LAB pages give these states, and the two states only they tell apart.
+        Complete = Idle, COMMAND_IDLE = Idle, Stop = Idle, SCRATCHSTATE_STOPPED = Idle,
+        Uploading = Downloading, COMMAND_READY = Downloading,
+        Running = Executing, COMMAND_UPLOADING = Executing,
+        ONLINE_MODULE_EXECUTION = CustomSkillRunning,
+        OFFLINE_MODULE_EXECUTION = OfflineSkillRunning,
+        Stopping = 6, PRETREATMENT = 7,
         Idle = 0,
         Downloading = 1,
         Executing = 2,
@@ -416,7 +433,9 @@ namespace BRIREREL
     public enum DspCodeType
     {
         Scratch = 0,
-        Python = 1
+        Python = 1,
+        // The names the LAB pages give these.
+        Block = Scratch, BLOCK = Scratch, PythonCode = Python
     }
 
     public enum GimbalCalibrationStatus
