@@ -7,7 +7,8 @@ using Xunit;
 
 namespace BRIREREL.Tests
 {
-    /// <summary>The UI root: a view's prefab opened under it and closed again by the events the app sends.</summary>
+    /// <summary>The UI root: a view's prefab opened under it and closed again by the events the app sends;
+    /// the FPV screen effect's states.</summary>
     public class UIViewTests : StandInTest
     {
         private GameObject mCanvas;
@@ -41,6 +42,33 @@ namespace BRIREREL.Tests
             EventMachine.SendEvent(CommonEventID.Event_UIView_Close, ModuleType.MT_Support);
             Assert.Null(mCanvas.transform.Find("ViewSupport"));
             Assert.False(root.ViewIsExist(ModuleType.MT_Support));
+        }
+
+        [Fact]
+        public void The_screen_effect_changes_state_and_listens_for_the_fuzzy_signal_only_while_waiting()
+        {
+            var effect = Object.Instantiate(Resources.Load<GameObject>("EffectScreen")).GetComponent<EffectScreen>();
+            Material material = effect.GetComponent<Image>().material;
+            Host.Step();
+            Assert.Equal("Project/UI/EffectScreen", material.shader.name);
+
+            effect.SetStateDead();
+            Host.Run(0.3);
+            Assert.Equal("Project/UI/EffectScreenWB", material.shader.name);
+            Assert.True(material.GetFloat("_WBOffset") > 0.3f);
+
+            effect.SetStateWait();
+            EventMachine.SendEvent(CommonEventID.Event_Effect_FPVFnuzzy, true);
+            Host.Run(0.3);
+            Assert.Equal("Project/UI/EffectScreeFnuzzy", material.shader.name);
+            Assert.True(material.GetFloat("_NoiseOffset") > 0.05f);
+
+            effect.IsEffectLock = true;
+            effect.SetStateNormal();
+            Assert.Equal("Project/UI/EffectScreeFnuzzy", material.shader.name);
+            effect.IsEffectLock = false;
+            effect.SetStateNormal();
+            Assert.Equal("Project/UI/EffectScreen", material.shader.name);
         }
 
         private int CountChildren(string name)
