@@ -45,7 +45,7 @@ namespace BRIREREL.Tests
         }
 
         [Fact]
-        public void The_screen_effect_changes_state_and_listens_for_the_fuzzy_signal_only_while_waiting()
+        public void The_screen_effect_changes_state_and_hears_the_fuzzy_signal_while_waiting()
         {
             var effect = Object.Instantiate(Resources.Load<GameObject>("EffectScreen")).GetComponent<EffectScreen>();
             Material material = effect.GetComponent<Image>().material;
