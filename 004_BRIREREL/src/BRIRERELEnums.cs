@@ -352,7 +352,8 @@ namespace BRIREREL
         Runing = 0,
         Success = 1,
         Fail = 2,
-        BRIRERELTaskStatus_Begin = Runing
+        BRIRERELTaskStatus_Begin = Runing,
+        Cancelled = 3
     }
 
     public enum BRIRERELTaskType
@@ -360,7 +361,8 @@ namespace BRIREREL
         ChassisPosition = 1,
         GimbalReset = 2,
         GimbalAngle = 3,
-        BRIREREL_TASK_TYPE_POSITION = ChassisPosition
+        BRIREREL_TASK_TYPE_POSITION = ChassisPosition,
+        MoveAction = ChassisPosition
     }
 
     public enum BRIRERELVideoKeys

@@ -2120,7 +2120,7 @@ namespace Base.CONTROL
             {
                 if (mFireTime == mFireClock)
                 {
-                    Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemBarrelFire);
+                    Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemBarrelFire, (int)id);
                 }
                 mFireTime = mFireTime <= 0 ? mFireClock : mFireTime - Time.deltaTime;
             }

@@ -115,7 +115,7 @@ namespace Module.LAB.View
             if (status)
             {
                 //下发配置表
-                Dictionary<int, ConfigurationTable> configurationTableDictionary = COMMON.ConfigurationManager.GetConfigurationTable(COMMON.ConfigurationType.LAB);
+                string configurationTableDictionary = COMMON.ConfigurationManager.GetConfigurationTable(COMMON.ConfigurationType.LAB);
 
                 mController.SendJudgeConfiguration(configurationTableDictionary, (result => {
                     if (result)
