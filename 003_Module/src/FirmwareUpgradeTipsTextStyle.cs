@@ -26,7 +26,7 @@ public class FirmwareUpgradeTipsTextStyle : MonoBehaviour
             // Copies the loop index so each callback keeps its own line.
             int index = i;
             GameObject go = getClild();
-            TextLanguages textLanguages = go.GetComponent<TextLanguages>();
+            COMMON.TextLanguages textLanguages = go.GetComponent<COMMON.TextLanguages>();
             if (textLanguages)
             {
                 // The line text is set inside the language change callback, and the child is only
