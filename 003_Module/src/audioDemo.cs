@@ -1,4 +1,5 @@
 using COMMON;
+using BRIREREL.Foundations;
 using BRIREREL;
 using System;
 using System.IO;

@@ -144,7 +144,7 @@ namespace UI
                     new Vector2(trect.mRect.X - 0.5f, -(trect.mRect.Y - 0.5f)),
                     new Vector2(trect.mRect.Width, trect.mRect.Height),
                     (VisionDrawType)trect.mRect.Info,
-                    Common.GetFPVSize(IsFullDisplay));
+                    COMMON.Common.GetFPVSize(IsFullDisplay));
             }
         }
         #endregion

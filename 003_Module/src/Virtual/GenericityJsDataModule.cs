@@ -4,11 +4,7 @@ using BRIREREL;
 using Newtonsoft.Json;
 using UnityEngine;
 using System;
-using ShuffleKits;
-using Base.UI;
 using Base;
-using Base.UI.VIEW;
-using MRocker;
 using Newtonsoft.Json.Linq;
 
 namespace Virtual
@@ -59,7 +55,7 @@ namespace Virtual
 			createTime = project.CreatDate;
 			appMinVersion = project.AppMinVersion;
 
-			switch (Singleton<COMMON.BRIRERELLabManager>.Instance.SkillTypeForProject(project))
+			switch (BRIREREL.Foundations.Singleton<COMMON.BRIRERELLabManager>.Instance.SkillTypeForProject(project))
 			{
 				case COMMON.BrirerelScratchProjectSkillType.Normal:
 					type = 0;

@@ -1,3 +1,4 @@
+
 namespace Module.SinglePlayer
 {
     /// <summary>

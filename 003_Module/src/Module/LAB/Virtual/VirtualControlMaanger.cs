@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Base.CONTROL;
 using Base.TOOL;
 using COMMON;
-using COMMON.LoadingView;
 using BRIREREL;
 using Module.LAB.Virtual;
 using Newtonsoft.Json;
@@ -12,6 +11,7 @@ using UnityEngine;
 
 namespace Module.LAB.Virtual
 {
+    using Toast = COMMON.Toast;
     public class VirtualControlManager : U3DSingleton<VirtualControlManager>
     {
         IControl realControl;
@@ -279,7 +279,7 @@ namespace Module.LAB.Virtual
                 }
                 // A null project means the file could not be imported and counts as a failure;
                 // only a non-null project is broadcast to the pages.
-                BRIRERELScratchProject project = Singleton<BRIRERELLabManager>.Instance.OnReceivedDspFile(path);
+                BRIRERELScratchProject project = BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.OnReceivedDspFile(path);
                 if (project != null)
                 {
                     // This raises GetDspPath, which this class also listens for, so each imported
@@ -402,7 +402,7 @@ namespace Module.LAB.Virtual
         /// <returns><c>true</c>, if code with type was sent , <c>false</c> otherwise.</returns>
         /// <param name="key">Key.</param>
         /// <param name="sign">Sign.</param>
-        public bool RunCodeWithControlType(string key, string sign, Action<bool> callback)
+        public bool RunCodeWithControlType(string key, string sign, Action<bool> callback = null)
         {
             // The return value is always true; whether the run request succeeded is reported only
             // through the callback.
@@ -431,7 +431,7 @@ namespace Module.LAB.Virtual
         public void Init()
         {
             // Clearing the editing project first means the code page opens without a program.
-            Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject = null;
+            BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject = null;
             LoadWebPageWithType(WebPageType.CodePage, 0, 0, 0, 0, GameObject.Find("ViewLAB").GetComponent<RectTransform>());
             this.SetVisibility(false);
             LoadWebPageWithType(WebPageType.CoursePage, 0, 0, 0, 0, GameObject.Find("ViewLAB").GetComponent<RectTransform>());

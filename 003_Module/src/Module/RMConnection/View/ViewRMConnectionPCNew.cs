@@ -6,11 +6,9 @@ using Base.TOOL;
 using UI;
 using ZXing;
 using Base.CONTROL;
-using Debuger;
 using BRIREREL.Robot.Service;
 using BRIREREL.Base.Service;
 using Newtonsoft.Json;
-using BRIREREL.BRIRERELModule.BaseModel;
 using BRIREREL;
 using ZXing.Common;
 using BRIREREL.Foundations;
@@ -126,8 +124,8 @@ namespace Module.RMConnection.View
             //StationMode开始检查以太网的配置
             switch (BRIRERELServiceManager.Instance.Connection.NetworkInterfaceType)
             {
-                case BRIRERELNetworkInterfaceType.None:
-                case BRIRERELNetworkInterfaceType.WiFi:
+                case BRIRERELNetworkInterfaceType.Unknown:
+                case BRIRERELNetworkInterfaceType.Wireless:
                     transform.Find("ModePage/StationPanel/Step1/IntroText/TapToggle").GetComponent<TapToggle>().SetType(0);
                     OnWireLessOrWireTapTpggle1(true);
                     break;
@@ -205,7 +203,7 @@ namespace Module.RMConnection.View
             // never left on screen.
             QRCodeImage.gameObject.SetActive(false);
             WifiInfoText.gameObject.SetActive(true);
-            BRIRERELServiceManager.Instance.Connection.NetworkInterfaceType = BRIRERELNetworkInterfaceType.WiFi;
+            BRIRERELServiceManager.Instance.Connection.NetworkInterfaceType = BRIRERELNetworkInterfaceType.Wireless;
         }
 
         /// <summary>
@@ -322,7 +320,7 @@ namespace Module.RMConnection.View
             // Only an empty name is rejected; an empty password still makes a QR code.
             if (string.IsNullOrEmpty(wifiName))
             {
-                InfoShow.ShowPrompt(
+                COMMON.InfoShow.ShowPrompt(
                     Languages.GetTextByKey("setting_connect_ap_set_wifi_name_tips"), null, "", "");
                 return;
             }
