@@ -1,7 +1,4 @@
 using Base.CONTROL;
-using Base.MATH;
-using Base.SET;
-using Base.SYSTEM;
 using Base.TOOL;
 using COMMON;
 using BRIREREL;
@@ -9,7 +6,6 @@ using BRIREREL.Foundations;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Profiling;
 using UnityEngine.UI;
 
 namespace Module.Setting.View
