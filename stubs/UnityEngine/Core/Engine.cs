@@ -322,6 +322,7 @@ namespace UnityEngine
                 if (c is Transform || c.destroyed) continue;
                 var nc = (Component)Activator.CreateInstance(c.GetType(), true);
                 nc.gameObject = go;
+                InitSerializedFields(nc);
                 go.components.Add(nc);
                 map[c] = nc;
                 if (c is Behaviour b && !b.enabled) ((Behaviour)nc).enabled = false;
@@ -375,6 +376,23 @@ namespace UnityEngine
             if (!go.activeInHierarchy) return;
             foreach (var c in go.components.ToArray()) Awaken(c);
             foreach (Transform child in go.transform) AwakenTree(child.gameObject);
+        }
+
+        /// <summary>As the engine's serializer does, a serialized field of an event, list, array or
+        /// plain serializable class is never null on a component: an empty one is made.</summary>
+        internal static void InitSerializedFields(Component c)
+        {
+            if (c.GetType().Assembly == typeof(Engine).Assembly) return;
+            foreach (var f in CopyableFields(c.GetType()))
+            {
+                var ft = f.FieldType;
+                if (ft.IsValueType || ft == typeof(string) || typeof(Object).IsAssignableFrom(ft) || f.GetValue(c) != null) continue;
+                if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                else if (!ft.IsAbstract && !ft.IsInterface && !typeof(Delegate).IsAssignableFrom(ft) && ft.IsSerializable
+                         && (ft.IsGenericType ? ft.GetGenericTypeDefinition() == typeof(List<>) : true)
+                         && ft.GetConstructor(Type.EmptyTypes) != null)
+                    f.SetValue(c, Activator.CreateInstance(ft));
+            }
         }
 
         // ---- placeholders (there are no prefab files) ----

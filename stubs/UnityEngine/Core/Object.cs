@@ -158,6 +158,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
             components.Add(c);
+            Engine.InitSerializedFields(c);
             if (placeholder) Engine.FillPlaceholderFields(c);
             if (inScene && activeInHierarchy) Engine.Awaken(c);
             return c;
