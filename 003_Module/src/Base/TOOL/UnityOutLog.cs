@@ -11,6 +11,7 @@ namespace Base.TOOL
     /// </summary>
     public class UnityOutLog : U3DSingleton<UnityOutLog>
     {
+        private readonly object mLock = new object();
         private StreamWriter mWriter;
         private bool mPaused;
         private bool mStarted;
@@ -34,11 +35,14 @@ namespace Base.TOOL
         /// <summary>Stops writing and closes the file, so it can be read whole.</summary>
         public void PauseLog()
         {
-            mPaused = true;
-            if (mWriter != null)
+            lock (mLock)
             {
-                mWriter.Dispose();
-                mWriter = null;
+                mPaused = true;
+                if (mWriter != null)
+                {
+                    mWriter.Dispose();
+                    mWriter = null;
+                }
             }
         }
 
@@ -47,21 +51,29 @@ namespace Base.TOOL
             mPaused = false;
         }
 
+        /// <summary>Lines come from any thread that logs.</summary>
         private void OnLogMessageReceived(string condition, string stackTrace, LogType type)
         {
-            if (mPaused || !SettingManager.GetValue<bool>("System", "PrintLog"))
+            if (!SettingManager.GetValue<bool>("System", "PrintLog"))
             {
                 return;
             }
-            if (mWriter == null)
+            lock (mLock)
             {
-                mWriter = new StreamWriter(getOutPath(), mStarted) { AutoFlush = true };
-                mStarted = true;
-            }
-            mWriter.WriteLine(System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " [" + type + "] " + condition);
-            if (type == LogType.Error || type == LogType.Exception)
-            {
-                mWriter.WriteLine(stackTrace);
+                if (mPaused)
+                {
+                    return;
+                }
+                if (mWriter == null)
+                {
+                    mWriter = new StreamWriter(getOutPath(), mStarted) { AutoFlush = true };
+                    mStarted = true;
+                }
+                mWriter.WriteLine(System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " [" + type + "] " + condition);
+                if (type == LogType.Error || type == LogType.Exception)
+                {
+                    mWriter.WriteLine(stackTrace);
+                }
             }
         }
     }
