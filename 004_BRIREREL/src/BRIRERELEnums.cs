@@ -141,7 +141,12 @@ namespace BRIREREL
         RMEDU = RoboMaster_S1_EDU,
         BRIRERELProductType_Game1 = RoboMaster_S1,
         BRIRERELProductType_Game4 = RoboMaster_S1_EDU,
-        Air3S = 3
+        Air3S = 3,
+        // Products of their own that the camera control and the product images tell apart.
+        Brirerel_KanKanAdmiral = 4,
+        Brirerel_KanKanUmbriel = 5,
+        Brirerel_KanKanAdolf = 6,
+        EP = 7
     }
 
     public enum BRIRERELRmEnableFunctionType
@@ -210,6 +215,7 @@ namespace BRIREREL
         MOBILEAPP = 8201,
         // The device ids under the names the app's controller reads them by.
         BRIREREL_System_ID_AllDevice = 65535,
+        GIMBAL_SMART_CONTROL = 1025,
         BRIREREL_System_ID_MainControllerIndex = Chassis,
         BRIREREL_System_ID_GimbalIndex = Gimbal,
         BRIREREL_System_ID_MainGimbalIndex = Gimbal,
