@@ -213,27 +213,29 @@ namespace BRIREREL
         BeastMotor = 8199,
         Firmware = 8200,
         MOBILEAPP = 8201,
-        // The device ids under the names the app's controller reads them by.
-        BRIREREL_System_ID_AllDevice = 65535,
         GIMBAL_SMART_CONTROL = 1025,
-        BRIREREL_System_ID_MainControllerIndex = Chassis,
-        BRIREREL_System_ID_GimbalIndex = Gimbal,
-        BRIREREL_System_ID_MainGimbalIndex = Gimbal,
-        BRIREREL_System_ID_ArmorIndex = BackArmor,
-        BRIREREL_System_ID_MainArmorIndex = BackArmor,
-        BRIREREL_System_ID_TofIndex = TOF1,
-        BRIREREL_System_ID_RoboticArmMainGimbalIndex = Arm,
-        BRIREREL_System_ID_RMCMainIndex = Claw,
-        BRIREREL_System_ID_RMCServoIndex = Servo1,
-        BRIREREL_System_ID_RoboticArmGimbalServoIndex = Servo2,
-        BRIREREL_System_ID_RoboticArmServoIndex = Servo3,
-        BRIREREL_System_ID_RoboticArmTofIndex = TOF2,
-        BRIREREL_System_ID_SensorAdapterMainIndex = SensorAdapter1,
-        BRIREREL_System_ID_SensorAdapterAirMachineIndex = SensorAdapter2,
-        BRIREREL_System_ID_SensorAdapterHumidityIndex = SensorAdapter3,
-        BRIREREL_System_ID_SensorAdapterTempIndex = SensorAdapter4,
-        BRIREREL_System_ID_SensorAdapterUVIndex = SensorAdapter5,
-        BRIREREL_System_ID_SensorAdapterLightIndex = SensorAdapter6
+        // The indexes of the robot's working-device list (SystemWorkingDevices), as the app's
+        // controller reads them: ids of their own, each once, since the controller keeps one
+        // entry per value.
+        BRIREREL_System_ID_AllDevice = 65535,
+        BRIREREL_System_ID_MainControllerIndex = 8448,
+        BRIREREL_System_ID_GimbalIndex = 8449,
+        BRIREREL_System_ID_MainGimbalIndex = 8450,
+        BRIREREL_System_ID_ArmorIndex = 8451,
+        BRIREREL_System_ID_MainArmorIndex = 8452,
+        BRIREREL_System_ID_TofIndex = 8453,
+        BRIREREL_System_ID_RoboticArmMainGimbalIndex = 8454,
+        BRIREREL_System_ID_RMCMainIndex = 8455,
+        BRIREREL_System_ID_RMCServoIndex = 8456,
+        BRIREREL_System_ID_RoboticArmGimbalServoIndex = 8457,
+        BRIREREL_System_ID_RoboticArmServoIndex = 8458,
+        BRIREREL_System_ID_RoboticArmTofIndex = 8459,
+        BRIREREL_System_ID_SensorAdapterMainIndex = 8460,
+        BRIREREL_System_ID_SensorAdapterAirMachineIndex = 8461,
+        BRIREREL_System_ID_SensorAdapterHumidityIndex = 8462,
+        BRIREREL_System_ID_SensorAdapterTempIndex = 8463,
+        BRIREREL_System_ID_SensorAdapterUVIndex = 8464,
+        BRIREREL_System_ID_SensorAdapterLightIndex = 8465
     }
 
     public enum DJISDRBandwidth
