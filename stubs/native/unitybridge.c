@@ -5,7 +5,8 @@
  * {"Tag":..,"Key":..,"Error":..,"Value":{..}} sent from the stand-in's own thread. It opens no
  * socket: the host it is pointed at is only remembered and logged. Keys of modules this robot
  * does not carry (gamepad, remote controller, SDR link, claw, arm, infrared gun, TOF, servo,
- * sensor adapter) are unknown and answered with an error. */
+ * sensor adapter) are unknown and answered with an error; a key the robot only sends as an event
+ * has no value, and is answered with an error, until one is sent. */
 #include <pthread.h>
 #include <stdint.h>
 #include <stdio.h>
@@ -34,6 +35,9 @@ static const struct { uint32_t id; const char *json; } kInitial[] = {
     { 0x0500004b, "{\"value\":false}" },
     { 0x0D000002, "{\"value\":100}" },
 };
+/* Keys the robot only sends as events (a program upload's result): no value until one is sent. */
+static const uint32_t kEventKeys[] = { 0x05000022 };
+#define ERROR_NO_VALUE 2
 
 struct key { uint32_t id; char *json; int listening; struct key *next; };
 struct msg { uint64_t e, tag; int32_t len; char *data; struct msg *next; };
@@ -68,6 +72,8 @@ static struct key *lookup(uint32_t id)
     struct key *k = calloc(1, sizeof *k);
     k->id = id;
     k->json = strdup("{}");
+    for (size_t i = 0; i < sizeof kEventKeys / sizeof kEventKeys[0]; i++)
+        if (kEventKeys[i] == id) { free(k->json); k->json = NULL; }
     for (size_t i = 0; i < sizeof kInitial / sizeof kInitial[0]; i++)
         if (kInitial[i].id == id) { free(k->json); k->json = strdup(kInitial[i].json); }
     k->next = sKeys;
@@ -90,10 +96,10 @@ static void post(uint64_t e, const void *data, int32_t len, uint64_t tag)
 static char *reply_json(uint32_t id, uint64_t tag)
 {
     struct key *k = lookup(id);
-    size_t n = 96 + (k ? strlen(k->json) : 0);
+    size_t n = 96 + (k && k->json ? strlen(k->json) : 0);
     char *s = malloc(n);
-    if (k) snprintf(s, n, "{\"Tag\":%llu,\"Key\":%u,\"Error\":0,\"Value\":%s}", (unsigned long long)tag, id, k->json);
-    else snprintf(s, n, "{\"Tag\":%llu,\"Key\":%u,\"Error\":%d,\"Value\":{}}", (unsigned long long)tag, id, ERROR_UNKNOWN_KEY);
+    if (k && k->json) snprintf(s, n, "{\"Tag\":%llu,\"Key\":%u,\"Error\":0,\"Value\":%s}", (unsigned long long)tag, id, k->json);
+    else snprintf(s, n, "{\"Tag\":%llu,\"Key\":%u,\"Error\":%d,\"Value\":{}}", (unsigned long long)tag, id, k ? ERROR_NO_VALUE : ERROR_UNKNOWN_KEY);
     return s;
 }
 
@@ -117,7 +123,7 @@ static void post_int(int type, uint32_t subtype, int32_t value)
 /* Stores a value; a listened key whose value changed is pushed. */
 static void store(struct key *k, const char *json)
 {
-    if (strcmp(k->json, json) == 0) return;
+    if (k->json && strcmp(k->json, json) == 0) return;
     free(k->json);
     k->json = strdup(json);
     if (k->listening) post_reply(START_LISTEN, k->id, 0);
@@ -203,7 +209,7 @@ static void handle(uint64_t e, const char *text, int has_number, uint64_t number
     case START_LISTEN: {
         struct key *k = lookup(sub);
         if (k) k->listening = 1;
-        post_reply(START_LISTEN, sub, 0);
+        if (!k || k->json) post_reply(START_LISTEN, sub, 0);
         break;
     }
     case STOP_LISTEN: {

@@ -47,7 +47,7 @@ namespace Module.LAB.View
 
             // The arm panel root is shown only for the E20 product type. The inner arm panel is
             // still toggled with FPV.
-            if (ProductIdentifyManager.defaultManager().ProductType == BRIRERELProductType.E20)
+            if (ProductIdentifyManager.defaultManager().ProductType == BRIRERELProductType.RoboMaster_S1_EDU)
             {
                 transform.Find("RoboticArmControlPanelRoot").gameObject.SetActive(true);
             }
