@@ -1,47 +1,9 @@
-using UnityEngine;
-
 namespace BRIREREL.Foundations
 {
     /// <summary>
-    /// A component singleton: the instance is the component once it wakes, or one found in the
-    /// scene, or one made on a new object kept across scenes.
+    /// The component singleton under the name these callers use; it is Base.TOOL's U3DSingleton.
     /// </summary>
-    public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T>
+    public abstract class MonoSingleton<T> : global::Base.TOOL.U3DSingleton<T> where T : MonoSingleton<T>
     {
-        private static T sInstance;
-
-        public static T Instance
-        {
-            get
-            {
-                if (sInstance == null)
-                {
-                    sInstance = FindObjectOfType<T>();
-                    if (sInstance == null)
-                    {
-                        var go = new GameObject(typeof(T).Name);
-                        DontDestroyOnLoad(go);
-                        sInstance = go.AddComponent<T>();
-                    }
-                }
-                return sInstance;
-            }
-        }
-
-        protected virtual void Awake()
-        {
-            if (sInstance == null)
-            {
-                sInstance = (T)this;
-            }
-        }
-
-        protected virtual void OnDestroy()
-        {
-            if (sInstance == this)
-            {
-                sInstance = null;
-            }
-        }
     }
 }
