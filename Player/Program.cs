@@ -1,6 +1,6 @@
 // The start of the app, as a Unity player would start it: it makes what the first scene holds
-// (the LogicState component on a root object, UIViewRoot on the canvas object of that name), then runs frames about
-// 30 times a second. The person's input comes on standard input, one command a line:
+// (the LogicState component on a root object, UIViewRoot on the canvas object of that name), then
+// runs frames about 30 times a second. The person's input comes on standard input, one command a line:
 //   wait SECONDS | click PATH | type PATH TEXT | toggle PATH on|off | slide PATH VALUE | tree [PATH] | quit
 // Paths are object names from a root object ("UIViewRoot/ViewMenu/..."). At the end of input it quits.
 // Unless BRIREREL_WEB_STANDIN names a server, the local web stand-in is started here on a free port.
@@ -24,9 +24,12 @@ namespace BRIREREL.Player
                 Environment.SetEnvironmentVariable("BRIREREL_WEB_STANDIN", BRIREREL.Server.WebStandIn.BaseUrl(server));
             }
 
-            // Tree() shows the start-up state machine's current state on the root object.
+            // Tree() shows on the root object the start-up state machine's current state and how many
+            // systems run.
             var machine = typeof(LOGIC.LogicRoot).GetField("mStateMachine", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
             Host.Describe<LOGIC.LogicRoot>(root => "state " + ((global::Base.TOOL.StateMachine<LOGIC.LogicRoot>)machine.GetValue(root))?.CurrentStateKey());
+            var systems = typeof(LOGIC.SystemManager).GetField("mSystemList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            Host.Describe<LOGIC.SystemManager>(manager => ((System.Collections.IList)systems.GetValue(manager)).Count + " systems running");
 
             var canvas = new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
             canvas.AddComponent<UI.UIViewRoot>();

@@ -20,8 +20,8 @@ namespace BRIREREL.Tests
             var network = BRIRERELNetworkManager.DefaultManager();
             string ssid = "j75-" + Guid.NewGuid().ToString("N");
             StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", ssid);
-            Assert.True(Host.RunUntil(() => network.InternetReachable, 10));
-            Assert.Equal(ssid, network.SSID);
+            // The manager is process-wide: an earlier start may have made it, reachable already.
+            Assert.True(Host.RunUntil(() => network.InternetReachable && network.SSID == ssid, 10));
 
             var countryCode = BRIRERELCountryCodeManager.defaultManager();
             Assert.True(Host.RunUntil(() => countryCode.CountryCode == "DE", 10));

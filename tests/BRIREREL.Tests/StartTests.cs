@@ -1,0 +1,73 @@
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using COMMON;
+using LOGIC;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+namespace BRIREREL.Tests
+{
+    /// <summary>J01: the first scene's objects started as the Player starts them (the LogicState root,
+    /// UIViewRoot on the canvas), routed after a second by the stored login.</summary>
+    public class StartTests : StandInTest
+    {
+        private string mState;
+
+        public override void Dispose()
+        {
+            // The start's objects are kept across scenes; the test removes them (its root, the canvas
+            // and the controller manager the canvas asked for) and signs the process-wide account out.
+            // The process-wide services' own objects stay, as in the app.
+            foreach (var name in new[] { "LogicRoot", "UIViewRoot", "BRIRERELControllerManager" })
+            {
+                GameObject kept;
+                while ((kept = Host.Find(name)) != null) Object.DestroyImmediate(kept);
+            }
+            BRIREREL.Foundations.Singleton<global::Base.AppService.AccountManager>.Instance.DeleteModelsInFileAndMemory();
+            EventMachine.SetNull();
+            base.Dispose();
+        }
+
+        private void StartApp()
+        {
+            // As in a player, no test context waits for the app's endless async receive loops.
+            SynchronizationContext.SetSynchronizationContext(null);
+            StandIns.StartWebStandIn();
+            EventMachine.Register(CommonEventID.Event_Logic_StateEnter, args => mState = (string)args[0]);
+            new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler)).AddComponent<UI.UIViewRoot>();
+            new GameObject("LogicRoot").AddComponent<LogicState>();
+            Host.Run(3);
+        }
+
+        private static int RunningSystems()
+        {
+            var systems = typeof(SystemManager).GetField("mSystemList", BindingFlags.Instance | BindingFlags.NonPublic);
+            return ((IList)systems.GetValue(global::Base.TOOL.U3DSingleton<SystemManager>.Instance)).Count;
+        }
+
+        [Fact]
+        public void J01_with_no_stored_login_the_start_opens_the_login_view()
+        {
+            StartApp();
+            Assert.Equal("LOGIC.LogicState+StateLoginAndRegister", mState);
+            Assert.NotNull(Host.Find("UIViewRoot/ViewLoginAndRegister"));
+            Assert.Equal(15 + 1, RunningSystems());
+        }
+
+        [Fact]
+        public void J01_with_a_stored_token_the_start_opens_the_menu()
+        {
+            File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"userToken\":\"stored-token\"}");
+            Host.Reset();
+            StartApp();
+            Assert.Equal("LOGIC.LogicState+StateMenu", mState);
+            Assert.NotNull(Host.Find("UIViewRoot/ViewMenu"));
+            Assert.Equal(15 + 1, RunningSystems());
+        }
+    }
+}
