@@ -2,7 +2,6 @@ using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using COMMON;
 using LOGIC;
 using UnityEngine;
@@ -35,8 +34,6 @@ namespace BRIREREL.Tests
 
         private void StartApp()
         {
-            // As in a player, no test context waits for the app's endless async receive loops.
-            SynchronizationContext.SetSynchronizationContext(null);
             StandIns.StartWebStandIn();
             EventMachine.Register(CommonEventID.Event_Logic_StateEnter, args => mState = (string)args[0]);
             new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler)).AddComponent<UI.UIViewRoot>();

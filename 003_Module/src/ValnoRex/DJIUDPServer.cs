@@ -52,7 +52,7 @@ namespace ValnoRex
                 client.EnableBroadcast = true;
                 client.Client.Bind(new System.Net.IPEndPoint(System.Net.IPAddress.Any, port));
                 mClient = client;
-                Receive(client);
+                _ = Receive(client);
                 return true;
             }
             catch (SocketException e)
@@ -87,14 +87,14 @@ namespace ValnoRex
             }
         }
 
-        private async void Receive(UdpClient client)
+        private async System.Threading.Tasks.Task Receive(UdpClient client)
         {
             while (mClient == client)
             {
                 UdpReceiveResult result;
                 try
                 {
-                    result = await client.ReceiveAsync();
+                    result = await client.ReceiveAsync().ConfigureAwait(false);
                 }
                 catch (System.ObjectDisposedException)
                 {
