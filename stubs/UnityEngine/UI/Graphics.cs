@@ -68,7 +68,7 @@ namespace UnityEngine.UI
                 SetVerticesDirty();
             }
         }
-        public Font font { get; set; }
+        public Font font { get; set; } = new Font("Arial");
         public int fontSize { get; set; } = 14;
         public FontStyle fontStyle { get; set; }
         public TextAnchor alignment { get; set; }

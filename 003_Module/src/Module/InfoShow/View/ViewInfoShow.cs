@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
-namespace Module.InfoShow.View
+namespace UI
 {
     /// <summary>
     /// A prompt dialog that shows a notice, a yes/no question or a pick-one list. Instances are

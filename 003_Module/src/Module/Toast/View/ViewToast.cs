@@ -7,7 +7,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace Module.Toast.View
+namespace UI
 {
     /// <summary>
     /// Shows one queued toast at a time and keeps at most one pinned (resident) toast. Toasts and
@@ -180,7 +180,7 @@ namespace Module.Toast.View
                 residentMessageObj.transform.Find("Text").GetComponent<Text>().text = Languages.GetTextByKey(entity.content);
                 StartCoroutine(ISetUISize(residentMessageObj, false));
             });
-            if (entity.iconType != ToastIconType.No)
+            if (entity.iconType != ToastIconType.None)
             {
                 residentMessageObj.transform.Find("Text/IconImage").GetComponent<Image>().gameObject.SetActive(true);
                 if (entity.iconType == ToastIconType.Error)
@@ -300,7 +300,7 @@ namespace Module.Toast.View
             toastMessageObj.transform.SetParent(ToastRoot);
             toastMessageObj.transform.localScale = Vector3.zero;
             toastMessageObj.transform.Find("Text").GetComponent<Text>().text = entity.content;
-            if (entity.iconType != ToastIconType.No)
+            if (entity.iconType != ToastIconType.None)
             {
                 toastMessageObj.transform.Find("Text/IconImage").GetComponent<Image>().gameObject.SetActive(true);
                 if (entity.iconType == ToastIconType.Error)

@@ -6,7 +6,7 @@ using UI;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace Module.Waitting.View
+namespace UI
 {
     public class ViewWaitting : UIView
     {
