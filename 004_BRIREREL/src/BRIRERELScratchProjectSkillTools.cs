@@ -42,7 +42,8 @@ namespace BRIREREL
                 }
                 if (mSkillItems.Count == 0)
                 {
-                    // Throws if skills.xml is missing or malformed; the load also sets mRootNode.
+                    // skills.xml is copied from StreamingAssets at the start (FilesHelper.FilesCopy); the
+                    // load also sets mRootNode.
                     Dictionary<string, BRIRERELScratchProjectSkillItem> skillItemsWithPath = loadSkillItemWithPath (SkillManagmentFilePath);
                     mSkillItems = skillItemsWithPath;
                 }

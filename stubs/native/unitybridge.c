@@ -6,7 +6,8 @@
  * socket: the host it is pointed at is only remembered and logged. Keys of modules this robot
  * does not carry (gamepad, remote controller, SDR link, claw, arm, infrared gun, TOF, servo,
  * sensor adapter) are unknown and answered with an error; a key the robot only sends as an event
- * has no value, and is answered with an error, until one is sent. */
+ * has no value, and is answered with an error, until one is sent. StandInRobotSet/Get, not part of
+ * the bridge, are the robot's own side: a value it changes by itself, and the value it holds. */
 #include <pthread.h>
 #include <stdint.h>
 #include <stdio.h>
@@ -254,9 +255,13 @@ static void *run(void *unused)
     return NULL;
 }
 
+/* A new bridge meets the same robot, not yet linked: its values stay, the app's listening and
+ * messages go. */
 static void clear(void)
 {
-    while (sKeys) { struct key *k = sKeys; sKeys = k->next; free(k->json); free(k); }
+    for (struct key *k = sKeys; k; k = k->next) k->listening = 0;
+    for (size_t i = 0; i < sizeof kConnectionKeys / sizeof kConnectionKeys[0]; i++)
+        store(lookup(kConnectionKeys[i]), "{\"value\":false}");
     while (sHead) { struct msg *m = sHead; sHead = m->next; free(m->data); free(m); }
     sTail = NULL;
     sHost[0] = sAppVersion[0] = sFirmware[0] = sProduct[0] = 0;
@@ -310,3 +315,23 @@ void UnitySetEventCallback(uint64_t e, event_cb callback)
 void UnitySendEvent(uint64_t e, void *info, uint64_t tag) { handle(e, NULL, 0, 0, info, tag); }
 void UnitySendEventWithString(uint64_t e, const char *info, uint64_t tag) { handle(e, info, 0, 0, NULL, tag); }
 void UnitySendEventWithNumber(uint64_t e, uint64_t info, uint64_t tag) { handle(e, NULL, 1, info, NULL, tag); }
+
+/* Not part of the bridge: the robot itself changing a value (a person's hands), stored and pushed
+ * to the app when it listens. */
+void StandInRobotSet(uint32_t id, const char *json)
+{
+    pthread_mutex_lock(&sLock);
+    struct key *k = lookup(id);
+    if (k && json) store(k, json);
+    pthread_mutex_unlock(&sLock);
+}
+
+/* Not part of the bridge: the value the robot holds (a copy the caller frees), NULL for none. */
+char *StandInRobotGet(uint32_t id)
+{
+    pthread_mutex_lock(&sLock);
+    struct key *k = lookup(id);
+    char *json = k && k->json ? strdup(k->json) : NULL;
+    pthread_mutex_unlock(&sLock);
+    return json;
+}

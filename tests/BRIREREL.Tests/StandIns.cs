@@ -15,6 +15,10 @@ namespace BRIREREL.Tests
         [DllImport("libc", EntryPoint = "setenv")]
         private static extern int setenv(string name, string value, int overwrite);
 
+        /// <summary>The robot itself changing a value (the robot stand-in's own side, not the bridge).</summary>
+        [DllImport("unitybridge")]
+        public static extern void StandInRobotSet(uint key, string json);
+
         /// <summary>Sets a variable the C stand-ins read; a managed SetEnvironmentVariable does not reach them.</summary>
         public static void SetNativeVariable(string name, string value)
         {

@@ -66,5 +66,31 @@ namespace BRIREREL.Tests
             Assert.NotNull(Host.Find("UIViewRoot/ViewMenu"));
             Assert.Equal(15 + 1, RunningSystems());
         }
+
+        [Fact]
+        public void J01_with_the_robot_reachable_at_start_the_start_still_opens_the_menu()
+        {
+            // An activated robot's Wi-Fi joined and the wireless interface chosen before the start:
+            // the robot connects while the start's systems come up (the LAB's reinstalls its skills).
+            uint activated = BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.BRIRERELRobomasterSystemIsActivated);
+            StandIns.StandInRobotSet(activated, "{\"value\":true}");
+            StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "ROBOT-AP");
+            File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"userToken\":\"stored-token\",\"kNetworkInterfaceType\":1}");
+            Host.Reset();
+            bool connected = false;
+            EventMachine.Register(CommonEventID.Event_RobotIsConnect, args => connected |= (bool)args[0]);
+            try
+            {
+                StartApp();
+                Assert.True(connected);
+                Assert.Equal("LOGIC.LogicState+StateMenu", mState);
+                Assert.NotNull(Host.Find("UIViewRoot/ViewMenu"));
+                Assert.Equal(15 + 1, RunningSystems());
+            }
+            finally
+            {
+                StandIns.StandInRobotSet(activated, "{\"value\":false}");
+            }
+        }
     }
 }

@@ -9,7 +9,6 @@ namespace BRIREREL.Foundations
     public abstract class Singleton<T> : MonoBehaviour where T : Singleton<T>
     {
         private static T sInstance;
-        private static bool sMadeObject;
         private static readonly object sLock = new object();
 
         public static T Instance
@@ -26,26 +25,10 @@ namespace BRIREREL.Foundations
                             var go = new GameObject(typeof(T).Name);
                             DontDestroyOnLoad(go);
                             sInstance = go.AddComponent<T>();
-                            sMadeObject = true;
                         }
                     }
                     return sInstance;
                 }
-            }
-        }
-
-        /// <summary>Removes the instance (with the object Instance made for it), so the next Instance
-    /// makes a new one.</summary>
-        protected static void ReleaseInstance()
-        {
-            lock (sLock)
-            {
-                if (sInstance != null)
-                {
-                    DestroyImmediate(sMadeObject ? (Object)sInstance.gameObject : sInstance);
-                }
-                sInstance = null;
-                sMadeObject = false;
             }
         }
     }

@@ -9,17 +9,20 @@ namespace Base.TOOL
     public static class FilesHelper
     {
         /// <summary>
-        /// Copies the files the app ships in StreamingAssets and later writes (the settings) into
-        /// the persistent data folder, when the user has no copy yet.
+        /// Copies the files the app ships in StreamingAssets and later writes (the settings, the
+        /// skills table) into the persistent data folder, when the user has no copy yet.
         /// </summary>
         public static void FilesCopy()
         {
-            string source = Path.Combine(Application.streamingAssetsPath, SettingManager.FileName);
-            string target = Path.Combine(Application.persistentDataPath, SettingManager.FileName);
-            if (File.Exists(source) && !File.Exists(target))
+            foreach (var name in new[] { SettingManager.FileName, "skills.xml" })
             {
-                Directory.CreateDirectory(Application.persistentDataPath);
-                File.Copy(source, target);
+                string source = Path.Combine(Application.streamingAssetsPath, name);
+                string target = Path.Combine(Application.persistentDataPath, name);
+                if (File.Exists(source) && !File.Exists(target))
+                {
+                    Directory.CreateDirectory(Application.persistentDataPath);
+                    File.Copy(source, target);
+                }
             }
         }
 

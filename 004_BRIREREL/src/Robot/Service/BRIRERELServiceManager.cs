@@ -5,8 +5,9 @@ using BRIREREL.Robot.Service.Internal;
 
 /// <summary>
 /// The app's way to the robot: Init brings the native bridge up and makes the controllers that
-/// work over it, UnInitSingleton takes them down again and forgets this instance. The controllers
-/// are null until Init has run. It is in the global namespace because its users import no
+/// work over it, UnInitSingleton takes them down again; the instance stays for the handlers that
+/// stop listening as they go, and a later Init makes new controllers. The controllers are null
+/// until Init has run. It is in the global namespace because its users import no
 /// namespace in common.
 /// </summary>
 public class BRIRERELServiceManager : BRIREREL.Foundations.Singleton<BRIRERELServiceManager>
@@ -45,6 +46,5 @@ public class BRIRERELServiceManager : BRIREREL.Foundations.Singleton<BRIRERELSer
             Command.UnInit();
             BRIRERELUnityBridge.Instance().UnInit();
         }
-        ReleaseInstance();
     }
 }

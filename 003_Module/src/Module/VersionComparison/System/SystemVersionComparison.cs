@@ -94,7 +94,7 @@ namespace Module.VersionComparison.System
             // comparison value is left as it was.
             Controlller.PullValue(BRIRERELKeys.DIJKey_For_Revison_Of_Product, (result) =>
             {
-                if ((bool)result[0])
+                if (((BRIRERELResult)result[0]).Succeeded)
                 {
                     VersionMatched();
                 }
