@@ -2,6 +2,7 @@
 // (the LogicState component on a root object, UIViewRoot on the canvas object of that name), then
 // runs frames about 30 times a second. The person's input comes on standard input, one command a line:
 //   wait SECONDS | click PATH | type PATH TEXT | toggle PATH on|off | slide PATH VALUE | tree [PATH] | quit
+//   key NAME down|up (a KeyCode name) | mouse BUTTON down|up (0, 1, 2) | axis NAME VALUE
 // Paths are object names from a root object ("UIViewRoot/ViewMenu/..."). At the end of input it quits.
 // Unless BRIREREL_WEB_STANDIN names a server, the local web stand-in is started here on a free port.
 using System;
@@ -73,6 +74,13 @@ namespace BRIREREL.Player
                     case "toggle": Host.Toggle(parts[1], parts[2] == "on"); break;
                     case "slide": Host.Slide(parts[1], float.Parse(parts[2], CultureInfo.InvariantCulture)); break;
                     case "tree": Console.Out.Write(Host.Tree(parts.Length > 1 ? parts[1] : null)); break;
+                    case "key": Host.Key(parts[1], parts[2] == "down"); break;
+                    case "mouse": Host.Mouse(int.Parse(parts[1], CultureInfo.InvariantCulture), parts[2] == "down"); break;
+                    case "axis":
+                        // An axis name may hold a space ("Mouse X"): the value is the last word.
+                        var axis = command.Trim().Substring(4).Trim();
+                        Host.Axis(axis.Substring(0, axis.LastIndexOf(' ')).Trim(), float.Parse(axis.Substring(axis.LastIndexOf(' ') + 1), CultureInfo.InvariantCulture));
+                        break;
                     case "quit": return false;
                     default: Console.Out.WriteLine("error: unknown command " + parts[0]); break;
                 }

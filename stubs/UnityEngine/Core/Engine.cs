@@ -140,6 +140,7 @@ namespace UnityEngine
             foreach (var mb in LiveBehaviours()) RunInvocations(mb);
             foreach (var mb in LiveBehaviours()) ResumeCoroutines(mb, false);
             Each("LateUpdate");
+            Input.EndFrame();
             InEndOfFrame = true;
             foreach (var mb in LiveBehaviours()) ResumeCoroutines(mb, true);
             InEndOfFrame = false;
@@ -351,6 +352,7 @@ namespace UnityEngine
             mapped = v;
             if (v == null) return !type.IsValueType;
             if (v is Object o) { if (map.TryGetValue(o, out var m)) mapped = m; return true; }
+            if (v is Events.UnityEventBase ev) { mapped = ev.CopyFor(t => t != null && map.TryGetValue(t, out var m) ? m : t); return true; }
             if (v is string || type.IsPrimitive || type.IsEnum || v is ValueType) return true;
             if (v is Array arr && arr.Rank == 1)
             {

@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine (not Unity's code): device input. A desktop with no keys held,
-// no touches, no gyro and no GPS fix; the host's input goes through the UI (UnityEngine.StandIn.Host).
+// Stand-in for the Unity engine (not Unity's code): device input. A desktop with no touches, no gyro
+// and no GPS fix; the keys, mouse buttons and axes are what the host gives (UnityEngine.StandIn.Host
+// Key, Mouse, Axis): a key or button is down or up on the first frame after it changes.
 using System;
 using System.Collections.Generic;
 
@@ -63,6 +64,23 @@ namespace UnityEngine
     public static class Input
     {
         private static readonly HashSet<KeyCode> sHeld = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> sDown = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> sUp = new HashSet<KeyCode>();
+        private static readonly Dictionary<string, float> sAxes = new Dictionary<string, float>();
+
+        internal static void SetKey(KeyCode key, bool down)
+        {
+            if (down ? !sHeld.Add(key) : !sHeld.Remove(key)) return;
+            (down ? sDown : sUp).Add(key);
+        }
+
+        internal static void SetAxis(string name, float value) { sAxes[name] = value; }
+
+        internal static void EndFrame()
+        {
+            sDown.Clear();
+            sUp.Clear();
+        }
         public static readonly LocationService location = new LocationService();
         public static readonly Gyroscope gyro = new Gyroscope();
         public static Touch[] touches { get { return new Touch[0]; } }
@@ -71,7 +89,7 @@ namespace UnityEngine
         public static bool multiTouchEnabled { get; set; }
         public static bool touchPressureSupported { get { return false; } }
         public static bool anyKey { get { return sHeld.Count > 0; } }
-        public static bool anyKeyDown { get { return false; } }
+        public static bool anyKeyDown { get { return sDown.Count > 0; } }
         public static Vector3 mousePosition { get; internal set; }
         public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
         public static Vector3 acceleration { get { return Vector3.zero; } }
@@ -80,18 +98,18 @@ namespace UnityEngine
         public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException(nameof(index)); }
         public static bool GetKey(KeyCode key) { return sHeld.Contains(key); }
         public static bool GetKey(string name) { return false; }
-        public static bool GetKeyDown(KeyCode key) { return false; }
+        public static bool GetKeyDown(KeyCode key) { return sDown.Contains(key); }
         public static bool GetKeyDown(string name) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
+        public static bool GetKeyUp(KeyCode key) { return sUp.Contains(key); }
         public static bool GetKeyUp(string name) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
+        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
         public static bool GetButton(string name) { return false; }
         public static bool GetButtonDown(string name) { return false; }
         public static bool GetButtonUp(string name) { return false; }
-        public static float GetAxis(string name) { return 0f; }
-        public static float GetAxisRaw(string name) { return 0f; }
+        public static float GetAxis(string name) { return sAxes.TryGetValue(name, out var v) ? v : 0f; }
+        public static float GetAxisRaw(string name) { return GetAxis(name); }
         public static string[] GetJoystickNames() { return new string[0]; }
     }
 

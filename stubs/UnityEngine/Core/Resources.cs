@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (not Unity's code): assets, Resources and scenes.
-// There are no prefab, scene or art files: Resources.Load of a prefab gives a blank placeholder
-// GameObject named after it that carries the app's MonoBehaviour class of the same name when one
-// exists; art (sprites, textures, clips, materials, fonts) is a blank object. Text assets are read
+// There are no scene or art files: Resources.Load of a prefab gives a blank placeholder GameObject
+// named after it that carries the app's MonoBehaviour class of the same name when one exists, with
+// the wiring of its prefab file (Resources/<path>.prefab, see Prefabs.cs) when there is one; art (sprites, textures, clips, materials, fonts) is a blank object. Text assets are read
 // from the Resources folder in Application.dataPath.
 using System;
 using System.Collections.Generic;
@@ -94,9 +94,13 @@ namespace UnityEngine
             }
             if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type))
             {
-                var prefab = new GameObject(name, false) { placeholder = true };
+                // The prefab file's references are set before the placeholder fills the fields left null.
+                var prefab = new GameObject(name, false);
                 var behaviour = BehaviourNamed(name);
                 if (behaviour != null) prefab.AddComponent(behaviour);
+                prefab.placeholder = true;
+                PrefabFile.Apply(prefab, Path.Combine(Folder, path + ".prefab"));
+                foreach (var c in prefab.components.ToArray()) Engine.FillPlaceholderFields(c);
                 if (typeof(Component).IsAssignableFrom(type)) return prefab.GetComponent(type);
                 return prefab;
             }

@@ -64,6 +64,23 @@ namespace UnityEngine.StandIn
             Send<IEndDragHandler>(go, h => h.OnEndDrag(data));
         }
 
+        /// <summary>A key (a KeyCode name) pressed or let go.</summary>
+        public static void Key(string name, bool down)
+        {
+            if (!Enum.TryParse<KeyCode>(name, true, out var key)) throw new ArgumentException("no key " + name);
+            Input.SetKey(key, down);
+        }
+
+        /// <summary>A mouse button (0 left, 1 right, 2 middle) pressed or let go.</summary>
+        public static void Mouse(int button, bool down)
+        {
+            if (button < 0 || button > 2) throw new ArgumentException("no mouse button " + button);
+            Input.SetKey(KeyCode.Mouse0 + button, down);
+        }
+
+        /// <summary>An input axis (Horizontal, Mouse X, ...) held at a value until the next change.</summary>
+        public static void Axis(string name, float value) { Input.SetAxis(name, value); }
+
         private static GameObject Reachable(string path)
         {
             var go = Require(path);

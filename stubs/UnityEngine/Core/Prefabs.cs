@@ -1,0 +1,177 @@
+// Stand-in for the Unity engine (not Unity's code): prefab files. A prefab holds what a view's code
+// never says, set in the inspector: which method a control's event calls, which object a serialized
+// field points at, which children start hidden. Here a prefab is a small text file,
+// Resources/<path>.prefab, one fact a line ('#' starts a comment):
+//   call PATH EVENT TARGET.METHOD [ARG]   PATH the control ("." the root); EVENT onClick, onValueChanged,
+//                                         onEndEdit, or Kind.event (Toggle.onValueChanged); TARGET a
+//                                         component type (or GameObject) on the root, or childpath:Type; ARG a
+//                                         fixed int/float/bool/string argument (the rest of the line),
+//                                         else a one-parameter method gets the event's own value
+//   field TARGET.FIELD PATH [PATH ...]    a serialized reference (one per PATH for an array or List)
+//   hide PATH                             a child that starts inactive
+// A control, or a target component, that the placeholder lacks is added. A line naming a missing
+// method or field fails when the prefab is loaded.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine.Events;
+
+namespace UnityEngine
+{
+    internal static class PrefabFile
+    {
+        private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        /// <summary>Applies Resources/path.prefab, when there is one, to the placeholder made for it.</summary>
+        internal static void Apply(GameObject root, string file)
+        {
+            if (!File.Exists(file)) return;
+            int number = 0;
+            foreach (var raw in File.ReadAllLines(file))
+            {
+                number++;
+                var line = raw.Trim();
+                if (line.Length == 0 || line[0] == '#') continue;
+                var parts = line.Split(new[] { ' ' }, 5, StringSplitOptions.RemoveEmptyEntries);
+                try
+                {
+                    switch (parts[0])
+                    {
+                        case "call": Call(root, parts[1], parts[2], parts[3], parts.Length > 4 ? parts[4] : null); break;
+                        case "field": Field(root, parts[1], line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Skip(2).ToArray()); break;
+                        case "hide": Child(root, parts[1]).gameObject.SetActive(false); break;
+                        default: throw new FormatException("unknown line kind " + parts[0]);
+                    }
+                }
+                catch (Exception e) when (e is FormatException || e is MissingMemberException || e is IndexOutOfRangeException || e is ArgumentException)
+                {
+                    throw new InvalidDataException(file + ":" + number + ": " + e.Message, e);
+                }
+            }
+        }
+
+        private static Transform Child(GameObject root, string path)
+        {
+            return path == "." ? root.transform : root.transform.Find(path) ?? throw new MissingMemberException("no child " + path);
+        }
+
+        /// <summary>A component by type name (or a base type's) on the root or on childpath:, or
+        /// the GameObject itself.</summary>
+        private static Object Target(GameObject root, string spec)
+        {
+            int colon = spec.IndexOf(':');
+            var go = colon < 0 ? root : Child(root, spec.Substring(0, colon)).gameObject;
+            string name = colon < 0 ? spec : spec.Substring(colon + 1);
+            if (name == "GameObject") return go;
+            foreach (var c in go.components)
+                for (var t = c.GetType(); t != null; t = t.BaseType)
+                    if (t.Name == name) return c;
+            var type = Resources.BehaviourNamed(name) ?? EngineType(name) ?? throw new MissingMemberException("no component " + name);
+            return go.AddComponent(type);
+        }
+
+        private static Type EngineType(string name)
+        {
+            return typeof(Object).Assembly.GetTypes().FirstOrDefault(t => t.Name == name && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract);
+        }
+
+        private static (Object target, string member) Member(GameObject root, string spec)
+        {
+            int dot = spec.LastIndexOf('.');
+            if (dot < 0) throw new FormatException("expected Component.member: " + spec);
+            return (Target(root, spec.Substring(0, dot)), spec.Substring(dot + 1));
+        }
+
+        private static void Call(GameObject root, string path, string eventSpec, string targetSpec, string argument)
+        {
+            var (target, name) = Member(root, targetSpec);
+            var methods = target.GetType().GetMethods(Members).Where(m => m.Name == name && m.GetParameters().Length <= 1).ToList();
+            var go = Child(root, path).gameObject;
+            int dot = eventSpec.IndexOf('.');
+            string kind = dot < 0 ? null : eventSpec.Substring(0, dot), eventName = eventSpec.Substring(dot + 1);
+            var ev = FindEvent(go, kind, eventName);
+            if (ev == null)
+            {
+                var valueMethod = methods.FirstOrDefault(m => m.GetParameters().Length == 1);
+                var controlType = kind != null ? EngineType(kind)
+                    : eventName == "onClick" ? typeof(UI.Button)
+                    : eventName == "onEndEdit" ? typeof(UI.InputField)
+                    : eventName == "onValueChanged" && argument == null && valueMethod != null ? ControlFor(valueMethod.GetParameters()[0].ParameterType) : null;
+                if (controlType == null) throw new MissingMemberException("no control with " + eventSpec + " at " + path + " (name its kind: Kind." + eventName + ")");
+                if (go.GetComponent(controlType) == null) go.AddComponent(controlType);
+                ev = FindEvent(go, kind, eventName) ?? throw new MissingMemberException(controlType.Name + " has no " + eventName);
+            }
+            var value = ev.ValueType;
+            var method = argument != null ? methods.FirstOrDefault(m => m.GetParameters().Length == 1)
+                : methods.FirstOrDefault(m => value != null && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsAssignableFrom(value))
+                  ?? methods.FirstOrDefault(m => m.GetParameters().Length == 0);
+            if (method == null)
+                throw new MissingMemberException(target.GetType().Name + " has no method " + name + (argument != null ? " taking an argument" : " to call from " + eventSpec));
+            bool dynamic = argument == null && method.GetParameters().Length == 1;
+            ev.AddPersistent(target, method, dynamic, argument == null ? null : Parse(argument, method.GetParameters()[0].ParameterType));
+        }
+
+        private static Type ControlFor(Type value)
+        {
+            return value == typeof(bool) ? typeof(UI.Toggle) : value == typeof(float) ? typeof(UI.Slider)
+                : value == typeof(int) ? typeof(UI.Dropdown) : value == typeof(string) ? typeof(UI.InputField) : null;
+        }
+
+        private static UnityEventBase FindEvent(GameObject go, string kind, string eventName)
+        {
+            foreach (var c in go.components.Where(c => kind == null || c.GetType().Name == kind))
+            {
+                var type = c.GetType();
+                var value = type.GetField(eventName, Members)?.GetValue(c) ?? type.GetProperty(eventName, Members)?.GetValue(c);
+                if (value is UnityEventBase ev) return ev;
+            }
+            return null;
+        }
+
+        private static object Parse(string text, Type type)
+        {
+            if (type == typeof(string)) return text;
+            if (type == typeof(int)) return int.Parse(text, CultureInfo.InvariantCulture);
+            if (type == typeof(float)) return float.Parse(text, CultureInfo.InvariantCulture);
+            if (type == typeof(bool)) return bool.Parse(text);
+            if (type.IsEnum) return Enum.Parse(type, text);
+            throw new ArgumentException("a fixed argument cannot be a " + type.Name);
+        }
+
+        private static void Field(GameObject root, string spec, string[] paths)
+        {
+            var (target, name) = Member(root, spec);
+            FieldInfo field = null;
+            for (var t = target.GetType(); t != null && field == null; t = t.BaseType)
+                field = t.GetField(name, Members | BindingFlags.DeclaredOnly);
+            if (field == null) throw new MissingMemberException(target.GetType().Name + " has no field " + name);
+            var type = field.FieldType;
+            if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+                foreach (var p in paths) list.Add(Reference(root, p, element));
+                if (type.IsArray)
+                {
+                    var array = Array.CreateInstance(element, list.Count);
+                    list.CopyTo(array, 0);
+                    field.SetValue(target, array);
+                }
+                else field.SetValue(target, list);
+            }
+            else field.SetValue(target, Reference(root, paths.Single(), type));
+        }
+
+        private static object Reference(GameObject root, string path, Type type)
+        {
+            var go = Child(root, path).gameObject;
+            if (type == typeof(GameObject)) return go;
+            if (typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type) ?? throw new MissingMemberException("no " + type.Name + " at " + path);
+            throw new ArgumentException("a field of type " + type.Name + " cannot point at an object");
+        }
+    }
+}
