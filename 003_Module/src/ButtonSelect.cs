@@ -1,16 +1,19 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
 /// A value picker: the "Text" child shows the chosen option, and the "Last" and "Next" buttons
 /// step back and forth through the options, wrapping at either end. mCurrSelect is the chosen
-/// index; a caller that sets it sets the shown text with it. Select is the text shown.
+/// index; a caller that sets it sets the shown text with it. Select is the text shown;
+/// onValueChanged tells of a choice made with the buttons.
 /// </summary>
 public class ButtonSelect : MonoBehaviour
 {
     public List<string> mSelects = new List<string>();
     public int mCurrSelect;
+    public UnityEvent onValueChanged = new UnityEvent();
 
     private Text mText;
 
@@ -42,5 +45,6 @@ public class ButtonSelect : MonoBehaviour
             return;
         mCurrSelect = (index % mSelects.Count + mSelects.Count) % mSelects.Count;
         mText.text = mSelects[mCurrSelect];
+        onValueChanged.Invoke();
     }
 }

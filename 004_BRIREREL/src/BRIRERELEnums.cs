@@ -135,6 +135,13 @@ namespace BRIREREL
     public enum BRIRERELProductType
     {
         Unknown = 0,
+        // The battle views' names: no product, the S1, and the S1 EDU with its robotic arm.
+        PT_Unknow = Unknown,
+        PT_X3 = RoboMaster_S1,
+        PT_XR8 = RoboMaster_S1_EDU,
+        ROBOT_ROBOMASTERM3 = RoboMaster_S1_EDU,
+        S1_EDU_2 = RoboMaster_S1_EDU,
+        BRIRERELProductTypePM430 = RoboMaster_S1_EDU,
         RoboMaster_S1 = 1,
         RoboMaster_S1_EDU = 2,
         // Other names the app's parts give these two, and a product of its own.

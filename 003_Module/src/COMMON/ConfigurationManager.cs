@@ -318,11 +318,13 @@ namespace COMMON
         }
 
         /// <summary>
-        /// This is left empty; each mode is saved by its own method below.
+        /// Saves every mode's file, each by its own method below.
         /// </summary>
         public static void SaveSettingToXml()
         {
-            
+            SaveSinglePlayerSettingToXml();
+            SaveMultiPlayerSettingToXml();
+            SaveBattleParamSettingToXml();
         }
 
         public static void SaveSinglePlayerSettingToXml()

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace COMMON
 {
     /// <summary>
-    /// The loading screen (Module.Loading.View.ViewLoading), opened as MT_Loading. It closes itself
+    /// The loading screen (UI.ViewLoading), opened as MT_Loading. It closes itself
     /// once its progress reaches 1.
     /// </summary>
     public static class Loading

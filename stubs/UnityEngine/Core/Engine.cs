@@ -310,7 +310,7 @@ namespace UnityEngine
 
         private static GameObject CopyHierarchy(GameObject source, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(source.name, false) { tag = source.tag, layer = source.layer, placeholder = source.placeholder };
+            var go = new GameObject(source.name, false) { tag = source.tag, layer = source.layer, placeholder = source.placeholder, resourcePath = source.resourcePath };
             if (!source.activeSelf) go.SetActive(false);
             map[source] = go;
             var st = (RectTransform)source.transform;

@@ -113,6 +113,8 @@ namespace UnityEngine
         internal bool inScene;
         internal bool placeholder;
         internal bool dontDestroyOnLoad;
+        /// <summary>The Resources path of the prefab this object was made from (UNet spawns by it).</summary>
+        internal string resourcePath;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }

@@ -9,6 +9,11 @@
 //                                         else a one-parameter method gets the event's own value
 //   field TARGET.FIELD PATH [PATH ...]    a serialized reference (one per PATH for an array or List)
 //   hide PATH                             a child that starts inactive
+//   add PATH TYPE                         a component the object at PATH carries (the prefab's script)
+//   set TARGET.FIELD VALUE                a serialized plain value (int/float/bool/string/enum, the rest of the
+//                                         line; a list's items separated by commas), or a property of the engine's
+//   anim PATH STATE METHOD [SECONDS]      the Animator's clip STATE calls METHOD (an animation event) on PATH's
+//                                         scripts when it ends, SECONDS (default 1) after it is played
 // A control, or a target component, that the placeholder lacks is added. A line naming a missing
 // method or field fails when the prefab is loaded.
 using System;
@@ -44,6 +49,12 @@ namespace UnityEngine
                         case "call": Call(root, parts[1], parts[2], parts[3], parts.Length > 4 ? parts[4] : null); break;
                         case "field": Field(root, parts[1], line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Skip(2).ToArray()); break;
                         case "hide": Child(root, parts[1]).gameObject.SetActive(false); break;
+                        case "add": Target(root, parts[1] + ":" + parts[2]); break;
+                        case "set": Set(root, parts[1], line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries)[2]); break;
+                        case "anim":
+                            ((Animator)Target(root, parts[1] + ":Animator")).clipEvents[parts[2]] =
+                                new KeyValuePair<string, float>(parts[3], parts.Length > 4 ? float.Parse(parts[4], CultureInfo.InvariantCulture) : 1f);
+                            break;
                         default: throw new FormatException("unknown line kind " + parts[0]);
                     }
                 }
@@ -139,6 +150,17 @@ namespace UnityEngine
             if (type == typeof(float)) return float.Parse(text, CultureInfo.InvariantCulture);
             if (type == typeof(bool)) return bool.Parse(text);
             if (type.IsEnum) return Enum.Parse(type, text);
+            if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                var items = text.Split(',').Select(t => Parse(t.Trim(), element)).ToArray();
+                var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+                foreach (var item in items) list.Add(item);
+                if (!type.IsArray) return list;
+                var array = Array.CreateInstance(element, items.Length);
+                list.CopyTo(array, 0);
+                return array;
+            }
             throw new ArgumentException("a fixed argument cannot be a " + type.Name);
         }
 
@@ -164,6 +186,18 @@ namespace UnityEngine
                 else field.SetValue(target, list);
             }
             else field.SetValue(target, Reference(root, paths.Single(), type));
+        }
+
+        private static void Set(GameObject root, string spec, string value)
+        {
+            var (target, name) = Member(root, spec);
+            FieldInfo field = null;
+            for (var t = target.GetType(); t != null && field == null; t = t.BaseType)
+                field = t.GetField(name, Members | BindingFlags.DeclaredOnly);
+            if (field != null) { field.SetValue(target, Parse(value, field.FieldType)); return; }
+            var property = target.GetType().GetProperty(name, Members);
+            if (property == null || !property.CanWrite) throw new MissingMemberException(target.GetType().Name + " has no field " + name);
+            property.SetValue(target, Parse(value, property.PropertyType));
         }
 
         private static object Reference(GameObject root, string path, Type type)

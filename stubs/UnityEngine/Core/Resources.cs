@@ -95,7 +95,7 @@ namespace UnityEngine
             if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type))
             {
                 // The prefab file's references are set before the placeholder fills the fields left null.
-                var prefab = new GameObject(name, false);
+                var prefab = new GameObject(name, false) { resourcePath = path };
                 var behaviour = BehaviourNamed(name);
                 if (behaviour != null) prefab.AddComponent(behaviour);
                 prefab.placeholder = true;

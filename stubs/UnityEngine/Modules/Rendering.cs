@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine (not Unity's code): renderers and animation with nothing drawn.
-// A renderer keeps its material and points, an animator the state it was told to play.
+// A renderer keeps its material and points, an animator the state it was told to play (and calls
+// the animation event its prefab file gives that clip when the clip ends).
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -40,7 +42,22 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         public void Play(string stateName) { Play(stateName, 0); }
-        public void Play(string stateName, int layer) { mStates[layer < 0 ? 0 : layer] = stateName; }
+        /// <summary>Animation events: the method a clip calls when it ends, and its length (from the prefab file).</summary>
+        internal Dictionary<string, KeyValuePair<string, float>> clipEvents = new Dictionary<string, KeyValuePair<string, float>>();
+
+        public void Play(string stateName, int layer)
+        {
+            mStates[layer < 0 ? 0 : layer] = stateName;
+            if (!clipEvents.TryGetValue(stateName, out var clipEvent)) return;
+            var target = gameObject.GetComponents<MonoBehaviour>().FirstOrDefault(m => Engine.FindMethod(m.GetType(), clipEvent.Key) != null);
+            target?.StartCoroutine(ClipEnd(target, clipEvent.Key, clipEvent.Value));
+        }
+
+        private System.Collections.IEnumerator ClipEnd(MonoBehaviour target, string method, float seconds)
+        {
+            yield return new WaitForSeconds(seconds);
+            Engine.Message(target, method);
+        }
         public void Play(string stateName, int layer, float normalizedTime) { Play(stateName, layer); }
         public void StopPlayback() { }
         public void SetInteger(string name, int value) { mIntegers[name] = value; }

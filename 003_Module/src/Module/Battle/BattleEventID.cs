@@ -164,8 +164,8 @@ namespace Module.Battle
     public enum BattlePublicScreenInfoType
     {
         /// <summary>
-        /// Implicit values 0 to 10 follow declaration order; reordering changes what a received
-        /// number means.
+        /// Implicit values follow declaration order; reordering changes what a received number
+        /// means.
         /// </summary>
         GetSkillA,
         GetSkillB,
@@ -177,7 +177,21 @@ namespace Module.Battle
         SkillDHit,
         Surpass,
         Kill,
-        StrongHoldTake
+        StrongHoldTake,
+        // The public screen's hits (a shooter) and kills (a shooter and a target).
+        Hurt,
+        HurtFriendly,
+        HurtXX04,
+        HurtAirStrike,
+        HurtSwordsman,
+        Boom,
+        KillA,
+        KillB,
+        KillXX04,
+        KillAirStrike,
+        KillSwordsman,
+        KillTimeout,
+        KillNoHP
     }
     //对战模式Marker枚举
     public enum EMarkerId

@@ -6,7 +6,7 @@ using UnityEngine.Networking;
 namespace Module.Battle.System
 {
     [NetworkSettings(channel = 0, sendInterval = 0.033f)]
-    public abstract class BattleJudge : NetworkBehaviour
+    public abstract partial class BattleJudge : NetworkBehaviour
     {
         /// <summary>
         /// 是否是服务端在运行

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Base.TOOL;
-using MOD.BATTLE;
 using UnityEngine.Networking;
 using COMMON;
 using LOGIC;
@@ -279,7 +278,7 @@ namespace Module.Battle.System
             // Compares only the text before the first "\0" of each string; the old broadcast is
             // torn down and restarted only when the room text changed, so an unchanged room costs
             // nothing per frame.
-            if (str.Substring(0, str.IndexOf("\0")) != newData.Substring(0, newData.IndexOf("\0")))
+            if (str.Substring(0, str.IndexOf('\0')) != newData.Substring(0, newData.IndexOf('\0')))
             {
                 if (isServer || isClient)
                 {
@@ -356,7 +355,7 @@ namespace Module.Battle.System
 
         public override void OnReceivedBroadcast(string formAddress, string data)
         {
-            var end = data.IndexOf("\0");
+            var end = data.IndexOf('\0');
             // Accepts only payloads whose text before "\0" ends with "@@@"; a packet with no "\0"
             // gives -1, and a short one gives under 3, so both are dropped before Substring can
             // throw.

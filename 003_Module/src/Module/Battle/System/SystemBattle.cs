@@ -4,6 +4,7 @@ using Base.CONTROL;
 using Base.TOOL;
 using COMMON;
 using BRIREREL;
+using BRIREREL.Foundations;
 using LOGIC;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -30,7 +31,7 @@ namespace Module.Battle.System
 			{
 				mRoot = root;
 				mRoot.mCoroutineTool.StartCoroutine(InitNat());
-				ControlBase control = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIMULATION : ConnectMode.LIVE);
+				IControl control = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIMULATION : ConnectMode.LIVE);
 				control.SendCurrState(BRIRERELAppPage.BATTLE_LOBBY, BRIRERELAppScene.NONE_SCENE);
 				EventMachine.Register(BattleEventID.EventID_UI2CreateRoom, OnCreateRoom);
 				EventMachine.Register(BattleEventID.EventID_UI2EnterRoom, OnEnterRoom);
@@ -237,17 +238,17 @@ namespace Module.Battle.System
 				string value = DataPool.FindChild("BattleData", "HostInfo", "Mode").GetValue<string>();
 				if (value.Equals("Race"))
 				{
-					ControlBase control = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIMULATION : ConnectMode.LIVE);
+					IControl control = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIMULATION : ConnectMode.LIVE);
 					control.SendCurrState(BRIRERELAppPage.BATTLE_RACE, BRIRERELAppScene.BATTLE_USER);
 				}
 				else if (value.Equals("Arena"))
 				{
-					ControlBase control = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIMULATION : ConnectMode.LIVE);
+					IControl control = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIMULATION : ConnectMode.LIVE);
 					control.SendCurrState(BRIRERELAppPage.BATTLE_ARENA, BRIRERELAppScene.BATTLE_USER);
 				}
 				else if (value.Equals("Team"))
 				{
-					ControlBase control = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIMULATION : ConnectMode.LIVE);
+					IControl control = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIMULATION : ConnectMode.LIVE);
 					control.SendCurrState(BRIRERELAppPage.BATTLE_TEAM, BRIRERELAppScene.BATTLE_USER);
 				}
 				else
@@ -399,7 +400,7 @@ namespace Module.Battle.System
 				string value = DataPool.FindChild("BattleData", "HostInfo", "Mode").GetValue<string>();
 				if (value.Equals("Race"))
 				{
-					ControlBase control = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIMULATION : ConnectMode.LIVE);
+					IControl control = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIMULATION : ConnectMode.LIVE);
 					control.SendCurrState(BRIRERELAppPage.BATTLE_RACE_PLAYING, BRIRERELAppScene.BATTLE_USER);
 					// The true here and the false in Exit form a duration pair for the same mode
 					// key.
@@ -407,13 +408,13 @@ namespace Module.Battle.System
 				}
 				else if (value.Equals("Arena"))
 				{
-					ControlBase control = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIMULATION : ConnectMode.LIVE);
+					IControl control = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIMULATION : ConnectMode.LIVE);
 					control.SendCurrState(BRIRERELAppPage.BATTLE_ARENA_PLAYING, BRIRERELAppScene.BATTLE_USER);
 					EventMachine.SendEvent(CommonEventID.Event_Analytic, "rm_app_function_stay_duration", "battle_arena", true);
 				}
 				else if (value.Equals("Team"))
 				{
-					ControlBase control = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIMULATION : ConnectMode.LIVE);
+					IControl control = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIMULATION : ConnectMode.LIVE);
 					control.SendCurrState(BRIRERELAppPage.BATTLE_TEAM_PLAYING, BRIRERELAppScene.BATTLE_USER);
 					EventMachine.SendEvent(CommonEventID.Event_Analytic, "rm_app_function_stay_duration", "battle_team", true);
 				}
@@ -427,7 +428,7 @@ namespace Module.Battle.System
 				ConfigurationManager.SetValue(0, "MultiPlayerConfigurationData", "JudgeConfiguration", "ArmorEnable", "value");
 				ConfigurationManager.SetValue(0, "MultiPlayerConfigurationData", "JudgeConfiguration", "BloodCalcEnable", "value");
 				ConfigurationManager.SetValue(0, "MultiPlayerConfigurationData", "JudgeConfiguration", "StickEnable", "value");
-				ControlBase judgeControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIMULATION : ConnectMode.LIVE);
+				IControl judgeControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIMULATION : ConnectMode.LIVE);
 				judgeControl.SendJudgeConfiguration(ConfigurationManager.GetConfigurationTable(ConfigurationType.MultiPlayer), delegate
 				{
 				});

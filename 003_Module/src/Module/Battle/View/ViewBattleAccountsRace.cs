@@ -1,14 +1,11 @@
 using System.Collections.Generic;
 using UnityEngine;
 using COMMON;
-using FrameSynchr;
 using Base;
 using DG.Tweening;
 using System;
-using MessagePack;
 using Base.TOOL;
 using UnityEngine.SceneManagement;
-using Base.UI;
 using UnityEngine.UI;
 
 namespace Module.Battle.View

@@ -846,7 +846,7 @@ namespace Module.Battle.View
             }
 
             //这条技能是否有可用图片
-            if (Singleton<BRIRERELLabManager>.Instance.ProjectBySkillIndex("0")!=null)
+            if (BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.ProjectBySkillIndex("0")!=null)
             {
                 Action<bool> cb = (bool result) =>
                 {

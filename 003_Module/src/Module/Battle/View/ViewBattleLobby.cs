@@ -5,7 +5,6 @@ using Base.TOOL;
 using Base.CONTROL;
 using BRIREREL;
 using UnityEngine;
-using UnityEngine.Serialization;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
 using Object = UnityEngine.Object;
@@ -75,11 +74,11 @@ namespace Module.Battle.View
             if (UIEventBlock.EventBlock(false, 0.5f))
             {
                 string content = "common_gun_not_connect_function_warning_popup_content";
-                BRIRERELRobotDeviceType deviceType = BRIRERELRobotDeviceType.addOnPort;
+                BRIRERELRobotDeviceType deviceType = BRIRERELRobotDeviceType.WaterGun;
                 if (mode.Equals("Race"))
                 {
                     content = "common_gimbal_not_connect_function_warning_popup_content";
-                    deviceType = BRIRERELRobotDeviceType.gimbal;
+                    deviceType = BRIRERELRobotDeviceType.Gimbal;
                 }
                 if (mController.IsConnect() && !mController.GetWorkingDeviceIDList().Contains(deviceType))
                 {
@@ -216,11 +215,11 @@ namespace Module.Battle.View
                     if (UIEventBlock.EventBlock(false, 0.5f))
                     {
                         string tipKey = "common_gun_not_connect_function_warning_popup_content";
-                        BRIRERELRobotDeviceType deviceType = BRIRERELRobotDeviceType.addOnPort;
+                        BRIRERELRobotDeviceType deviceType = BRIRERELRobotDeviceType.WaterGun;
                         if (room.Mode.Equals("Race"))
                         {
                             tipKey = "common_gimbal_not_connect_function_warning_popup_content";
-                            deviceType = BRIRERELRobotDeviceType.gimbal;
+                            deviceType = BRIRERELRobotDeviceType.Gimbal;
                         }
                         if (mController.IsConnect() && !mController.GetWorkingDeviceIDList().Contains(deviceType))
                         {
@@ -357,7 +356,7 @@ namespace Module.Battle.View
         }
         int clickCount = 0;
         const int MaxClickCount = 6;
-        System.Collections.IEnumerator IClickCountDown()
+        global::System.Collections.IEnumerator IClickCountDown()
         {
             yield return new WaitForSeconds(1f);
             clickCount = 0;

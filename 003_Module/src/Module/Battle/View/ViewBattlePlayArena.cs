@@ -8,7 +8,6 @@ using Random = System.Random;
 using System.Collections;
 using DG.Tweening;
 using Module.Battle.System;
-using MTool.ExtNonMonoBeh;
 
 namespace Module.Battle.View
 {

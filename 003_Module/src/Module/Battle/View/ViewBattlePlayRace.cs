@@ -6,10 +6,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using BRIREREL;
 using Base.TOOL;
-using Element.S1Edu;
 using RecordAudio;
 using UI;
 using DG.Tweening;
+using Element.S1Edu;
 using Module.Battle.System;
 namespace Module.Battle.View
 {

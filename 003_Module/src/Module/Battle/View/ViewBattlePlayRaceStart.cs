@@ -1,5 +1,4 @@
 using COMMON;
-using Debuger;
 using DG.Tweening;
 using Module.Battle.System;
 using UnityEngine;

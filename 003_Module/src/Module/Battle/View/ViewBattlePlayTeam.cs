@@ -1,4 +1,3 @@
-using Base.LANGUAGE;
 using Base.TOOL;
 using COMMON;
 using BRIREREL;
@@ -1027,7 +1026,7 @@ namespace Module.Battle.View
             InfoShow.ShowSelectPrompt(Languages.GetTextByKey("battle_play_quit_desc"), delegate
             {
                 EventMachine.SendEvent(BattleEventID.EventID_UI2EnterLobby);
-            }, null, Languages.GetTextByKey("battle_play_quit_tittle"), Languages.GetTextByKey("battle_play_quit_yes"), Languages.GetTextByKey("battle_play_quit_no"), false, true);
+            }, null, Languages.GetTextByKey("battle_play_quit_tittle"), Languages.GetTextByKey("battle_play_quit_yes"), Languages.GetTextByKey("battle_play_quit_no"));
         }
 
         public void OnSetting()

@@ -498,7 +498,7 @@ namespace Module.Battle.View
                 // back.
                 bool bDeviceConnect = ControllerFactory.
                                     GetControl(GlobeValue.IsSimulator ? ConnectMode.Controller_Simulator : ConnectMode.Controller_Robot).
-                                    GetWorkingDeviceIDList().Contains(BRIREREL.BRIRERELRobotDeviceType.Escort01);
+                                    GetWorkingDeviceIDList().Contains(BRIREREL.BRIRERELRobotDeviceType.WaterGun);
 
                 if (bDeviceConnect)
                 {

@@ -3,7 +3,6 @@ using Base.TOOL;
 using DG.Tweening;
 using UnityEngine;
 using COMMON;
-using Debuger;
 using Module.Battle.System;
 using UnityEngine.UI;
 

@@ -1,8 +1,6 @@
-using Base.ACTION;
 using Base.CONTROL;
 using Base.TOOL;
 using COMMON;
-using DataCenter;
 using DG.Tweening;
 using BRIREREL;
 using System;
@@ -342,12 +340,12 @@ namespace Module.Battle.View
             if (!player.isReady && CountDown != null)
             {
                 StopCoroutine(CountDown);
-                if (mStateMachine.CurrentStateKey() == State.Ready)
+                if ((State)mStateMachine.CurrentStateKey() == State.Ready)
                 {
                     transform.Find("ReadyButton/Text").GetComponent<TextLanguages>().SetChangeCallback(() => { transform.Find("ReadyButton/Text").GetComponent<Text>().text = COMMON.Languages.GetTextByKey("battle_cancel"); });
                 }
 
-                if (mStateMachine.CurrentStateKey() == State.UnReady)
+                if ((State)mStateMachine.CurrentStateKey() == State.UnReady)
                 {
                     transform.Find("ReadyButton/Text").GetComponent<TextLanguages>().SetChangeCallback(() => { transform.Find("ReadyButton/Text").GetComponent<Text>().text = COMMON.Languages.GetTextByKey("battle_ready"); });
                 }
@@ -378,7 +376,7 @@ namespace Module.Battle.View
                 img.Find("Ready").gameObject.SetActive(false);
                 // Team seats offer a join button only while the local player is not ready. Ready
                 // players cannot switch seats.
-                if (mStateMachine.CurrentStateKey() != State.Ready)
+                if ((State)mStateMachine.CurrentStateKey() != State.Ready)
                 {
                     img.Find("JoinButton").gameObject.SetActive(true);
                 }
@@ -541,7 +539,7 @@ namespace Module.Battle.View
 
             // Seat changes are ignored while ready. This check comes before UIEventBlock, so a
             // blocked click here does not reach the event block.
-            if (mStateMachine.CurrentStateKey() == State.Ready)
+            if ((State)mStateMachine.CurrentStateKey() == State.Ready)
             {
                 return;
             }
@@ -653,7 +651,7 @@ namespace Module.Battle.View
                 // Switching to infrared gun is offered with a warning only when the working device
                 // list contains the listed device type or the current team is -1. Otherwise a
                 // prompt explains there is no connection.
-                if (ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulation : ConnectMode.ORC).GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.list) || _CurrTeamID == -1) //裁判功能启动
+                if (ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulation : ConnectMode.ORC).GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.WaterGun) || _CurrTeamID == -1) //裁判功能启动
                 {
                     InfoShow.ShowSelectPrompt(Languages.GetTextByKey("popup_guntype_watergun_warring_desc"), () =>
                     {

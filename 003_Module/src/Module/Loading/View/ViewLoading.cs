@@ -3,9 +3,9 @@ using UnityEngine.UI;
 using DG.Tweening;
 using COMMON;
 
-namespace Module.Loading.View
+namespace UI
 {
-    public class ViewLoading : UI.UIView
+    public class ViewLoading : UIView
     {
         private enum State
         {
