@@ -259,6 +259,9 @@ namespace Module.Battle.System
 				EventMachine.Register(BattleEventID.EventID_AddRoomFailed, OnBackToLobby);
 				EventMachine.Register(BattleEventID.EventID_EnterBattle, OnEnterBattle);
 				EventMachine.Register(BattleEventID.EventID_EnterRoom, OnEnterRoom);
+				// The rules panel (BattleViews/AdvancedPanel) is opened from a room.
+				EventMachine.Register(BattleEventID.EventID_UIConfigurationDone, OnConfigurationDone);
+				EventMachine.Register(BattleEventID.EventID_UIConfigurationRestore, OnConfigurationRestore);
 			}
 
 			public override void Exit(SystemBattle root)
@@ -267,7 +270,19 @@ namespace Module.Battle.System
 				EventMachine.Unregister(BattleEventID.EventID_AddRoomFailed, OnBackToLobby);
 				EventMachine.Unregister(BattleEventID.EventID_EnterBattle, OnEnterBattle);
 				EventMachine.Unregister(BattleEventID.EventID_EnterRoom, OnEnterRoom);
+				EventMachine.Unregister(BattleEventID.EventID_UIConfigurationDone, OnConfigurationDone);
+				EventMachine.Unregister(BattleEventID.EventID_UIConfigurationRestore, OnConfigurationRestore);
 				mRoot.mLastState = State.Room;
+			}
+
+			private void OnConfigurationDone(params object[] args)
+			{
+				ConfigurationManager.SaveSettingToXml();
+			}
+
+			private void OnConfigurationRestore(params object[] args)
+			{
+				ConfigurationManager.ResetAllConfiguration();
 			}
 
 			private void OnBackToLobby(params object[] args)

@@ -1,0 +1,262 @@
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using COMMON;
+using LOGIC;
+using Module.Battle;
+using Module.Battle.System;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+namespace BRIREREL.Tests
+{
+    /// <summary>J31-J36: battle over the local network through SystemBattle and its views, as the menu's
+    /// Battle tile enters it with the robot connected; this process is the host, and another Player's
+    /// part is a second discovery announcing its room on this machine.</summary>
+    public class BattleTests : StandInTest
+    {
+        private const string View = "UIViewRoot/ViewBattle";
+        private const string Lobby = View + "/LobbyPanel";
+        private const string Room = View + "/RoomPanel";
+        private readonly uint mActivated = BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.BRIRERELRobomasterSystemIsActivated);
+        private GameObject mOtherPlayer;
+        private string mState;
+
+        [DllImport("unitybridge")] private static extern IntPtr StandInRobotGet(uint key);
+        [DllImport("libc")] private static extern void free(IntPtr p);
+
+        public override void Dispose()
+        {
+            if (mOtherPlayer != null) UnityEngine.Object.DestroyImmediate(mOtherPlayer);
+            NetworkManager.Shutdown();
+            NetworkTransport.Shutdown();
+            foreach (var name in new[] { "AutoNetworkManager", "LogicRoot", "UIViewRoot", "BRIRERELControllerManager" })
+            {
+                GameObject kept;
+                while ((kept = Host.Find(name)) != null) UnityEngine.Object.DestroyImmediate(kept);
+            }
+            BRIREREL.Foundations.Singleton<global::Base.AppService.AccountManager>.Instance.DeleteModelsInFileAndMemory();
+            StandIns.StandInRobotSet(mActivated, "{\"value\":false}");
+            StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "");
+            ConfigurationManager.ResetAllConfiguration();
+            File.Delete(Common.DataPath + "/MultiPlayerConfiguration.xml");
+            EventMachine.SetNull();
+            base.Dispose();
+        }
+
+        /// <summary>The app started with a stored login and the robot's Wi-Fi joined, then the menu's Battle tile.</summary>
+        private void EnterBattle()
+        {
+            StandIns.StartWebStandIn();
+            StandIns.StandInRobotSet(mActivated, "{\"value\":true}");
+            // The robot carries its gimbal and blaster, which the rooms' guns need.
+            StandIns.StandInRobotSet(BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevices), "{\"list\":[1024,5888]}");
+            StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "ROBOT-AP");
+            File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"userToken\":\"stored-token\",\"kNetworkInterfaceType\":1}");
+            Host.Reset();
+            EventMachine.Register(CommonEventID.Event_Logic_StateEnter, args => mState = (string)args[0]);
+            new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler)).AddComponent<UI.UIViewRoot>();
+            new GameObject("LogicRoot").AddComponent<LogicState>();
+            Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewMenu") != null, 10));
+            bool lobby = false;
+            EventMachine.Register(BattleEventID.EventID_EnterLobby, args => lobby = true);
+            EventMachine.SendEvent(CommonEventID.Event_Logic_EnterModule, ModuleType.MT_Battle);
+            // The lobby is entered once the network is ready and the rooms are listened for.
+            Assert.True(Host.RunUntil(() => lobby && Host.Find(Lobby) != null && NatDiscovery.Instance.isClient, 10));
+        }
+
+        private void HostRoom(string mode)
+        {
+            Host.Click(Lobby + "/BottomBar/Viewport/Content/" + mode + "Node/CreateButton");
+            Assert.True(Host.RunUntil(() => Host.Find(Room + "/PlayersInfo") != null && NetworkManager.singleton.numPlayers == 1, 10));
+        }
+
+        /// <summary>Another Player on this machine announcing its room, as NatDiscovery writes it.</summary>
+        private void AnnounceRoom(string room)
+        {
+            mOtherPlayer = new GameObject("OtherPlayer");
+            var discovery = mOtherPlayer.AddComponent<NetworkDiscovery>();
+            discovery.broadcastData = room + "\0";
+            discovery.Initialize();
+            discovery.StartAsServer();
+        }
+
+        private class Listener : NetworkDiscovery
+        {
+            public string Heard;
+            public override void OnReceivedBroadcast(string fromAddress, string data) { Heard = fromAddress + " " + data; }
+        }
+
+        private static string RobotValue(BRIRERELKeys key)
+        {
+            IntPtr json = StandInRobotGet(BRIRERELKeyHelper.GetKeyValueByKey(key));
+            string text = Marshal.PtrToStringUTF8(json);
+            free(json);
+            return text;
+        }
+
+        /// <summary>The room's row of this app's player.</summary>
+        private static string SelfRow()
+        {
+            return Room + "/PlayersInfo/Players/Viewport/Content/Player" + NetworkManager.singleton.GetComponentInChildren<AutoLobbyPlayer>().netId.Value;
+        }
+
+        private static string TextAt(string path) { return Host.Find(path).GetComponent<Text>().text; }
+
+        [Fact]
+        public void J32_hosting_an_arena_room_opens_it_and_announces_it_on_the_network()
+        {
+            EnterBattle();
+            HostRoom("Arena");
+            Assert.True(Host.Find(SelfRow() + "/Name/host").activeInHierarchy);
+            Assert.Equal("LOGIC.LogicState+StateModule", mState);
+
+            mOtherPlayer = new GameObject("OtherPlayer");
+            var listener = mOtherPlayer.AddComponent<Listener>();
+            listener.Initialize();
+            listener.StartAsClient();
+            Assert.True(Host.RunUntil(() => listener.Heard != null, 5));
+            Assert.StartsWith("::ffff:127.0.0.1 ARENA@@@Arena@@@0@@@1@@@6@@@False@@@0@@@Player@@@0@@@", listener.Heard);
+            Assert.EndsWith("@@@1@@@\0", listener.Heard);
+        }
+
+        [Fact]
+        public void J31_a_room_another_player_announces_is_listed_in_the_lobby()
+        {
+            EnterBattle();
+            AnnounceRoom("Bob's room@@@Arena@@@0@@@1@@@6@@@False@@@0@@@Bob@@@3@@@8d0c6a0e@@@1@@@");
+            string node = Lobby + "/BottomBar/Viewport/Content/Arena[127.0.0.1]/ClientPanel";
+            Assert.True(Host.RunUntil(() => Host.Find(node + "/Button") != null, 5));
+            Assert.Equal("Bob", TextAt(node + "/Scroll View/Viewport/Slots/Content/player0/Name"));
+            Assert.False(Host.Find(Lobby + "/BottomBar/Viewport/Content/ArenaNode").activeSelf);
+        }
+
+        [Fact]
+        public void A_room_of_another_battle_version_is_not_joined()
+        {
+            EnterBattle();
+            AnnounceRoom("Bob's room@@@Team@@@0@@@1@@@7@@@False@@@0@@@Bob@@@3@@@8d0c6a0e@@@2@@@");
+            string node = Lobby + "/BottomBar/Viewport/Content/Team[127.0.0.1]/ClientPanel/Button";
+            Assert.True(Host.RunUntil(() => Host.Find(node) != null, 5));
+            Host.Click(node);
+            Host.Run(0.5);
+            Assert.Contains("battle_lobby_version_mismatch_lower", Host.Tree("UIViewRoot/InfoShowLayer/ViewInfoShow"));
+            Assert.Null(Host.Find(Room));
+            Assert.False(NetworkClient.active);
+        }
+
+        [Fact]
+        public void An_announcement_not_in_the_rooms_format_is_not_listed()
+        {
+            EnterBattle();
+            AnnounceRoom("HELLO");
+            Host.Run(2);
+            Assert.True(Host.Find(Lobby + "/BottomBar/Viewport/Content/ArenaNode").activeSelf);
+            Assert.DoesNotContain("[127.0.0.1]", Host.Tree(Lobby));
+        }
+
+        [Fact]
+        public void J33_the_hosts_settings_colour_and_ready_in_an_arena_room()
+        {
+            EnterBattle();
+            HostRoom("Arena");
+            string settings = Room + "/RoomSettingPanel/HostModeSetting/Viewport/Content";
+            Host.Click(settings + "/Time/ButtonSelect/Next");
+            Host.Run(0.2);
+            Assert.Equal("4", TextAt(settings + "/Time/ButtonSelect/Text"));
+            Assert.Equal(240000, ConfigurationManager.GetValue<int>("MultiPlayerConfigurationData", "JudgeConfiguration", "Time", "value"));
+            Color colour = GlobeValue.CommonRobotColors[0];
+            Assert.Contains($"\"R\":{(int)(colour.r * 255)},\"G\":{(int)(colour.g * 255)},\"B\":{(int)(colour.b * 255)}", RobotValue(BRIRERELKeys.BRIRERELRobomasterSystemPlayerColor));
+
+            Host.Toggle(Room + "/ReadyButton", true);
+            Assert.True(Host.RunUntil(() => Host.Find(Room + "/ReadyButton/BackgroundBlack") != null
+                && Host.Find(SelfRow() + "/Ready").activeInHierarchy, 3));
+            Assert.True(NetworkManager.singleton.GetComponentInChildren<AutoLobbyPlayer>().IsReady);
+        }
+
+        [Fact]
+        public void J34_the_rules_are_saved_on_done_and_restored_to_the_defaults()
+        {
+            EnterBattle();
+            HostRoom("Team");
+            Host.Click(Room + "/TopBar/AdvancedButton");
+            Host.Step();
+            string panel = Room + "/AdvancedPanel(Clone)";
+            Host.Slide(panel + "/Background/AdvancedView/Viewport/Content/TimeNode/Slider", 120);
+            Host.Click(panel + "/Background/DoneButton");
+            Host.Step();
+            Assert.Equal(120000, ConfigurationManager.GetValue<int>("MultiPlayerConfigurationData", "JudgeConfiguration", "Time", "value"));
+            Assert.True(File.Exists(Common.DataPath + "/MultiPlayerConfiguration.xml"));
+
+            Host.Click(Room + "/TopBar/AdvancedButton");
+            Host.Step();
+            Host.Click(panel + "/Background/RestoreButton");
+            Assert.Equal(180000, ConfigurationManager.GetValue<int>("MultiPlayerConfigurationData", "JudgeConfiguration", "Time", "value"));
+            Assert.Equal("180", Host.Find(panel + "/Background/AdvancedView/Viewport/Content/TimeNode/Slider").GetComponent<Slider>().value.ToString());
+        }
+
+        [Fact]
+        public void J35_a_match_plays_with_the_robots_hits_and_ends_in_the_rooms_results()
+        {
+            EnterBattle();
+            HostRoom("Arena");
+            int state = -1;
+            EventMachine.Register(BattleEventID.EventID_JudgeStateChange, args => state = (int)args[0]);
+            Host.Toggle(Room + "/ReadyButton", true);
+            Assert.True(Host.RunUntil(() => Host.Find(View + "/BattlePanel") != null, 10));
+            Assert.NotNull(Host.Find(View + "/FPVBattlePanel"));
+            // A short match: the judge reads the time when the players are ready.
+            ConfigurationManager.SetValue(4000, "MultiPlayerConfigurationData", "JudgeConfiguration", "Time", "value");
+            Assert.True(Host.RunUntil(() => state == 5 && Host.Find(View + "/BattlePanel/HPPanel") != null, 20));
+
+            StandIns.StandInRobotSet(BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.BRIRERELArmorUnderAttack), "{\"index\":1,\"damage\":600,\"playerID\":7,\"attackType\":0}");
+            Assert.True(Host.RunUntil(() => Host.Find(View + "/BattlePanel/DeadPanelNode/DeadPanel") != null, 3));
+
+            Assert.True(Host.RunUntil(() => Host.Find(View + "/BattlePanel/ResultPanelNode/ResultPanel") != null, 8));
+            Assert.True(Host.RunUntil(() => Host.Find(View + "/AccountsPanel") != null, 10));
+            Host.Step();
+            string row = View + "/AccountsPanel/PlayersInfo/Players/Viewport/Content/Player@1";
+            Assert.True(Host.RunUntil(() => Host.Find(row) != null, 1));
+            Assert.Equal("1", TextAt(row + "/Death"));
+            Assert.Equal("-50", TextAt(row + "/Score"));
+            Assert.NotNull(Host.Find(Room));
+        }
+
+        [Fact]
+        public void J35_a_referee_gets_the_judge_panel_and_pauses_the_match()
+        {
+            EnterBattle();
+            HostRoom("Team");
+            Host.Click(Room + "/PlayersInfo/PlayerInfo_Judge/JoinButton");
+            Assert.True(Host.RunUntil(() => DataPool.FindChild("BattleData", "LocalPlayerData", "TeamID")?.GetValue<int>() == -1, 3));
+            int state = -1;
+            EventMachine.Register(BattleEventID.EventID_JudgeStateChange, args => state = (int)args[0]);
+            Host.Run(0.6);
+            Host.Toggle(Room + "/ReadyButton", true);
+            Assert.True(Host.RunUntil(() => Host.Find(View + "/BattlePanel") != null, 10));
+            Assert.NotNull(Host.Find(View + "/BattlePanel").GetComponent<Module.Battle.View.ViewBattleJudgeTeam>());
+            Assert.Null(Host.Find(View + "/FPVBattlePanel"));
+            Assert.True(Host.RunUntil(() => state == 5, 20));
+
+            Host.Toggle(View + "/BattlePanel/JudgeScreen/TogglePlay", true);
+            Host.Toggle(View + "/BattlePanel/JudgeScreen/TogglePlay", false);
+            Assert.True(Host.RunUntil(() => state == 7, 2));
+            Host.Toggle(View + "/BattlePanel/JudgeScreen/TogglePlay", true);
+            Assert.True(Host.RunUntil(() => state == 5, 2));
+        }
+
+        [Fact]
+        public void J36_leaving_the_lobby_shuts_the_network_and_returns_to_the_menu()
+        {
+            EnterBattle();
+            Host.Click(Lobby + "/TopBar/BackButton");
+            Assert.True(Host.RunUntil(() => mState == "LOGIC.LogicState+StateMenu" && Host.Find("UIViewRoot/ViewMenu") != null, 10));
+            Assert.Null(NetworkManager.singleton);
+            Host.Step();
+            Assert.Null(Host.Find("AutoNetworkManager"));
+        }
+    }
+}
