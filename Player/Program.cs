@@ -2,11 +2,14 @@
 // (the LogicState component on a root object, UIViewRoot on the canvas object of that name), then
 // runs frames about 30 times a second. The person's input comes on standard input, one command a line:
 //   wait SECONDS | click PATH | type PATH TEXT | toggle PATH on|off | slide PATH VALUE | tree [PATH] | quit
+//   robot KEY JSON (the robot changes a value by itself) | robot KEY (prints the value it holds);
+//   KEY is a BRIRERELKeys name or a wire id (0x05000033 or decimal)
 // Paths are object names from a root object ("UIViewRoot/ViewMenu/..."). At the end of input it quits.
 // Unless BRIREREL_WEB_STANDIN names a server, the local web stand-in is started here on a free port.
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
+using System.Runtime.InteropServices;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -58,6 +61,27 @@ namespace BRIREREL.Player
             return 0;
         }
 
+        // The robot stand-in's own side (stubs/native/unitybridge.c), not the bridge.
+        [DllImport("unitybridge")] private static extern void StandInRobotSet(uint key, string json);
+        [DllImport("unitybridge")] private static extern IntPtr StandInRobotGet(uint key);
+        [DllImport("libc")] private static extern void free(IntPtr p);
+
+        private static uint RobotKey(string name)
+        {
+            if (name.StartsWith("0x")) return uint.Parse(name.Substring(2), NumberStyles.HexNumber);
+            if (uint.TryParse(name, out var id)) return id;
+            return BRIRERELKeyHelper.GetKeyValueByKey(Enum.Parse<BRIRERELKeys>(name));
+        }
+
+        private static string RobotValue(uint key)
+        {
+            var json = StandInRobotGet(key);
+            if (json == IntPtr.Zero) return "(none)";
+            var text = Marshal.PtrToStringUTF8(json);
+            free(json);
+            return text;
+        }
+
         /// <summary>Runs one command; false for quit.</summary>
         private static bool Run(string command, ref double waitUntil)
         {
@@ -73,6 +97,10 @@ namespace BRIREREL.Player
                     case "toggle": Host.Toggle(parts[1], parts[2] == "on"); break;
                     case "slide": Host.Slide(parts[1], float.Parse(parts[2], CultureInfo.InvariantCulture)); break;
                     case "tree": Console.Out.Write(Host.Tree(parts.Length > 1 ? parts[1] : null)); break;
+                    case "robot":
+                        if (parts.Length > 2) StandInRobotSet(RobotKey(parts[1]), parts[2]);
+                        else Console.Out.WriteLine(parts[1] + " " + RobotValue(RobotKey(parts[1])));
+                        break;
                     case "quit": return false;
                     default: Console.Out.WriteLine("error: unknown command " + parts[0]); break;
                 }

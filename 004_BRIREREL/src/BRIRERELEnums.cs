@@ -129,7 +129,9 @@ namespace BRIREREL
         Aircraft = 1,
         Handheld = 2,
         Education = 3,
-        Agriculture = 4
+        Agriculture = 4,
+        // A product the person picked, not one a robot reported.
+        Custom = 5
     }
 
     public enum BRIRERELProductType
@@ -142,11 +144,14 @@ namespace BRIREREL
         BRIRERELProductType_Game1 = RoboMaster_S1,
         BRIRERELProductType_Game4 = RoboMaster_S1_EDU,
         Air3S = 3,
-        // Products of their own that the camera control and the product images tell apart.
+        // Products of their own that the camera control tells apart.
         Brirerel_KanKanAdmiral = 4,
         Brirerel_KanKanUmbriel = 5,
         Brirerel_KanKanAdolf = 6,
-        EP = 7
+        // The robot with the arm and gripper, as the product picker and the images name it.
+        EP = RoboMaster_S1_EDU,
+        Robomaster_EP = RoboMaster_S1_EDU,
+        Robomaster_S1 = RoboMaster_S1
     }
 
     public enum BRIRERELRmEnableFunctionType

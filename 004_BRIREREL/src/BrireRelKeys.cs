@@ -1207,7 +1207,7 @@ public enum BRIRERELKeys
     GamepadBatteryPercent = BRIRERELRobomasterGamePadBatteryPercent,
     GamePadBatteryRemaining = BRIRERELRobomasterGamePadBatteryPercent,
     GAMEPAD_BATTERYWARNING = BRIRERELRobomasterGamePadBatteryWarning,
-    LOWBATTERY = BRIRERELRobomasterGamePadBatteryWarning,
+    LOWBATTERY = BRIRERELRobomasterBatteryPowerPercent,
     GAMEPAD_C1 = BRIRERELRobomasterGamePadC1,
     GAMEPAD_C2 = BRIRERELRobomasterGamePadC2,
     FireDeviceList = BRIRERELRobomasterGamePadConnection,

@@ -3,9 +3,12 @@
  * reports the link and the robot connected once the app starts the connection, and then asks for
  * the activation of a robot that is not activated. Replies are C strings
  * {"Tag":..,"Key":..,"Error":..,"Value":{..}} sent from the stand-in's own thread. It opens no
- * socket: the host it is pointed at is only remembered and logged. Keys of modules this robot
- * does not carry (gamepad, remote controller, SDR link, claw, arm, infrared gun, TOF, servo,
- * sensor adapter) are unknown and answered with an error; a key the robot only sends as an event
+ * socket: the host it is pointed at is only remembered and logged. Which modules it carries is read
+ * from the environment when a bridge is created: BRIREREL_ROBOT_MODEL=S1 (the default: the blaster)
+ * or EDU (arm, gripper, TOF, servos, sensor adapter), BRIREREL_ROBOT_GAMEPAD=1 (a gamepad plugged
+ * in); its Product and working-device list answer to match, and the modules' connection keys go
+ * true with the robot's. Keys of modules it does not carry (and of the remote controller, SDR link
+ * and infrared gun) are unknown and answered with an error; a key the robot only sends as an event
  * has no value, and is answered with an error, until one is sent. StandInRobotSet/Get, not part of
  * the bridge, are the robot's own side: a value it changes by itself, and the value it holds. */
 #include <pthread.h>
@@ -18,7 +21,7 @@
 typedef void (*event_cb)(uint64_t e, void *data, int32_t len, uint64_t tag);
 
 enum { SET_VALUE = 0, GET_VALUE = 1, GET_AVAILABLE = 2, ACTION = 3, START_LISTEN = 4, STOP_LISTEN = 5,
-       ACTIVATION = 6, CONNECTION = 100, SECURITY = 101, PRINT_LOG = 200, MAX_TYPE = 512 };
+       ACTIVATION = 6, FIRMWARE_UPGRADE = 8, CONNECTION = 100, SECURITY = 101, PRINT_LOG = 200, MAX_TYPE = 512 };
 enum { CONN_START = 0, CONN_STOP = 1, CONN_SET_HOST = 2, CONN_RESET_PORT = 3 };
 enum { ACT_SET_APP_VERSION = 0, ACT_SET_USER_TOKEN = 1, ACT_SET_FIRMWARE = 2, ACT_SET_PRODUCT = 3,
        ACT_SERVER = 4, ACT_DO = 5, ACT_CANCEL = 6, ACT_RECV_SN = 7, ACT_REQUEST_FOREGROUND = 8,
@@ -31,13 +34,16 @@ enum { STATUS_REQUEST = 1, STATUS_FAILED = 4 };
 static const uint32_t kConnectionKeys[] = { 0x07000001, 0x05000001, 0x02000001, 0x01000001, 0x04000001 };
 static const uint32_t kIsActivated = 0x0500004b;
 static const struct { uint32_t id; const char *json; } kInitial[] = {
-    { 0x00000002, "{\"productCategory\":3,\"productType\":1}" },
     { 0x05000005, "{\"value\":\"" SERIAL_NUMBER "\"}" },
     { 0x0500004b, "{\"value\":false}" },
+    { 0x05000002, "{\"value\":\"00.06.0100\"}" },
     { 0x0D000002, "{\"value\":100}" },
+    { 0x13000003, "{\"list\":[1]}" }, { 0x14000004, "{\"list\":[1,2]}" }, { 0x15000002, "{\"list\":[1]}" },
 };
-/* Keys the robot only sends as events (a program upload's result): no value until one is sent. */
-static const uint32_t kEventKeys[] = { 0x05000022 };
+/* Keys the robot only sends as events (a program upload's result, the gamepad's buttons and
+ * low-battery warning): no value until one is sent. */
+static const uint32_t kEventKeys[] = { 0x05000022, 0x0E00000D, 0x0E00000E, 0x0E00000F, 0x0E000010, 0x0E000011,
+                                       0x0E000012, 0x0E000015 };
 #define ERROR_NO_VALUE 2
 
 struct key { uint32_t id; char *json; int listening; struct key *next; };
@@ -53,15 +59,27 @@ static struct msg *sHead, *sTail;
 static char sHost[256], sAppVersion[64], sFirmware[64], sProduct[64];
 static uint64_t sPort;
 static int sConnected;
+static int sEdu, sGamepad;
+
+/* The modules by model: their module bytes, the connection key each reports, and the working-device
+ * list (BRIRERELRobotDeviceType: device ids, and the system indexes the app tells modules by). */
+static const uint8_t kS1Modules[] = { 0x0A }, kEduModules[] = { 0x0F, 0x11, 0x13, 0x14, 0x15 };
+#define S1_DEVICES "256,260,768,778,788,789,790,791,1024,5888,6145,6146,6147,6148,6149,6150,8448,8449,8450,8451,8452"
+#define EDU_DEVICES "256,260,768,778,788,789,790,791,792,793,798,799,1024,4609,5633,6145,6146,6147,6148,6149,6150,8448,8449,8450,8451,8452,8454,8455,8456,8457,8458,8459,8460"
 
 static int known(uint32_t id)
 {
     static const uint8_t fitted[] = { 0x01, 0x02, 0x04, 0x05, 0x06, 0x07, 0x08, 0x09, 0x0A, 0x0B, 0x0C, 0x0D };
     uint32_t module = id >> 24, index = id & 0xFFFFFF;
     if (module == 0) return index == 1 || index == 2;
+    if (index == 0) return 0;
     for (size_t i = 0; i < sizeof fitted; i++)
-        if (fitted[i] == module) return index != 0;
-    return 0;
+        if (fitted[i] == module) return 1;
+    for (size_t i = 0; !sEdu && i < sizeof kS1Modules; i++)
+        if (kS1Modules[i] == module) return 1;
+    for (size_t i = 0; sEdu && i < sizeof kEduModules; i++)
+        if (kEduModules[i] == module) return 1;
+    return sGamepad && module == 0x0E;
 }
 
 /* The entry of a known key, made with an empty value on first use; NULL for an unknown key. */
@@ -121,13 +139,41 @@ static void post_int(int type, uint32_t subtype, int32_t value)
     post(((uint64_t)type << 32) | subtype, &value, sizeof value, 0);
 }
 
-/* Stores a value; a listened key whose value changed is pushed. */
+static struct key *lookup(uint32_t id);
+
+/* The robot's configuration (FirmwareUpgrade DeviceCfg, 10), which it reports as it connects: its
+ * product and the firmware version its FirmwareVersion key (0x05000002) holds. */
+static void post_device_cfg(void)
+{
+    char version[32] = "", cfg[512];
+    const char *json = lookup(0x05000002)->json, *v = json ? strstr(json, "\"value\":\"") : NULL;
+    if (v) sscanf(v + 9, "%31[^\"]", version);
+    snprintf(cfg, sizeof cfg, "<?xml version=\"1.0\"?><brirerel><device id=\"%s\"><firmware><release version=\"%s\" "
+             "antirollback=\"0\" antirollback_ext=\"\" enforce_ext=\"\" enforce_time=\"\" from=\"\" expire=\"\">"
+             "</release></firmware></device></brirerel>", sEdu ? "xw607edu" : "xw607", version);
+    post_text(FIRMWARE_UPGRADE, 10, cfg);
+}
+
+/* Stores a value; a listened key whose value changed is pushed. The system connection going true
+ * is preceded by the robot's configuration. */
 static void store(struct key *k, const char *json)
 {
     if (k->json && strcmp(k->json, json) == 0) return;
     free(k->json);
     k->json = strdup(json);
+    if (k->id == 0x05000001 && strstr(json, "true")) post_device_cfg();
     if (k->listening) post_reply(START_LISTEN, k->id, 0);
+}
+
+/* The carried modules' connection keys (index 1 of their module) follow the robot's. */
+static void set_modules_connected(int connected)
+{
+    const uint8_t *modules = sEdu ? kEduModules : kS1Modules;
+    size_t n = sEdu ? sizeof kEduModules : sizeof kS1Modules;
+    for (size_t i = 0; i <= n; i++) {
+        struct key *k = lookup(i < n ? (uint32_t)modules[i] << 24 | 1 : 0x0E000001);
+        if (k) store(k, connected ? "{\"value\":true}" : "{\"value\":false}");
+    }
 }
 
 static void set_connected(int connected)
@@ -136,6 +182,7 @@ static void set_connected(int connected)
     sConnected = connected;
     for (size_t i = 0; i < sizeof kConnectionKeys / sizeof kConnectionKeys[0]; i++)
         store(lookup(kConnectionKeys[i]), connected ? "{\"value\":true}" : "{\"value\":false}");
+    set_modules_connected(connected);
     snprintf(log, sizeof log, connected ? "robot connected at %s:%llu" : "robot disconnected from %s:%llu",
              sHost, (unsigned long long)sPort);
     post_text(PRINT_LOG, 0, log);
@@ -259,7 +306,13 @@ static void *run(void *unused)
  * messages go. */
 static void clear(void)
 {
+    const char *model = getenv("BRIREREL_ROBOT_MODEL"), *gamepad = getenv("BRIREREL_ROBOT_GAMEPAD");
     for (struct key *k = sKeys; k; k = k->next) k->listening = 0;
+    set_modules_connected(0);
+    sEdu = model && strcmp(model, "EDU") == 0;
+    sGamepad = gamepad && strcmp(gamepad, "1") == 0;
+    store(lookup(0x00000002), sEdu ? "{\"productCategory\":3,\"productType\":2}" : "{\"productCategory\":3,\"productType\":1}");
+    store(lookup(0x05000032), sEdu ? "{\"list\":[" EDU_DEVICES "]}" : "{\"list\":[" S1_DEVICES "]}");
     for (size_t i = 0; i < sizeof kConnectionKeys / sizeof kConnectionKeys[0]; i++)
         store(lookup(kConnectionKeys[i]), "{\"value\":false}");
     while (sHead) { struct msg *m = sHead; sHead = m->next; free(m->data); free(m); }

@@ -49,6 +49,8 @@ namespace UnityEngine.UI
         /// <summary>No renderer: the fade is done at once, and kept.</summary>
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { mCrossFadeAlpha = alpha; }
         public virtual Texture mainTexture { get { return null; } }
+        /// <summary>Tree() shows a texture the app gave the graphic (a made picture) by its size.</summary>
+        internal override string Describe() { return mainTexture != null ? "texture " + mainTexture.width + "x" + mainTexture.height : null; }
         internal void SetVerticesDirty() { mDirtyVertices?.Invoke(); }
         public void RegisterDirtyVerticesCallback(UnityAction action) { mDirtyVertices += action; }
     }

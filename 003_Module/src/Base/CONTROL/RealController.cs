@@ -1557,6 +1557,56 @@ namespace Base.CONTROL
                     }
                 }, true);
             }
+            else if (IsGamePadStateKey(key))
+            {
+                // The gamepad's states and buttons: each change handed on as a bool.
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(key, listener, delegate (BRIRERELResult result)
+                {
+                    if (result.Succeeded)
+                    {
+                        Listener.Send(key, result.Value.BoolValue);
+                    }
+                }, true);
+            }
+            else if (key == BRIRERELKeys.BRIRERELAirLinkSignalQuality || key == BRIRERELKeys.BRIRERELRobomasterGamePadBatteryPercent)
+            {
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(key, listener, delegate (BRIRERELResult result)
+                {
+                    if (result.Succeeded)
+                    {
+                        Listener.Send(key, result.Value.IntValue);
+                    }
+                }, true);
+            }
+            else if (key == BRIRERELKeys.BRIRERELWiFiLinkInterference)
+            {
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(key, listener, delegate (BRIRERELResult result)
+                {
+                    if (result.Succeeded)
+                    {
+                        Listener.Send(key, result.Value.LongValue);
+                    }
+                }, true);
+            }
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemExceptions)
+            {
+                // The robot's exception codes, as the list of the codes it reports now.
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(key, listener, delegate (BRIRERELResult result)
+                {
+                    BRIRERELListParamValue param = result.Value as BRIRERELListParamValue;
+                    if (result.Succeeded && param != null && param.list != null)
+                    {
+                        Listener.Send(key, param.list);
+                    }
+                }, true);
+            }
+        }
+
+        private static bool IsGamePadStateKey(BRIRERELKeys key)
+        {
+            return key >= BRIRERELKeys.BRIRERELRobomasterGamePadMouseLeftButton && key <= BRIRERELKeys.BRIRERELRobomasterGamePadBatteryWarning
+                || key == BRIRERELKeys.BRIRERELRobomasterGamePadConnection || key == BRIRERELKeys.BRIRERELRobomasterGamePadHasMouse
+                || key == BRIRERELKeys.BRIRERELRobomasterGamePadHasKeyboard;
         }
 
         public override void RemoveListener(BRIRERELKeys key, BaseEventMachine.OnEvent callback, object listener)
@@ -1975,6 +2025,11 @@ namespace Base.CONTROL
             {
                 BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemIsLowPowerConsumption, listener);
                 Debuger.Log("[UC] StopListening BRIRERELRobomasterSystemIsLowPowerConsumption");
+            }
+            else if (IsGamePadStateKey(key) || key == BRIRERELKeys.BRIRERELAirLinkSignalQuality || key == BRIRERELKeys.BRIRERELRobomasterGamePadBatteryPercent
+                || key == BRIRERELKeys.BRIRERELWiFiLinkInterference || key == BRIRERELKeys.BRIRERELRobomasterSystemExceptions)
+            {
+                BRIRERELServiceManager.Instance.Command.StopListening(key, listener);
             }
             Listener.Remove(key, callback);
         }
@@ -2824,7 +2879,9 @@ namespace Base.CONTROL
 
         public override void SendAddressing(BRIRERELRobotDeviceType deviceType, BRIRERELAddressingParamValue addressingParamValue, Action<bool> callback)
         {
-            if (deviceType == BRIRERELRobotDeviceType.BRIREREL_System_ID_MainControllerIndex)
+            // The extension modules' auto addressing on connect names the app's side (MOBILEAPP) and the
+            // firmware's: the system's addressing and the main controller's servo addressing.
+            if (deviceType == BRIRERELRobotDeviceType.BRIREREL_System_ID_MainControllerIndex || deviceType == BRIRERELRobotDeviceType.MOBILEAPP)
             {
                 BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterClawAddressing, addressingParamValue, delegate (BRIRERELResult result)
                 {
@@ -2840,7 +2897,7 @@ namespace Base.CONTROL
                 });
 
             }
-            else if (deviceType == BRIRERELRobotDeviceType.BRIREREL_System_ID_RMCServoIndex)
+            else if (deviceType == BRIRERELRobotDeviceType.BRIREREL_System_ID_RMCServoIndex || deviceType == BRIRERELRobotDeviceType.Firmware)
             {
                 BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELMainCtrlerGimbalAddressing, addressingParamValue, delegate (BRIRERELResult result)
                 {
