@@ -246,7 +246,11 @@ static void handle(uint64_t e, const char *text, int has_number, uint64_t number
         post_reply(SET_VALUE, sub, tag);
         break;
     }
-    case ACTION:
+    case ACTION: {
+        /* The robot holds the last action's parameter (a JSON text or a number). */
+        struct key *k = lookup(sub);
+        if (k && has_number) { snprintf(value, sizeof value, "{\"value\":%llu}", (unsigned long long)number); store(k, value); }
+        else if (k && text) store(k, text);
         if (tag) {
             char s[96];
             snprintf(s, sizeof s, "{\"Tag\":%llu,\"Key\":%u,\"Error\":%d,\"Value\":{}}",
@@ -254,6 +258,7 @@ static void handle(uint64_t e, const char *text, int has_number, uint64_t number
             post(((uint64_t)ACTION << 32) | sub, s, (int32_t)strlen(s) + 1, tag);
         }
         break;
+    }
     case START_LISTEN: {
         struct key *k = lookup(sub);
         if (k) k->listening = 1;

@@ -19,6 +19,16 @@ namespace BRIREREL.Tests
         [DllImport("unitybridge")]
         public static extern void StandInRobotSet(uint key, string json);
 
+        /// <summary>The value the robot holds (null for none).</summary>
+        [DllImport("unitybridge")]
+        public static extern string StandInRobotGet(uint key);
+
+        /// <summary>The robot itself changing a value, by the key's name.</summary>
+        public static void StandInRobotSet(BRIRERELKeys key, string json)
+        {
+            StandInRobotSet(BRIRERELKeyHelper.GetKeyValueByKey(key), json);
+        }
+
         /// <summary>Sets a variable the C stand-ins read; a managed SetEnvironmentVariable does not reach them.</summary>
         public static void SetNativeVariable(string name, string value)
         {

@@ -1,0 +1,185 @@
+using System.Collections.Generic;
+using System.IO;
+using COMMON;
+using LOGIC;
+using Module.GamePadStatus.View;
+using Module.RMConnection;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+namespace BRIREREL.Tests
+{
+    /// <summary>J03, J13, J15, J16, J29, J54, J55: the robot as a person meets it, through the app
+    /// started as the Player starts it, with the robot's Wi-Fi joined (wireless interface) and the
+    /// robot stand-in changing its values by itself.</summary>
+    public class ConnectionTests : StandInTest
+    {
+        private readonly List<string> mToasts = new List<string>();
+
+        public override void Dispose()
+        {
+            foreach (var name in new[] { "LogicRoot", "UIViewRoot", "BRIRERELControllerManager" })
+            {
+                GameObject kept;
+                while ((kept = Host.Find(name)) != null) Object.DestroyImmediate(kept);
+            }
+            EventMachine.SetNull();
+            GlobeValue.VersionComparison = 0;
+            StandIns.SetNativeVariable("BRIREREL_ROBOT_MODEL", "");
+            StandIns.SetNativeVariable("BRIREREL_ROBOT_GAMEPAD", "");
+            foreach (var key in new[] { BRIRERELKeys.RobomasterSystemExceptions, BRIRERELKeys.WirelessLinkCountryCode })
+                StandIns.StandInRobotSet(key, "{}");
+            StandIns.StandInRobotSet(BRIRERELKeys.FirmwareVersion, "{\"value\":\"00.06.0100\"}");
+            StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemIsActivated, "{\"value\":false}");
+            base.Dispose();
+        }
+
+        /// <summary>Starts the app at the menu with the robot (the model given) connected.</summary>
+        private void StartConnected(string model = "S1", string prefs = "", bool gamepad = false)
+        {
+            StandIns.SetNativeVariable("BRIREREL_ROBOT_MODEL", model);
+            StandIns.SetNativeVariable("BRIREREL_ROBOT_GAMEPAD", gamepad ? "1" : "");
+            StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "ROBOT-AP");
+            StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemIsActivated, "{\"value\":true}");
+            File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"userToken\":\"stored-token\",\"kNetworkInterfaceType\":1" + prefs + "}");
+            Host.Reset();
+            StandIns.StartWebStandIn();
+            EventMachine.Register(CommonEventID.Event_UIView_Toast, a => mToasts.Add(((ToastEntity)a[0]).content));
+            new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler)).AddComponent<UI.UIViewRoot>();
+            new GameObject("LogicRoot").AddComponent<LogicState>();
+            Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewMenu") != null && mToasts.Contains("common_connect_sucess_toast"), 8));
+        }
+
+        private static string ShownPrompt()
+        {
+            return Host.Find("UIViewRoot/InfoShowLayer/ViewInfoShow/BackGround/ContentText")?.GetComponent<Text>().text;
+        }
+
+        [Fact]
+        public void J13_connection_state_toasts_and_the_cached_answers()
+        {
+            StartConnected();
+            var answers = new List<object>();
+            EventMachine.Register(CommonEventID.Event_RobotIsConnect, a => answers.Add(a[0]));
+            EventMachine.Register(RMConnectionEvent.BatteryPowerPercentChange, a => answers.Add(a[0]));
+            EventMachine.SendEvent(RMConnectionEvent.GetIsConnect);
+            EventMachine.SendEvent(RMConnectionEvent.GetBatteryPowerPercent);
+            Assert.Equal(new object[] { true, 100 }, answers);
+
+            StandIns.StandInRobotSet(BRIRERELKeys.LowerPowerConsumption, "{\"value\":true}");
+            Assert.True(Host.RunUntil(() => mToasts.Contains("setting_system_autosleep_toast"), 3));
+            StandIns.StandInRobotSet(BRIRERELKeys.LowerPowerConsumption, "{\"value\":false}");
+        }
+
+        [Fact]
+        public void J15_the_geoip_country_reaches_the_robots_radio_region()
+        {
+            StartConnected();
+            Assert.True(Host.RunUntil(() => StandIns.StandInRobotGet(BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.WirelessLinkCountryCode)) == "{\"countryCode\":\"DE\",\"isSupport5G\":true}", 5));
+        }
+
+        [Fact]
+        public void J15_with_the_country_switch_off_the_robot_gets_no_country()
+        {
+            StartConnected(prefs: ",\"WiFiCountryCodeSwitch\":0");
+            Host.Run(2);
+            Assert.Equal("{}", StandIns.StandInRobotGet(BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.WirelessLinkCountryCode)));
+        }
+
+        [Fact]
+        public void J16_the_robots_product_and_modules_pick_the_edu()
+        {
+            StartConnected("EDU");
+            Assert.True(Host.RunUntil(() => ProductIdentifyManager.defaultManager().ProductType == BRIRERELProductType.RoboMaster_S1_EDU, 3));
+            Assert.True(BRIRERELProductManager.defaultManager().HasComponent(BRIRERELRobotDeviceType.Arm));
+            Assert.False(BRIRERELProductManager.defaultManager().HasComponent(BRIRERELRobotDeviceType.WaterGun));
+        }
+
+        [Fact]
+        public void J03_a_firmware_below_the_table_asks_for_an_upgrade_and_blocks_the_tiles()
+        {
+            StartConnected();
+            Assert.Equal(0, GlobeValue.VersionComparison);
+
+            // The robot comes back with an older firmware (as after a reboot): its configuration first.
+            StandIns.StandInRobotSet(BRIRERELKeys.FirmwareVersion, "{\"value\":\"00.05.0100\"}");
+            StandIns.StandInRobotSet(BRIRERELKeys.ConnectionState, "{\"value\":false}");
+            Host.Run(0.5);
+            StandIns.StandInRobotSet(BRIRERELKeys.ConnectionState, "{\"value\":true}");
+            Assert.True(Host.RunUntil(() => ShownPrompt() == "version_comparison_info2", 3));
+            Assert.Equal(1, GlobeValue.VersionComparison);
+
+            Host.Click("UIViewRoot/InfoShowLayer/ViewInfoShow/BackGroundCopy/Panel/OKButton");
+            Assert.True(Host.RunUntil(() => ShownPrompt() == null, 2));
+            Host.Click("UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterLAB");
+            Assert.True(Host.RunUntil(() => ShownPrompt() == "version_comparison_info2", 2));
+            Host.Run(1);
+            Assert.NotNull(Host.Find("UIViewRoot/ViewMenu"));
+        }
+
+        [Fact]
+        public void J03_a_firmware_above_the_table_asks_for_a_newer_app()
+        {
+            StartConnected();
+            StandIns.StandInRobotSet(BRIRERELKeys.FirmwareVersion, "{\"value\":\"00.07.0100\"}");
+            StandIns.StandInRobotSet(BRIRERELKeys.ConnectionState, "{\"value\":false}");
+            Host.Run(0.5);
+            StandIns.StandInRobotSet(BRIRERELKeys.ConnectionState, "{\"value\":true}");
+            Assert.True(Host.RunUntil(() => ShownPrompt() == "version_comparison_info1", 3));
+            Assert.Equal(-1, GlobeValue.VersionComparison);
+        }
+
+        [Fact]
+        public void J29_a_plugged_gamepad_its_low_battery_and_its_buttons()
+        {
+            StartConnected(gamepad: true);
+            const string status = "UIViewRoot/ViewGamePadStatus";
+            Assert.True(Host.RunUntil(() => Host.Find(status + "/ConnectStatus/Text")?.GetComponent<Text>().text == "popup_status_info_gamepad_connect", 6));
+
+            // Its low battery waits for the popup's close (the close animation's event).
+            StandIns.StandInRobotSet(BRIRERELKeys.GAMEPAD_BATTERYWARNING, "{\"value\":true}");
+            Host.Run(0.5);
+            Host.Find(status).GetComponent<ViewGamePadStatus>().OnCloseAnimFinish();
+            Assert.True(Host.RunUntil(() => Host.Find(status + "/LowBattery/Text")?.GetComponent<Text>().text == "popup_status_info_gamepad_lowbattery", 3));
+
+            var fired = new List<object>();
+            EventMachine.Register(CommonEventID.Event_GamePadFire, a => fired.Add(a[0]));
+            StandIns.StandInRobotSet(BRIRERELKeys.GAMEPAD_FIRE, "{\"value\":true}");
+            Assert.True(Host.RunUntil(() => fired.Contains(true), 2));
+        }
+
+        [Fact]
+        public void J54_on_connect_the_arm_and_gripper_are_addressed_and_announced()
+        {
+            StartConnected("EDU");
+            Assert.True(Host.RunUntil(() => mToasts.Contains("setting_modules_robotic_arm_connected") && mToasts.Contains("setting_modules_gripper_connected"), 3));
+            Assert.Contains("\"Step\":", StandIns.StandInRobotGet(BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.BRIRERELRobomasterClawAddressing)));
+            Assert.Contains("\"Step\":", StandIns.StandInRobotGet(BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.BRIRERELMainCtrlerGimbalAddressing)));
+        }
+
+        [Fact]
+        public void J55_an_exception_code_toasts_once_a_connection()
+        {
+            StartConnected();
+            StandIns.StandInRobotSet(BRIRERELKeys.RobomasterSystemExceptions, "{\"list\":[50380801]}");
+            Assert.True(Host.RunUntil(() => mToasts.Contains("0x0300C001"), 3));
+            StandIns.StandInRobotSet(BRIRERELKeys.RobomasterSystemExceptions, "{\"list\":[50380801,50331665]}");
+            Host.Run(1);
+            Assert.Single(mToasts, "0x0300C001");
+            // A debug-level code (type 0) is no toast.
+            Assert.DoesNotContain("0x03000011", mToasts);
+        }
+
+        [Fact]
+        public void J55_a_black_listed_code_gives_no_toast()
+        {
+            StartConnected();
+            EventMachine.SendEvent(CommonEventID.Event_MessageCenterBlackList, new List<int> { 50380801 });
+            StandIns.StandInRobotSet(BRIRERELKeys.RobomasterSystemExceptions, "{\"list\":[50380801,50348033]}");
+            Assert.True(Host.RunUntil(() => mToasts.Contains("0x03004001"), 3));
+            Assert.DoesNotContain("0x0300C001", mToasts);
+        }
+    }
+}
