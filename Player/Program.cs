@@ -3,6 +3,7 @@
 // runs frames about 30 times a second. The person's input comes on standard input, one command a line:
 //   wait SECONDS | click PATH | type PATH TEXT | toggle PATH on|off | slide PATH VALUE | tree [PATH] | quit
 //   key NAME down|up (a KeyCode name) | mouse BUTTON down|up (0, 1, 2) | axis NAME VALUE
+// A path may hold spaces; type's path is quoted ("...") when it does.
 // Paths are object names from a root object ("UIViewRoot/ViewMenu/..."). At the end of input it quits.
 // Unless BRIREREL_WEB_STANDIN names a server, the local web stand-in is started here on a free port.
 using System;
@@ -59,30 +60,35 @@ namespace BRIREREL.Player
             return 0;
         }
 
-        /// <summary>Runs one command; false for quit.</summary>
+        /// <summary>Runs one command; false for quit. A path may hold spaces ("Scroll View/..."): a
+        /// command's last word is its value, and type's path is quoted ("...") when it holds one.</summary>
         private static bool Run(string command, ref double waitUntil)
         {
-            var parts = command.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
-            if (parts.Length == 0 || parts[0].StartsWith("#")) return true;
+            var line = command.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) return true;
+            int space = line.IndexOf(' ');
+            string name = space < 0 ? line : line.Substring(0, space), rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+            int last = rest.LastIndexOf(' ');
+            string head = last < 0 ? rest : rest.Substring(0, last).Trim(), value = last < 0 ? "" : rest.Substring(last + 1);
             try
             {
-                switch (parts[0])
+                switch (name)
                 {
-                    case "wait": waitUntil = Time.realtimeSinceStartup + double.Parse(parts[1], CultureInfo.InvariantCulture); break;
-                    case "click": Host.Click(parts[1]); break;
-                    case "type": Host.Type(parts[1], parts.Length > 2 ? parts[2] : ""); break;
-                    case "toggle": Host.Toggle(parts[1], parts[2] == "on"); break;
-                    case "slide": Host.Slide(parts[1], float.Parse(parts[2], CultureInfo.InvariantCulture)); break;
-                    case "tree": Console.Out.Write(Host.Tree(parts.Length > 1 ? parts[1] : null)); break;
-                    case "key": Host.Key(parts[1], parts[2] == "down"); break;
-                    case "mouse": Host.Mouse(int.Parse(parts[1], CultureInfo.InvariantCulture), parts[2] == "down"); break;
-                    case "axis":
-                        // An axis name may hold a space ("Mouse X"): the value is the last word.
-                        var axis = command.Trim().Substring(4).Trim();
-                        Host.Axis(axis.Substring(0, axis.LastIndexOf(' ')).Trim(), float.Parse(axis.Substring(axis.LastIndexOf(' ') + 1), CultureInfo.InvariantCulture));
+                    case "wait": waitUntil = Time.realtimeSinceStartup + double.Parse(rest, CultureInfo.InvariantCulture); break;
+                    case "click": Host.Click(rest); break;
+                    case "type":
+                        int end = rest.StartsWith("\"") ? rest.IndexOf('"', 1) : rest.IndexOf(' ');
+                        string path = end < 0 ? rest.Trim('"') : rest.Substring(0, end).Trim('"');
+                        Host.Type(path, end < 0 ? "" : rest.Substring(end + 1).TrimStart());
                         break;
+                    case "toggle": Host.Toggle(head, value == "on"); break;
+                    case "slide": Host.Slide(head, float.Parse(value, CultureInfo.InvariantCulture)); break;
+                    case "tree": Console.Out.Write(Host.Tree(rest.Length > 0 ? rest : null)); break;
+                    case "key": Host.Key(head, value == "down"); break;
+                    case "mouse": Host.Mouse(int.Parse(head, CultureInfo.InvariantCulture), value == "down"); break;
+                    case "axis": Host.Axis(head, float.Parse(value, CultureInfo.InvariantCulture)); break;
                     case "quit": return false;
-                    default: Console.Out.WriteLine("error: unknown command " + parts[0]); break;
+                    default: Console.Out.WriteLine("error: unknown command " + name); break;
                 }
             }
             catch (Exception e) when (e is ArgumentException || e is IndexOutOfRangeException || e is FormatException || e is InvalidOperationException)

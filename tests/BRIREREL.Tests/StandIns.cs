@@ -19,10 +19,13 @@ namespace BRIREREL.Tests
         [DllImport("unitybridge")]
         public static extern void StandInRobotSet(uint key, string json);
 
-        /// <summary>Sets a variable the C stand-ins read; a managed SetEnvironmentVariable does not reach them.</summary>
+        [DllImport("libc", EntryPoint = "unsetenv")]
+        private static extern int unsetenv(string name);
+
+        /// <summary>Sets (null: unsets) a variable the C stand-ins read; a managed SetEnvironmentVariable does not reach them.</summary>
         public static void SetNativeVariable(string name, string value)
         {
-            setenv(name, value, 1);
+            if (value == null) unsetenv(name); else setenv(name, value, 1);
             Environment.SetEnvironmentVariable(name, value);
         }
 

@@ -57,6 +57,38 @@ namespace BRIREREL.Tests
         }
 
         [Fact]
+        public void The_login_views_buttons_reach_their_handlers_through_its_prefab_file()
+        {
+            StartApp();
+            const string login = "UIViewRoot/ViewLoginAndRegister";
+            Host.Click(login + "/ViewPrivacyPolicy(Clone)/AgreeButton");
+            Host.Step();
+            Assert.True(BRIREREL.Foundations.BRIRERELPlayerPrefs.HasKey("PrivacyPolicy"));
+            Assert.Null(Host.Find(login + "/ViewPrivacyPolicy(Clone)"));
+            Assert.False(Host.Find(login + "/LoginRoot").activeSelf);
+
+            Host.Click(login + "/Entrance/LoginButton");
+            Assert.True(Host.Find(login + "/LoginRoot/Step1/Mask/MoveRoot/CellList/LoginButton").activeInHierarchy);
+            Assert.False(Host.Find(login + "/Entrance").activeSelf);
+        }
+
+        [Fact]
+        public void J02_Esc_in_the_menu_asks_to_quit_and_yes_quits()
+        {
+            File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"userToken\":\"stored-token\"}");
+            Host.Reset();
+            StartApp();
+            Host.Key("Escape", true);
+            Host.Step();
+            Host.Key("Escape", false);
+            var prompt = Host.Find("UIViewRoot/InfoShowLayer/ViewInfoShow");
+            Assert.NotNull(prompt);
+            Assert.Equal("menu_popup_quit_desc", prompt.GetComponentInChildren<Text>().text);
+            Host.Click("UIViewRoot/InfoShowLayer/ViewInfoShow/BackGroundCopy/SelectPanel/OKButton");
+            Assert.True(Host.RunUntil(() => Host.QuitRequested, 2));
+        }
+
+        [Fact]
         public void J01_with_a_stored_token_the_start_opens_the_menu()
         {
             File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"userToken\":\"stored-token\"}");
@@ -74,6 +106,7 @@ namespace BRIREREL.Tests
             // the robot connects while the start's systems come up (the LAB's reinstalls its skills).
             uint activated = BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.BRIRERELRobomasterSystemIsActivated);
             StandIns.StandInRobotSet(activated, "{\"value\":true}");
+            string ssid = System.Environment.GetEnvironmentVariable("BRIREREL_WIFI_SSID");
             StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "ROBOT-AP");
             File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"userToken\":\"stored-token\",\"kNetworkInterfaceType\":1}");
             Host.Reset();
@@ -90,6 +123,7 @@ namespace BRIREREL.Tests
             finally
             {
                 StandIns.StandInRobotSet(activated, "{\"value\":false}");
+                StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", ssid);
             }
         }
     }

@@ -239,6 +239,7 @@ namespace UnityEngine
         /// <summary>Ends the program's run: OnApplicationQuit, then every object destroyed.</summary>
         internal static void Shutdown()
         {
+            Application.RaiseQuitting();
             BroadcastApplicationMessage("OnApplicationQuit", null);
             foreach (var go in sObjects.ToArray()) if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
             lock (sPendingDestroy) sPendingDestroy.Clear();

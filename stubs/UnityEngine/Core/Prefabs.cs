@@ -7,8 +7,10 @@
 //                                         component type (or GameObject) on the root, or childpath:Type; ARG a
 //                                         fixed int/float/bool/string argument (the rest of the line),
 //                                         else a one-parameter method gets the event's own value
-//   field TARGET.FIELD PATH [PATH ...]    a serialized reference (one per PATH for an array or List)
+//   field TARGET.FIELD PATH [PATH ...]    a serialized reference (one per PATH for an array or List,
+//                                         split at ';' when a path holds a space)
 //   hide PATH                             a child that starts inactive
+// A path may hold spaces.
 // A control, or a target component, that the placeholder lacks is added. A line naming a missing
 // method or field fails when the prefab is loaded.
 using System;
@@ -36,14 +38,19 @@ namespace UnityEngine
                 number++;
                 var line = raw.Trim();
                 if (line.Length == 0 || line[0] == '#') continue;
-                var parts = line.Split(new[] { ' ' }, 5, StringSplitOptions.RemoveEmptyEntries);
+                var parts = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 try
                 {
                     switch (parts[0])
                     {
-                        case "call": Call(root, parts[1], parts[2], parts[3], parts.Length > 4 ? parts[4] : null); break;
-                        case "field": Field(root, parts[1], line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Skip(2).ToArray()); break;
-                        case "hide": Child(root, parts[1]).gameObject.SetActive(false); break;
+                        case "call":
+                            // A path may hold spaces ("Scroll View/..."): it runs up to the event's word.
+                            int e = Array.FindIndex(parts, 2, p => System.Text.RegularExpressions.Regex.IsMatch(p, @"^(\w+\.)?on[A-Z]\w*$"));
+                            if (e < 0 || e + 1 >= parts.Length) throw new FormatException("expected call PATH EVENT TARGET.METHOD [ARG]");
+                            Call(root, string.Join(" ", parts, 1, e - 1), parts[e], parts[e + 1], e + 2 < parts.Length ? string.Join(" ", parts, e + 2, parts.Length - e - 2) : null);
+                            break;
+                        case "field": Field(root, parts[1], string.Join(" ", parts, 2, parts.Length - 2)); break;
+                        case "hide": Child(root, string.Join(" ", parts, 1, parts.Length - 1)).gameObject.SetActive(false); break;
                         default: throw new FormatException("unknown line kind " + parts[0]);
                     }
                 }
@@ -142,7 +149,9 @@ namespace UnityEngine
             throw new ArgumentException("a fixed argument cannot be a " + type.Name);
         }
 
-        private static void Field(GameObject root, string spec, string[] paths)
+        /// <summary>An array or List field takes several paths, split at ';' or else at spaces; any
+        /// other field takes the whole rest of the line as its path.</summary>
+        private static void Field(GameObject root, string spec, string rest)
         {
             var (target, name) = Member(root, spec);
             FieldInfo field = null;
@@ -153,6 +162,7 @@ namespace UnityEngine
             if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
                 var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                var paths = rest.Split(rest.Contains(';') ? new[] { ';' } : new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Trim());
                 var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
                 foreach (var p in paths) list.Add(Reference(root, p, element));
                 if (type.IsArray)
@@ -163,7 +173,7 @@ namespace UnityEngine
                 }
                 else field.SetValue(target, list);
             }
-            else field.SetValue(target, Reference(root, paths.Single(), type));
+            else field.SetValue(target, Reference(root, rest, type));
         }
 
         private static object Reference(GameObject root, string path, Type type)

@@ -75,7 +75,9 @@ namespace UnityEngine
         /// <summary>Points the folders somewhere else (the host's tests use temporary ones).</summary>
         internal static void ResetPaths() { sDataPath = null; sPersistentPath = null; }
 
-        public static void Quit() { QuitRequested = true; quitting?.Invoke(); }
+        public static void Quit() { QuitRequested = true; }
+        /// <summary>The player is exiting: quitting is raised once, before the objects go.</summary>
+        internal static void RaiseQuitting() { var q = quitting; quitting = null; q?.Invoke(); }
         public static void OpenURL(string url) { lastOpenedURL = url; Debug.Log("OpenURL: " + url); }
 
         internal static void RaiseLog(string message, string stack, LogType type)

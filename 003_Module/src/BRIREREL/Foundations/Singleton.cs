@@ -10,6 +10,12 @@ namespace BRIREREL.Foundations
     {
         private static T sInstance;
         private static readonly object sLock = new object();
+        private static bool sQuitting;
+
+        static Singleton()
+        {
+            Application.quitting += () => sQuitting = true;
+        }
 
         public static T Instance
         {
@@ -17,7 +23,9 @@ namespace BRIREREL.Foundations
             {
                 lock (sLock)
                 {
-                    if (sInstance == null)
+                    // While the app quits, an instance whose object has gone already is still
+                    // handed out, so the objects that go after it can let go of it.
+                    if (sInstance == null && !(sQuitting && !ReferenceEquals(sInstance, null)))
                     {
                         sInstance = FindObjectOfType<T>();
                         if (sInstance == null)
