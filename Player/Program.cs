@@ -3,7 +3,8 @@
 // runs frames about 30 times a second. The person's input comes on standard input, one command a line:
 //   wait SECONDS | click PATH | type PATH TEXT | toggle PATH on|off | slide PATH VALUE | tree [PATH] | quit
 //   key NAME down|up (a KeyCode name) | mouse BUTTON down|up (0, 1, 2) | axis NAME VALUE
-// Paths are object names from a root object ("UIViewRoot/ViewMenu/..."). At the end of input it quits.
+// Paths are object names from a root object ("UIViewRoot/ViewMenu/...", a space in a name written %20).
+// At the end of input it quits.
 // Unless BRIREREL_WEB_STANDIN names a server, the local web stand-in is started here on a free port.
 using System;
 using System.Collections.Concurrent;
@@ -64,6 +65,7 @@ namespace BRIREREL.Player
         {
             var parts = command.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0 || parts[0].StartsWith("#")) return true;
+            if (parts.Length > 1) parts[1] = parts[1].Replace("%20", " "); // a space in a name ("Scroll View")
             try
             {
                 switch (parts[0])

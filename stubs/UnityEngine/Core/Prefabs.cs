@@ -7,10 +7,11 @@
 //                                         component type (or GameObject) on the root, or childpath:Type; ARG a
 //                                         fixed int/float/bool/string argument (the rest of the line),
 //                                         else a one-parameter method gets the event's own value
-//   field TARGET.FIELD PATH [PATH ...]    a serialized reference (one per PATH for an array or List)
+//   field TARGET.FIELD PATH [PATH ...]    a serialized reference (one per PATH for an array or List; on an
+//                                         engine control a property: Toggle.group)
 //   hide PATH                             a child that starts inactive
 //   add PATH:Type                         a control no call or field names (an InputField the code only reads)
-// A control, or a target component, that the placeholder lacks is added. A line naming a missing
+// A space in a name is written %20 in a PATH. A control, or a target component, that the placeholder lacks is added. A line naming a missing
 // method or field fails when the prefab is loaded.
 using System;
 using System.Collections;
@@ -58,7 +59,8 @@ namespace UnityEngine
 
         private static Transform Child(GameObject root, string path)
         {
-            return path == "." ? root.transform : root.transform.Find(path) ?? throw new MissingMemberException("no child " + path);
+            // A space in a name ("Scroll View") is written %20.
+            return path == "." ? root.transform : root.transform.Find(path.Replace("%20", " ")) ?? throw new MissingMemberException("no child " + path);
         }
 
         /// <summary>A component by type name (or a base type's) on the root or on childpath:, or
@@ -150,6 +152,9 @@ namespace UnityEngine
             FieldInfo field = null;
             for (var t = target.GetType(); t != null && field == null; t = t.BaseType)
                 field = t.GetField(name, Members | BindingFlags.DeclaredOnly);
+            // An engine control keeps a serialized reference behind a property (Toggle.group registers the toggle).
+            var property = field == null ? target.GetType().GetProperty(name, Members) : null;
+            if (property != null && property.CanWrite) { property.SetValue(target, Reference(root, paths.Single(), property.PropertyType)); return; }
             if (field == null) throw new MissingMemberException(target.GetType().Name + " has no field " + name);
             var type = field.FieldType;
             if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
