@@ -11,8 +11,8 @@
 //                                         engine control a property: Toggle.group)
 //   hide PATH                             a child that starts inactive
 //   add PATH:Type                         a control no call or field names (an InputField the code only reads)
-// A space in a name is written %20 in a PATH. A control, or a target component, that the placeholder lacks is added. A line naming a missing
-// method or field fails when the prefab is loaded.
+// A space in a name is written %20 in a PATH. A control, or a target component, that the placeholder
+// lacks is added. A line naming a missing method or field fails when the prefab is loaded.
 using System;
 using System.Collections;
 using System.Collections.Generic;
