@@ -10,7 +10,8 @@
 //   field TARGET.FIELD PATH [PATH ...]    a serialized reference (one per PATH for an array or List,
 //                                         split at ';' when a path holds a space)
 //   hide PATH                             a child that starts inactive
-// A path may hold spaces.
+//   add PATH:Type                         a control no call or field names (an InputField the code only reads)
+// A path may hold spaces. On an engine control, field sets a reference property (Toggle.group).
 // A control, or a target component, that the placeholder lacks is added. A line naming a missing
 // method or field fails when the prefab is loaded.
 using System;
@@ -51,6 +52,7 @@ namespace UnityEngine
                             break;
                         case "field": Field(root, parts[1], string.Join(" ", parts, 2, parts.Length - 2)); break;
                         case "hide": Child(root, string.Join(" ", parts, 1, parts.Length - 1)).gameObject.SetActive(false); break;
+                        case "add": Target(root, string.Join(" ", parts, 1, parts.Length - 1)); break;
                         default: throw new FormatException("unknown line kind " + parts[0]);
                     }
                 }
@@ -157,6 +159,9 @@ namespace UnityEngine
             FieldInfo field = null;
             for (var t = target.GetType(); t != null && field == null; t = t.BaseType)
                 field = t.GetField(name, Members | BindingFlags.DeclaredOnly);
+            // An engine control keeps a serialized reference behind a property (Toggle.group registers the toggle).
+            var property = field == null ? target.GetType().GetProperty(name, Members) : null;
+            if (property != null && property.CanWrite) { property.SetValue(target, Reference(root, rest, property.PropertyType)); return; }
             if (field == null) throw new MissingMemberException(target.GetType().Name + " has no field " + name);
             var type = field.FieldType;
             if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
