@@ -3,12 +3,9 @@
 // runs frames about 30 times a second. The person's input comes on standard input, one command a line:
 //   wait SECONDS | click PATH | type PATH TEXT | toggle PATH on|off | slide PATH VALUE | tree [PATH] | quit
 //   key NAME down|up (a KeyCode name) | mouse BUTTON down|up (0, 1, 2) | axis NAME VALUE
-<<<<<<< HEAD
 //   robot KEY JSON (the robot changes a value by itself) | robot KEY (prints the value it holds);
 //   KEY is a BRIRERELKeys name or a wire id (0x05000033 or decimal)
-=======
 // A path may hold spaces; type's path is quoted ("...") when it does.
->>>>>>> main
 // Paths are object names from a root object ("UIViewRoot/ViewMenu/..."). At the end of input it quits.
 // Unless BRIREREL_WEB_STANDIN names a server, the local web stand-in is started here on a free port.
 using System;
@@ -66,7 +63,6 @@ namespace BRIREREL.Player
             return 0;
         }
 
-<<<<<<< HEAD
         // The robot stand-in's own side (stubs/native/unitybridge.c), not the bridge.
         [DllImport("unitybridge")] private static extern void StandInRobotSet(uint key, string json);
         [DllImport("unitybridge")] private static extern IntPtr StandInRobotGet(uint key);
@@ -88,11 +84,8 @@ namespace BRIREREL.Player
             return text;
         }
 
-        /// <summary>Runs one command; false for quit.</summary>
-=======
         /// <summary>Runs one command; false for quit. A path may hold spaces ("Scroll View/..."): a
         /// command's last word is its value, and type's path is quoted ("...") when it holds one.</summary>
->>>>>>> main
         private static bool Run(string command, ref double waitUntil)
         {
             var line = command.Trim();
@@ -112,19 +105,17 @@ namespace BRIREREL.Player
                         string path = end < 0 ? rest.Trim('"') : rest.Substring(0, end).Trim('"');
                         Host.Type(path, end < 0 ? "" : rest.Substring(end + 1).TrimStart());
                         break;
-<<<<<<< HEAD
-                    case "robot":
-                        if (parts.Length > 2) StandInRobotSet(RobotKey(parts[1]), parts[2]);
-                        else Console.Out.WriteLine(parts[1] + " " + RobotValue(RobotKey(parts[1])));
-                        break;
-=======
                     case "toggle": Host.Toggle(head, value == "on"); break;
                     case "slide": Host.Slide(head, float.Parse(value, CultureInfo.InvariantCulture)); break;
                     case "tree": Console.Out.Write(Host.Tree(rest.Length > 0 ? rest : null)); break;
                     case "key": Host.Key(head, value == "down"); break;
                     case "mouse": Host.Mouse(int.Parse(head, CultureInfo.InvariantCulture), value == "down"); break;
                     case "axis": Host.Axis(head, float.Parse(value, CultureInfo.InvariantCulture)); break;
->>>>>>> main
+                    case "robot":
+                        int keyEnd = rest.IndexOf(' ');
+                        if (keyEnd > 0) StandInRobotSet(RobotKey(rest.Substring(0, keyEnd)), rest.Substring(keyEnd + 1).Trim());
+                        else Console.Out.WriteLine(rest + " " + RobotValue(RobotKey(rest)));
+                        break;
                     case "quit": return false;
                     default: Console.Out.WriteLine("error: unknown command " + name); break;
                 }
