@@ -73,18 +73,25 @@ namespace BRIREREL.Tests
         }
 
         [Fact]
-        public void J02_Esc_in_the_menu_asks_to_quit_and_yes_quits()
+        public void J02_Esc_in_the_menu_asks_to_quit_no_stays_and_yes_quits()
         {
             File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"userToken\":\"stored-token\"}");
             Host.Reset();
             StartApp();
-            Host.Key("Escape", true);
-            Host.Step();
-            Host.Key("Escape", false);
-            var prompt = Host.Find("UIViewRoot/InfoShowLayer/ViewInfoShow");
-            Assert.NotNull(prompt);
-            Assert.Equal("menu_popup_quit_desc", prompt.GetComponentInChildren<Text>().text);
-            Host.Click("UIViewRoot/InfoShowLayer/ViewInfoShow/BackGroundCopy/SelectPanel/OKButton");
+            const string prompt = "UIViewRoot/InfoShowLayer/ViewInfoShow";
+            void Escape()
+            {
+                Host.Key("Escape", true);
+                Host.Step();
+                Host.Key("Escape", false);
+            }
+            // No stays in the app, and the menu asks again.
+            Escape();
+            Assert.Equal("menu_popup_quit_desc", Host.Find(prompt + "/BackGround/ContentText").GetComponent<Text>().text);
+            Host.Click(prompt + "/BackGroundCopy/SelectPanel/CancelButton");
+            Assert.True(Host.RunUntil(() => Host.Find(prompt) == null, 1));
+            Escape();
+            Host.Click(prompt + "/BackGroundCopy/SelectPanel/OKButton");
             Assert.True(Host.RunUntil(() => Host.QuitRequested, 2));
         }
 

@@ -14,6 +14,7 @@ namespace COMMON
     {
         private const string kLayerName = "InfoShowLayer";
         private static GameObject sLayer;
+        private static int sOpened;
 
         public static int CurrentInfoShowID = -1;
 
@@ -39,11 +40,17 @@ namespace COMMON
                 cancelText ?? Languages.GetTextByKey("common_cancel"), okText ?? Languages.GetTextByKey("common_confirm"), id);
         }
 
+        /// <summary>Closes every prompt: each open is paired with a close event (the menu counts
+        /// them), then the layer goes.</summary>
         public static void ClosePrompt()
         {
             CurrentInfoShowID = -1;
             if (sLayer != null)
             {
+                for (; sOpened > 0; sOpened--)
+                {
+                    EventMachine.SendEvent(CommonEventID.Event_UIView_Close, ModuleType.MT_InfoShow, sLayer);
+                }
                 UnityEngine.Object.Destroy(sLayer);
                 sLayer = null;
             }
@@ -62,6 +69,7 @@ namespace COMMON
             }
             sLayer.transform.SetAsLastSibling();
             CurrentInfoShowID++;
+            sOpened++;
             EventMachine.SendEvent(CommonEventID.Event_UIView_Open, ModuleType.MT_InfoShow, sLayer);
             return CurrentInfoShowID;
         }

@@ -47,10 +47,15 @@ namespace UnityEngine
                         case "call":
                             // A path may hold spaces ("Scroll View/..."): it runs up to the event's word.
                             int e = Array.FindIndex(parts, 2, p => System.Text.RegularExpressions.Regex.IsMatch(p, @"^(\w+\.)?on[A-Z]\w*$"));
-                            if (e < 0 || e + 1 >= parts.Length) throw new FormatException("expected call PATH EVENT TARGET.METHOD [ARG]");
-                            Call(root, string.Join(" ", parts, 1, e - 1), parts[e], parts[e + 1], e + 2 < parts.Length ? string.Join(" ", parts, e + 2, parts.Length - e - 2) : null);
+                            int m = e < 0 ? -1 : MemberEnd(parts, e + 1);
+                            if (m < 0) throw new FormatException("expected call PATH EVENT TARGET.METHOD [ARG]");
+                            Call(root, string.Join(" ", parts, 1, e - 1), parts[e], string.Join(" ", parts, e + 1, m - e), m + 1 < parts.Length ? string.Join(" ", parts, m + 1, parts.Length - m - 1) : null);
                             break;
-                        case "field": Field(root, parts[1], string.Join(" ", parts, 2, parts.Length - 2)); break;
+                        case "field":
+                            int f = MemberEnd(parts, 1);
+                            if (f < 0) throw new FormatException("expected field TARGET.FIELD PATH");
+                            Field(root, string.Join(" ", parts, 1, f), string.Join(" ", parts, f + 1, parts.Length - f - 1));
+                            break;
                         case "hide": Child(root, string.Join(" ", parts, 1, parts.Length - 1)).gameObject.SetActive(false); break;
                         case "add": Target(root, string.Join(" ", parts, 1, parts.Length - 1)); break;
                         default: throw new FormatException("unknown line kind " + parts[0]);
@@ -61,6 +66,13 @@ namespace UnityEngine
                     throw new InvalidDataException(file + ":" + number + ": " + e.Message, e);
                 }
             }
+        }
+
+        /// <summary>The word ending a TARGET.MEMBER whose path may hold spaces: the first from the
+        /// given one that ends in Type.member.</summary>
+        private static int MemberEnd(string[] parts, int from)
+        {
+            return from >= parts.Length ? -1 : Array.FindIndex(parts, from, p => System.Text.RegularExpressions.Regex.IsMatch(p, @"(^|[:/])\w+\.\w+$"));
         }
 
         private static Transform Child(GameObject root, string path)
