@@ -1,5 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Text;
+using BRIREREL.Foundations;
+using BRIREREL.Robot.Service;
 using COMMON;
 using LOGIC;
 using Module.GamePadStatus.View;
@@ -8,6 +11,9 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using ZXing;
+using ZXing.Common;
+using ZXing.QrCode;
 
 namespace BRIREREL.Tests
 {
@@ -29,7 +35,7 @@ namespace BRIREREL.Tests
             GlobeValue.VersionComparison = 0;
             StandIns.SetNativeVariable("BRIREREL_ROBOT_MODEL", "");
             StandIns.SetNativeVariable("BRIREREL_ROBOT_GAMEPAD", "");
-            foreach (var key in new[] { BRIRERELKeys.RobomasterSystemExceptions, BRIRERELKeys.WirelessLinkCountryCode })
+            foreach (var key in new[] { BRIRERELKeys.RobomasterSystemExceptions, BRIRERELKeys.WirelessLinkCountryCode, BRIRERELKeys.WiFiMode })
                 StandIns.StandInRobotSet(key, "{}");
             StandIns.StandInRobotSet(BRIRERELKeys.FirmwareVersion, "{\"value\":\"00.06.0100\"}");
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemIsActivated, "{\"value\":false}");
@@ -55,6 +61,57 @@ namespace BRIREREL.Tests
         private static string ShownPrompt()
         {
             return Host.Find("UIViewRoot/InfoShowLayer/ViewInfoShow/BackGround/ContentText")?.GetComponent<Text>().text;
+        }
+
+        /// <summary>The network (SSID, password) in the QR code an image shows, read as the robot reads
+        /// BRIRERELNetworkQRMessage's text: lengths, app id, country, SSID, password, encrypted, base64.</summary>
+        private static (string, string) ReadQRCode(string path)
+        {
+            var texture = Host.Find(path).GetComponent<Image>().sprite.texture;
+            var pixels = texture.GetPixels32();
+            var rgb = new byte[pixels.Length * 3];
+            for (int i = 0; i < pixels.Length; i++)
+            {
+                rgb[i * 3] = pixels[i].r;
+                rgb[i * 3 + 1] = pixels[i].g;
+                rgb[i * 3 + 2] = pixels[i].b;
+            }
+            var source = new RGBLuminanceSource(rgb, texture.width, texture.height, RGBLuminanceSource.BitmapFormat.RGB24);
+            var text = new QRCodeReader().decode(new BinaryBitmap(new HybridBinarizer(source))).Text;
+            var body = BRIRERELCommonAlgorithm.SimpleDecrypt(System.Convert.FromBase64String(text));
+            int lengths = System.BitConverter.ToUInt16(body, 0), ssid = lengths & 0x3F, password = (lengths >> 6) & 0x1F;
+            return (Encoding.UTF8.GetString(body, 12, ssid), Encoding.UTF8.GetString(body, 12 + ssid, password));
+        }
+
+        [Fact]
+        public void J12_router_mode_makes_the_qr_code_and_keeps_the_password_once_the_robot_joins()
+        {
+            StartConnected();
+            const string view = "UIViewRoot/ViewRMConnection/ViewRMConnectionPCNew";
+            const string intro = view + "/ModePage/StationPanel/Step1/IntroText";
+            Host.Click("UIViewRoot/ViewMenu/RMConnectionButton");
+            Host.Run(0.5);
+            Host.Click(view + "/SelectPage/StationModeCell");
+            Host.Type(intro + "/WirelessWifiInfoText/PasswordInputField", "pass word 1");
+            Host.Run(0.5);
+            Assert.Equal(("ROBOT-AP", "pass word 1"), ReadQRCode(intro + "/QRCodeImage"));
+
+            // The robot read it and joined the router: the password is kept for that network.
+            StandIns.StandInRobotSet(BRIRERELKeys.WiFiMode, "{\"value\":2}");
+            Assert.True(Host.RunUntil(() => Host.Find(view) == null, 2));
+            Assert.Equal("pass word 1", BRIRERELPlayerPrefs.GetString("connect_prefix_wifi_pwdROBOT-AP"));
+
+            // The wired way: the interface follows the toggle; the network typed is kept as the last.
+            Host.Click("UIViewRoot/ViewMenu/RMConnectionButton");
+            Host.Run(0.5);
+            Host.Click(view + "/SelectPage/StationModeCell");
+            Host.Toggle(intro + "/TapToggle/WireToggle", true);
+            Assert.Equal(BRIRERELNetworkInterfaceType.Ethernet, BRIRERELServiceManager.Instance.Connection.NetworkInterfaceType);
+            Host.Type(intro + "/WirePanel/WifiNameInputField", "OFFICE");
+            Host.Type(intro + "/WirePanel/PassInputField", "wired");
+            Host.Click(intro + "/WirePanel/OkButton");
+            Assert.Equal("OFFICE", BRIRERELPlayerPrefs.GetString("connect_latest_wifi_name_pc_key"));
+            Assert.Equal(("OFFICE", "wired"), ReadQRCode(intro + "/QRCodeImage"));
         }
 
         [Fact]
