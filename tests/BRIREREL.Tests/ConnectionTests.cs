@@ -33,20 +33,27 @@ namespace BRIREREL.Tests
             }
             EventMachine.SetNull();
             GlobeValue.VersionComparison = 0;
-            StandIns.SetNativeVariable("BRIREREL_ROBOT_MODEL", "");
-            StandIns.SetNativeVariable("BRIREREL_ROBOT_GAMEPAD", "");
-            foreach (var key in new[] { BRIRERELKeys.RobomasterSystemExceptions, BRIRERELKeys.WirelessLinkCountryCode, BRIRERELKeys.WiFiMode })
-                StandIns.StandInRobotSet(key, "{}");
+            StandIns.SetNativeVariable("BRIREREL_ROBOT_MODEL", null);
+            StandIns.SetNativeVariable("BRIREREL_ROBOT_GAMEPAD", null);
+            ClearRobotValues();
             StandIns.StandInRobotSet(BRIRERELKeys.FirmwareVersion, "{\"value\":\"00.06.0100\"}");
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemIsActivated, "{\"value\":false}");
             base.Dispose();
         }
 
+        /// <summary>The robot's values outlive a bridge: those the tests set or read start empty.</summary>
+        private static void ClearRobotValues()
+        {
+            foreach (var key in new[] { BRIRERELKeys.RobomasterSystemExceptions, BRIRERELKeys.WirelessLinkCountryCode, BRIRERELKeys.WiFiMode })
+                StandIns.StandInRobotSet(key, "{}");
+        }
+
         /// <summary>Starts the app at the menu with the robot (the model given) connected.</summary>
         private void StartConnected(string model = "S1", string prefs = "", bool gamepad = false)
         {
+            ClearRobotValues();
             StandIns.SetNativeVariable("BRIREREL_ROBOT_MODEL", model);
-            StandIns.SetNativeVariable("BRIREREL_ROBOT_GAMEPAD", gamepad ? "1" : "");
+            StandIns.SetNativeVariable("BRIREREL_ROBOT_GAMEPAD", gamepad ? "1" : null);
             StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "ROBOT-AP");
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemIsActivated, "{\"value\":true}");
             File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"userToken\":\"stored-token\",\"kNetworkInterfaceType\":1" + prefs + "}");
@@ -161,6 +168,7 @@ namespace BRIREREL.Tests
             Assert.Equal(0, GlobeValue.VersionComparison);
 
             // The robot comes back with an older firmware (as after a reboot): its configuration first.
+            ClearRobotValues();
             StandIns.StandInRobotSet(BRIRERELKeys.FirmwareVersion, "{\"value\":\"00.05.0100\"}");
             StandIns.StandInRobotSet(BRIRERELKeys.ConnectionState, "{\"value\":false}");
             Host.Run(0.5);
@@ -180,6 +188,7 @@ namespace BRIREREL.Tests
         public void J03_a_firmware_above_the_table_asks_for_a_newer_app()
         {
             StartConnected();
+            ClearRobotValues();
             StandIns.StandInRobotSet(BRIRERELKeys.FirmwareVersion, "{\"value\":\"00.07.0100\"}");
             StandIns.StandInRobotSet(BRIRERELKeys.ConnectionState, "{\"value\":false}");
             Host.Run(0.5);
