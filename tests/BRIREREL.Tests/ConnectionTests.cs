@@ -204,11 +204,11 @@ namespace BRIREREL.Tests
             const string status = "UIViewRoot/ViewGamePadStatus";
             Assert.True(Host.RunUntil(() => Host.Find(status + "/ConnectStatus/Text")?.GetComponent<Text>().text == "popup_status_info_gamepad_connect", 6));
 
-            // Its low battery waits for the popup's close (the close animation's event).
+            // Its low battery waits for the popup to close by its clips' events, then shows.
             StandIns.StandInRobotSet(BRIRERELKeys.GAMEPAD_BATTERYWARNING, "{\"value\":true}");
             Host.Run(0.5);
-            Host.Find(status).GetComponent<ViewGamePadStatus>().OnCloseAnimFinish();
-            Assert.True(Host.RunUntil(() => Host.Find(status + "/LowBattery/Text")?.GetComponent<Text>().text == "popup_status_info_gamepad_lowbattery", 3));
+            Assert.NotNull(Host.Find(status + "/ConnectStatus"));
+            Assert.True(Host.RunUntil(() => Host.Find(status + "/LowBattery/Text")?.GetComponent<Text>().text == "popup_status_info_gamepad_lowbattery", 6));
 
             var fired = new List<object>();
             EventMachine.Register(CommonEventID.Event_GamePadFire, a => fired.Add(a[0]));

@@ -11,6 +11,8 @@
 //                                         split at ';' when a path holds a space)
 //   hide PATH                             a child that starts inactive
 //   add PATH:Type                         a control no call or field names (an InputField the code only reads)
+//   anim PATH STATE SECONDS TARGET.METHOD an animation event: the method runs SECONDS after the
+//                                         Animator on PATH starts to play STATE
 // A path may hold spaces. On an engine control, field sets a reference property (Toggle.group).
 // A control, or a target component, that the placeholder lacks is added. A line naming a missing
 // method or field fails when the prefab is loaded.
@@ -58,6 +60,12 @@ namespace UnityEngine
                             break;
                         case "hide": Child(root, string.Join(" ", parts, 1, parts.Length - 1)).gameObject.SetActive(false); break;
                         case "add": Target(root, string.Join(" ", parts, 1, parts.Length - 1)); break;
+                        case "anim":
+                            // anim PATH STATE SECONDS TARGET.METHOD: the path runs up to the state and its seconds.
+                            int a = Array.FindIndex(parts, 3, p => float.TryParse(p, NumberStyles.Float, CultureInfo.InvariantCulture, out _));
+                            if (a < 0 || a + 1 >= parts.Length) throw new FormatException("expected anim PATH STATE SECONDS TARGET.METHOD");
+                            Anim(root, string.Join(" ", parts, 1, a - 2), parts[a - 1], float.Parse(parts[a], CultureInfo.InvariantCulture), string.Join(" ", parts, a + 1, parts.Length - a - 1));
+                            break;
                         default: throw new FormatException("unknown line kind " + parts[0]);
                     }
                 }
@@ -134,6 +142,15 @@ namespace UnityEngine
                 throw new MissingMemberException(target.GetType().Name + " has no method " + name + (argument != null ? " taking an argument" : " to call from " + eventSpec));
             bool dynamic = argument == null && method.GetParameters().Length == 1;
             ev.AddPersistent(target, method, dynamic, argument == null ? null : Parse(argument, method.GetParameters()[0].ParameterType));
+        }
+
+        private static void Anim(GameObject root, string path, string state, float seconds, string targetSpec)
+        {
+            var (target, name) = Member(root, targetSpec);
+            var method = target.GetType().GetMethods(Members).FirstOrDefault(m => m.Name == name && m.GetParameters().Length == 0)
+                ?? throw new MissingMemberException(target.GetType().Name + " has no method " + name);
+            var go = Child(root, path).gameObject;
+            (go.GetComponent<Animator>() ?? go.AddComponent<Animator>()).AddEvent(state, seconds).AddPersistent(target, method, false, null);
         }
 
         private static Type ControlFor(Type value)

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (not Unity's code): renderers and animation with nothing drawn.
-// A renderer keeps its material and points, an animator the state it was told to play.
+// A renderer keeps its material and points, an animator the state it was told to play (and calls
+// its clips' animation events).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -33,14 +34,47 @@ namespace UnityEngine
 
     public class RuntimeAnimatorController : Object { }
 
+    /// <summary>An animator keeps the state it was told to play. A clip's animation events (a prefab
+    /// file's anim lines) are called the given seconds after their state starts to play.</summary>
     public class Animator : Behaviour
     {
         private readonly Dictionary<int, string> mStates = new Dictionary<int, string>();
         private readonly Dictionary<string, int> mIntegers = new Dictionary<string, int>();
+        private readonly List<string> mEventStates = new List<string>();
+        private readonly List<float> mEventTimes = new List<float>();
+        private readonly List<Events.UnityEvent> mEventCalls = new List<Events.UnityEvent>();
+        [System.NonSerialized] private readonly List<(float at, Events.UnityEvent call)> mPending = new List<(float, Events.UnityEvent)>();
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
+        internal Events.UnityEvent AddEvent(string state, float seconds)
+        {
+            mEventStates.Add(state);
+            mEventTimes.Add(seconds);
+            mEventCalls.Add(new Events.UnityEvent());
+            return mEventCalls[mEventCalls.Count - 1];
+        }
+
         public void Play(string stateName) { Play(stateName, 0); }
-        public void Play(string stateName, int layer) { mStates[layer < 0 ? 0 : layer] = stateName; }
+        public void Play(string stateName, int layer)
+        {
+            mStates[layer < 0 ? 0 : layer] = stateName;
+            for (int i = 0; i < mEventStates.Count; i++)
+            {
+                if (mEventStates[i] != stateName) continue;
+                if (mPending.Count == 0) Engine.FrameEnd += Tick;
+                mPending.Add((Time.time + mEventTimes[i], mEventCalls[i]));
+            }
+        }
+
+        private void Tick()
+        {
+            foreach (var due in mPending.FindAll(p => p.at <= Time.time || this == null))
+            {
+                mPending.Remove(due);
+                if (this != null) due.call.Invoke();
+            }
+            if (mPending.Count == 0) Engine.FrameEnd -= Tick;
+        }
         public void Play(string stateName, int layer, float normalizedTime) { Play(stateName, layer); }
         public void StopPlayback() { }
         public void SetInteger(string name, int value) { mIntegers[name] = value; }
