@@ -19,10 +19,23 @@ namespace BRIREREL.Tests
         [DllImport("unitybridge")]
         public static extern void StandInRobotSet(uint key, string json);
 
-        /// <summary>Sets a variable the C stand-ins read; a managed SetEnvironmentVariable does not reach them.</summary>
+        /// <summary>The value the robot holds (null for none).</summary>
+        [DllImport("unitybridge")]
+        public static extern string StandInRobotGet(uint key);
+
+        /// <summary>The robot itself changing a value, by the key's name.</summary>
+        public static void StandInRobotSet(BRIRERELKeys key, string json)
+        {
+            StandInRobotSet(BRIRERELKeyHelper.GetKeyValueByKey(key), json);
+        }
+
+        [DllImport("libc", EntryPoint = "unsetenv")]
+        private static extern int unsetenv(string name);
+
+        /// <summary>Sets (null: unsets) a variable the C stand-ins read; a managed SetEnvironmentVariable does not reach them.</summary>
         public static void SetNativeVariable(string name, string value)
         {
-            setenv(name, value, 1);
+            if (value == null) unsetenv(name); else setenv(name, value, 1);
             Environment.SetEnvironmentVariable(name, value);
         }
 

@@ -1,8 +1,7 @@
 // Stand-in for the Unity engine (not Unity's code): renderers and animation with nothing drawn.
 // A renderer keeps its material and points, an animator the state it was told to play (and calls
-// the animation event its prefab file gives that clip when the clip ends).
+// its clips' animation events).
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -35,28 +34,46 @@ namespace UnityEngine
 
     public class RuntimeAnimatorController : Object { }
 
+    /// <summary>An animator keeps the state it was told to play. A clip's animation events (a prefab
+    /// file's anim lines) are called the given seconds after their state starts to play.</summary>
     public class Animator : Behaviour
     {
         private readonly Dictionary<int, string> mStates = new Dictionary<int, string>();
         private readonly Dictionary<string, int> mIntegers = new Dictionary<string, int>();
+        private readonly List<string> mEventStates = new List<string>();
+        private readonly List<float> mEventTimes = new List<float>();
+        private readonly List<Events.UnityEvent> mEventCalls = new List<Events.UnityEvent>();
+        [System.NonSerialized] private readonly List<(float at, Events.UnityEvent call)> mPending = new List<(float, Events.UnityEvent)>();
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
-        public void Play(string stateName) { Play(stateName, 0); }
-        /// <summary>Animation events: the method a clip calls when it ends, and its length (from the prefab file).</summary>
-        internal Dictionary<string, KeyValuePair<string, float>> clipEvents = new Dictionary<string, KeyValuePair<string, float>>();
+        internal Events.UnityEvent AddEvent(string state, float seconds)
+        {
+            mEventStates.Add(state);
+            mEventTimes.Add(seconds);
+            mEventCalls.Add(new Events.UnityEvent());
+            return mEventCalls[mEventCalls.Count - 1];
+        }
 
+        public void Play(string stateName) { Play(stateName, 0); }
         public void Play(string stateName, int layer)
         {
             mStates[layer < 0 ? 0 : layer] = stateName;
-            if (!clipEvents.TryGetValue(stateName, out var clipEvent)) return;
-            var target = gameObject.GetComponents<MonoBehaviour>().FirstOrDefault(m => Engine.FindMethod(m.GetType(), clipEvent.Key) != null);
-            target?.StartCoroutine(ClipEnd(target, clipEvent.Key, clipEvent.Value));
+            for (int i = 0; i < mEventStates.Count; i++)
+            {
+                if (mEventStates[i] != stateName) continue;
+                if (mPending.Count == 0) Engine.FrameEnd += Tick;
+                mPending.Add((Time.time + mEventTimes[i], mEventCalls[i]));
+            }
         }
 
-        private System.Collections.IEnumerator ClipEnd(MonoBehaviour target, string method, float seconds)
+        private void Tick()
         {
-            yield return new WaitForSeconds(seconds);
-            Engine.Message(target, method);
+            foreach (var due in mPending.FindAll(p => p.at <= Time.time || this == null))
+            {
+                mPending.Remove(due);
+                if (this != null) due.call.Invoke();
+            }
+            if (mPending.Count == 0) Engine.FrameEnd -= Tick;
         }
         public void Play(string stateName, int layer, float normalizedTime) { Play(stateName, layer); }
         public void StopPlayback() { }
