@@ -98,8 +98,8 @@ namespace Module.Battle.System
             CallCmdSetInfo(string.IsNullOrEmpty(name) ? "Player" : name, Mathf.Max(0, AccountManager.Instance.GetCurrentUserAvatarId()));
         }
 
-        /// <summary>Back in the room after a battle: the battle system returns to its room state
-        /// (when it is not there yet) and the room view opens.</summary>
+        /// <summary>Back in the room after a battle: the player is no longer ready, the battle system
+        /// returns to its room state (when it is not there yet) and the room view opens.</summary>
         public override void OnClientEnterLobby()
         {
             if (!mIsLocal)
@@ -109,6 +109,7 @@ namespace Module.Battle.System
             if (mInBattle)
             {
                 mInBattle = false;
+                CallCmdSetReady(false);
                 EventMachine.SendEvent(BattleEventID.EventID_ReturnToRoom);
             }
             EventMachine.SendEvent(BattleEventID.EventID_EnterRoom);
