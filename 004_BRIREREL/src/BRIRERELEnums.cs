@@ -28,7 +28,16 @@ namespace BRIREREL
         Flash = 3,
         DJILEDFlashMode_Off = AlwaysOff,
         DJILEDFlashMode_ON = AlwaysOn,
-        DJILEDFlashMode_Marquee = 4
+        DJILEDFlashMode_Marquee = 4,
+        // The addressing and module views' names; OneTime flashes once.
+        Constant = AlwaysOn,
+        Static = AlwaysOn,
+        keepOn = AlwaysOn,
+        Slow = Flash,
+        SlowFlicker = Flash,
+        flashing = Flash,
+        CircularFlicker = DJILEDFlashMode_Marquee,
+        OneTime = 5
     }
 
     public enum DJILEDLightEffect
@@ -146,7 +155,16 @@ namespace BRIREREL
         Brirerel_KanKanAdmiral = 4,
         Brirerel_KanKanUmbriel = 5,
         Brirerel_KanKanAdolf = 6,
-        EP = 7
+        EP = 7,
+        // The settings' names: the S1 and the EDU, and products of their own.
+        Normal = RoboMaster_S1,
+        EDU = RoboMaster_S1_EDU,
+        BRIRERELProductTypeSystem = 8,
+        BRIRERELProductTypeSdrWorkstation = 9,
+        BRIRERELProductTypeRobot = 10,
+        RMsavyeEducationEditionV1 = 11,
+        RMsavyeEducationEditionV2 = 12,
+        SenseHawk = 13
     }
 
     public enum BRIRERELRmEnableFunctionType
@@ -159,7 +177,8 @@ namespace BRIREREL
         GunControl = 4,
         OffControlFunction = 5,
         ConnectStatusToApp = 6,
-        RmFunctionTypeUAV2HostDetection = 7
+        RmFunctionTypeUAV2HostDetection = 7,
+        BRIRERELRmEnableFunctionTypeCustomUI = 8
     }
 
     public enum BRIRERELRobotDeviceType
@@ -235,7 +254,20 @@ namespace BRIREREL
         BRIREREL_System_ID_SensorAdapterHumidityIndex = 8462,
         BRIREREL_System_ID_SensorAdapterTempIndex = 8463,
         BRIREREL_System_ID_SensorAdapterUVIndex = 8464,
-        BRIREREL_System_ID_SensorAdapterLightIndex = 8465
+        BRIREREL_System_ID_SensorAdapterLightIndex = 8465,
+        // The settings' and addressing views' names: the module a servo, TOF or sensor-adapter
+        // addressing or LED command goes to, as the controller sends them, and devices of their own.
+        ADDRESSSING = BRIREREL_System_ID_RMCServoIndex,
+        Servo = BRIREREL_System_ID_RMCServoIndex,
+        RoboticArmActuator = BRIREREL_System_ID_RMCServoIndex,
+        TOF = BRIREREL_System_ID_MainControllerIndex,
+        SensorAdapter = BRIREREL_System_ID_SensorAdapterMainIndex,
+        Sentinal = 8202,
+        Egde = 8203,
+        IMU_DEVICE = 8204,
+        MASTER_DEVICE = 8205,
+        ARMOR_LEFT_EDU = 8206,
+        ARMOR_RIGHT_EDU = 8207
     }
 
     public enum DJISDRBandwidth
@@ -432,7 +464,9 @@ namespace BRIREREL
     public enum BRIRERELWiFiChannelSelectionMode
     {
         Auto = 0,
-        Manual = 1
+        Manual = 1,
+        AUTO = Auto,
+        MANUAL = Manual
     }
 
     public enum BRIRERELWiFiInterfere
@@ -475,7 +509,8 @@ namespace BRIREREL
         /// No status is defined for 2, and 65535 marks an unknown state.
         /// </summary>
         FAILED = 3,
-        UNKNOWN = 65535
+        UNKNOWN = 65535,
+        CALIBRATION_FAILED = FAILED
     }
 
     public enum IMUCalibrationCurrSide
@@ -487,7 +522,14 @@ namespace BRIREREL
         FRONT = 2,
         LEFT = 4,
         BACK = 8,
-        RIGHT = 16
+        RIGHT = 16,
+        // The calibration view's names; linear_all is every side.
+        linear_horizontal = HORIZONTAL,
+        linear_forward = FRONT,
+        linear_left = LEFT,
+        linear_backward = BACK,
+        linear_right = RIGHT,
+        linear_all = 31
     }
 
     public enum IMUCalibrationStatus
@@ -498,7 +540,9 @@ namespace BRIREREL
         WAIT = 0,
         IN_PROGRESS = 3,
         FINISH = 81,
-        FAIL = 255
+        FAIL = 255,
+        success = FINISH,
+        fial = FAIL
     }
 
     /// <summary>

@@ -2726,7 +2726,7 @@ namespace Base.CONTROL
 
                 foreach (BRIRERELRobotDeviceType type in enums)
                 {
-                    mWorkingDeviceState.Add(type, new List<int>());
+                    mWorkingDeviceState[type] = new List<int>();
                 }
             }
             return mWorkingDeviceState;

@@ -530,7 +530,7 @@ namespace Base.CONTROL
 				BRIRERELRobotDeviceType[] array = (BRIRERELRobotDeviceType[])System.Enum.GetValues(typeof(BRIRERELRobotDeviceType));
 				foreach (BRIRERELRobotDeviceType key in array)
 				{
-					mWorkingDeviceState.Add(key, new List<int>());
+					mWorkingDeviceState[key] = new List<int>();
 				}
 			}
 			return mWorkingDeviceState;

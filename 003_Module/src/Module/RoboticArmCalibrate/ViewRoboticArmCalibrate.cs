@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Base.CONTROL;
 using COMMON;
+using BRIREREL;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

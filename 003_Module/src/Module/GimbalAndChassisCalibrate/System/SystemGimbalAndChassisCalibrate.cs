@@ -5,7 +5,6 @@ using COMMON;
 using BRIREREL;
 using DG.Tweening;
 using Base.TOOL;
-using Module.MainPage.Model;
 using Base.CONTROL;
  
 namespace Module.GimbalAndChassisCalibrate.System

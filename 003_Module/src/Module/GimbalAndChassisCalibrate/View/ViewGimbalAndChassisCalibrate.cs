@@ -5,11 +5,12 @@ namespace Module.GimbalAndChassisCalibrate.View
     using COMMON;
     using DG.Tweening;
     using BRIREREL;
-    using System;
-    using System.Collections;
-    using System.Collections.Generic;
+    using global::System;
+    using global::System.Collections;
+    using global::System.Collections.Generic;
     using UnityEngine;
     using UnityEngine.UI;
+    using UnityEngineEx;
 
     public class ViewGimbalAndChassisCalibrate : MonoBehaviour
     {
@@ -193,7 +194,7 @@ namespace Module.GimbalAndChassisCalibrate.View
         {
             BRIRERELResult result = (BRIRERELResult)args[0];
             DJIIMUCalibrateStatusParamValue value = (DJIIMUCalibrateStatusParamValue)result.Value;
-            if (value.status == 255)
+            if (value.status == IMUCalibrationStatus.FAIL)
             {
                 CalibrateEndStatus(ECalibrateEndStatus.eFaild);
             }

@@ -74,10 +74,10 @@ namespace Module.Setting.View
         //EDU型号不检测离线的模块列表
         private List<BRIRERELRobotDeviceType> EDUOfflineModules = new List<BRIRERELRobotDeviceType>()
         { 
-        BRIRERELRobotDeviceType.GIMBAL_DEVICE,//0x400 GIMBAL
-        BRIRERELRobotDeviceType.WATER_GUN_LEFT_DEVICE,//0x1700
-        BRIRERELRobotDeviceType.HEAD_LED_LEFT,//0x1805
-        BRIRERELRobotDeviceType.HEAD_LED_RIGHT//0x1806
+        BRIRERELRobotDeviceType.Gimbal,//0x400 GIMBAL
+        BRIRERELRobotDeviceType.WaterGun,//0x1700
+        BRIRERELRobotDeviceType.LeftHeadArmor,//0x1805
+        BRIRERELRobotDeviceType.RightHeadArmor//0x1806
         };
 
 
@@ -335,7 +335,7 @@ namespace Module.Setting.View
                             {
                                 Message message = new Message();
                                 message.messageEntity = new MessageEntity(msg[item][i]);
-                                if (item == BRIRERELRobotDeviceType.CHASSIS_DEVICE)
+                                if (item == BRIRERELRobotDeviceType.Chassis)
                                 {
                                     // For chassis codes, bits 8-13 name the sub-module the fault
                                     // belongs to. For example, 0x0200 gives 2, which maps to the
@@ -347,25 +347,25 @@ namespace Module.Setting.View
                                     {
                                         case 0:
                                         case 1:
-                                            message.devicetype = BRIRERELRobotDeviceType.CHASSIS_DEVICE;
+                                            message.devicetype = BRIRERELRobotDeviceType.Chassis;
                                             break;
                                         case 2:
-                                            message.devicetype = BRIRERELRobotDeviceType.BATTERY_DEVICE;
+                                            message.devicetype = BRIRERELRobotDeviceType.Battery;
                                             break;
                                         case 5:
-                                            message.devicetype = BRIRERELRobotDeviceType.GIMBAL_DEVICE;
+                                            message.devicetype = BRIRERELRobotDeviceType.Gimbal;
                                             break;
                                         case 11:
-                                            message.devicetype = BRIRERELRobotDeviceType.ESC_0xC_DEVICE;
+                                            message.devicetype = BRIRERELRobotDeviceType.ESC0;
                                             break;
                                         case 12:
-                                            message.devicetype = BRIRERELRobotDeviceType.ESC_0xD_DEVICE;
+                                            message.devicetype = BRIRERELRobotDeviceType.ESC1;
                                             break;
                                         case 13:
-                                            message.devicetype = BRIRERELRobotDeviceType.ESC_0xE_DEVICE;
+                                            message.devicetype = BRIRERELRobotDeviceType.ESC2;
                                             break;
                                         case 14:
-                                            message.devicetype = BRIRERELRobotDeviceType.ESC_0xF_DEVICE;
+                                            message.devicetype = BRIRERELRobotDeviceType.ESC3;
                                             break;
                                         default:
                                             message.devicetype = item;
@@ -446,7 +446,7 @@ namespace Module.Setting.View
                         }
                         // Armor parts are coloured through all child renderers, and every other
                         // part through its own renderer only.
-                        if ((int)id == (int)BRIRERELRobotDeviceType.ARMOR_BACK || (int)id == (int)BRIRERELRobotDeviceType.ARMOR_FRONT || (int)id == (int)BRIRERELRobotDeviceType.ARMOR_LEFT || (int)id == (int)BRIRERELRobotDeviceType.ARMOR_RIGHT || (int)id == (int)BRIRERELRobotDeviceType.ARMOR_LEFT_EDU || (int)id == (int)BRIRERELRobotDeviceType.ARMOR_RIGHT_EDU)
+                        if ((int)id == (int)BRIRERELRobotDeviceType.BackArmor || (int)id == (int)BRIRERELRobotDeviceType.FrontArmor || (int)id == (int)BRIRERELRobotDeviceType.LeftArmor || (int)id == (int)BRIRERELRobotDeviceType.RightArmor || (int)id == (int)BRIRERELRobotDeviceType.ARMOR_LEFT_EDU || (int)id == (int)BRIRERELRobotDeviceType.ARMOR_RIGHT_EDU)
                         {
                             //装甲板
                             ChangeRenderColor(pTran, targetColor, true);
@@ -475,7 +475,7 @@ namespace Module.Setting.View
 
                         }
                     }
-                    if ((int)id == (int)BRIRERELRobotDeviceType.ARMOR_BACK || (int)id == (int)BRIRERELRobotDeviceType.ARMOR_FRONT || (int)id == (int)BRIRERELRobotDeviceType.ARMOR_LEFT || (int)id == (int)BRIRERELRobotDeviceType.ARMOR_RIGHT || (int)id == (int)BRIRERELRobotDeviceType.ARMOR_LEFT_EDU || (int)id == (int)BRIRERELRobotDeviceType.ARMOR_RIGHT_EDU)
+                    if ((int)id == (int)BRIRERELRobotDeviceType.BackArmor || (int)id == (int)BRIRERELRobotDeviceType.FrontArmor || (int)id == (int)BRIRERELRobotDeviceType.LeftArmor || (int)id == (int)BRIRERELRobotDeviceType.RightArmor || (int)id == (int)BRIRERELRobotDeviceType.ARMOR_LEFT_EDU || (int)id == (int)BRIRERELRobotDeviceType.ARMOR_RIGHT_EDU)
                     {
                         //装甲板
                         ChangeRenderColor(pTran, targetColor, true);
@@ -533,46 +533,46 @@ namespace Module.Setting.View
                 case BRIRERELRobotDeviceType.IMU_DEVICE:
                     pTran = mDeviceModule.mDeviceCamera;
                     break;
-                case BRIRERELRobotDeviceType.CHASSIS_DEVICE:
+                case BRIRERELRobotDeviceType.Chassis:
                     pTran = mDeviceModule.mDeviceChassis;
                     break;
-                case BRIRERELRobotDeviceType.BATTERY_DEVICE:
+                case BRIRERELRobotDeviceType.Battery:
                     pTran = mDeviceModule.mDeviceBattery;
                     break;
-                case BRIRERELRobotDeviceType.ESC_0xC_DEVICE:
+                case BRIRERELRobotDeviceType.ESC0:
                     pTran = mDeviceModule.mDeviceESC0;
 		            break;
-                case BRIRERELRobotDeviceType.ESC_0xD_DEVICE:
+                case BRIRERELRobotDeviceType.ESC1:
 		            pTran = mDeviceModule.mDeviceESC1;
 		            break;
-                case BRIRERELRobotDeviceType.ESC_0xE_DEVICE:
+                case BRIRERELRobotDeviceType.ESC2:
 		            pTran = mDeviceModule.mDeviceESC2;
 		            break;
-                case BRIRERELRobotDeviceType.ESC_0xF_DEVICE:
+                case BRIRERELRobotDeviceType.ESC3:
 		            pTran = mDeviceModule.mDeviceESC3;
                     break;
-                case BRIRERELRobotDeviceType.GIMBAL_DEVICE:
+                case BRIRERELRobotDeviceType.Gimbal:
                     pTran = mDeviceModule.mDeviceGimbal;
                     break;
-                case BRIRERELRobotDeviceType.WATER_GUN_LEFT_DEVICE:
+                case BRIRERELRobotDeviceType.WaterGun:
                     pTran = mDeviceModule.mDeviceWaterGun;
                     break;
-                case BRIRERELRobotDeviceType.ARMOR_BACK:
+                case BRIRERELRobotDeviceType.BackArmor:
                     pTran = mDeviceModule.mDeviceBackArmor;
                     break;
-                case BRIRERELRobotDeviceType.ARMOR_FRONT:
+                case BRIRERELRobotDeviceType.FrontArmor:
                     pTran = mDeviceModule.mDeviceFrontArmor;
                     break;
-                case BRIRERELRobotDeviceType.ARMOR_LEFT:
+                case BRIRERELRobotDeviceType.LeftArmor:
                     pTran= mDeviceModule.mDeviceLeftArmor;
                     break;
-                case BRIRERELRobotDeviceType.ARMOR_RIGHT:
+                case BRIRERELRobotDeviceType.RightArmor:
                     pTran = mDeviceModule.mDeviceRightArmor;
                     break;
-                case BRIRERELRobotDeviceType.HEAD_LED_LEFT:
+                case BRIRERELRobotDeviceType.LeftHeadArmor:
                     pTran = mDeviceModule.mDeviceLeftHeadArmor;
                     break;
-                case BRIRERELRobotDeviceType.HEAD_LED_RIGHT:
+                case BRIRERELRobotDeviceType.RightHeadArmor:
                     pTran = mDeviceModule.mDeviceRightHeadArmor;
                     break;
                 case BRIRERELRobotDeviceType.MASTER_DEVICE:

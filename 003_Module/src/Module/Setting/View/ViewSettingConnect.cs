@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using DG.Tweening;
 using BRIREREL.Foundations;
 using Base.CONTROL;
+using COMMON;
 
 namespace Module.Setting.View
 {

@@ -303,7 +303,7 @@ namespace Module.Setting.View
             // When a robot is connected without the water-gun muzzle, the fire-mode and reticle
             // rows are hidden and pressure touch is hidden again. When nothing is connected, these
             // rows stay visible.
-            if(mControl.IsConnect() == true && !workingDeviceIDList.Contains(BRIRERELRobotDeviceType.WaterGunMuzzle))
+            if(mControl.IsConnect() == true && !workingDeviceIDList.Contains(BRIRERELRobotDeviceType.WaterGun))
             {
                 transform.Find("Viewport/Content/WaterGunModeNode").gameObject.SetActive(false);
                 transform.Find("Viewport/Content/ReticleTypeNode").gameObject.SetActive(false);
@@ -362,7 +362,7 @@ namespace Module.Setting.View
             else if(type == 1)
             {
 
-                if (mControl.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.WaterGunMuzzle))
+                if (mControl.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.WaterGun))
                 {
                     // Confirming enables armor only when blood calculation is on. Cancelling puts
                     // the toggle back to 0.

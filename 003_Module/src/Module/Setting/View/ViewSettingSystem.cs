@@ -8,6 +8,8 @@ using Base.CONTROL;
 using BRIREREL;
 using BRIREREL.Foundations;
 using Base.TOOL;
+using COMMON;
+using BRIREREL.Base.Service;
 
 
 namespace Module.Setting.View
@@ -806,7 +808,7 @@ namespace Module.Setting.View
             {
                 // This starts the upgrade with the path from the last version info and switches
                 // the row to the upgrading text right away, without waiting for a progress report.
-                Singleton<BRIRERELServiceManager>.Instance.FirmwareUpgrade.SendStartGamePadFirmwareUpgrade(mGamePadeFirmwarePath);
+                BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.FirmwareUpgrade.SendStartGamePadFirmwareUpgrade(mGamePadeFirmwarePath);
                 var sysNode = transform.Find("Viewport/Content");
                 sysNode.Find("FirmwareGamePadNode/Status").gameObject.SetActive(false);
                 sysNode.Find("FirmwareGamePadNode/newStatus").gameObject.SetActive(true);
@@ -871,10 +873,10 @@ namespace Module.Setting.View
         public void OnPrivacyTerms()
         {
             // If there is no link for the current language, the English link is used.
-            string url = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(BRIRERELServerURL.UserCenterPrivacyPolicy, COMMON.Languages.CurrentLanguageType);
+            string url = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(BRIRERELServerURL.UserCenterPrivacyPolicy, (BRIRERELServerLanguage)COMMON.Languages.CurrentLanguageType);
             if (string.IsNullOrEmpty(url))
             {
-                url = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(BRIRERELServerURL.UserCenterPrivacyPolicy, COMMON.BRIRERELLanguageType.en);
+                url = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(BRIRERELServerURL.UserCenterPrivacyPolicy, BRIRERELServerLanguage.English);
             }
             Application.OpenURL(url);
         }

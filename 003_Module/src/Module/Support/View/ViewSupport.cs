@@ -1,5 +1,6 @@
 using COMMON;
 using BRIREREL;
+using BRIREREL.Base.Service;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -47,10 +48,10 @@ namespace Module.Support.View
             {
                 url = BRIRERELServerURL.AfterSaleProductSupport_EDU;
             }
-            var urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, COMMON.Languages.CurrentLanguageType);
+            var urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, (BRIRERELServerLanguage)COMMON.Languages.CurrentLanguageType);
             if (string.IsNullOrEmpty(urlString))
             {
-                urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, BRIRERELLanguageType.en);
+                urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, BRIRERELServerLanguage.English);
             }
 
             // If English also has no entry, the null or empty string is still handed to OpenURL.
@@ -67,10 +68,10 @@ namespace Module.Support.View
             {
                 url = BRIRERELServerURL.AfterSaleFixSupport_EDU;
             }
-            var urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, COMMON.Languages.CurrentLanguageType);
+            var urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, (BRIRERELServerLanguage)COMMON.Languages.CurrentLanguageType);
             if (string.IsNullOrEmpty(urlString))
             {
-                urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, BRIRERELLanguageType.en);
+                urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, BRIRERELServerLanguage.English);
             }
 
             Application.OpenURL(urlString);
@@ -86,10 +87,10 @@ namespace Module.Support.View
             {
                 url = BRIRERELServerURL.AfterSaleInstruction_EDU;
             }
-            var urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, COMMON.Languages.CurrentLanguageType);
+            var urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, (BRIRERELServerLanguage)COMMON.Languages.CurrentLanguageType);
             if (string.IsNullOrEmpty(urlString))
             {
-                urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, BRIRERELLanguageType.en);
+                urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, BRIRERELServerLanguage.English);
             }
 
             Application.OpenURL(urlString);
@@ -105,10 +106,10 @@ namespace Module.Support.View
             {
                 url = BRIRERELServerURL.AfterSaleMarkerDownload_EDU;
             }
-            var urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, COMMON.Languages.CurrentLanguageType);
+            var urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, (BRIRERELServerLanguage)COMMON.Languages.CurrentLanguageType);
             if (string.IsNullOrEmpty(urlString))
             {
-                urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, BRIRERELLanguageType.en);
+                urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, BRIRERELServerLanguage.English);
             }
 
             Application.OpenURL(urlString);
@@ -124,10 +125,10 @@ namespace Module.Support.View
             {
                 url = BRIRERELServerURL.AfterSaleOnlineService_EDU;
             }
-            var urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, COMMON.Languages.CurrentLanguageType);
+            var urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, (BRIRERELServerLanguage)COMMON.Languages.CurrentLanguageType);
             if (string.IsNullOrEmpty(urlString))
             {
-                urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, BRIRERELLanguageType.en);
+                urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, BRIRERELServerLanguage.English);
             }
 
             Application.OpenURL(urlString);
@@ -151,10 +152,10 @@ namespace Module.Support.View
             {
                 url = BRIRERELServerURL.AfterSaleTeachingVideos_EDU;
             }
-            var urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, COMMON.Languages.CurrentLanguageType);
+            var urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, (BRIRERELServerLanguage)COMMON.Languages.CurrentLanguageType);
             if (string.IsNullOrEmpty(urlString))
             {
-                urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, BRIRERELLanguageType.en);
+                urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, BRIRERELServerLanguage.English);
             }
 
             Application.OpenURL(urlString);
@@ -170,10 +171,10 @@ namespace Module.Support.View
             {
                 url = BRIRERELServerURL.AfterSaleForum_EDU;
             }
-            var urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, COMMON.Languages.CurrentLanguageType);
+            var urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, (BRIRERELServerLanguage)COMMON.Languages.CurrentLanguageType);
             if (string.IsNullOrEmpty(urlString))
             {
-                urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, BRIRERELLanguageType.en);
+                urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url, BRIRERELServerLanguage.English);
             }
 
             Application.OpenURL(urlString);
