@@ -386,12 +386,12 @@ namespace COMMON
 
         public static T GetValue<T>(params string[] key) {
             // A missing path makes FindChild return null, so this throws; the same holds for
-            // SetValue.
-            return mRootData.FindChild(key).GetValue<T>();
+            // SetValue. The path is given as keys or as one "a/b/c" string.
+            return mRootData.FindChild(string.Join("/", key).Split('/')).GetValue<T>();
         }
 
         public static void SetValue(object value, params string[] key) {
-            mRootData.FindChild(key).Value = value;
+            mRootData.FindChild(string.Join("/", key).Split('/')).Value = value;
         }
 
         public static IDataNode GetSettingData(params string[] key) {

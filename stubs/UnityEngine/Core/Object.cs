@@ -13,7 +13,7 @@ namespace UnityEngine
 
     public class Object
     {
-        private string mName;
+        private string mName = "";
         internal bool destroyed;
         private static int sNextId = 1;
         private readonly int mInstanceId = System.Threading.Interlocked.Increment(ref sNextId);

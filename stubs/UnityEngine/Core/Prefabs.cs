@@ -9,6 +9,7 @@
 //                                         else a one-parameter method gets the event's own value
 //   field TARGET.FIELD PATH [PATH ...]    a serialized reference (one per PATH for an array or List)
 //   hide PATH                             a child that starts inactive
+//   set TARGET.MEMBER VALUE               a plain serialized value (a slider's range, a toggle's state)
 // A control, or a target component, that the placeholder lacks is added. A line naming a missing
 // method or field fails when the prefab is loaded.
 using System;
@@ -44,6 +45,7 @@ namespace UnityEngine
                         case "call": Call(root, parts[1], parts[2], parts[3], parts.Length > 4 ? parts[4] : null); break;
                         case "field": Field(root, parts[1], line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Skip(2).ToArray()); break;
                         case "hide": Child(root, parts[1]).gameObject.SetActive(false); break;
+                        case "set": Set(root, parts[1], line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries)[2]); break;
                         default: throw new FormatException("unknown line kind " + parts[0]);
                     }
                 }
@@ -97,7 +99,7 @@ namespace UnityEngine
             if (ev == null)
             {
                 var valueMethod = methods.FirstOrDefault(m => m.GetParameters().Length == 1);
-                var controlType = kind != null ? EngineType(kind)
+                var controlType = kind != null ? EngineType(kind) ?? Resources.BehaviourNamed(kind)
                     : eventName == "onClick" ? typeof(UI.Button)
                     : eventName == "onEndEdit" ? typeof(UI.InputField)
                     : eventName == "onValueChanged" && argument == null && valueMethod != null ? ControlFor(valueMethod.GetParameters()[0].ParameterType) : null;
@@ -164,6 +166,18 @@ namespace UnityEngine
                 else field.SetValue(target, list);
             }
             else field.SetValue(target, Reference(root, paths.Single(), type));
+        }
+
+        private static void Set(GameObject root, string spec, string value)
+        {
+            var (target, name) = Member(root, spec);
+            var property = target.GetType().GetProperty(name, Members);
+            if (property != null && property.CanWrite) { property.SetValue(target, Parse(value, property.PropertyType)); return; }
+            FieldInfo field = null;
+            for (var t = target.GetType(); t != null && field == null; t = t.BaseType)
+                field = t.GetField(name, Members | BindingFlags.DeclaredOnly);
+            if (field == null) throw new MissingMemberException(target.GetType().Name + " has no member " + name);
+            field.SetValue(target, Parse(value, field.FieldType));
         }
 
         private static object Reference(GameObject root, string path, Type type)

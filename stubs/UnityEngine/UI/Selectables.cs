@@ -90,6 +90,8 @@ namespace UnityEngine.UI
         }
 
         protected override void OnDestroy() { mGroup?.Unregister(this); }
+        /// <summary>As Unity's toggle does with its serialized group: joins it when enabled.</summary>
+        protected override void OnEnable() { mGroup?.Register(this); }
 
         internal override string Describe() { return mIsOn ? "on" : "off"; }
     }

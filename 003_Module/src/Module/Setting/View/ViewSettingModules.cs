@@ -1184,23 +1184,22 @@ namespace Module.Setting.View
 
 
         /// <summary>
-        /// Sends a steady light for each device type when the screen is destroyed, so flashing set
-        /// by this screen does not carry on after it closes. The loop index is passed as the device
-        /// ID.
+        /// Sends a steady light to each online module when the screen is destroyed, so flashing set
+        /// by this screen does not carry on after it closes.
         /// </summary>
         void StopAllLightOn()
         {
             for (int i = 0; i < OnlineServoIDs.Count; i++)
             {
-                SendServoLightOn(i, false);
+                SendServoLightOn(OnlineServoIDs[i], false);
             }
             for (int i = 0; i < this.OnlineTOFIDs.Count; i++)
             {
-                SendTOFLightOn(i, false);
+                SendTOFLightOn(OnlineTOFIDs[i], false);
             }
             for (int i = 0; i < this.OnlineSensorAdapterIDs.Count; i++)
             {
-                SendSensorAdapterLightOn(i, false);
+                SendSensorAdapterLightOn(OnlineSensorAdapterIDs[i], false);
             }
         }
 
