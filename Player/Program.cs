@@ -5,6 +5,7 @@
 //   key NAME down|up (a KeyCode name) | mouse BUTTON down|up (0, 1, 2) | axis NAME VALUE
 //   robot KEY JSON (the robot changes a value by itself) | robot KEY (prints the value it holds);
 //   KEY is a BRIRERELKeys name or a wire id (0x05000033 or decimal)
+//   page MESSAGE (the open web page sends MESSAGE, e.g. control://uploadFeedbackLogFile?cb_id=1&order_id=2)
 // Paths are object names from a root object ("UIViewRoot/ViewMenu/..."). At the end of input it quits.
 // Unless BRIREREL_WEB_STANDIN names a server, the local web stand-in is started here on a free port.
 using System;
@@ -34,6 +35,8 @@ namespace BRIREREL.Player
             Host.Describe<LOGIC.LogicRoot>(root => "state " + ((global::Base.TOOL.StateMachine<LOGIC.LogicRoot>)machine.GetValue(root))?.CurrentStateKey());
             var systems = typeof(LOGIC.SystemManager).GetField("mSystemList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
             Host.Describe<LOGIC.SystemManager>(manager => ((System.Collections.IList)systems.GetValue(manager)).Count + " systems running");
+            // ... and on a web view the last scripts the app gave its page.
+            Host.Describe<WebViewObject>(web => web.Scripts);
 
             var canvas = new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
             canvas.AddComponent<UI.UIViewRoot>();
@@ -108,6 +111,9 @@ namespace BRIREREL.Player
                     case "robot":
                         if (parts.Length > 2) StandInRobotSet(RobotKey(parts[1]), parts[2]);
                         else Console.Out.WriteLine(parts[1] + " " + RobotValue(RobotKey(parts[1])));
+                        break;
+                    case "page":
+                        if (!WebViewObject.Page(command.Trim().Substring(4).Trim())) Console.Out.WriteLine("error: no web page open");
                         break;
                     case "quit": return false;
                     default: Console.Out.WriteLine("error: unknown command " + parts[0]); break;

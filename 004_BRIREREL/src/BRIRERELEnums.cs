@@ -269,7 +269,6 @@ namespace BRIREREL
         SensorAdapter = BRIREREL_System_ID_SensorAdapterMainIndex,
         Sentinal = 8202,
         Egde = 8203,
-        IMU_DEVICE = 8204,
         MASTER_DEVICE = 8205,
         ARMOR_LEFT_EDU = 8206,
         ARMOR_RIGHT_EDU = 8207

@@ -4,6 +4,7 @@
 // Configuration (appsettings.json, environment variables such as Geoip__CountryCode, or
 // --Key=Value arguments):
 //   Geoip:CountryCode, Geoip:CountryName   the country the geoip endpoint answers
+//   Feedback:Folder                        where the feedback uploads are kept (Feedback.cs)
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -36,6 +37,7 @@ namespace BRIREREL.Server
                 builder.WebHost.UseUrls(DefaultUrl);
             var app = builder.Build();
             MapFlight(app.MapGroup("/flight.example"), app.Configuration);
+            Feedback.Map(app.MapGroup("/feedback.example"), app.Configuration);
             app.Start();
             return app;
         }

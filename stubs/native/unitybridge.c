@@ -33,12 +33,26 @@ enum { STATUS_REQUEST = 1, STATUS_FAILED = 4 };
 
 static const uint32_t kConnectionKeys[] = { 0x07000001, 0x05000001, 0x02000001, 0x01000001, 0x04000001 };
 static const uint32_t kIsActivated = 0x0500004b;
+#define SPEED_RANGE "{\"defaultValue\":1.5,\"minValue\":0,\"maxValue\":3}"
+#define ACC_RANGE "{\"defaultValue\":50,\"minValue\":0,\"maxValue\":100}"
 static const struct { uint32_t id; const char *json; } kInitial[] = {
     { 0x05000005, "{\"value\":\"" SERIAL_NUMBER "\"}" },
     { 0x0500004b, "{\"value\":false}" },
     { 0x05000002, "{\"value\":\"00.06.0100\"}" },
     { 0x0D000002, "{\"value\":100}" },
     { 0x13000003, "{\"list\":[1]}" }, { 0x14000004, "{\"list\":[1,2]}" }, { 0x15000002, "{\"list\":[1]}" },
+    /* The settings it holds: chassis speed level, limits and their ranges, speaker language and
+     * volume, low power, its Wi-Fi (name, password, channel mode), return on disconnect, the SD card,
+     * the chassis calibration's side, the arm's servos and mode. */
+    { 0x0500003c, "{\"value\":2}" }, { 0x0200000f, "{\"value\":1.5}" }, { 0x02000010, "{\"value\":1.5}" },
+    { 0x02000011, "{\"value\":1.5}" }, { 0x02000012, "{\"value\":50}" }, { 0x02000013, "{\"value\":50}" },
+    { 0x02000014, "{\"value\":50}" }, { 0x02000015, "{\"value\":50}" },
+    { 0x02000016, SPEED_RANGE }, { 0x02000017, SPEED_RANGE }, { 0x02000018, SPEED_RANGE }, { 0x02000019, ACC_RANGE },
+    { 0x0200001a, ACC_RANGE }, { 0x0200001b, ACC_RANGE }, { 0x0200001c, ACC_RANGE },
+    { 0x0500003a, "{\"value\":1}" }, { 0x0500003b, "{\"value\":50}" }, { 0x0500004c, "{\"enable\":false,\"time\":300}" },
+    { 0x08000004, "{\"value\":\"RM-STANDIN\"}" }, { 0x08000005, "{\"value\":\"12345678\"}" }, { 0x0800000B, "{\"value\":0}" },
+    { 0x05000035, "{\"value\":true}" }, { 0x01000016, "{\"value\":true}" }, { 0x01000018, "{\"value\":15000}" },
+    { 0x02000023, "{\"curr_side\":1}" }, { 0x0200002d, "{\"MainServoID\":1,\"ViceServoID\":2}" }, { 0x1100000A, "{\"value\":0}" },
 };
 /* Keys the robot only sends as events (a program upload's result, the gamepad's buttons and
  * low-battery warning): no value until one is sent. */
@@ -221,6 +235,75 @@ static void security_key(uint32_t index, char *out)
     snprintf(out, SECURITY_KEY_LEN + 1, "%016llx", (unsigned long long)h);
 }
 
+/* What the robot does by itself in answer to an action, a step at a time from a thread of its own:
+ * the chassis calibration side by side (the side it lies on, then that side done, as ECalibrateStep
+ * bits: front 1, back 2, right 4, left 8, level 16) and then the gimbal's, and the SD card format. */
+struct step { int ms; uint32_t id; const char *json; };
+static const struct step kImuSteps[] = {
+    { 500, 0x02000024, "{\"value\":50}" }, { 300, 0x02000024, "{\"value\":100}" }, { 500, 0x02000026, "{\"value\":16}" },
+    { 500, 0x02000023, "{\"curr_side\":2}" }, { 500, 0x02000026, "{\"value\":17}" },
+    { 500, 0x02000023, "{\"curr_side\":4}" }, { 500, 0x02000026, "{\"value\":25}" },
+    { 500, 0x02000023, "{\"curr_side\":8}" }, { 500, 0x02000026, "{\"value\":27}" },
+    { 500, 0x02000023, "{\"curr_side\":16}" }, { 500, 0x02000026, "{\"value\":31}" },
+    { 500, 0x02000023, "{\"curr_side\":1}" }, { 500, 0x02000022, "{\"status\":81}" }, { 0, 0, NULL } };
+static const struct step kGimbalSteps[] = {
+    { 300, 0x04000011, "{\"value\":25}" }, { 300, 0x04000011, "{\"value\":50}" }, { 300, 0x04000011, "{\"value\":75}" },
+    { 300, 0x04000011, "{\"value\":100}" }, { 300, 0x04000010, "{\"status\":0}" }, { 0, 0, NULL } };
+static const struct step kFormatSteps[] = {
+    { 0, 0x01000013, "{\"value\":true}" }, { 1000, 0x01000013, "{\"value\":false}" }, { 0, 0, NULL } };
+
+static void *play(void *arg)
+{
+    for (const struct step *s = arg; s->id; s++) {
+        struct timespec t = { s->ms / 1000, (s->ms % 1000) * 1000000L };
+        nanosleep(&t, NULL);
+        pthread_mutex_lock(&sLock);
+        struct key *k = lookup(s->id);
+        if (k) store(k, s->json);
+        pthread_mutex_unlock(&sLock);
+    }
+    return NULL;
+}
+
+static void play_steps(const struct step *steps)
+{
+    pthread_t t;
+    if (pthread_create(&t, NULL, play, (void *)steps) == 0) pthread_detach(t);
+}
+
+/* A value the robot sets afresh without telling anyone (a new run's state). */
+static void reset(uint32_t id, const char *json)
+{
+    struct key *k = lookup(id);
+    if (k) { free(k->json); k->json = strdup(json); }
+}
+
+/* Addressing, by the main controller (servos) or the system (TOF modules): a start (steps 0-3, 15)
+ * remembers the modules online; a set (an ID) gives the module attached since then that ID. */
+static char sAddressingBefore[2][256];
+static void on_addressing(uint32_t id, const char *json)
+{
+    int servo = id == 0x0200002e, n = 0, ids[16];
+    struct key *k = lookup(servo ? 0x14000004 : 0x13000003);
+    const char *step = json ? strstr(json, "\"Step\":") : NULL, *set = json ? strstr(json, "\"ID\":") : NULL;
+    char *before = sAddressingBefore[servo], list[256] = "{\"list\":[";
+    if (!k || !step) return;
+    int s = atoi(step + 7), newId = set ? atoi(set + 5) : 0;
+    if (newId <= 0) {
+        if (s <= 3 || s == 15) snprintf(before, sizeof sAddressingBefore[0], "%s", k->json ? k->json : "");
+        return;
+    }
+    for (const char *p = strchr(before, '['); p && *p && *p != ']' && n < 15; p++)
+        if (*p >= '0' && *p <= '9') { ids[n] = (int)strtol(p, (char **)&p, 10); if (ids[n] != newId) n++; p--; }
+    ids[n++] = newId;
+    for (int i = 0; i < n; i++)
+        for (int j = i + 1; j < n; j++)
+            if (ids[j] < ids[i]) { int t = ids[i]; ids[i] = ids[j]; ids[j] = t; }
+    for (int i = 0; i < n; i++) snprintf(list + strlen(list), sizeof list - strlen(list), i ? ",%d" : "%d", ids[i]);
+    strcat(list, "]}");
+    store(k, list);
+}
+
 /* One event from the app; info is a C string, a number or a pointer as the event's kind says. */
 static void handle(uint64_t e, const char *text, int has_number, uint64_t number, void *info, uint64_t tag)
 {
@@ -251,6 +334,13 @@ static void handle(uint64_t e, const char *text, int has_number, uint64_t number
         struct key *k = lookup(sub);
         if (k && has_number) { snprintf(value, sizeof value, "{\"value\":%llu}", (unsigned long long)number); store(k, value); }
         else if (k && text) store(k, text);
+        if (sub == 0x02000021) {
+            reset(0x02000022, "{\"status\":0}"); reset(0x02000024, "{\"value\":0}"); reset(0x02000026, "{\"value\":0}");
+            play_steps(kImuSteps);
+        }
+        else if (sub == 0x05000067) { reset(0x04000010, "{}"); play_steps(kGimbalSteps); }
+        else if (sub == 0x01000012) play_steps(kFormatSteps);
+        else if (sub == 0x0200002e || sub == 0x05000059) on_addressing(sub, text);
         if (tag) {
             char s[96];
             snprintf(s, sizeof s, "{\"Tag\":%llu,\"Key\":%u,\"Error\":%d,\"Value\":{}}",

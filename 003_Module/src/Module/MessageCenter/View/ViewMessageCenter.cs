@@ -8,9 +8,9 @@ namespace Module.MessageCenter.View
 {
     public class ViewMessageCenter : UIView
     {
-        private GameObject BG;
-        private GameObject FG;
-        private GameObject Content;
+        [SerializeField] private GameObject BG;
+        [SerializeField] private GameObject FG;
+        [SerializeField] private GameObject Content;
         private Transform cellsRoot;
         private GameObject messageCellSample;
 

@@ -530,7 +530,7 @@ namespace Module.Setting.View
 
             switch (id)
             {
-                case BRIRERELRobotDeviceType.IMU_DEVICE:
+                case BRIRERELRobotDeviceType.Camera:
                     pTran = mDeviceModule.mDeviceCamera;
                     break;
                 case BRIRERELRobotDeviceType.Chassis:
