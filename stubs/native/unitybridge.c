@@ -340,6 +340,8 @@ static void handle(uint64_t e, const char *text, int has_number, uint64_t number
         }
         else if (sub == 0x05000067) { reset(0x04000010, "{}"); play_steps(kGimbalSteps); }
         else if (sub == 0x01000012) play_steps(kFormatSteps);
+        else if (sub == 0x0D000006 || sub == 0x0D000007 || sub == 0x0800000A)
+            post_text(PRINT_LOG, 0, sub == 0x0D000006 ? "robot shutting down" : "robot rebooting");
         else if (sub == 0x0200002e || sub == 0x05000059) on_addressing(sub, text);
         if (tag) {
             char s[96];

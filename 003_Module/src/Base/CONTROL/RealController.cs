@@ -794,16 +794,16 @@ namespace Base.CONTROL
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELCameraSDCardIsInserted)
+            else if (key == BRIRERELKeys.BRIRERELCameraSDCardIsInserted || key == BRIRERELKeys.BRIRERELCameraSDCardIsFormatting)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELCameraSDCardIsInserted, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(key, listener, delegate (BRIRERELResult result)
                 {
 
                     if (result.Succeeded)
                     {
                         bool isInsert = result.Value.BoolValue;
-                        Debuger.Log("----->BRIRERELCameraSDCardIsInserted:" + isInsert);
-                        Listener.Send(BRIRERELKeys.BRIRERELCameraSDCardIsInserted, isInsert);
+                        Debuger.Log("----->" + key + ":" + isInsert);
+                        Listener.Send(key, isInsert);
                     }
                 }, true);
             }
@@ -1788,9 +1788,9 @@ namespace Base.CONTROL
             {
                 BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELCameraConnection, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELCameraSDCardIsInserted)
+            else if (key == BRIRERELKeys.BRIRERELCameraSDCardIsInserted || key == BRIRERELKeys.BRIRERELCameraSDCardIsFormatting)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELCameraSDCardIsInserted, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(key, listener);
             }
             else if (key == BRIRERELKeys.BRIRERELCameraSDCardHasError)
             {
