@@ -13,8 +13,8 @@
 //   add PATH:Type                         a control no call or field names (an InputField the code only reads)
 //   anim PATH STATE SECONDS TARGET.METHOD an animation event: the method runs SECONDS after the
 //                                         Animator on PATH starts to play STATE
-//   set TARGET.FIELD VALUE                a serialized plain value (int/float/bool/string/enum; a list's items
-//                                         split at ','), or an engine component's property (Slider.maxValue)
+//   set TARGET.MEMBER VALUE               a plain serialized value (a slider's range, a toggle's state; a
+//                                         list's items split at ',')
 // A path may hold spaces. On an engine control, field sets a reference property (Toggle.group).
 // A control, or a target component, that the placeholder lacks is added. A line naming a missing
 // method or field fails when the prefab is loaded.
@@ -62,16 +62,16 @@ namespace UnityEngine
                             break;
                         case "hide": Child(root, string.Join(" ", parts, 1, parts.Length - 1)).gameObject.SetActive(false); break;
                         case "add": Target(root, string.Join(" ", parts, 1, parts.Length - 1)); break;
+                        case "set":
+                            int v = MemberEnd(parts, 1);
+                            if (v < 0 || v + 1 >= parts.Length) throw new FormatException("expected set TARGET.MEMBER VALUE");
+                            Set(root, string.Join(" ", parts, 1, v), string.Join(" ", parts, v + 1, parts.Length - v - 1));
+                            break;
                         case "anim":
                             // anim PATH STATE SECONDS TARGET.METHOD: the path runs up to the state and its seconds.
                             int a = Array.FindIndex(parts, 3, p => float.TryParse(p, NumberStyles.Float, CultureInfo.InvariantCulture, out _));
                             if (a < 0 || a + 1 >= parts.Length) throw new FormatException("expected anim PATH STATE SECONDS TARGET.METHOD");
                             Anim(root, string.Join(" ", parts, 1, a - 2), parts[a - 1], float.Parse(parts[a], CultureInfo.InvariantCulture), string.Join(" ", parts, a + 1, parts.Length - a - 1));
-                            break;
-                        case "set":
-                            int v = MemberEnd(parts, 1);
-                            if (v < 0 || v + 1 >= parts.Length) throw new FormatException("expected set TARGET.FIELD VALUE");
-                            Set(root, string.Join(" ", parts, 1, v), string.Join(" ", parts, v + 1, parts.Length - v - 1));
                             break;
                         default: throw new FormatException("unknown line kind " + parts[0]);
                     }
@@ -133,7 +133,7 @@ namespace UnityEngine
             if (ev == null)
             {
                 var valueMethod = methods.FirstOrDefault(m => m.GetParameters().Length == 1);
-                var controlType = kind != null ? EngineType(kind)
+                var controlType = kind != null ? EngineType(kind) ?? Resources.BehaviourNamed(kind)
                     : eventName == "onClick" ? typeof(UI.Button)
                     : eventName == "onEndEdit" ? typeof(UI.InputField)
                     : eventName == "onValueChanged" && argument == null && valueMethod != null ? ControlFor(valueMethod.GetParameters()[0].ParameterType) : null;
@@ -158,18 +158,6 @@ namespace UnityEngine
                 ?? throw new MissingMemberException(target.GetType().Name + " has no method " + name);
             var go = Child(root, path).gameObject;
             (go.GetComponent<Animator>() ?? go.AddComponent<Animator>()).AddEvent(state, seconds).AddPersistent(target, method, false, null);
-        }
-
-        private static void Set(GameObject root, string spec, string value)
-        {
-            var (target, name) = Member(root, spec);
-            FieldInfo field = null;
-            for (var t = target.GetType(); t != null && field == null; t = t.BaseType)
-                field = t.GetField(name, Members | BindingFlags.DeclaredOnly);
-            if (field != null) { field.SetValue(target, Parse(value, field.FieldType)); return; }
-            var property = target.GetType().GetProperty(name, Members);
-            if (property == null || !property.CanWrite) throw new MissingMemberException(target.GetType().Name + " has no field " + name);
-            property.SetValue(target, Parse(value, property.PropertyType));
         }
 
         private static Type ControlFor(Type value)
@@ -237,6 +225,18 @@ namespace UnityEngine
                 else field.SetValue(target, list);
             }
             else field.SetValue(target, Reference(root, rest, type));
+        }
+
+        private static void Set(GameObject root, string spec, string value)
+        {
+            var (target, name) = Member(root, spec);
+            var property = target.GetType().GetProperty(name, Members);
+            if (property != null && property.CanWrite) { property.SetValue(target, Parse(value, property.PropertyType)); return; }
+            FieldInfo field = null;
+            for (var t = target.GetType(); t != null && field == null; t = t.BaseType)
+                field = t.GetField(name, Members | BindingFlags.DeclaredOnly);
+            if (field == null) throw new MissingMemberException(target.GetType().Name + " has no member " + name);
+            field.SetValue(target, Parse(value, field.FieldType));
         }
 
         private static object Reference(GameObject root, string path, Type type)
