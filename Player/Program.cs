@@ -3,6 +3,7 @@
 // runs frames about 30 times a second. The person's input comes on standard input, one command a line:
 //   wait SECONDS | click PATH | type PATH TEXT | toggle PATH on|off | slide PATH VALUE | tree [PATH] | quit
 //   key NAME down|up (a KeyCode name) | mouse BUTTON down|up (0, 1, 2) | axis NAME VALUE
+//   page MESSAGE (the open web page's script bridge sends MESSAGE, e.g. control://getLang?cb_id=c1)
 // A path may hold spaces; type's path is quoted ("...") when it does.
 // Paths are object names from a root object ("UIViewRoot/ViewMenu/..."). At the end of input it quits.
 // Unless BRIREREL_WEB_STANDIN names a server, the local web stand-in is started here on a free port.
@@ -87,6 +88,7 @@ namespace BRIREREL.Player
                     case "key": Host.Key(head, value == "down"); break;
                     case "mouse": Host.Mouse(int.Parse(head, CultureInfo.InvariantCulture), value == "down"); break;
                     case "axis": Host.Axis(head, float.Parse(value, CultureInfo.InvariantCulture)); break;
+                    case "page": if (!WebViewObject.StandInPage(rest)) Console.Out.WriteLine("error: no web page open"); break;
                     case "quit": return false;
                     default: Console.Out.WriteLine("error: unknown command " + name); break;
                 }

@@ -14,6 +14,7 @@
 #include <stdlib.h>
 #include <string.h>
 #include <time.h>
+#include <unistd.h>
 
 typedef void (*event_cb)(uint64_t e, void *data, int32_t len, uint64_t tag);
 
@@ -174,6 +175,153 @@ static void security_key(uint32_t index, char *out)
     snprintf(out, SECURITY_KEY_LEN + 1, "%016llx", (unsigned long long)h);
 }
 
+/* The robot's side of a LAB program (keys of module 05): it tells the app whether it holds a
+ * program (the md5 inquiries), takes one sent by file transfer (reads the file at the path named),
+ * and reports on its own through the program state key (uploading 1, running 2, complete 0) and
+ * the transfer's or skill install's result key (success 0, skill installed 3, transfer failed 9).
+ * A program runs for RUN_SECONDS and completes; a stop completes it at once. */
+#define SCRATCH_STATE 0x05000021
+#define SCRATCH_RESULT 0x05000022
+#define RUN_SECONDS 2
+struct program { char guid[64], sign[64]; struct program *next; };
+static struct program *sPrograms;
+static unsigned sRun;
+static char sRunGuid[64];
+
+/* The string or number a flat JSON text holds under name ("" when none). */
+static void json_get(const char *json, const char *name, char *out, size_t n)
+{
+    char pattern[48];
+    const char *p;
+    size_t i = 0;
+    snprintf(pattern, sizeof pattern, "\"%s\":", name);
+    out[0] = 0;
+    if (!json || !(p = strstr(json, pattern))) return;
+    p += strlen(pattern);
+    if (*p == '"')
+        for (p++; *p && *p != '"' && i + 1 < n; p++) { if (*p == '\\' && p[1]) p++; out[i++] = *p; }
+    else
+        while (*p && *p != ',' && *p != '}' && i + 1 < n) out[i++] = *p++;
+    out[i] = 0;
+}
+
+static struct program *held(const char *guid)
+{
+    for (struct program *p = sPrograms; p; p = p->next)
+        if (strcmp(p->guid, guid) == 0) return p;
+    return NULL;
+}
+
+/* A value the robot reports: pushed to a listening app even when it repeats. */
+static void report(uint32_t id, const char *json)
+{
+    struct key *k = lookup(id);
+    free(k->json);
+    k->json = strdup(json);
+    if (k->listening) post_reply(START_LISTEN, id, 0);
+}
+
+static void report_state(const char *guid, int state)
+{
+    char s[192];
+    snprintf(s, sizeof s, "{\"key\":\"%s\",\"state\":%d,\"blockId\":\"\",\"blockExecuteState\":0,\"variables\":[],\"lists\":[]}", guid, state);
+    report(SCRATCH_STATE, s);
+}
+
+static void report_result(const char *guid, int code)
+{
+    char s[128];
+    snprintf(s, sizeof s, "{\"key\":\"%s\",\"resultCode\":%d}", guid, code);
+    report(SCRATCH_RESULT, s);
+}
+
+static void *finish_run(void *arg)
+{
+    unsigned run = (unsigned)(uintptr_t)arg;
+    sleep(RUN_SECONDS);
+    pthread_mutex_lock(&sLock);
+    if (run == sRun && sRunGuid[0]) { report_state(sRunGuid, 0); sRunGuid[0] = 0; }
+    pthread_mutex_unlock(&sLock);
+    return NULL;
+}
+
+/* A program's set keys; true when answered here. The md5 inquiries are answered under their ack
+ * keys; a transfer is acknowledged, then the robot reads the file and reports. */
+static int program_set(uint32_t id, const char *json, uint64_t tag)
+{
+    char guid[64], sign[64], path[1024], index[16], type[16], reply[2048], *s;
+    size_t n;
+    if (!json) return 0;
+    json_get(json, "guid", guid, sizeof guid);
+    json_get(json, "sign", sign, sizeof sign);
+    switch (id) {
+    case 0x0500001a: { /* does it hold this very program? */
+        struct program *p = held(guid);
+        snprintf(reply, sizeof reply, "{\"retCode\":0,\"match\":%d}", p && strcmp(p->sign, sign) == 0);
+        id = 0x0500001b;
+        break;
+    }
+    case 0x0500001c: /* which of its clips does it hold? none */
+        json_get(json, "type", type, sizeof type);
+        n = snprintf(reply, sizeof reply, "{\"retCode\":0,\"type\":%d,\"resList\":[", atoi(type));
+        for (const char *f = strstr(json, "\"fileID\":"); f && n + 48 < sizeof reply; f = strstr(f + 1, "\"fileID\":"))
+            n += snprintf(reply + n, sizeof reply - n, "%s{\"fileID\":%d,\"match\":0}", reply[n - 1] == '[' ? "" : ",", atoi(f + 9));
+        snprintf(reply + n, sizeof reply - n, "]}");
+        id = 0x0500001d;
+        break;
+    case 0x05000017: { /* a program sent by file transfer, to run (SkillIndex -1) or for a skill slot */
+        FILE *file;
+        store(lookup(id), json);
+        post_reply(SET_VALUE, id, tag);
+        json_get(json, "filePath", path, sizeof path);
+        json_get(json, "SkillIndex", index, sizeof index);
+        report_state(guid, 1);
+        if (!(file = fopen(path, "r"))) { report_result(guid, 9); report_state(guid, 0); return 1; }
+        fclose(file);
+        struct program *p = held(guid);
+        if (!p) { p = calloc(1, sizeof *p); snprintf(p->guid, sizeof p->guid, "%s", guid); p->next = sPrograms; sPrograms = p; }
+        snprintf(p->sign, sizeof p->sign, "%s", sign);
+        if (atoi(index) >= 0) { report_result(guid, 3); report_state(guid, 0); }
+        else report_result(guid, 0);
+        return 1;
+    }
+    default:
+        return 0;
+    }
+    n = strlen(reply) + 96;
+    s = malloc(n);
+    snprintf(s, n, "{\"Tag\":%llu,\"Key\":%u,\"Error\":0,\"Value\":%s}", (unsigned long long)tag, id, reply);
+    post(((uint64_t)SET_VALUE << 32) | id, s, (int32_t)strlen(s) + 1, tag);
+    free(s);
+    return 1;
+}
+
+/* A program's actions, after their acknowledgement: run (type 0) a held program, stop (1),
+ * forget (2); install a held program into a skill slot. */
+static void program_action(uint32_t id, const char *json)
+{
+    char guid[64], type[16];
+    json_get(json, "guid", guid, sizeof guid);
+    json_get(json, "type", type, sizeof type);
+    if (id == 0x05000019) { report_result(guid, held(guid) ? 3 : 4); return; }
+    if (id != 0x05000020) return;
+    if (atoi(type) == 0) {
+        pthread_t timer;
+        sRun++;
+        if (!held(guid)) { report_state(guid, 0); return; }
+        snprintf(sRunGuid, sizeof sRunGuid, "%s", guid);
+        report_state(guid, 2);
+        if (pthread_create(&timer, NULL, finish_run, (void *)(uintptr_t)sRun) == 0) pthread_detach(timer);
+    } else if (atoi(type) == 1 && sRunGuid[0]) {
+        sRun++;
+        report_state(sRunGuid, 0);
+        sRunGuid[0] = 0;
+    } else if (atoi(type) == 2) {
+        for (struct program **p = &sPrograms; *p; p = &(*p)->next)
+            if (strcmp((*p)->guid, guid) == 0) { struct program *gone = *p; *p = gone->next; free(gone); break; }
+    }
+}
+
 /* One event from the app; info is a C string, a number or a pointer as the event's kind says. */
 static void handle(uint64_t e, const char *text, int has_number, uint64_t number, void *info, uint64_t tag)
 {
@@ -194,6 +342,7 @@ static void handle(uint64_t e, const char *text, int has_number, uint64_t number
         break;
     case SET_VALUE: {
         struct key *k = lookup(sub);
+        if (program_set(sub, text, tag)) break;
         if (k && has_number) { snprintf(value, sizeof value, "{\"value\":%llu}", (unsigned long long)number); store(k, value); }
         else if (k && text) store(k, text);
         post_reply(SET_VALUE, sub, tag);
@@ -231,6 +380,7 @@ static void handle(uint64_t e, const char *text, int has_number, uint64_t number
         if (info) security_key(sub, info);
         break;
     }
+    if (type == ACTION) program_action(sub, text);
     pthread_mutex_unlock(&sLock);
 }
 

@@ -27,8 +27,7 @@ namespace COMMON
 		public Dictionary<string, BRIRERELScratchProject> GetAllLocalProjects()
 		{
 			Debug.Log("DSP:dsp project path:" + mFolderPath);
-			// GetFiles throws if the folder does not exist yet; the folder is created only when
-			// saving.
+			Directory.CreateDirectory(mFolderPath);
 			var directory = new DirectoryInfo(mFolderPath);
 			var result = new Dictionary<string, BRIRERELScratchProject>();
 			//遍历获取所有dsp文件
