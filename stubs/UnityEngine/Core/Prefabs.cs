@@ -10,7 +10,8 @@
 //   field TARGET.FIELD PATH [PATH ...]    a serialized reference (one per PATH for an array or List,
 //                                         split at ';' when a path holds a space)
 //   hide PATH                             a child that starts inactive
-// A path may hold spaces.
+//   add PATH:Type                         a control no call or field names (an InputField the code only reads)
+// A path may hold spaces. On an engine control, field sets a reference property (Toggle.group).
 // A control, or a target component, that the placeholder lacks is added. A line naming a missing
 // method or field fails when the prefab is loaded.
 using System;
@@ -46,11 +47,17 @@ namespace UnityEngine
                         case "call":
                             // A path may hold spaces ("Scroll View/..."): it runs up to the event's word.
                             int e = Array.FindIndex(parts, 2, p => System.Text.RegularExpressions.Regex.IsMatch(p, @"^(\w+\.)?on[A-Z]\w*$"));
-                            if (e < 0 || e + 1 >= parts.Length) throw new FormatException("expected call PATH EVENT TARGET.METHOD [ARG]");
-                            Call(root, string.Join(" ", parts, 1, e - 1), parts[e], parts[e + 1], e + 2 < parts.Length ? string.Join(" ", parts, e + 2, parts.Length - e - 2) : null);
+                            int m = e < 0 ? -1 : MemberEnd(parts, e + 1);
+                            if (m < 0) throw new FormatException("expected call PATH EVENT TARGET.METHOD [ARG]");
+                            Call(root, string.Join(" ", parts, 1, e - 1), parts[e], string.Join(" ", parts, e + 1, m - e), m + 1 < parts.Length ? string.Join(" ", parts, m + 1, parts.Length - m - 1) : null);
                             break;
-                        case "field": Field(root, parts[1], string.Join(" ", parts, 2, parts.Length - 2)); break;
+                        case "field":
+                            int f = MemberEnd(parts, 1);
+                            if (f < 0) throw new FormatException("expected field TARGET.FIELD PATH");
+                            Field(root, string.Join(" ", parts, 1, f), string.Join(" ", parts, f + 1, parts.Length - f - 1));
+                            break;
                         case "hide": Child(root, string.Join(" ", parts, 1, parts.Length - 1)).gameObject.SetActive(false); break;
+                        case "add": Target(root, string.Join(" ", parts, 1, parts.Length - 1)); break;
                         default: throw new FormatException("unknown line kind " + parts[0]);
                     }
                 }
@@ -59,6 +66,13 @@ namespace UnityEngine
                     throw new InvalidDataException(file + ":" + number + ": " + e.Message, e);
                 }
             }
+        }
+
+        /// <summary>The word ending a TARGET.MEMBER whose path may hold spaces: the first from the
+        /// given one that ends in Type.member.</summary>
+        private static int MemberEnd(string[] parts, int from)
+        {
+            return from >= parts.Length ? -1 : Array.FindIndex(parts, from, p => System.Text.RegularExpressions.Regex.IsMatch(p, @"(^|[:/])\w+\.\w+$"));
         }
 
         private static Transform Child(GameObject root, string path)
@@ -157,6 +171,9 @@ namespace UnityEngine
             FieldInfo field = null;
             for (var t = target.GetType(); t != null && field == null; t = t.BaseType)
                 field = t.GetField(name, Members | BindingFlags.DeclaredOnly);
+            // An engine control keeps a serialized reference behind a property (Toggle.group registers the toggle).
+            var property = field == null ? target.GetType().GetProperty(name, Members) : null;
+            if (property != null && property.CanWrite) { property.SetValue(target, Reference(root, rest, property.PropertyType)); return; }
             if (field == null) throw new MissingMemberException(target.GetType().Name + " has no field " + name);
             var type = field.FieldType;
             if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
