@@ -2,8 +2,8 @@
 // here from the calls the app makes; not the library's code. There is no browser: the object keeps
 // its callbacks, margins and visibility; loading a URL fetches it (a file is read, its #fragment
 // and ?query aside; a web address is requested through the engine's web stand-in) and reports
-// loaded or the error. Scripts given to EvaluateJS are not run: they are kept (those since the
-// page's last message) and shown by the host's Tree(). The page's side is a person's input:
+// loaded or the error. Scripts given to EvaluateJS are not run: the last 20 are kept and shown by
+// the host's Tree(). The page's side is a person's input:
 // StandInPage(message) hands a message to the open web view's callback, as the page's script
 // bridge would (the Player's `page MESSAGE`).
 using System.Collections.Generic;
@@ -40,7 +40,6 @@ public class WebViewObject : MonoBehaviour
         {
             var view = sViews[i];
             if (view == null || !view.mVisible || !view.gameObject.activeInHierarchy) continue;
-            view.mScripts.Clear();
             try { view.mOnMessage?.Invoke(message); }
             catch (System.Exception e) { Debug.LogException(e); }
             return true;
@@ -48,7 +47,7 @@ public class WebViewObject : MonoBehaviour
         return false;
     }
 
-    /// <summary>Not part of the library: the scripts the app gave the page since its last message.</summary>
+    /// <summary>Not part of the library: the last scripts the app gave the page, oldest first.</summary>
     public IList<string> StandInScripts { get { return mScripts.AsReadOnly(); } }
 
     private void Awake() { sViews.Add(this); }
