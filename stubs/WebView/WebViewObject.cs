@@ -47,8 +47,10 @@ public class WebViewObject : MonoBehaviour
         return false;
     }
 
-    /// <summary>Not part of the library: the last scripts the app gave the page, oldest first.</summary>
+    /// <summary>Not part of the library: the last scripts the app gave the page, oldest first, and
+    /// how many it has given in all.</summary>
     public IList<string> StandInScripts { get { return mScripts.AsReadOnly(); } }
+    public int StandInScriptsGiven { get; private set; }
 
     private void Awake() { sViews.Add(this); }
 
@@ -74,6 +76,7 @@ public class WebViewObject : MonoBehaviour
     public void EvaluateJS(string js)
     {
         mScripts.Add(js);
+        StandInScriptsGiven++;
         if (mScripts.Count > KeptScripts) mScripts.RemoveAt(0);
     }
 

@@ -297,13 +297,13 @@ static int program_set(uint32_t id, const char *json, uint64_t tag)
 }
 
 /* A program's actions, after their acknowledgement: run (type 0) a held program, stop (1),
- * forget (2); install a held program into a skill slot. */
+ * forget (2); install a held program into a skill slot (the slot's program is held). */
 static void program_action(uint32_t id, const char *json)
 {
     char guid[64], type[16];
     json_get(json, "guid", guid, sizeof guid);
     json_get(json, "type", type, sizeof type);
-    if (id == 0x05000019) { report_result(guid, held(guid) ? 3 : 4); return; }
+    if (id == 0x05000019) { store(lookup(id), json); report_result(guid, held(guid) ? 3 : 4); return; }
     if (id != 0x05000020) return;
     if (atoi(type) == 0) {
         pthread_t timer;
