@@ -3,13 +3,16 @@
 // runs frames about 30 times a second. The person's input comes on standard input, one command a line:
 //   wait SECONDS | click PATH | type PATH TEXT | toggle PATH on|off | slide PATH VALUE | tree [PATH] | quit
 //   key NAME down|up (a KeyCode name) | mouse BUTTON down|up (0, 1, 2) | axis NAME VALUE
-//   page MESSAGE (the open web page's script bridge sends MESSAGE, e.g. control://getLang?cb_id=c1)
+//   robot KEY JSON (the robot changes a value by itself) | robot KEY (prints the value it holds);
+//   KEY is a BRIRERELKeys name or a wire id (0x05000033 or decimal)
+//   page MESSAGE (the open web page sends MESSAGE, e.g. control://uploadFeedbackLogFile?cb_id=1&order_id=2)
 // A path may hold spaces; type's path is quoted ("...") when it does.
 // Paths are object names from a root object ("UIViewRoot/ViewMenu/..."). At the end of input it quits.
 // Unless BRIREREL_WEB_STANDIN names a server, the local web stand-in is started here on a free port.
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
+using System.Runtime.InteropServices;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -61,6 +64,27 @@ namespace BRIREREL.Player
             return 0;
         }
 
+        // The robot stand-in's own side (stubs/native/unitybridge.c), not the bridge.
+        [DllImport("unitybridge")] private static extern void StandInRobotSet(uint key, string json);
+        [DllImport("unitybridge")] private static extern IntPtr StandInRobotGet(uint key);
+        [DllImport("libc")] private static extern void free(IntPtr p);
+
+        private static uint RobotKey(string name)
+        {
+            if (name.StartsWith("0x")) return uint.Parse(name.Substring(2), NumberStyles.HexNumber);
+            if (uint.TryParse(name, out var id)) return id;
+            return BRIRERELKeyHelper.GetKeyValueByKey(Enum.Parse<BRIRERELKeys>(name));
+        }
+
+        private static string RobotValue(uint key)
+        {
+            var json = StandInRobotGet(key);
+            if (json == IntPtr.Zero) return "(none)";
+            var text = Marshal.PtrToStringUTF8(json);
+            free(json);
+            return text;
+        }
+
         /// <summary>Runs one command; false for quit. A path may hold spaces ("Scroll View/..."): a
         /// command's last word is its value, and type's path is quoted ("...") when it holds one.</summary>
         private static bool Run(string command, ref double waitUntil)
@@ -88,7 +112,14 @@ namespace BRIREREL.Player
                     case "key": Host.Key(head, value == "down"); break;
                     case "mouse": Host.Mouse(int.Parse(head, CultureInfo.InvariantCulture), value == "down"); break;
                     case "axis": Host.Axis(head, float.Parse(value, CultureInfo.InvariantCulture)); break;
-                    case "page": if (!WebViewObject.StandInPage(rest)) Console.Out.WriteLine("error: no web page open"); break;
+                    case "robot":
+                        int keyEnd = rest.IndexOf(' ');
+                        if (keyEnd > 0) StandInRobotSet(RobotKey(rest.Substring(0, keyEnd)), rest.Substring(keyEnd + 1).Trim());
+                        else Console.Out.WriteLine(rest + " " + RobotValue(RobotKey(rest)));
+                        break;
+                    case "page":
+                        if (!WebViewObject.Page(command.Trim().Substring(4).Trim())) Console.Out.WriteLine("error: no web page open");
+                        break;
                     case "quit": return false;
                     default: Console.Out.WriteLine("error: unknown command " + name); break;
                 }

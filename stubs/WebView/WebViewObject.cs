@@ -4,8 +4,8 @@
 // and ?query aside; a web address is requested through the engine's web stand-in) and reports
 // loaded or the error. Scripts given to EvaluateJS are not run: the last 20 are kept and shown by
 // the host's Tree(). The page's side is a person's input:
-// StandInPage(message) hands a message to the open web view's callback, as the page's script
-// bridge would (the Player's `page MESSAGE`).
+// Page(message) hands a message to the open web view's callback, as the page's script bridge
+// would (the Player's `page MESSAGE`).
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -29,12 +29,12 @@ public class WebViewObject : MonoBehaviour
     static WebViewObject()
     {
         Host.Describe<WebViewObject>(w => (w.mVisible ? "visible" : "hidden") + (w.mLoaded != null ? ", loaded " + w.mLoaded : "")
-            + (w.mScripts.Count > 0 ? ", js: " + string.Join(" | ", w.mScripts) : ""));
+            + (w.mScripts.Count > 0 ? ", js: " + w.Scripts : ""));
     }
 
     /// <summary>Not part of the library: the page's script bridge sending a message; it goes to the
     /// last made web view that is visible and active. False when no page is open.</summary>
-    public static bool StandInPage(string message)
+    public static bool Page(string message)
     {
         for (int i = sViews.Count - 1; i >= 0; i--)
         {
@@ -47,9 +47,10 @@ public class WebViewObject : MonoBehaviour
         return false;
     }
 
-    /// <summary>Not part of the library: the last scripts the app gave the page, oldest first, and
-    /// how many it has given in all.</summary>
+    /// <summary>Not part of the library: the last scripts the app gave the page, oldest first (also
+    /// as one text), and how many it has given in all.</summary>
     public IList<string> StandInScripts { get { return mScripts.AsReadOnly(); } }
+    public string Scripts { get { return string.Join(" | ", mScripts); } }
     public int StandInScriptsGiven { get; private set; }
 
     private void Awake() { sViews.Add(this); }

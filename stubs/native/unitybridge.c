@@ -3,9 +3,12 @@
  * reports the link and the robot connected once the app starts the connection, and then asks for
  * the activation of a robot that is not activated. Replies are C strings
  * {"Tag":..,"Key":..,"Error":..,"Value":{..}} sent from the stand-in's own thread. It opens no
- * socket: the host it is pointed at is only remembered and logged. Keys of modules this robot
- * does not carry (gamepad, remote controller, SDR link, claw, arm, infrared gun, TOF, servo,
- * sensor adapter) are unknown and answered with an error; a key the robot only sends as an event
+ * socket: the host it is pointed at is only remembered and logged. Which modules it carries is read
+ * from the environment when a bridge is created: BRIREREL_ROBOT_MODEL=S1 (the default: the blaster)
+ * or EDU (arm, gripper, TOF, servos, sensor adapter), BRIREREL_ROBOT_GAMEPAD=1 (a gamepad plugged
+ * in); its Product and working-device list answer to match, and the modules' connection keys go
+ * true with the robot's. Keys of modules it does not carry (and of the remote controller, SDR link
+ * and infrared gun) are unknown and answered with an error; a key the robot only sends as an event
  * has no value, and is answered with an error, until one is sent. StandInRobotSet/Get, not part of
  * the bridge, are the robot's own side: a value it changes by itself, and the value it holds. */
 #include <pthread.h>
@@ -19,7 +22,7 @@
 typedef void (*event_cb)(uint64_t e, void *data, int32_t len, uint64_t tag);
 
 enum { SET_VALUE = 0, GET_VALUE = 1, GET_AVAILABLE = 2, ACTION = 3, START_LISTEN = 4, STOP_LISTEN = 5,
-       ACTIVATION = 6, CONNECTION = 100, SECURITY = 101, PRINT_LOG = 200, MAX_TYPE = 512 };
+       ACTIVATION = 6, FIRMWARE_UPGRADE = 8, CONNECTION = 100, SECURITY = 101, PRINT_LOG = 200, MAX_TYPE = 512 };
 enum { CONN_START = 0, CONN_STOP = 1, CONN_SET_HOST = 2, CONN_RESET_PORT = 3 };
 enum { ACT_SET_APP_VERSION = 0, ACT_SET_USER_TOKEN = 1, ACT_SET_FIRMWARE = 2, ACT_SET_PRODUCT = 3,
        ACT_SERVER = 4, ACT_DO = 5, ACT_CANCEL = 6, ACT_RECV_SN = 7, ACT_REQUEST_FOREGROUND = 8,
@@ -31,14 +34,31 @@ enum { STATUS_REQUEST = 1, STATUS_FAILED = 4 };
 
 static const uint32_t kConnectionKeys[] = { 0x07000001, 0x05000001, 0x02000001, 0x01000001, 0x04000001 };
 static const uint32_t kIsActivated = 0x0500004b;
+#define SPEED_RANGE "{\"defaultValue\":1.5,\"minValue\":0,\"maxValue\":3}"
+#define ACC_RANGE "{\"defaultValue\":50,\"minValue\":0,\"maxValue\":100}"
 static const struct { uint32_t id; const char *json; } kInitial[] = {
-    { 0x00000002, "{\"productCategory\":3,\"productType\":1}" },
     { 0x05000005, "{\"value\":\"" SERIAL_NUMBER "\"}" },
     { 0x0500004b, "{\"value\":false}" },
+    { 0x05000002, "{\"value\":\"00.06.0100\"}" },
     { 0x0D000002, "{\"value\":100}" },
+    { 0x13000003, "{\"list\":[1]}" }, { 0x14000004, "{\"list\":[1,2]}" }, { 0x15000002, "{\"list\":[1]}" },
+    /* The settings it holds: chassis speed level, limits and their ranges, speaker language and
+     * volume, low power, its Wi-Fi (name, password, channel mode), return on disconnect, the SD card,
+     * the chassis calibration's side, the arm's servos and mode. */
+    { 0x0500003c, "{\"value\":2}" }, { 0x0200000f, "{\"value\":1.5}" }, { 0x02000010, "{\"value\":1.5}" },
+    { 0x02000011, "{\"value\":1.5}" }, { 0x02000012, "{\"value\":50}" }, { 0x02000013, "{\"value\":50}" },
+    { 0x02000014, "{\"value\":50}" }, { 0x02000015, "{\"value\":50}" },
+    { 0x02000016, SPEED_RANGE }, { 0x02000017, SPEED_RANGE }, { 0x02000018, SPEED_RANGE }, { 0x02000019, ACC_RANGE },
+    { 0x0200001a, ACC_RANGE }, { 0x0200001b, ACC_RANGE }, { 0x0200001c, ACC_RANGE },
+    { 0x0500003a, "{\"value\":1}" }, { 0x0500003b, "{\"value\":50}" }, { 0x0500004c, "{\"enable\":false,\"time\":300}" },
+    { 0x08000004, "{\"value\":\"RM-STANDIN\"}" }, { 0x08000005, "{\"value\":\"12345678\"}" }, { 0x0800000B, "{\"value\":0}" },
+    { 0x05000035, "{\"value\":true}" }, { 0x01000016, "{\"value\":true}" }, { 0x01000018, "{\"value\":15000}" },
+    { 0x02000023, "{\"curr_side\":1}" }, { 0x0200002d, "{\"MainServoID\":1,\"ViceServoID\":2}" }, { 0x1100000A, "{\"value\":0}" },
 };
-/* Keys the robot only sends as events (a program upload's result): no value until one is sent. */
-static const uint32_t kEventKeys[] = { 0x05000022 };
+/* Keys the robot only sends as events (a program upload's result, the gamepad's buttons and
+ * low-battery warning): no value until one is sent. */
+static const uint32_t kEventKeys[] = { 0x05000022, 0x0E00000D, 0x0E00000E, 0x0E00000F, 0x0E000010, 0x0E000011,
+                                       0x0E000012, 0x0E000015 };
 #define ERROR_NO_VALUE 2
 
 struct key { uint32_t id; char *json; int listening; struct key *next; };
@@ -54,15 +74,27 @@ static struct msg *sHead, *sTail;
 static char sHost[256], sAppVersion[64], sFirmware[64], sProduct[64];
 static uint64_t sPort;
 static int sConnected;
+static int sEdu, sGamepad;
+
+/* The modules by model: their module bytes, the connection key each reports, and the working-device
+ * list (BRIRERELRobotDeviceType: device ids, and the system indexes the app tells modules by). */
+static const uint8_t kS1Modules[] = { 0x0A }, kEduModules[] = { 0x0F, 0x11, 0x13, 0x14, 0x15 };
+#define S1_DEVICES "256,260,768,778,788,789,790,791,1024,5888,6145,6146,6147,6148,6149,6150,8448,8449,8450,8451,8452"
+#define EDU_DEVICES "256,260,768,778,788,789,790,791,792,793,798,799,1024,4609,5633,6145,6146,6147,6148,6149,6150,8448,8449,8450,8451,8452,8454,8455,8456,8457,8458,8459,8460"
 
 static int known(uint32_t id)
 {
     static const uint8_t fitted[] = { 0x01, 0x02, 0x04, 0x05, 0x06, 0x07, 0x08, 0x09, 0x0A, 0x0B, 0x0C, 0x0D };
     uint32_t module = id >> 24, index = id & 0xFFFFFF;
     if (module == 0) return index == 1 || index == 2;
+    if (index == 0) return 0;
     for (size_t i = 0; i < sizeof fitted; i++)
-        if (fitted[i] == module) return index != 0;
-    return 0;
+        if (fitted[i] == module) return 1;
+    for (size_t i = 0; !sEdu && i < sizeof kS1Modules; i++)
+        if (kS1Modules[i] == module) return 1;
+    for (size_t i = 0; sEdu && i < sizeof kEduModules; i++)
+        if (kEduModules[i] == module) return 1;
+    return sGamepad && module == 0x0E;
 }
 
 /* The entry of a known key, made with an empty value on first use; NULL for an unknown key. */
@@ -122,13 +154,41 @@ static void post_int(int type, uint32_t subtype, int32_t value)
     post(((uint64_t)type << 32) | subtype, &value, sizeof value, 0);
 }
 
-/* Stores a value; a listened key whose value changed is pushed. */
+static struct key *lookup(uint32_t id);
+
+/* The robot's configuration (FirmwareUpgrade DeviceCfg, 10), which it reports as it connects: its
+ * product and the firmware version its FirmwareVersion key (0x05000002) holds. */
+static void post_device_cfg(void)
+{
+    char version[32] = "", cfg[512];
+    const char *json = lookup(0x05000002)->json, *v = json ? strstr(json, "\"value\":\"") : NULL;
+    if (v) sscanf(v + 9, "%31[^\"]", version);
+    snprintf(cfg, sizeof cfg, "<?xml version=\"1.0\"?><brirerel><device id=\"%s\"><firmware><release version=\"%s\" "
+             "antirollback=\"0\" antirollback_ext=\"\" enforce_ext=\"\" enforce_time=\"\" from=\"\" expire=\"\">"
+             "</release></firmware></device></brirerel>", sEdu ? "xw607edu" : "xw607", version);
+    post_text(FIRMWARE_UPGRADE, 10, cfg);
+}
+
+/* Stores a value; a listened key whose value changed is pushed. The system connection going true
+ * is preceded by the robot's configuration. */
 static void store(struct key *k, const char *json)
 {
     if (k->json && strcmp(k->json, json) == 0) return;
     free(k->json);
     k->json = strdup(json);
+    if (k->id == 0x05000001 && strstr(json, "true")) post_device_cfg();
     if (k->listening) post_reply(START_LISTEN, k->id, 0);
+}
+
+/* The carried modules' connection keys (index 1 of their module) follow the robot's. */
+static void set_modules_connected(int connected)
+{
+    const uint8_t *modules = sEdu ? kEduModules : kS1Modules;
+    size_t n = sEdu ? sizeof kEduModules : sizeof kS1Modules;
+    for (size_t i = 0; i <= n; i++) {
+        struct key *k = lookup(i < n ? (uint32_t)modules[i] << 24 | 1 : 0x0E000001);
+        if (k) store(k, connected ? "{\"value\":true}" : "{\"value\":false}");
+    }
 }
 
 static void set_connected(int connected)
@@ -137,6 +197,7 @@ static void set_connected(int connected)
     sConnected = connected;
     for (size_t i = 0; i < sizeof kConnectionKeys / sizeof kConnectionKeys[0]; i++)
         store(lookup(kConnectionKeys[i]), connected ? "{\"value\":true}" : "{\"value\":false}");
+    set_modules_connected(connected);
     snprintf(log, sizeof log, connected ? "robot connected at %s:%llu" : "robot disconnected from %s:%llu",
              sHost, (unsigned long long)sPort);
     post_text(PRINT_LOG, 0, log);
@@ -297,13 +358,13 @@ static int program_set(uint32_t id, const char *json, uint64_t tag)
 }
 
 /* A program's actions, after their acknowledgement: run (type 0) a held program, stop (1),
- * forget (2); install a held program into a skill slot (the slot's program is held). */
+ * forget (2); install a held program into a skill slot. */
 static void program_action(uint32_t id, const char *json)
 {
     char guid[64], type[16];
     json_get(json, "guid", guid, sizeof guid);
     json_get(json, "type", type, sizeof type);
-    if (id == 0x05000019) { store(lookup(id), json); report_result(guid, held(guid) ? 3 : 4); return; }
+    if (id == 0x05000019) { report_result(guid, held(guid) ? 3 : 4); return; }
     if (id != 0x05000020) return;
     if (atoi(type) == 0) {
         pthread_t timer;
@@ -320,6 +381,75 @@ static void program_action(uint32_t id, const char *json)
         for (struct program **p = &sPrograms; *p; p = &(*p)->next)
             if (strcmp((*p)->guid, guid) == 0) { struct program *gone = *p; *p = gone->next; free(gone); break; }
     }
+}
+
+/* What the robot does by itself in answer to an action, a step at a time from a thread of its own:
+ * the chassis calibration side by side (the side it lies on, then that side done, as ECalibrateStep
+ * bits: front 1, back 2, right 4, left 8, level 16) and then the gimbal's, and the SD card format. */
+struct step { int ms; uint32_t id; const char *json; };
+static const struct step kImuSteps[] = {
+    { 500, 0x02000024, "{\"value\":50}" }, { 300, 0x02000024, "{\"value\":100}" }, { 500, 0x02000026, "{\"value\":16}" },
+    { 500, 0x02000023, "{\"curr_side\":2}" }, { 500, 0x02000026, "{\"value\":17}" },
+    { 500, 0x02000023, "{\"curr_side\":4}" }, { 500, 0x02000026, "{\"value\":25}" },
+    { 500, 0x02000023, "{\"curr_side\":8}" }, { 500, 0x02000026, "{\"value\":27}" },
+    { 500, 0x02000023, "{\"curr_side\":16}" }, { 500, 0x02000026, "{\"value\":31}" },
+    { 500, 0x02000023, "{\"curr_side\":1}" }, { 500, 0x02000022, "{\"status\":81}" }, { 0, 0, NULL } };
+static const struct step kGimbalSteps[] = {
+    { 300, 0x04000011, "{\"value\":25}" }, { 300, 0x04000011, "{\"value\":50}" }, { 300, 0x04000011, "{\"value\":75}" },
+    { 300, 0x04000011, "{\"value\":100}" }, { 300, 0x04000010, "{\"status\":0}" }, { 0, 0, NULL } };
+static const struct step kFormatSteps[] = {
+    { 0, 0x01000013, "{\"value\":true}" }, { 1000, 0x01000013, "{\"value\":false}" }, { 0, 0, NULL } };
+
+static void *play(void *arg)
+{
+    for (const struct step *s = arg; s->id; s++) {
+        struct timespec t = { s->ms / 1000, (s->ms % 1000) * 1000000L };
+        nanosleep(&t, NULL);
+        pthread_mutex_lock(&sLock);
+        struct key *k = lookup(s->id);
+        if (k) store(k, s->json);
+        pthread_mutex_unlock(&sLock);
+    }
+    return NULL;
+}
+
+static void play_steps(const struct step *steps)
+{
+    pthread_t t;
+    if (pthread_create(&t, NULL, play, (void *)steps) == 0) pthread_detach(t);
+}
+
+/* A value the robot sets afresh without telling anyone (a new run's state). */
+static void reset(uint32_t id, const char *json)
+{
+    struct key *k = lookup(id);
+    if (k) { free(k->json); k->json = strdup(json); }
+}
+
+/* Addressing, by the main controller (servos) or the system (TOF modules): a start (steps 0-3, 15)
+ * remembers the modules online; a set (an ID) gives the module attached since then that ID. */
+static char sAddressingBefore[2][256];
+static void on_addressing(uint32_t id, const char *json)
+{
+    int servo = id == 0x0200002e, n = 0, ids[16];
+    struct key *k = lookup(servo ? 0x14000004 : 0x13000003);
+    const char *step = json ? strstr(json, "\"Step\":") : NULL, *set = json ? strstr(json, "\"ID\":") : NULL;
+    char *before = sAddressingBefore[servo], list[256] = "{\"list\":[";
+    if (!k || !step) return;
+    int s = atoi(step + 7), newId = set ? atoi(set + 5) : 0;
+    if (newId <= 0) {
+        if (s <= 3 || s == 15) snprintf(before, sizeof sAddressingBefore[0], "%s", k->json ? k->json : "");
+        return;
+    }
+    for (const char *p = strchr(before, '['); p && *p && *p != ']' && n < 15; p++)
+        if (*p >= '0' && *p <= '9') { ids[n] = (int)strtol(p, (char **)&p, 10); if (ids[n] != newId) n++; p--; }
+    ids[n++] = newId;
+    for (int i = 0; i < n; i++)
+        for (int j = i + 1; j < n; j++)
+            if (ids[j] < ids[i]) { int t = ids[i]; ids[i] = ids[j]; ids[j] = t; }
+    for (int i = 0; i < n; i++) snprintf(list + strlen(list), sizeof list - strlen(list), i ? ",%d" : "%d", ids[i]);
+    strcat(list, "]}");
+    store(k, list);
 }
 
 /* One event from the app; info is a C string, a number or a pointer as the event's kind says. */
@@ -348,7 +478,20 @@ static void handle(uint64_t e, const char *text, int has_number, uint64_t number
         post_reply(SET_VALUE, sub, tag);
         break;
     }
-    case ACTION:
+    case ACTION: {
+        /* The robot holds the last action's parameter (a JSON text or a number). */
+        struct key *k = lookup(sub);
+        if (k && has_number) { snprintf(value, sizeof value, "{\"value\":%llu}", (unsigned long long)number); store(k, value); }
+        else if (k && text) store(k, text);
+        if (sub == 0x02000021) {
+            reset(0x02000022, "{\"status\":0}"); reset(0x02000024, "{\"value\":0}"); reset(0x02000026, "{\"value\":0}");
+            play_steps(kImuSteps);
+        }
+        else if (sub == 0x05000067) { reset(0x04000010, "{}"); play_steps(kGimbalSteps); }
+        else if (sub == 0x01000012) play_steps(kFormatSteps);
+        else if (sub == 0x0D000006 || sub == 0x0D000007 || sub == 0x0800000A)
+            post_text(PRINT_LOG, 0, sub == 0x0D000006 ? "robot shutting down" : "robot rebooting");
+        else if (sub == 0x0200002e || sub == 0x05000059) on_addressing(sub, text);
         if (tag) {
             char s[96];
             snprintf(s, sizeof s, "{\"Tag\":%llu,\"Key\":%u,\"Error\":%d,\"Value\":{}}",
@@ -356,6 +499,7 @@ static void handle(uint64_t e, const char *text, int has_number, uint64_t number
             post(((uint64_t)ACTION << 32) | sub, s, (int32_t)strlen(s) + 1, tag);
         }
         break;
+    }
     case START_LISTEN: {
         struct key *k = lookup(sub);
         if (k) k->listening = 1;
@@ -409,7 +553,13 @@ static void *run(void *unused)
  * messages go. */
 static void clear(void)
 {
+    const char *model = getenv("BRIREREL_ROBOT_MODEL"), *gamepad = getenv("BRIREREL_ROBOT_GAMEPAD");
     for (struct key *k = sKeys; k; k = k->next) k->listening = 0;
+    set_modules_connected(0);
+    sEdu = model && strcmp(model, "EDU") == 0;
+    sGamepad = gamepad && strcmp(gamepad, "1") == 0;
+    store(lookup(0x00000002), sEdu ? "{\"productCategory\":3,\"productType\":2}" : "{\"productCategory\":3,\"productType\":1}");
+    store(lookup(0x05000032), sEdu ? "{\"list\":[" EDU_DEVICES "]}" : "{\"list\":[" S1_DEVICES "]}");
     for (size_t i = 0; i < sizeof kConnectionKeys / sizeof kConnectionKeys[0]; i++)
         store(lookup(kConnectionKeys[i]), "{\"value\":false}");
     while (sHead) { struct msg *m = sHead; sHead = m->next; free(m->data); free(m); }

@@ -13,7 +13,7 @@ using Xunit;
 namespace BRIREREL.Tests
 {
     /// <summary>The LAB (J37-J46) from the menu's tile: the app started with a stored login, the
-    /// programming page's side given as the page's bridge would give it (WebViewObject.StandInPage),
+    /// programming page's side given as the page's bridge would give it (WebViewObject.Page),
     /// its answers read from the scripts the app gives the page, and the robot stand-in answering.</summary>
     public class LabTests : StandInTest
     {
@@ -75,7 +75,7 @@ namespace BRIREREL.Tests
         private void Send(string message)
         {
             mMark = mPage.StandInScriptsGiven;
-            Assert.True(WebViewObject.StandInPage(message));
+            Assert.True(WebViewObject.Page(message));
         }
 
         /// <summary>The first script holding text that the app gave the page after its last message,

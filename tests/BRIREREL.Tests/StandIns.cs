@@ -19,6 +19,16 @@ namespace BRIREREL.Tests
         [DllImport("unitybridge")]
         public static extern void StandInRobotSet(uint key, string json);
 
+        /// <summary>The value the robot holds (null for none).</summary>
+        [DllImport("unitybridge")]
+        public static extern string StandInRobotGet(uint key);
+
+        /// <summary>The robot itself changing a value, by the key's name.</summary>
+        public static void StandInRobotSet(BRIRERELKeys key, string json)
+        {
+            StandInRobotSet(BRIRERELKeyHelper.GetKeyValueByKey(key), json);
+        }
+
         [DllImport("libc", EntryPoint = "unsetenv")]
         private static extern int unsetenv(string name);
 

@@ -712,8 +712,9 @@ namespace Base.CONTROL
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterArmPositionSubscribe, result.Value.LongValue);
-                        Debuger.Log("BRIRERELRobomasterArmPositionSubscribe " + result.Value.LongValue);
+                        BRIRERELVector2DIntParamValue position = (BRIRERELVector2DIntParamValue)result.Value;
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterArmPositionSubscribe, new Vector2(position.X, position.Y));
+                        Debuger.Log("BRIRERELRobomasterArmPositionSubscribe " + position.X + "," + position.Y);
                     }
                 }, true);
             }
@@ -793,16 +794,16 @@ namespace Base.CONTROL
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELCameraSDCardIsInserted)
+            else if (key == BRIRERELKeys.BRIRERELCameraSDCardIsInserted || key == BRIRERELKeys.BRIRERELCameraSDCardIsFormatting)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELCameraSDCardIsInserted, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(key, listener, delegate (BRIRERELResult result)
                 {
 
                     if (result.Succeeded)
                     {
                         bool isInsert = result.Value.BoolValue;
-                        Debuger.Log("----->BRIRERELCameraSDCardIsInserted:" + isInsert);
-                        Listener.Send(BRIRERELKeys.BRIRERELCameraSDCardIsInserted, isInsert);
+                        Debuger.Log("----->" + key + ":" + isInsert);
+                        Listener.Send(key, isInsert);
                     }
                 }, true);
             }
@@ -1557,6 +1558,56 @@ namespace Base.CONTROL
                     }
                 }, true);
             }
+            else if (IsGamePadStateKey(key))
+            {
+                // The gamepad's states and buttons: each change handed on as a bool.
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(key, listener, delegate (BRIRERELResult result)
+                {
+                    if (result.Succeeded)
+                    {
+                        Listener.Send(key, result.Value.BoolValue);
+                    }
+                }, true);
+            }
+            else if (key == BRIRERELKeys.BRIRERELAirLinkSignalQuality || key == BRIRERELKeys.BRIRERELRobomasterGamePadBatteryPercent)
+            {
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(key, listener, delegate (BRIRERELResult result)
+                {
+                    if (result.Succeeded)
+                    {
+                        Listener.Send(key, result.Value.IntValue);
+                    }
+                }, true);
+            }
+            else if (key == BRIRERELKeys.BRIRERELWiFiLinkInterference)
+            {
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(key, listener, delegate (BRIRERELResult result)
+                {
+                    if (result.Succeeded)
+                    {
+                        Listener.Send(key, result.Value.LongValue);
+                    }
+                }, true);
+            }
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemExceptions)
+            {
+                // The robot's exception codes, as the list of the codes it reports now.
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(key, listener, delegate (BRIRERELResult result)
+                {
+                    BRIRERELListParamValue param = result.Value as BRIRERELListParamValue;
+                    if (result.Succeeded && param != null && param.list != null)
+                    {
+                        Listener.Send(key, param.list);
+                    }
+                }, true);
+            }
+        }
+
+        private static bool IsGamePadStateKey(BRIRERELKeys key)
+        {
+            return key >= BRIRERELKeys.BRIRERELRobomasterGamePadMouseLeftButton && key <= BRIRERELKeys.BRIRERELRobomasterGamePadBatteryWarning
+                || key == BRIRERELKeys.BRIRERELRobomasterGamePadConnection || key == BRIRERELKeys.BRIRERELRobomasterGamePadHasMouse
+                || key == BRIRERELKeys.BRIRERELRobomasterGamePadHasKeyboard;
         }
 
         public override void RemoveListener(BRIRERELKeys key, BaseEventMachine.OnEvent callback, object listener)
@@ -1737,9 +1788,9 @@ namespace Base.CONTROL
             {
                 BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELCameraConnection, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELCameraSDCardIsInserted)
+            else if (key == BRIRERELKeys.BRIRERELCameraSDCardIsInserted || key == BRIRERELKeys.BRIRERELCameraSDCardIsFormatting)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELCameraSDCardIsInserted, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(key, listener);
             }
             else if (key == BRIRERELKeys.BRIRERELCameraSDCardHasError)
             {
@@ -1975,6 +2026,11 @@ namespace Base.CONTROL
             {
                 BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemIsLowPowerConsumption, listener);
                 Debuger.Log("[UC] StopListening BRIRERELRobomasterSystemIsLowPowerConsumption");
+            }
+            else if (IsGamePadStateKey(key) || key == BRIRERELKeys.BRIRERELAirLinkSignalQuality || key == BRIRERELKeys.BRIRERELRobomasterGamePadBatteryPercent
+                || key == BRIRERELKeys.BRIRERELWiFiLinkInterference || key == BRIRERELKeys.BRIRERELRobomasterSystemExceptions)
+            {
+                BRIRERELServiceManager.Instance.Command.StopListening(key, listener);
             }
             Listener.Remove(key, callback);
         }
@@ -2726,7 +2782,7 @@ namespace Base.CONTROL
 
                 foreach (BRIRERELRobotDeviceType type in enums)
                 {
-                    mWorkingDeviceState.Add(type, new List<int>());
+                    mWorkingDeviceState[type] = new List<int>();
                 }
             }
             return mWorkingDeviceState;
@@ -2824,7 +2880,9 @@ namespace Base.CONTROL
 
         public override void SendAddressing(BRIRERELRobotDeviceType deviceType, BRIRERELAddressingParamValue addressingParamValue, Action<bool> callback)
         {
-            if (deviceType == BRIRERELRobotDeviceType.BRIREREL_System_ID_MainControllerIndex)
+            // The extension modules' auto addressing on connect names the app's side (MOBILEAPP) and the
+            // firmware's: the system's addressing and the main controller's servo addressing.
+            if (deviceType == BRIRERELRobotDeviceType.BRIREREL_System_ID_MainControllerIndex || deviceType == BRIRERELRobotDeviceType.MOBILEAPP)
             {
                 BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterClawAddressing, addressingParamValue, delegate (BRIRERELResult result)
                 {
@@ -2840,7 +2898,7 @@ namespace Base.CONTROL
                 });
 
             }
-            else if (deviceType == BRIRERELRobotDeviceType.BRIREREL_System_ID_RMCServoIndex)
+            else if (deviceType == BRIRERELRobotDeviceType.BRIREREL_System_ID_RMCServoIndex || deviceType == BRIRERELRobotDeviceType.Firmware)
             {
                 BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELMainCtrlerGimbalAddressing, addressingParamValue, delegate (BRIRERELResult result)
                 {
