@@ -141,12 +141,15 @@ namespace BRIREREL
         RMEDU = RoboMaster_S1_EDU,
         BRIRERELProductType_Game1 = RoboMaster_S1,
         BRIRERELProductType_Game4 = RoboMaster_S1_EDU,
+        // The single player's names: no product yet, the S1, and the EP (the S1 EDU, the one with the arm).
+        None = Unknown,
+        S1 = RoboMaster_S1,
+        EP = RoboMaster_S1_EDU,
         Air3S = 3,
         // Products of their own that the camera control and the product images tell apart.
         Brirerel_KanKanAdmiral = 4,
         Brirerel_KanKanUmbriel = 5,
-        Brirerel_KanKanAdolf = 6,
-        EP = 7
+        Brirerel_KanKanAdolf = 6
     }
 
     public enum BRIRERELRmEnableFunctionType
@@ -159,7 +162,13 @@ namespace BRIREREL
         GunControl = 4,
         OffControlFunction = 5,
         ConnectStatusToApp = 6,
-        RmFunctionTypeUAV2HostDetection = 7
+        RmFunctionTypeUAV2HostDetection = 7,
+        // The single player's names of the HP, stick and blaster functions, and the challenge's marker
+        // recognition, a function of its own.
+        RobomasterHP = Blooded,
+        JoystickOn = MovementControl,
+        FireOn = GunControl,
+        StaticImageRecognition = 8
     }
 
     public enum BRIRERELRobotDeviceType
@@ -360,7 +369,11 @@ namespace BRIREREL
     {
         ShootForbidden = 0,
         ShootWithCondition = 1,
-        ShootNoRestriction = 2
+        ShootNoRestriction = 2,
+        // The single player's names of the levels.
+        SYSTEM_SAFE_MODE_LV0 = ShootForbidden,
+        SYSTEM_SAFE_MODE_LV1 = ShootWithCondition,
+        SYSTEM_SAFE_MODE_LV2 = ShootNoRestriction
     }
 
     public enum DJITOFLED

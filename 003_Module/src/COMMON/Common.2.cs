@@ -7,6 +7,7 @@ namespace COMMON
     {
         EReticleSettingView,  // 准星自定义页面
         EOther,               // 默认类型
+        FPVToolFire,          // the blaster's own page
     }
 
     /// <summary>

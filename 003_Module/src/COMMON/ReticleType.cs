@@ -7,5 +7,8 @@ namespace COMMON
     {
         RT_Round,
         RT_Cross,
+        // The names the reticle gives the two: the round sight and the crosshairs.
+        Sight = RT_Round,
+        Crosshairs = RT_Cross,
     }
 }

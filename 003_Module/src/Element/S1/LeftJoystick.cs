@@ -7,7 +7,6 @@ using COMMON;
 using Base.CONTROL;
 using BRIREREL;
 using BRIREREL.Foundations;
-using BRIRERELDataBase;
 
 namespace Element.S1
 {

@@ -148,7 +148,7 @@ namespace Element.S1
         {
             if (!GlobeValue.IsSimulator)
             {
-                while (Singleton<BRIRERELServiceManager>.Instance.Command == null)
+                while (BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command == null)
                 {
                     yield return new WaitForSeconds(0.25f);
                 }

@@ -268,7 +268,7 @@ namespace Element.S1
             }
             else
             {
-                if(Controller.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.Water_Gun))
+                if(Controller.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.WaterGun))
                 {
                     ShowFireButton(true);
                 }
@@ -562,7 +562,7 @@ namespace Element.S1
 
                 // Applies the current water gun presence at once rather than waiting for the next
                 // connect event.
-                OnWaterGunConnect(Root.Controller.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.Water_Gun));
+                OnWaterGunConnect(Root.Controller.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.WaterGun));
             }
 
             /// <summary>

@@ -1,16 +1,12 @@
 using UnityEngine;
 using UnityEngine.UI;
-using HighlightingSystem;
 using BRIREREL;
 using BRIREREL.Foundations;
 using System;
 using UnityEngineEx;
-using FrameDebuger = Debuger.Debug;
 using Base.CONTROL;
 using COMMON;
-using Base.UI;
 using Base.TOOL;
-using Base.EVENT;
 using MathEx;
 
 namespace Element.S1Edu
@@ -57,8 +53,8 @@ namespace Element.S1Edu
 
             mController.AddListener(BRIRERELKeys.ROBOTIC_ARM_POSITION, OnRoboticArmPostion, this);
 
-            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.ROBOTIC_ARM_SUBSCRIBE, new BRIRERELBoolParamValue(true), null);
-            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.CLAW_SUBSCRIBE, new BRIRERELBoolParamValue(true), null);
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.ROBOTIC_ARM_SUBSCRIBE, new BRIRERELBoolParamValue(true), null);
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.CLAW_SUBSCRIBE, new BRIRERELBoolParamValue(true), null);
 
             // Called once with height 0 so only the notch offset is applied.
             SetPositionHeight(0);
@@ -150,8 +146,8 @@ namespace Element.S1Edu
                 isSettingPageOpen = false;
                 // Re-sends the same arm and claw subscriptions made in Awake once the settings
                 // page closes.
-                Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.ROBOTIC_ARM_SUBSCRIBE, new BRIRERELBoolParamValue(true), null);
-                Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.CLAW_SUBSCRIBE, new BRIRERELBoolParamValue(true), null);
+                BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.ROBOTIC_ARM_SUBSCRIBE, new BRIRERELBoolParamValue(true), null);
+                BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.CLAW_SUBSCRIBE, new BRIRERELBoolParamValue(true), null);
             }
         }
 
@@ -220,7 +216,7 @@ namespace Element.S1Edu
             if (status)
             {
                 // Shown only if the setting is on and the arm is in the working device list.
-                if (mController.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.ROBOTIC_ARM))
+                if (mController.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.Arm))
                 {
                     transform.Find("RoboticArm").SetActive(true);
                 }

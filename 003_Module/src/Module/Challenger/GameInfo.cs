@@ -53,9 +53,9 @@ namespace Module.Challenger
 
         public void OnClickStart()
         {
-            // When a robot is connected but Tank1 is missing, the user must confirm before the
+            // When a robot is connected but the blaster is missing, the user must confirm before the
             // game starts; with no connection the game starts right away.
-            if (mController.IsConnect() && !mController.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.Tank1))
+            if (mController.IsConnect() && !mController.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.WaterGun))
             {
                 InfoShow.ShowSelectPrompt(Languages.GetTextByKey("common_gun_not_connect_function_warning_popup_content"), () =>
                 {

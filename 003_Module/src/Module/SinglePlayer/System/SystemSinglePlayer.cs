@@ -44,7 +44,7 @@ namespace Module.SinglePlayer.System
 
         public void start()
         {
-            Loading.SetTipInfo(ModuleType.MT_SinglePlayer);
+            COMMON.Loading.SetTipInfo(ModuleType.MT_SinglePlayer);
             EventMachine.SendEvent(CommonEventID.Event_UIView_Open, ModuleType.MT_SinglePlayer);
             mStateMachine = new StateMachine<SystemSinglePlayer>(this);
             RegisterStates();
@@ -81,7 +81,7 @@ namespace Module.SinglePlayer.System
         {
             public override void Enter(SystemSinglePlayer root)
             {
-                Loading.SetValue(1);
+                COMMON.Loading.SetValue(1);
                 // The controller is created and the connection is opened here. Ready then checks
                 // IsConnect, so this step must run first.
                 root.mController = ControllerFactory.GetControl(root.mode);
@@ -161,7 +161,7 @@ namespace Module.SinglePlayer.System
                 // The current connection and gimbal status are pushed to the UI once, so the
                 // screen starts with them rather than waiting for the first change event.
                 OnRobotConnect(root.mController.IsConnect());
-                OnGimbalConnection(root.mController.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.GIMBAL));
+                OnGimbalConnection(root.mController.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.Gimbal));
                 EventMachine.Register(SPEventID.Event_UIControl, OnControl);
                 EventMachine.Register(SPEventID.Event_UIVisionDistance, OnVisionDistance);
                 EventMachine.Register(SPEventID.Event_UIEnd, OnEnd);

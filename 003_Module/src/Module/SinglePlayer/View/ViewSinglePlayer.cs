@@ -413,7 +413,7 @@ namespace Module.SinglePlayer.View
 
             // Only the program stored under skill index "0" can be run from this button. With no
             // such program, the user gets a message and nothing is sent.
-            var customProjectData = Singleton<BRIRERELLabManager>.Instance.ProjectBySkillIndex("0");
+            var customProjectData = BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.ProjectBySkillIndex("0");
             if (customProjectData != null)
             {
                 Action<bool> callback = (bool result) =>
