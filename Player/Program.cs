@@ -68,11 +68,11 @@ namespace BRIREREL.Player
                 switch (parts[0])
                 {
                     case "wait": waitUntil = Time.realtimeSinceStartup + double.Parse(parts[1], CultureInfo.InvariantCulture); break;
-                    case "click": Host.Click(parts[1]); break;
+                    case "click": Host.Click(string.Join(" ", parts, 1, parts.Length - 1)); break;
                     case "type": Host.Type(parts[1], parts.Length > 2 ? parts[2] : ""); break;
                     case "toggle": Host.Toggle(parts[1], parts[2] == "on"); break;
                     case "slide": Host.Slide(parts[1], float.Parse(parts[2], CultureInfo.InvariantCulture)); break;
-                    case "tree": Console.Out.Write(Host.Tree(parts.Length > 1 ? parts[1] : null)); break;
+                    case "tree": Console.Out.Write(Host.Tree(parts.Length > 1 ? string.Join(" ", parts, 1, parts.Length - 1) : null)); break;
                     case "quit": return false;
                     default: Console.Out.WriteLine("error: unknown command " + parts[0]); break;
                 }

@@ -7,7 +7,8 @@
  * does not carry (gamepad, remote controller, SDR link, claw, arm, infrared gun, TOF, servo,
  * sensor adapter) are unknown and answered with an error; a key the robot only sends as an event
  * has no value, and is answered with an error, until one is sent. StandInRobotSet/Get, not part of
- * the bridge, are the robot's own side: a value it changes by itself, and the value it holds. */
+ * the bridge, are the robot's own side: a value it changes by itself, and the value it holds. While
+ * the app asks for video (StartVideo until StopVideo) a linked robot sends generated RGB24 frames. */
 #include <pthread.h>
 #include <stdint.h>
 #include <stdio.h>
@@ -18,7 +19,8 @@
 typedef void (*event_cb)(uint64_t e, void *data, int32_t len, uint64_t tag);
 
 enum { SET_VALUE = 0, GET_VALUE = 1, GET_AVAILABLE = 2, ACTION = 3, START_LISTEN = 4, STOP_LISTEN = 5,
-       ACTIVATION = 6, CONNECTION = 100, SECURITY = 101, PRINT_LOG = 200, MAX_TYPE = 512 };
+       ACTIVATION = 6, CONNECTION = 100, SECURITY = 101, PRINT_LOG = 200, START_VIDEO = 300, STOP_VIDEO = 301,
+       VIDEO_DATA = 306, MAX_TYPE = 512 };
 enum { CONN_START = 0, CONN_STOP = 1, CONN_SET_HOST = 2, CONN_RESET_PORT = 3 };
 enum { ACT_SET_APP_VERSION = 0, ACT_SET_USER_TOKEN = 1, ACT_SET_FIRMWARE = 2, ACT_SET_PRODUCT = 3,
        ACT_SERVER = 4, ACT_DO = 5, ACT_CANCEL = 6, ACT_RECV_SN = 7, ACT_REQUEST_FOREGROUND = 8,
@@ -35,6 +37,12 @@ static const struct { uint32_t id; const char *json; } kInitial[] = {
     { 0x05000005, "{\"value\":\"" SERIAL_NUMBER "\"}" },
     { 0x0500004b, "{\"value\":false}" },
     { 0x0D000002, "{\"value\":100}" },
+    /* The S1 at full health with no buffs, and what works on it: chassis, camera, gimbal, blaster,
+     * armor (device ids and the working-device indexes of main controller, gimbal and armor). */
+    { 0x05000024, "{\"value\":1200}" },
+    { 0x05000025, "{\"value\":1200}" },
+    { 0x05000029, "{\"Buffs\":[]}" },
+    { 0x05000032, "{\"list\":[768,260,1024,5888,6145,6146,6147,6148,8448,8449,8450,8451,8452]}" },
 };
 /* Keys the robot only sends as events (a program upload's result): no value until one is sent. */
 static const uint32_t kEventKeys[] = { 0x05000022 };
@@ -53,6 +61,10 @@ static struct msg *sHead, *sTail;
 static char sHost[256], sAppVersion[64], sFirmware[64], sProduct[64];
 static uint64_t sPort;
 static int sConnected;
+static int sVideoOn, sVideoThreadOn;
+/* The camera's frames: raw RGB24, 1280x720, ten a second. */
+#define VIDEO_W 1280
+#define VIDEO_H 720
 
 static int known(uint32_t id)
 {
@@ -174,6 +186,29 @@ static void security_key(uint32_t index, char *out)
     snprintf(out, SECURITY_KEY_LEN + 1, "%016llx", (unsigned long long)h);
 }
 
+/* While the app asks for video and the robot is linked, a plain generated frame goes out each tenth
+ * of a second: a grey picture with a bright bar that moves one step a frame. */
+static void *video(void *unused)
+{
+    (void)unused;
+    const int32_t size = VIDEO_W * VIDEO_H * 3;
+    uint8_t *frame = malloc(size);
+    struct timespec pause = { 0, 100000000 };
+    for (unsigned n = 0;; n++) {
+        int bar = (int)(n * 16 % VIDEO_W);
+        for (int y = 0; y < VIDEO_H; y++)
+            for (int x = 0; x < VIDEO_W; x++)
+                memset(frame + (y * VIDEO_W + x) * 3, x >= bar && x < bar + 32 ? 240 : 64 + y * 64 / VIDEO_H, 3);
+        pthread_mutex_lock(&sLock);
+        if (!sVideoOn || !sRunning) { sVideoThreadOn = 0; pthread_mutex_unlock(&sLock); break; }
+        if (sConnected) post((uint64_t)VIDEO_DATA << 32, frame, size, 0);
+        pthread_mutex_unlock(&sLock);
+        nanosleep(&pause, NULL);
+    }
+    free(frame);
+    return NULL;
+}
+
 /* One event from the app; info is a C string, a number or a pointer as the event's kind says. */
 static void handle(uint64_t e, const char *text, int has_number, uint64_t number, void *info, uint64_t tag)
 {
@@ -230,6 +265,18 @@ static void handle(uint64_t e, const char *text, int has_number, uint64_t number
     case SECURITY:
         if (info) security_key(sub, info);
         break;
+    case START_VIDEO:
+        sVideoOn = 1;
+        if (!sVideoThreadOn) {
+            pthread_t t;
+            sVideoThreadOn = 1;
+            pthread_create(&t, NULL, video, NULL);
+            pthread_detach(t);
+        }
+        break;
+    case STOP_VIDEO:
+        sVideoOn = 0;
+        break;
     }
     pthread_mutex_unlock(&sLock);
 }
@@ -267,6 +314,7 @@ static void clear(void)
     sHost[0] = sAppVersion[0] = sFirmware[0] = sProduct[0] = 0;
     sPort = 0;
     sConnected = 0;
+    sVideoOn = 0;
 }
 
 void CreateUnityBridge(const char *name, int32_t debugable, const char *logpath)

@@ -72,9 +72,13 @@ namespace UnityEngine
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
 
+        /// <summary>How many raw frames were loaded into it (a video's texture).</summary>
+        internal int framesLoaded;
+
         /// <summary>Keeps the pixels of a raw RGB24/RGBA32 frame.</summary>
         public void LoadRawTextureData(byte[] data)
         {
+            framesLoaded++;
             int bpp = format == TextureFormat.RGB24 ? 3 : 4;
             int n = Math.Min(mPixels.Length, data.Length / bpp);
             for (int i = 0; i < n; i++)

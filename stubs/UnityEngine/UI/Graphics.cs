@@ -105,6 +105,11 @@ namespace UnityEngine.UI
         public Type type { get; set; }
         public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
         public override Texture mainTexture { get { return sprite?.texture; } }
+        internal override string Describe()
+        {
+            var t = sprite?.texture;
+            return t != null && t.framesLoaded > 0 ? t.width + "x" + t.height + " " + t.format + ", " + t.framesLoaded + " frames" : null;
+        }
     }
 
     public class RawImage : MaskableGraphic
