@@ -9,6 +9,7 @@
 //                                         else a one-parameter method gets the event's own value
 //   field TARGET.FIELD PATH [PATH ...]    a serialized reference (one per PATH for an array or List)
 //   hide PATH                             a child that starts inactive
+//   add PATH Type                         a component on a child that the code neither names nor finds
 // A control, or a target component, that the placeholder lacks is added. A line naming a missing
 // method or field fails when the prefab is loaded.
 using System;
@@ -44,6 +45,7 @@ namespace UnityEngine
                         case "call": Call(root, parts[1], parts[2], parts[3], parts.Length > 4 ? parts[4] : null); break;
                         case "field": Field(root, parts[1], line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Skip(2).ToArray()); break;
                         case "hide": Child(root, parts[1]).gameObject.SetActive(false); break;
+                        case "add": Target(root, parts[1] + ":" + parts[2]); break;
                         default: throw new FormatException("unknown line kind " + parts[0]);
                     }
                 }

@@ -55,8 +55,10 @@ namespace UnityEngine
 
     /// <summary>A curve through its keys, straight from one to the next (no tangents), flat
     /// before the first and after the last; with no keys it is 0.</summary>
+    [System.Serializable]
     public class AnimationCurve
     {
+        public AnimationCurve() : this(new Keyframe[0]) { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
         public Keyframe[] keys { get; set; }
 
