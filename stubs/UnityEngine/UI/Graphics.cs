@@ -49,6 +49,8 @@ namespace UnityEngine.UI
         /// <summary>No renderer: the fade is done at once, and kept.</summary>
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { mCrossFadeAlpha = alpha; }
         public virtual Texture mainTexture { get { return null; } }
+        /// <summary>Tree() shows a texture the app gave the graphic (a made picture) by its size.</summary>
+        internal override string Describe() { return mainTexture != null ? "texture " + mainTexture.width + "x" + mainTexture.height : null; }
         internal void SetVerticesDirty() { mDirtyVertices?.Invoke(); }
         public void RegisterDirtyVerticesCallback(UnityAction action) { mDirtyVertices += action; }
     }
@@ -105,10 +107,11 @@ namespace UnityEngine.UI
         public Type type { get; set; }
         public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
         public override Texture mainTexture { get { return sprite?.texture; } }
+        /// <summary>A video's texture also tells how many frames were loaded into it.</summary>
         internal override string Describe()
         {
             var t = sprite?.texture;
-            return t != null && t.framesLoaded > 0 ? t.width + "x" + t.height + " " + t.format + ", " + t.framesLoaded + " frames" : null;
+            return t != null && t.framesLoaded > 0 ? base.Describe() + " " + t.format + ", " + t.framesLoaded + " frames" : base.Describe();
         }
     }
 
