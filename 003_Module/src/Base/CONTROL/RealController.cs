@@ -712,8 +712,9 @@ namespace Base.CONTROL
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterArmPositionSubscribe, result.Value.LongValue);
-                        Debuger.Log("BRIRERELRobomasterArmPositionSubscribe " + result.Value.LongValue);
+                        BRIRERELVector2DIntParamValue position = (BRIRERELVector2DIntParamValue)result.Value;
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterArmPositionSubscribe, new Vector2(position.X, position.Y));
+                        Debuger.Log("BRIRERELRobomasterArmPositionSubscribe " + position.X + "," + position.Y);
                     }
                 }, true);
             }

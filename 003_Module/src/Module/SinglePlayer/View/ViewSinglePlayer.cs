@@ -514,8 +514,15 @@ namespace Module.SinglePlayer.View
             }
         }
 
+        /// <summary>
+        /// The claw panel's two sliders (ClawSlider: back to the middle when let go) give how fast
+        /// the claw opens or closes and moves up or down.
+        /// </summary>
         public void OnControlClaw()
         {
+            EventMachine.SendEvent((Enum)SPEventID.Event_UI2RobotControlClaw,
+                transform.Find("ClawPanel/OpenCloseSlider").GetComponent<Slider>().value,
+                transform.Find("ClawPanel/UpDownSlider").GetComponent<Slider>().value);
         }
 
         public void OnControlClawToggle()
