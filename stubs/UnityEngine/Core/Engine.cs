@@ -95,6 +95,7 @@ namespace UnityEngine
             if (!go.inScene) return;
             foreach (var c in go.components.ToArray())
             {
+                if (active && c is Animator animator && !c.destroyed) animator.Enabled();
                 if (!(c is MonoBehaviour mb) || c.destroyed) continue;
                 if (active)
                 {

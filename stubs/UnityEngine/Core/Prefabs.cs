@@ -8,6 +8,8 @@
 //                                         fixed int/float/bool/string argument (the rest of the line),
 //                                         else a one-parameter method gets the event's own value
 //   field TARGET.FIELD PATH [PATH ...]    a serialized reference (one per PATH for an array or List)
+//                                         (Animator.STATE names the animation event at the end of
+//                                         STATE's clip; see Animator)
 //   hide PATH                             a child that starts inactive
 //   add PATH Type                         a component on a child that the code neither names nor finds
 // A control, or a target component, that the placeholder lacks is added. A line naming a missing
@@ -125,6 +127,7 @@ namespace UnityEngine
 
         private static UnityEventBase FindEvent(GameObject go, string kind, string eventName)
         {
+            if (kind == "Animator") return go.GetComponent<Animator>().ClipEnd(eventName);
             foreach (var c in go.components.Where(c => kind == null || c.GetType().Name == kind))
             {
                 var type = c.GetType();

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (not Unity's code): renderers and animation with nothing drawn.
-// A renderer keeps its material and points, an animator the state it was told to play.
+// A renderer keeps its material and points, an animator the state it was told to play (and ends
+// the states its prefab file gives animation events, a second after they are played).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -39,8 +40,39 @@ namespace UnityEngine
         private readonly Dictionary<string, int> mIntegers = new Dictionary<string, int>();
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
+        // The animation events at the end of a state's clip, from the prefab file (call PATH
+        // Animator.STATE TARGET.METHOD). There are no clips: such a state ends a second after it is
+        // played, and the first one named is the state the object starts in when it is enabled.
+        private List<string> mClipStates = new List<string>();
+        private List<Events.UnityEvent> mClipEnds = new List<Events.UnityEvent>();
+
+        internal Events.UnityEvent ClipEnd(string state)
+        {
+            int i = mClipStates.IndexOf(state);
+            if (i >= 0) return mClipEnds[i];
+            mClipStates.Add(state);
+            mClipEnds.Add(new Events.UnityEvent());
+            return mClipEnds[mClipEnds.Count - 1];
+        }
+
+        internal void Enabled() { if (mClipStates.Count > 0) Play(mClipStates[0]); }
+
         public void Play(string stateName) { Play(stateName, 0); }
-        public void Play(string stateName, int layer) { mStates[layer < 0 ? 0 : layer] = stateName; }
+        public void Play(string stateName, int layer)
+        {
+            mStates[layer < 0 ? 0 : layer] = stateName;
+            int i = mClipStates.IndexOf(stateName);
+            if (i < 0) return;
+            double end = Engine.Clock.Elapsed.TotalSeconds + 1;
+            System.Action tick = null;
+            tick = () =>
+            {
+                if (!destroyed && Engine.Clock.Elapsed.TotalSeconds < end) return;
+                Engine.FrameEnd -= tick;
+                if (!destroyed && gameObject.activeInHierarchy && mStates[layer < 0 ? 0 : layer] == stateName) mClipEnds[i].Invoke();
+            };
+            Engine.FrameEnd += tick;
+        }
         public void Play(string stateName, int layer, float normalizedTime) { Play(stateName, layer); }
         public void StopPlayback() { }
         public void SetInteger(string name, int value) { mIntegers[name] = value; }

@@ -498,6 +498,18 @@ namespace Base.CONTROL
                     }
                 }, false);
             }
+            else if (key == BRIRERELKeys.BRIRERELVisionMarkerRunningStatus)
+            {
+                // The markers the robot's vision sees (the shooting challenge's targets).
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(key, listener, delegate (BRIRERELResult result)
+                {
+                    BRIRERELVisionRunningStatusParamValue param = result.Value as BRIRERELVisionRunningStatusParamValue;
+                    if (result.Succeeded && param != null)
+                    {
+                        Listener.Send(key, param.Rects);
+                    }
+                }, false);
+            }
             else if (key == BRIRERELKeys.BRIRERELRobomasterClawStatus)
             {
                 BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterClawStatus, listener, delegate (BRIRERELResult result)
@@ -1679,6 +1691,10 @@ namespace Base.CONTROL
             else if (key == BRIRERELKeys.BRIRERELVisionSentryBlueDetection)
             {
                 BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELVisionSentryBlueDetection, listener);
+            }
+            else if (key == BRIRERELKeys.BRIRERELVisionMarkerRunningStatus)
+            {
+                BRIRERELServiceManager.Instance.Command.StopListening(key, listener);
             }
             else if (key == BRIRERELKeys.BRIRERELVisionSentryLock)
             {
