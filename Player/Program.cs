@@ -3,6 +3,7 @@
 // runs frames about 30 times a second. The person's input comes on standard input, one command a line:
 //   wait SECONDS | click PATH | type PATH TEXT | toggle PATH on|off | slide PATH VALUE | tree [PATH] | quit
 //   key NAME down|up (a KeyCode name) | mouse BUTTON down|up (0, 1, 2) | axis NAME VALUE
+//   press PATH down|up (a press held on an object)
 //   robot KEY JSON (the robot changes a value by itself) | robot KEY (prints the value it holds);
 //   KEY is a BRIRERELKeys name or a wire id (0x05000033 or decimal)
 // Paths are object names from a root object ("UIViewRoot/ViewMenu/..."). At the end of input it quits.
@@ -98,6 +99,7 @@ namespace BRIREREL.Player
                     case "toggle": Host.Toggle(parts[1], parts[2] == "on"); break;
                     case "slide": Host.Slide(parts[1], float.Parse(parts[2], CultureInfo.InvariantCulture)); break;
                     case "tree": Console.Out.Write(Host.Tree(parts.Length > 1 ? string.Join(" ", parts, 1, parts.Length - 1) : null)); break;
+                    case "press": Host.Press(parts[1], parts[2] == "down"); break;
                     case "key": Host.Key(parts[1], parts[2] == "down"); break;
                     case "mouse": Host.Mouse(int.Parse(parts[1], CultureInfo.InvariantCulture), parts[2] == "down"); break;
                     case "axis":

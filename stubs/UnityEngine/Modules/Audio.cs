@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not Unity's code): sound. Nothing is heard: an AudioSource keeps
-// its settings and counts as playing for its clip's length; the machine has no microphone.
+// its settings and counts as playing for its clip's length; the microphone hears silence.
 namespace UnityEngine
 {
     public class AudioSource : Behaviour
@@ -29,18 +29,27 @@ namespace UnityEngine
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
     }
 
-    /// <summary>The desktop here has no microphone: no devices, and nothing records.</summary>
+    /// <summary>One microphone that hears silence: from Start until End (or the clip's length) it
+    /// records zeros into its clip, as many samples as the time held, at the asked frequency.</summary>
     public static class Microphone
     {
-        public static string[] devices { get { return new string[0]; } }
-        public static bool IsRecording(string deviceName) { return false; }
-        public static int GetPosition(string deviceName) { return 0; }
+        private static AudioClip sClip;
+        private static float sStarted;
+        private static bool sLoop;
+
+        public static string[] devices { get { return new[] { "Microphone" }; } }
+        public static bool IsRecording(string deviceName) { return sClip != null && (sLoop || Elapsed() < sClip.samples); }
+        public static int GetPosition(string deviceName) { return sClip == null ? 0 : sLoop ? Elapsed() % sClip.samples : System.Math.Min(Elapsed(), sClip.samples); }
+        /// <summary>0 and 0: any frequency.</summary>
         public static void GetDeviceCaps(string deviceName, out int minFreq, out int maxFreq) { minFreq = 0; maxFreq = 0; }
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
         {
-            Debug.LogError("Microphone.Start: no microphone " + deviceName);
-            return null;
+            sClip = AudioClip.Create(deviceName, lengthSec * frequency, 1, frequency, false);
+            sStarted = Time.realtimeSinceStartup;
+            sLoop = loop;
+            return sClip;
         }
-        public static void End(string deviceName) { }
+        public static void End(string deviceName) { sClip = null; }
+        private static int Elapsed() { return (int)((Time.realtimeSinceStartup - sStarted) * sClip.frequency); }
     }
 }

@@ -28,6 +28,17 @@ namespace UnityEngine.StandIn
             if (click == press) Send<IPointerClickHandler>(click, h => h.OnPointerClick(data));
         }
 
+        /// <summary>A press held on an object (pointer down), or let go there (pointer up): a tap
+        /// that lasts, as a hold-to-record button takes it.</summary>
+        public static void Press(string path, bool down)
+        {
+            var go = Reachable(path);
+            var press = HandlerObject<IPointerDownHandler>(go) ?? throw new InvalidOperationException(path + " takes no press");
+            var data = Pointer(go);
+            if (down) Send<IPointerDownHandler>(press, h => h.OnPointerDown(data));
+            else Send<IPointerUpHandler>(press, h => h.OnPointerUp(data));
+        }
+
         /// <summary>Taps an InputField and types into it: the typed text replaces its text, one
         /// character at a time (onValueChanged each), then the edit ends (onEndEdit).</summary>
         public static void Type(string path, string text)

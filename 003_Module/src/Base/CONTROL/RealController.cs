@@ -2599,7 +2599,9 @@ namespace Base.CONTROL
             int skillID = 1200;
             if (!mIsRunningCustomSkill)
             {
-                BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemAbilitiesAttack, skillID, delegate (BRIRERELResult result)
+                BRIRERELAbilitiesAttackParamValue attack = new BRIRERELAbilitiesAttackParamValue();
+                attack.skillID = skillID;
+                BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemAbilitiesAttack, attack, delegate (BRIRERELResult result)
                 {
                     Debuger.LogWarning("SendCustomSkill Call back:" + result.Succeeded);
                     if (CallbackAction != null)
