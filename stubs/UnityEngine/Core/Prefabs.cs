@@ -6,12 +6,14 @@
 //                                         onEndEdit, or Kind.event (Toggle.onValueChanged); TARGET a
 //                                         component type (or GameObject) on the root, or childpath:Type; ARG a
 //                                         fixed int/float/bool/string argument (the rest of the line),
-//                                         else a one-parameter method gets the event's own value
-//   field TARGET.FIELD PATH [PATH ...]    a serialized reference (one per PATH for an array or List)
-//                                         (Animator.STATE names the animation event at the end of
-//                                         STATE's clip; see Animator)
+//                                         else a one-parameter method gets the event's own value;
+//                                         EVENT Animator.STATE is the animation event at the end of
+//                                         STATE's clip (see Animator)
+//   field TARGET.FIELD PATH [PATH ...]    a serialized reference (one per PATH for an array or List,
+//                                         split at ';' when a path holds a space)
 //   hide PATH                             a child that starts inactive
-//   add PATH Type                         a component on a child that the code neither names nor finds
+//   add PATH:Type                         a control no call or field names (an InputField the code only reads)
+// A path may hold spaces. On an engine control, field sets a reference property (Toggle.group).
 // A control, or a target component, that the placeholder lacks is added. A line naming a missing
 // method or field fails when the prefab is loaded.
 using System;
@@ -39,15 +41,25 @@ namespace UnityEngine
                 number++;
                 var line = raw.Trim();
                 if (line.Length == 0 || line[0] == '#') continue;
-                var parts = line.Split(new[] { ' ' }, 5, StringSplitOptions.RemoveEmptyEntries);
+                var parts = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 try
                 {
                     switch (parts[0])
                     {
-                        case "call": Call(root, parts[1], parts[2], parts[3], parts.Length > 4 ? parts[4] : null); break;
-                        case "field": Field(root, parts[1], line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Skip(2).ToArray()); break;
-                        case "hide": Child(root, parts[1]).gameObject.SetActive(false); break;
-                        case "add": Target(root, parts[1] + ":" + parts[2]); break;
+                        case "call":
+                            // A path may hold spaces ("Scroll View/..."): it runs up to the event's word.
+                            int e = Array.FindIndex(parts, 2, p => System.Text.RegularExpressions.Regex.IsMatch(p, @"^(\w+\.)?on[A-Z]\w*$|^Animator\.\w+$"));
+                            int m = e < 0 ? -1 : MemberEnd(parts, e + 1);
+                            if (m < 0) throw new FormatException("expected call PATH EVENT TARGET.METHOD [ARG]");
+                            Call(root, string.Join(" ", parts, 1, e - 1), parts[e], string.Join(" ", parts, e + 1, m - e), m + 1 < parts.Length ? string.Join(" ", parts, m + 1, parts.Length - m - 1) : null);
+                            break;
+                        case "field":
+                            int f = MemberEnd(parts, 1);
+                            if (f < 0) throw new FormatException("expected field TARGET.FIELD PATH");
+                            Field(root, string.Join(" ", parts, 1, f), string.Join(" ", parts, f + 1, parts.Length - f - 1));
+                            break;
+                        case "hide": Child(root, string.Join(" ", parts, 1, parts.Length - 1)).gameObject.SetActive(false); break;
+                        case "add": Target(root, string.Join(" ", parts, 1, parts.Length - 1)); break;
                         default: throw new FormatException("unknown line kind " + parts[0]);
                     }
                 }
@@ -56,6 +68,13 @@ namespace UnityEngine
                     throw new InvalidDataException(file + ":" + number + ": " + e.Message, e);
                 }
             }
+        }
+
+        /// <summary>The word ending a TARGET.MEMBER whose path may hold spaces: the first from the
+        /// given one that ends in Type.member.</summary>
+        private static int MemberEnd(string[] parts, int from)
+        {
+            return from >= parts.Length ? -1 : Array.FindIndex(parts, from, p => System.Text.RegularExpressions.Regex.IsMatch(p, @"(^|[:/])\w+\.\w+$"));
         }
 
         private static Transform Child(GameObject root, string path)
@@ -147,17 +166,23 @@ namespace UnityEngine
             throw new ArgumentException("a fixed argument cannot be a " + type.Name);
         }
 
-        private static void Field(GameObject root, string spec, string[] paths)
+        /// <summary>An array or List field takes several paths, split at ';' or else at spaces; any
+        /// other field takes the whole rest of the line as its path.</summary>
+        private static void Field(GameObject root, string spec, string rest)
         {
             var (target, name) = Member(root, spec);
             FieldInfo field = null;
             for (var t = target.GetType(); t != null && field == null; t = t.BaseType)
                 field = t.GetField(name, Members | BindingFlags.DeclaredOnly);
+            // An engine control keeps a serialized reference behind a property (Toggle.group registers the toggle).
+            var property = field == null ? target.GetType().GetProperty(name, Members) : null;
+            if (property != null && property.CanWrite) { property.SetValue(target, Reference(root, rest, property.PropertyType)); return; }
             if (field == null) throw new MissingMemberException(target.GetType().Name + " has no field " + name);
             var type = field.FieldType;
             if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
                 var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                var paths = rest.Split(rest.Contains(';') ? new[] { ';' } : new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Trim());
                 var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
                 foreach (var p in paths) list.Add(Reference(root, p, element));
                 if (type.IsArray)
@@ -168,7 +193,7 @@ namespace UnityEngine
                 }
                 else field.SetValue(target, list);
             }
-            else field.SetValue(target, Reference(root, paths.Single(), type));
+            else field.SetValue(target, Reference(root, rest, type));
         }
 
         private static object Reference(GameObject root, string path, Type type)
