@@ -30,8 +30,8 @@ namespace BRIREREL.Tests
                 while ((kept = Host.Find(name)) != null) Object.DestroyImmediate(kept);
             }
             EventMachine.SetNull();
-            StandIns.SetNativeVariable("BRIREREL_ROBOT_MODEL", "");
-            StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "");
+            StandIns.SetNativeVariable("BRIREREL_ROBOT_MODEL", null);
+            StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", null);
             foreach (var key in new[] { BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, BRIRERELKeys.BRIRERELRobomasterSystemTotalHP })
                 StandIns.StandInRobotSet(key, "{\"value\":1200}");
             foreach (var key in new[] { BRIRERELKeys.BRIRERELCameraSDCardIsInserted, BRIRERELKeys.BRIRERELRobomasterSystemEnableGyroAttitudeAngleSubscribe })
@@ -46,7 +46,7 @@ namespace BRIREREL.Tests
         private void EnterSinglePlayer(string model = "S1", bool robot = true, System.Action atMenu = null)
         {
             StandIns.SetNativeVariable("BRIREREL_ROBOT_MODEL", model);
-            StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", robot ? "ROBOT-AP" : "");
+            StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", robot ? "ROBOT-AP" : null);
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemIsActivated, "{\"value\":true}");
             File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"userToken\":\"stored-token\"" + (robot ? ",\"kNetworkInterfaceType\":1}" : "}"));
             Host.Reset();
