@@ -6,13 +6,13 @@
 //                                         onEndEdit, or Kind.event (Toggle.onValueChanged); TARGET a
 //                                         component type (or GameObject) on the root, or childpath:Type; ARG a
 //                                         fixed int/float/bool/string argument (the rest of the line),
-//                                         else a one-parameter method gets the event's own value;
-//                                         EVENT Animator.STATE is the animation event at the end of
-//                                         STATE's clip (see Animator)
+//                                         else a one-parameter method gets the event's own value
 //   field TARGET.FIELD PATH [PATH ...]    a serialized reference (one per PATH for an array or List,
 //                                         split at ';' when a path holds a space)
 //   hide PATH                             a child that starts inactive
 //   add PATH:Type                         a control no call or field names (an InputField the code only reads)
+//   anim PATH STATE SECONDS TARGET.METHOD an animation event: the method runs SECONDS after the
+//                                         Animator on PATH starts to play STATE
 // A path may hold spaces. On an engine control, field sets a reference property (Toggle.group).
 // A control, or a target component, that the placeholder lacks is added. A line naming a missing
 // method or field fails when the prefab is loaded.
@@ -48,7 +48,7 @@ namespace UnityEngine
                     {
                         case "call":
                             // A path may hold spaces ("Scroll View/..."): it runs up to the event's word.
-                            int e = Array.FindIndex(parts, 2, p => System.Text.RegularExpressions.Regex.IsMatch(p, @"^(\w+\.)?on[A-Z]\w*$|^Animator\.\w+$"));
+                            int e = Array.FindIndex(parts, 2, p => System.Text.RegularExpressions.Regex.IsMatch(p, @"^(\w+\.)?on[A-Z]\w*$"));
                             int m = e < 0 ? -1 : MemberEnd(parts, e + 1);
                             if (m < 0) throw new FormatException("expected call PATH EVENT TARGET.METHOD [ARG]");
                             Call(root, string.Join(" ", parts, 1, e - 1), parts[e], string.Join(" ", parts, e + 1, m - e), m + 1 < parts.Length ? string.Join(" ", parts, m + 1, parts.Length - m - 1) : null);
@@ -60,6 +60,12 @@ namespace UnityEngine
                             break;
                         case "hide": Child(root, string.Join(" ", parts, 1, parts.Length - 1)).gameObject.SetActive(false); break;
                         case "add": Target(root, string.Join(" ", parts, 1, parts.Length - 1)); break;
+                        case "anim":
+                            // anim PATH STATE SECONDS TARGET.METHOD: the path runs up to the state and its seconds.
+                            int a = Array.FindIndex(parts, 3, p => float.TryParse(p, NumberStyles.Float, CultureInfo.InvariantCulture, out _));
+                            if (a < 0 || a + 1 >= parts.Length) throw new FormatException("expected anim PATH STATE SECONDS TARGET.METHOD");
+                            Anim(root, string.Join(" ", parts, 1, a - 2), parts[a - 1], float.Parse(parts[a], CultureInfo.InvariantCulture), string.Join(" ", parts, a + 1, parts.Length - a - 1));
+                            break;
                         default: throw new FormatException("unknown line kind " + parts[0]);
                     }
                 }
@@ -138,6 +144,15 @@ namespace UnityEngine
             ev.AddPersistent(target, method, dynamic, argument == null ? null : Parse(argument, method.GetParameters()[0].ParameterType));
         }
 
+        private static void Anim(GameObject root, string path, string state, float seconds, string targetSpec)
+        {
+            var (target, name) = Member(root, targetSpec);
+            var method = target.GetType().GetMethods(Members).FirstOrDefault(m => m.Name == name && m.GetParameters().Length == 0)
+                ?? throw new MissingMemberException(target.GetType().Name + " has no method " + name);
+            var go = Child(root, path).gameObject;
+            (go.GetComponent<Animator>() ?? go.AddComponent<Animator>()).AddEvent(state, seconds).AddPersistent(target, method, false, null);
+        }
+
         private static Type ControlFor(Type value)
         {
             return value == typeof(bool) ? typeof(UI.Toggle) : value == typeof(float) ? typeof(UI.Slider)
@@ -146,7 +161,6 @@ namespace UnityEngine
 
         private static UnityEventBase FindEvent(GameObject go, string kind, string eventName)
         {
-            if (kind == "Animator") return go.GetComponent<Animator>().ClipEnd(eventName);
             foreach (var c in go.components.Where(c => kind == null || c.GetType().Name == kind))
             {
                 var type = c.GetType();

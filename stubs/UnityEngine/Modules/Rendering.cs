@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (not Unity's code): renderers and animation with nothing drawn.
-// A renderer keeps its material and points, an animator the state it was told to play (and ends
-// the states its prefab file gives animation events, a second after they are played).
+// A renderer keeps its material and points, an animator the state it was told to play (and calls
+// its clips' animation events).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -34,44 +34,49 @@ namespace UnityEngine
 
     public class RuntimeAnimatorController : Object { }
 
+    /// <summary>An animator keeps the state it was told to play. A clip's animation events (a prefab
+    /// file's anim lines) are called the given seconds after their state starts to play; the state of
+    /// the first anim line is the one it plays when its object is made active (its default).</summary>
     public class Animator : Behaviour
     {
         private readonly Dictionary<int, string> mStates = new Dictionary<int, string>();
         private readonly Dictionary<string, int> mIntegers = new Dictionary<string, int>();
+        private readonly List<string> mEventStates = new List<string>();
+        private readonly List<float> mEventTimes = new List<float>();
+        private readonly List<Events.UnityEvent> mEventCalls = new List<Events.UnityEvent>();
+        [System.NonSerialized] private readonly List<(float at, Events.UnityEvent call)> mPending = new List<(float, Events.UnityEvent)>();
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
-        // The animation events at the end of a state's clip, from the prefab file (call PATH
-        // Animator.STATE TARGET.METHOD). There are no clips: such a state ends a second after it is
-        // played, and the first one named is the state the object starts in when it is enabled.
-        private List<string> mClipStates = new List<string>();
-        private List<Events.UnityEvent> mClipEnds = new List<Events.UnityEvent>();
-
-        internal Events.UnityEvent ClipEnd(string state)
+        internal Events.UnityEvent AddEvent(string state, float seconds)
         {
-            int i = mClipStates.IndexOf(state);
-            if (i >= 0) return mClipEnds[i];
-            mClipStates.Add(state);
-            mClipEnds.Add(new Events.UnityEvent());
-            return mClipEnds[mClipEnds.Count - 1];
+            mEventStates.Add(state);
+            mEventTimes.Add(seconds);
+            mEventCalls.Add(new Events.UnityEvent());
+            return mEventCalls[mEventCalls.Count - 1];
         }
 
-        internal void Enabled() { if (mClipStates.Count > 0) Play(mClipStates[0]); }
+        internal void Enabled() { if (mEventStates.Count > 0) Play(mEventStates[0]); }
 
         public void Play(string stateName) { Play(stateName, 0); }
         public void Play(string stateName, int layer)
         {
             mStates[layer < 0 ? 0 : layer] = stateName;
-            int i = mClipStates.IndexOf(stateName);
-            if (i < 0) return;
-            double end = Engine.Clock.Elapsed.TotalSeconds + 1;
-            System.Action tick = null;
-            tick = () =>
+            for (int i = 0; i < mEventStates.Count; i++)
             {
-                if (!destroyed && Engine.Clock.Elapsed.TotalSeconds < end) return;
-                Engine.FrameEnd -= tick;
-                if (!destroyed && gameObject.activeInHierarchy && mStates[layer < 0 ? 0 : layer] == stateName) mClipEnds[i].Invoke();
-            };
-            Engine.FrameEnd += tick;
+                if (mEventStates[i] != stateName) continue;
+                if (mPending.Count == 0) Engine.FrameEnd += Tick;
+                mPending.Add((Time.time + mEventTimes[i], mEventCalls[i]));
+            }
+        }
+
+        private void Tick()
+        {
+            foreach (var due in mPending.FindAll(p => p.at <= Time.time || this == null))
+            {
+                mPending.Remove(due);
+                if (this != null) due.call.Invoke();
+            }
+            if (mPending.Count == 0) Engine.FrameEnd -= Tick;
         }
         public void Play(string stateName, int layer, float normalizedTime) { Play(stateName, layer); }
         public void StopPlayback() { }
