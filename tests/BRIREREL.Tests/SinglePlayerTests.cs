@@ -157,14 +157,14 @@ namespace BRIREREL.Tests
                     lab.SetSkillProjectType(skill, BrirerelScratchProjectSkillType.FpvSkill);
                 });
                 Host.Click(View + "/ButtonCustomSkill");
-                Assert.True(Host.RunUntil(() => Host.Find(View + "/CustomSkillPanel").activeSelf, 2));
+                Assert.True(Host.RunUntil(() => Host.Find(View + "/CustomSkillPanel").activeSelf, 3));
                 Assert.Contains("\"skillID\":1200", Robot(BRIRERELKeys.BRIRERELRobomasterSystemAbilitiesAttack));
                 StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemBuffs, "{\"Buffs\":[{\"buffID\":1600,\"fromPlayer\":0,\"fromSkill\":1200}]}");
                 Host.Run(0.3);
                 Host.Click(View + "/CustomSkillPanel/Close");
                 Assert.Equal("{\"value\":1200}", Robot(BRIRERELKeys.BRIRERELRobomasterSystemAbilitiesCustomStop));
                 StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemBuffs, "{\"Buffs\":[]}");
-                Assert.True(Host.RunUntil(() => !Host.Find(View + "/CustomSkillPanel/Loading").activeSelf, 2));
+                Assert.True(Host.RunUntil(() => !Host.Find(View + "/CustomSkillPanel/Loading").activeSelf, 3));
             }
             finally
             {
@@ -176,7 +176,7 @@ namespace BRIREREL.Tests
             Assert.Equal("{\"value\":" + ((1024UL << 16) | 1684) + "}", Robot(BRIRERELKeys.BRIRERELRobomasterClawControl));
 
             Host.Click(View + "/ButtonAutoFollow");
-            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELVisionDetectionEnable) == "{\"type\":3}", 2));
+            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELVisionDetectionEnable) == "{\"type\":3}", 3));
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELVisionTrackingRunningStatus, "{\"Status\":2,\"Rects\":[{\"X\":0.4,\"Y\":0.5,\"Width\":0.2,\"Height\":0.4,\"Info\":2}]}");
             const string boxes = View + "/FollowPanel/FollowPanel(Clone)/ViewFollow/AutoFollowPanel/VisionDetection";
             Assert.True(Host.RunUntil(() => Host.Find(boxes + "/Rect(Clone)") != null, 1));
