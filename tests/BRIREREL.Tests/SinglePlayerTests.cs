@@ -36,6 +36,8 @@ namespace BRIREREL.Tests
                 StandIns.StandInRobotSet(key, "{\"value\":1200}");
             foreach (var key in new[] { BRIRERELKeys.BRIRERELCameraSDCardIsInserted, BRIRERELKeys.BRIRERELRobomasterSystemEnableGyroAttitudeAngleSubscribe })
                 StandIns.StandInRobotSet(key, "{\"value\":false}");
+            foreach (var key in new[] { BRIRERELKeys.BRIRERELVisionTrackingRunningStatus, BRIRERELKeys.BRIRERELVisionMarkerRunningStatus, BRIRERELKeys.BRIRERELCameraMode })
+                StandIns.StandInRobotSet(key, "{}");
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemBuffs, "{\"Buffs\":[]}");
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemIsActivated, "{\"value\":false}");
             base.Dispose();
