@@ -58,6 +58,8 @@ namespace BRIREREL.Tests
             new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler)).AddComponent<UI.UIViewRoot>();
             new GameObject("LogicRoot").AddComponent<LogicState>();
             Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewMenu") != null && (!robot || mToasts.Contains("common_connect_sucess_toast")), 8));
+            // On the desktop the person drives with keys and mouse, chosen in the settings.
+            SettingManager.SetValue(2, "Control", "Controller");
             atMenu?.Invoke();
             Host.Click("UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterSinglePlayer");
             Assert.True(Host.RunUntil(() => mPlaying, 5));
