@@ -3,6 +3,7 @@
 // runs frames about 30 times a second. The person's input comes on standard input, one command a line:
 //   wait SECONDS | click PATH | type PATH TEXT | toggle PATH on|off | slide PATH VALUE | tree [PATH] | quit
 //   key NAME down|up (a KeyCode name) | mouse BUTTON down|up (0, 1, 2) | axis NAME VALUE
+//   press PATH down|up (a press held on an object)
 //   robot KEY JSON (the robot changes a value by itself) | robot KEY (prints the value it holds);
 //   KEY is a BRIRERELKeys name or a wire id (0x05000033 or decimal)
 //   page MESSAGE (the open web page sends MESSAGE, e.g. control://uploadFeedbackLogFile?cb_id=1&order_id=2)
@@ -109,6 +110,7 @@ namespace BRIREREL.Player
                     case "toggle": Host.Toggle(head, value == "on"); break;
                     case "slide": Host.Slide(head, float.Parse(value, CultureInfo.InvariantCulture)); break;
                     case "tree": Console.Out.Write(Host.Tree(rest.Length > 0 ? rest : null)); break;
+                    case "press": Host.Press(head, value == "down"); break;
                     case "key": Host.Key(head, value == "down"); break;
                     case "mouse": Host.Mouse(int.Parse(head, CultureInfo.InvariantCulture), value == "down"); break;
                     case "axis": Host.Axis(head, float.Parse(value, CultureInfo.InvariantCulture)); break;

@@ -159,6 +159,9 @@ namespace BRIREREL
         RMEDU = RoboMaster_S1_EDU,
         BRIRERELProductType_Game1 = RoboMaster_S1,
         BRIRERELProductType_Game4 = RoboMaster_S1_EDU,
+        // The single player's names: no product yet, and the S1.
+        None = Unknown,
+        S1 = RoboMaster_S1,
         Air3S = 3,
         // Products of their own that the camera control tells apart.
         Brirerel_KanKanAdmiral = 4,
@@ -190,7 +193,13 @@ namespace BRIREREL
         OffControlFunction = 5,
         ConnectStatusToApp = 6,
         RmFunctionTypeUAV2HostDetection = 7,
-        BRIRERELRmEnableFunctionTypeCustomUI = 8
+        BRIRERELRmEnableFunctionTypeCustomUI = 8,
+        // The single player's names of the HP, stick and blaster functions, and the challenge's marker
+        // recognition, a function of its own.
+        RobomasterHP = Blooded,
+        JoystickOn = MovementControl,
+        FireOn = GunControl,
+        StaticImageRecognition = 9
     }
 
     public enum BRIRERELRobotDeviceType
@@ -403,7 +412,11 @@ namespace BRIREREL
     {
         ShootForbidden = 0,
         ShootWithCondition = 1,
-        ShootNoRestriction = 2
+        ShootNoRestriction = 2,
+        // The single player's names of the levels.
+        SYSTEM_SAFE_MODE_LV0 = ShootForbidden,
+        SYSTEM_SAFE_MODE_LV1 = ShootWithCondition,
+        SYSTEM_SAFE_MODE_LV2 = ShootNoRestriction
     }
 
     public enum DJITOFLED

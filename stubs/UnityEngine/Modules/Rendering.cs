@@ -35,7 +35,8 @@ namespace UnityEngine
     public class RuntimeAnimatorController : Object { }
 
     /// <summary>An animator keeps the state it was told to play. A clip's animation events (a prefab
-    /// file's anim lines) are called the given seconds after their state starts to play.</summary>
+    /// file's anim lines) are called the given seconds after their state starts to play; the state of
+    /// the first anim line is the one it plays when its object is made active (its default).</summary>
     public class Animator : Behaviour
     {
         private readonly Dictionary<int, string> mStates = new Dictionary<int, string>();
@@ -53,6 +54,8 @@ namespace UnityEngine
             mEventCalls.Add(new Events.UnityEvent());
             return mEventCalls[mEventCalls.Count - 1];
         }
+
+        internal void Enabled() { if (mEventStates.Count > 0) Play(mEventStates[0]); }
 
         public void Play(string stateName) { Play(stateName, 0); }
         public void Play(string stateName, int layer)
@@ -89,8 +92,10 @@ namespace UnityEngine
 
     /// <summary>A curve through its keys, straight from one to the next (no tangents), flat
     /// before the first and after the last; with no keys it is 0.</summary>
+    [System.Serializable]
     public class AnimationCurve
     {
+        public AnimationCurve() : this(new Keyframe[0]) { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
         public Keyframe[] keys { get; set; }
 

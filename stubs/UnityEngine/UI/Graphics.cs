@@ -107,6 +107,12 @@ namespace UnityEngine.UI
         public Type type { get; set; }
         public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
         public override Texture mainTexture { get { return sprite?.texture; } }
+        /// <summary>A video's texture also tells how many frames were loaded into it.</summary>
+        internal override string Describe()
+        {
+            var t = sprite?.texture;
+            return t != null && t.framesLoaded > 0 ? base.Describe() + " " + t.format + ", " + t.framesLoaded + " frames" : base.Describe();
+        }
     }
 
     public class RawImage : MaskableGraphic

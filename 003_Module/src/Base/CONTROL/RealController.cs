@@ -498,6 +498,18 @@ namespace Base.CONTROL
                     }
                 }, false);
             }
+            else if (key == BRIRERELKeys.BRIRERELVisionMarkerRunningStatus)
+            {
+                // The markers the robot's vision sees (the shooting challenge's targets).
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(key, listener, delegate (BRIRERELResult result)
+                {
+                    BRIRERELVisionRunningStatusParamValue param = result.Value as BRIRERELVisionRunningStatusParamValue;
+                    if (result.Succeeded && param != null)
+                    {
+                        Listener.Send(key, param.Rects);
+                    }
+                }, false);
+            }
             else if (key == BRIRERELKeys.BRIRERELRobomasterClawStatus)
             {
                 BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterClawStatus, listener, delegate (BRIRERELResult result)
@@ -1680,6 +1692,10 @@ namespace Base.CONTROL
             {
                 BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELVisionSentryBlueDetection, listener);
             }
+            else if (key == BRIRERELKeys.BRIRERELVisionMarkerRunningStatus)
+            {
+                BRIRERELServiceManager.Instance.Command.StopListening(key, listener);
+            }
             else if (key == BRIRERELKeys.BRIRERELVisionSentryLock)
             {
                 BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELVisionSentryLock, listener);
@@ -2583,7 +2599,9 @@ namespace Base.CONTROL
             int skillID = 1200;
             if (!mIsRunningCustomSkill)
             {
-                BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemAbilitiesAttack, skillID, delegate (BRIRERELResult result)
+                BRIRERELAbilitiesAttackParamValue attack = new BRIRERELAbilitiesAttackParamValue();
+                attack.skillID = skillID;
+                BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemAbilitiesAttack, attack, delegate (BRIRERELResult result)
                 {
                     Debuger.LogWarning("SendCustomSkill Call back:" + result.Succeeded);
                     if (CallbackAction != null)

@@ -413,7 +413,7 @@ namespace Module.SinglePlayer.View
 
             // Only the program stored under skill index "0" can be run from this button. With no
             // such program, the user gets a message and nothing is sent.
-            var customProjectData = Singleton<BRIRERELLabManager>.Instance.ProjectBySkillIndex("0");
+            var customProjectData = BRIREREL.Foundations.Singleton<BRIRERELLabManager>.Instance.ProjectBySkillIndex("0");
             if (customProjectData != null)
             {
                 Action<bool> callback = (bool result) =>
@@ -514,8 +514,15 @@ namespace Module.SinglePlayer.View
             }
         }
 
+        /// <summary>
+        /// The claw panel's two sliders (ClawSlider: back to the middle when let go) give how fast
+        /// the claw opens or closes and moves up or down.
+        /// </summary>
         public void OnControlClaw()
         {
+            EventMachine.SendEvent((Enum)SPEventID.Event_UI2RobotControlClaw,
+                transform.Find("ClawPanel/OpenCloseSlider").GetComponent<Slider>().value,
+                transform.Find("ClawPanel/UpDownSlider").GetComponent<Slider>().value);
         }
 
         public void OnControlClawToggle()
