@@ -60,6 +60,9 @@ namespace COMMON
         {
             if (sLayer == null)
             {
+                // A new layer (the last one closed, or gone with the UI root): no prompt is open.
+                CurrentInfoShowID = -1;
+                sOpened = 0;
                 var root = GameObject.Find("UIViewRoot");
                 sLayer = new GameObject(kLayerName);
                 if (root != null)
