@@ -4,6 +4,7 @@
 // Configuration (appsettings.json, environment variables such as Geoip__CountryCode, or
 // --Key=Value arguments):
 //   Geoip:CountryCode, Geoip:CountryName   the country the geoip endpoint answers
+//   Account:File                           where the sign-in stand-in keeps its accounts (Accounts.cs)
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -36,6 +37,11 @@ namespace BRIREREL.Server
                 builder.WebHost.UseUrls(DefaultUrl);
             var app = builder.Build();
             MapFlight(app.MapGroup("/flight.example"), app.Configuration);
+            Accounts.Map(app.MapGroup("/account-api.example"), app.Configuration);
+            Services.MapApi(app.MapGroup("/api.example"), app.Environment.ContentRootPath);
+            Services.MapGames(app.MapGroup("/games.example"));
+            Firmware.MapActivation(app.MapGroup("/activation.example"));
+            Firmware.MapFirmware(app.MapGroup("/flight.example"), app.Environment.ContentRootPath);
             app.Start();
             return app;
         }
