@@ -63,6 +63,9 @@ namespace BRIREREL.Player
         private static bool Run(string command, ref double waitUntil)
         {
             var parts = command.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            // A path holding spaces is written in double quotes: click "UIViewRoot/X/Scroll View/Item".
+            var quoted = System.Text.RegularExpressions.Regex.Match(command.Trim(), "^(\\S+)\\s+\"([^\"]*)\"\\s*(.*)$");
+            if (quoted.Success) parts = quoted.Groups[3].Length > 0 ? new[] { quoted.Groups[1].Value, quoted.Groups[2].Value, quoted.Groups[3].Value } : new[] { quoted.Groups[1].Value, quoted.Groups[2].Value };
             if (parts.Length == 0 || parts[0].StartsWith("#")) return true;
             try
             {

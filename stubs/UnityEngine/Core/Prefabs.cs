@@ -9,6 +9,8 @@
 //                                         else a one-parameter method gets the event's own value
 //   field TARGET.FIELD PATH [PATH ...]    a serialized reference (one per PATH for an array or List)
 //   hide PATH                             a child that starts inactive
+//   add PATH COMPONENT                    a component the child carries (a control no call names)
+// A path holding spaces is written in double quotes ("Scroll View/Viewport/Content/Item0").
 // A control, or a target component, that the placeholder lacks is added. A line naming a missing
 // method or field fails when the prefab is loaded.
 using System;
@@ -18,6 +20,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine.Events;
 
 namespace UnityEngine
@@ -36,13 +39,17 @@ namespace UnityEngine
                 number++;
                 var line = raw.Trim();
                 if (line.Length == 0 || line[0] == '#') continue;
-                var parts = line.Split(new[] { ' ' }, 5, StringSplitOptions.RemoveEmptyEntries);
+                // A path holding spaces ("Scroll View/Viewport") is written in double quotes.
+                var found = Regex.Matches(line, "\"([^\"]*)\"|\\S+");
+                var words = found.Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Value).ToArray();
+                var parts = words.Take(4).Concat(found.Count > 4 ? new[] { line.Substring(found[4].Index) } : new string[0]).ToArray();
                 try
                 {
                     switch (parts[0])
                     {
                         case "call": Call(root, parts[1], parts[2], parts[3], parts.Length > 4 ? parts[4] : null); break;
-                        case "field": Field(root, parts[1], line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Skip(2).ToArray()); break;
+                        case "field": Field(root, parts[1], words.Skip(2).ToArray()); break;
+                        case "add": Target(root, parts[1] + ":" + words[2]); break;
                         case "hide": Child(root, parts[1]).gameObject.SetActive(false); break;
                         default: throw new FormatException("unknown line kind " + parts[0]);
                     }
