@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net.Http;
 using COMMON;
 using LOGIC;
 using UnityEngine;
@@ -31,6 +30,7 @@ namespace BRIREREL.Tests
         /// <summary>Removes the start's objects (kept across scenes) and signs the process-wide account out.</summary>
         private void StopApp()
         {
+            InfoShow.ClosePrompt();
             foreach (var name in new[] { "LogicRoot", "UIViewRoot", "BRIRERELControllerManager" })
             {
                 GameObject kept;
@@ -53,17 +53,6 @@ namespace BRIREREL.Tests
             new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler)).AddComponent<UI.UIViewRoot>();
             new GameObject("LogicRoot").AddComponent<LogicState>();
             Host.Run(3);
-        }
-
-        /// <summary>An account registered straight at the stand-in (a plain password); its login token.</summary>
-        private static string Register(string email, string password)
-        {
-            using (var client = new HttpClient())
-            {
-                var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "email", email }, { "password", password } });
-                var reply = client.PostAsync(StandIns.StartWebStandIn() + "/account-api.example/apis/apprest/v1/email_register_with_login", form).Result;
-                return Newtonsoft.Json.Linq.JObject.Parse(reply.Content.ReadAsStringAsync().Result)["data"]["token"].ToString();
-            }
         }
 
         private static bool Shown(string path) { return Host.Find(path)?.activeInHierarchy == true; }
@@ -98,7 +87,7 @@ namespace BRIREREL.Tests
         public void J05_login_keeps_the_token_and_goes_to_the_menu_after_a_wrong_password_is_refused()
         {
             string email = NewEmail();
-            Register(email, "Right123");
+            StandIns.Register(email, "Right123");
             StartApp(LoggedOut);
 
             LogIn(email, "Wrong123");
@@ -118,7 +107,7 @@ namespace BRIREREL.Tests
         public void J05_a_first_login_goes_to_the_guidance()
         {
             string email = NewEmail();
-            Register(email, "Right123");
+            StandIns.Register(email, "Right123");
             StartApp("{\"PrivacyPolicy\":1}");
             LogIn(email, "Right123");
             Assert.True(Host.RunUntil(() => mState == "LOGIC.LogicState+StateGuidance", 5));
@@ -210,7 +199,7 @@ namespace BRIREREL.Tests
         public void J07_an_e_mail_reset_after_a_failed_login_asks_for_the_captcha_then_sends_the_mail()
         {
             string email = NewEmail();
-            Register(email, "Right123");
+            StandIns.Register(email, "Right123");
             StartApp(LoggedOut);
             LogIn(email, "Wrong123");
             Host.Run(1);

@@ -38,6 +38,17 @@ namespace BRIREREL.Tests
             return sServer.BaseUrl();
         }
 
+        /// <summary>An account registered straight at the sign-in stand-in (a plain password); its login token.</summary>
+        public static string Register(string email, string password)
+        {
+            using (var client = new System.Net.Http.HttpClient())
+            {
+                var form = new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { { "email", email }, { "password", password } });
+                var reply = client.PostAsync(StartWebStandIn() + "/account-api.example/apis/apprest/v1/email_register_with_login", form).Result;
+                return Newtonsoft.Json.Linq.JObject.Parse(reply.Content.ReadAsStringAsync().Result)["data"]["token"].ToString();
+            }
+        }
+
         /// <summary>A local address on which nothing answers.</summary>
         public static string UnansweredUrl()
         {

@@ -21,7 +21,9 @@ namespace BRIREREL.Tests
         {
             // The start's objects are kept across scenes; the test removes them (its root, the canvas
             // and the controller manager the canvas asked for) and signs the process-wide account out.
-            // The process-wide services' own objects stay, as in the app.
+            // The process-wide services' own objects stay, as in the app. A prompt left open (the menu's
+            // token check refusing a stored token, J04) is closed first, as its layer counts its opens.
+            InfoShow.ClosePrompt();
             foreach (var name in new[] { "LogicRoot", "UIViewRoot", "BRIRERELControllerManager" })
             {
                 GameObject kept;
@@ -75,7 +77,9 @@ namespace BRIREREL.Tests
         [Fact]
         public void J02_Esc_in_the_menu_asks_to_quit_no_stays_and_yes_quits()
         {
-            File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"userToken\":\"stored-token\"}");
+            // A token the sign-in stand-in knows, so the menu's token check (J04) asks nothing.
+            string token = StandIns.Register(System.Guid.NewGuid().ToString("N") + "@mail.test", "Secret123");
+            File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"userToken\":\"" + token + "\"}");
             Host.Reset();
             StartApp();
             const string prompt = "UIViewRoot/InfoShowLayer/ViewInfoShow";

@@ -32,9 +32,13 @@ namespace UnityEngine
         /// <summary>Work the engine does once a frame after the scripts (scene loads, web requests).</summary>
         internal static event Action FrameEnd;
 
-        internal static IEnumerable<GameObject> SceneObjects() { return sObjects.Where(g => !g.destroyed).ToArray(); }
+        // The object list is read from other threads too (an app's worker finding a singleton), so it is
+        // used under its lock.
+        internal static IEnumerable<GameObject> SceneObjects() { return All().Where(g => !g.destroyed).ToArray(); }
 
-        internal static void Register(GameObject go) { if (!sObjects.Contains(go)) sObjects.Add(go); }
+        private static GameObject[] All() { lock (sObjects) return sObjects.ToArray(); }
+
+        internal static void Register(GameObject go) { lock (sObjects) if (!sObjects.Contains(go)) sObjects.Add(go); }
 
         internal static void EnterScene(GameObject go)
         {
@@ -116,7 +120,7 @@ namespace UnityEngine
         private static IEnumerable<MonoBehaviour> LiveBehaviours()
         {
             var list = new List<MonoBehaviour>();
-            foreach (var go in sObjects.ToArray())
+            foreach (var go in All())
             {
                 if (go.destroyed || !go.activeInHierarchy) continue;
                 foreach (var c in go.components.ToArray())
@@ -205,7 +209,7 @@ namespace UnityEngine
                 foreach (var c in go.components.ToArray()) DestroyComponent(c, wasActive);
                 go.transform.mParent?.children.Remove(go.transform);
                 go.destroyed = true;
-                sObjects.Remove(go);
+                lock (sObjects) sObjects.Remove(go);
             }
             else if (obj is Transform t) DestroyNow(t.gameObject);
             else if (obj is Component c)
@@ -232,7 +236,7 @@ namespace UnityEngine
         /// <summary>Destroys every root object not kept by DontDestroyOnLoad (a new scene).</summary>
         internal static void UnloadScene()
         {
-            foreach (var go in sObjects.ToArray())
+            foreach (var go in All())
                 if (!go.destroyed && go.transform.parent == null && !go.dontDestroyOnLoad) DestroyNow(go);
         }
 
@@ -241,7 +245,7 @@ namespace UnityEngine
         {
             Application.RaiseQuitting();
             BroadcastApplicationMessage("OnApplicationQuit", null);
-            foreach (var go in sObjects.ToArray()) if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
+            foreach (var go in All()) if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
             lock (sPendingDestroy) sPendingDestroy.Clear();
         }
 

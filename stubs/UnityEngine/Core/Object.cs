@@ -91,7 +91,7 @@ namespace UnityEngine
             {
                 if (!go.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(go)) result.Add(go);
-                foreach (var c in go.components) if (type.IsInstanceOfType(c) && !c.destroyed) result.Add(c);
+                foreach (var c in go.components.ToArray()) if (type.IsInstanceOfType(c) && !c.destroyed) result.Add(c);
             }
             return result.ToArray();
         }
