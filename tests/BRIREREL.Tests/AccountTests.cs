@@ -237,5 +237,145 @@ namespace BRIREREL.Tests
             Host.Click(View + "RegisterRoot/Step3/PrivacyLabel");
             Assert.StartsWith("https://content.example/agreement/robomaster/privacy-policy", Application.lastOpenedURL);
         }
+    
+        private const string Account = "UIViewRoot/ViewAccount/";
+        private const string Prompt = "UIViewRoot/InfoShowLayer/ViewInfoShow/";
+
+        /// <summary>A new account logged in through the login view, up to the menu; its e-mail.</summary>
+        private string LogInToMenu()
+        {
+            string email = NewEmail();
+            StandIns.Register(email, "Right123");
+            StartApp(LoggedOut);
+            LogIn(email, "Right123");
+            Assert.True(Host.RunUntil(() => Shown("UIViewRoot/ViewMenu"), 5));
+            return email;
+        }
+
+        [Fact]
+        public void J08_the_profile_editor_saves_the_nickname_and_avatar()
+        {
+            LogInToMenu();
+            Host.Click("UIViewRoot/ViewMenu/customButton");
+            Host.RunUntil(() => Shown(Account + "ProfilePage/LeftPanel/EditProfileButton"), 2);
+            Host.Click(Account + "ProfilePage/LeftPanel/EditProfileButton");
+            Host.Type(Account + "EditProfilePage/Mask/MoveRoot/CellList/NameInputField", "Annie");
+            Host.Click(Account + "EditProfilePage/Mask/MoveRoot/CellList/Avatar");
+            Host.Toggle(Account + "EditProfilePage/AvatarsGroup/Scroll View/Viewport/Content/Avatar5", true);
+            Host.Click(Account + "EditProfilePage/AvatarsGroup/OkButton");
+            Host.Click(Account + "EditProfilePage/TopBar/SaveButton");
+
+            Assert.True(Host.RunUntil(() => Pref("userName") == "Annie" && Pref("userAvatarID") == "5", 3));
+            Assert.Equal("Annie", Host.Find(Account + "ProfilePage/LeftPanel/NickNameText").GetComponent<Text>().text);
+            Assert.Equal("Annie", Host.Find("UIViewRoot/ViewMenu/customButton/Text").GetComponent<Text>().text);
+        }
+
+        [Fact]
+        public void J09_logout_asks_then_goes_back_to_login_without_the_token()
+        {
+            LogInToMenu();
+            Host.Click("UIViewRoot/ViewMenu/customButton");
+            Host.RunUntil(() => Shown(Account + "ProfilePage/TopBar/LogoutButton"), 2);
+            Host.Click(Account + "ProfilePage/TopBar/LogoutButton");
+            Host.Click(Prompt + "BackGroundCopy/SelectPanel/OKButton");
+
+            Assert.True(Host.RunUntil(() => Shown(View + "Entrance/LoginButton"), 5));
+            Assert.Equal("LOGIC.LogicState+StateLoginAndRegister", mState);
+            Assert.False(BRIREREL.Foundations.BRIRERELPlayerPrefs.HasKey("userToken"));
+        }
+
+        /// <summary>A score given straight to the growth stand-in for the token's account.</summary>
+        private static void PutScore(string token, string type, long score)
+        {
+            using (var client = new System.Net.Http.HttpClient())
+            {
+                var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Put, StandIns.StartWebStandIn() + "/api.example/api/v2/user/score");
+                request.Headers.Add("token", token);
+                request.Content = new System.Net.Http.StringContent("{\"items\":[{\"scoreType\":\"" + type + "\",\"cover\":true,\"score\":" + score + "}]}");
+                client.SendAsync(request).Result.EnsureSuccessStatusCode();
+            }
+        }
+
+        [Fact]
+        public void J10_a_challenge_score_is_uploaded_once_tracking_is_agreed_and_ranked_on_the_rank_page()
+        {
+            PutScore(StandIns.Register(NewEmail(), "Other123"), "ChallengeTargetPracticeScore", 1000000);
+            LogInToMenu();
+            try
+            {
+                Module.Account.BRIRERELUserGrowthManger.defaultManager().UpdateUserChallengeShootScore(999999);
+                Host.Click("UIViewRoot/ViewMenu/customButton");
+                Host.RunUntil(() => Shown(Account + "ProfilePage/RightPanel/MasterButton"), 2);
+                Host.Click(Account + "ProfilePage/RightPanel/MasterButton");
+                Host.Click(Prompt + "BackGroundCopy/SelectPanel/OKButton");
+                Assert.True(Shown(Account + "RankPage"));
+                Host.Run(6);
+
+                const string content = Prompt + "MultiSelect/Scroll View/Viewport/Content/";
+                Host.Click(Account + "RankPage/RightPanel/RankPanel/TopPanel/ViewOtherRanksButton");
+                Host.Toggle(content + "Cell0", false);
+                Host.Toggle(content + "Cell4", true);
+                Host.Click(Prompt + "MultiSelect/SelectPanel/OKButton");
+                const string rows = Account + "RankPage/RightPanel/RankPanel/DataList/Viewport/Content/";
+                Assert.True(Host.RunUntil(() => Shown(rows + "RankCell2"), 3));
+                Assert.Equal("1000000", Host.Find(rows + "RankCell1/DataText").GetComponent<Text>().text);
+                Assert.Equal("999999", Host.Find(rows + "RankCell2/DataText").GetComponent<Text>().text);
+                Assert.True(Shown(rows + "RankCell2/SelfBg"));
+                Assert.False(Shown(rows + "RankCell1/SelfBg"));
+            }
+            finally
+            {
+                SettingManager.SetValue(false, "System", "MasteryTracker");
+            }
+        }
+
+        [Fact]
+        public void J56_the_unexpired_bulletin_is_listed_and_read_once_opened()
+        {
+            StartApp("{\"PrivacyPolicy\":1,\"Statistic_GuidanceStep\":5,\"userToken\":\"" + StandIns.Register(NewEmail(), "Right123") + "\"}");
+            const string badge = "UIViewRoot/ViewMenu/BulletinButton/badageNumberSingle";
+            Assert.True(Host.RunUntil(() => Shown(badge), 3));
+            Assert.Equal("1", Host.Find(badge + "/Text").GetComponent<Text>().text);
+
+            const string list = "UIViewRoot/ViewBulletin/LeftBar/Viewport/Content/";
+            Host.Click("UIViewRoot/ViewMenu/BulletinButton");
+            Host.Step();
+            var cells = Host.Find(list.TrimEnd('/')).GetComponentsInChildren<Button>();
+            Assert.Single(cells);
+            Assert.Equal("New firmware 01.02.0300", Host.Find(list + "BulletinCell(Clone)/Panel/Title").GetComponent<Text>().text);
+            Assert.True(Shown(list + "BulletinCell(Clone)/ReadMark"));
+            Host.Click(list + "BulletinCell(Clone)");
+            Assert.False(Shown(list + "BulletinCell(Clone)/ReadMark"));
+            Assert.Contains("The S1 and S1 EDU firmware", Host.Find("UIViewRoot/ViewBulletin/RightBar/Viewport/Content/ContentText").GetComponent<Text>().text);
+            Host.Click("UIViewRoot/ViewBulletin/RightBar/LinkButton");
+            Assert.Equal("https://site.example/robomaster-s1/downloads", Application.lastOpenedURL);
+
+            Host.Click("UIViewRoot/ViewBulletin/TopBar/BackButton");
+            Host.Step();
+            Assert.False(Shown(badge));
+            Assert.Contains("\"HasRead\":true", Pref("4e0ec5fe-ae7a-7acf14e36d80"));
+        }
+
+        [Fact]
+        public void J60_the_questionnaire_shows_after_login_until_answered()
+        {
+            string email = LogInToMenu();
+            const string step2 = "UIViewRoot/ViewQuestionnaire/ContentPanel/Step2/Scroll View/Viewport/Content/";
+            Assert.True(Host.RunUntil(() => Shown("UIViewRoot/ViewQuestionnaire"), 5));
+            Host.Step();
+            Host.Click("UIViewRoot/ViewQuestionnaire/ContentPanel/Step1/StartButton");
+            Host.Toggle(step2 + "QuestionPanel1/ChociesPanel/Choice2", true);
+            Host.Toggle(step2 + "QuestionPanel2/ChociesPanel/Choice1", true);
+            Host.Toggle(step2 + "QuestionPanel3/ChociesPanel/Choice3", true);
+            Host.Click(step2 + "OKButton");
+            Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewQuestionnaire") == null, 3));
+
+            StopApp();
+            StartApp(LoggedOut);
+            LogIn(email, "Right123");
+            Assert.True(Host.RunUntil(() => Shown("UIViewRoot/ViewMenu"), 5));
+            Host.Run(4);
+            Assert.Null(Host.Find("UIViewRoot/ViewQuestionnaire"));
+        }
     }
 }

@@ -11,14 +11,15 @@ namespace Module.Account
     {
         /// <summary>
         /// Member names are sent as scoreType and used inside PlayerPrefs keys, so renaming one
-        /// breaks both the server mapping and the stored values.
+        /// breaks both the server mapping and the stored values. The first five are in the order of
+        /// the account view's rank-type picker, whose row is cast to this type (DrivingMileage is 0).
         /// </summary>
-        MasterRoadCompleteLevel, //大师路线（关卡）完成进度
-        ChallengeTargetPracticeScore,//挑战（靶击练习）分数
         DrivingMileage, //驾驶里程
         DrivingDuration,//驾驶时长
-        CodeDuration,//代码编写时长(秒)
         WriteCodeLineNumber,//代码编写行数
+        CodeDuration,//代码编写时长(秒)
+        ChallengeTargetPracticeScore,//挑战（靶击练习）分数
+        MasterRoadCompleteLevel, //大师路线（关卡）完成进度
         MasterRoadDuration,//大师路线时长(秒)
         EnvelopeRainDuration,//红包大作战时长(秒)
         /// <summary>
