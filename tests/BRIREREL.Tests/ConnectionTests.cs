@@ -56,7 +56,9 @@ namespace BRIREREL.Tests
             StandIns.SetNativeVariable("BRIREREL_ROBOT_GAMEPAD", gamepad ? "1" : null);
             StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "ROBOT-AP");
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemIsActivated, "{\"value\":true}");
-            File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"userToken\":\"stored-token\",\"kNetworkInterfaceType\":1" + prefs + "}");
+            // A token the sign-in stand-in knows, so the menu's token check (J04) asks nothing.
+            string token = StandIns.Register(System.Guid.NewGuid().ToString("N") + "@mail.test", "Secret123");
+            File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"userToken\":\"" + token + "\",\"kNetworkInterfaceType\":1" + prefs + "}");
             Host.Reset();
             StandIns.StartWebStandIn();
             EventMachine.Register(CommonEventID.Event_UIView_Toast, a => mToasts.Add(((ToastEntity)a[0]).content));
