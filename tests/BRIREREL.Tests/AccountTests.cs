@@ -52,7 +52,8 @@ namespace BRIREREL.Tests
             EventMachine.Register(CommonEventID.Event_Logic_StateEnter, args => mState = (string)args[0]);
             new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler)).AddComponent<UI.UIViewRoot>();
             new GameObject("LogicRoot").AddComponent<LogicState>();
-            Host.Run(3);
+            Host.RunUntil(() => Shown(View + "Entrance") || Shown("UIViewRoot/ViewMenu"), 10);
+            Host.Run(1);
         }
 
         private static bool Shown(string path) { return Host.Find(path)?.activeInHierarchy == true; }
