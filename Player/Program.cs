@@ -5,6 +5,7 @@
 //   key NAME down|up (a KeyCode name) | mouse BUTTON down|up (0, 1, 2) | axis NAME VALUE
 //   robot KEY JSON (the robot changes a value by itself) | robot KEY (prints the value it holds);
 //   KEY is a BRIRERELKeys name or a wire id (0x05000033 or decimal)
+//   page MESSAGE (the open web page sends MESSAGE, e.g. control://uploadFeedbackLogFile?cb_id=1&order_id=2)
 // A path may hold spaces; type's path is quoted ("...") when it does.
 // Paths are object names from a root object ("UIViewRoot/ViewMenu/..."). At the end of input it quits.
 // Unless BRIREREL_WEB_STANDIN names a server, the local web stand-in is started here on a free port.
@@ -35,6 +36,8 @@ namespace BRIREREL.Player
             Host.Describe<LOGIC.LogicRoot>(root => "state " + ((global::Base.TOOL.StateMachine<LOGIC.LogicRoot>)machine.GetValue(root))?.CurrentStateKey());
             var systems = typeof(LOGIC.SystemManager).GetField("mSystemList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
             Host.Describe<LOGIC.SystemManager>(manager => ((System.Collections.IList)systems.GetValue(manager)).Count + " systems running");
+            // ... and on a web view the last scripts the app gave its page.
+            Host.Describe<WebViewObject>(web => web.Scripts);
 
             var canvas = new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
             canvas.AddComponent<UI.UIViewRoot>();
@@ -115,6 +118,9 @@ namespace BRIREREL.Player
                         int keyEnd = rest.IndexOf(' ');
                         if (keyEnd > 0) StandInRobotSet(RobotKey(rest.Substring(0, keyEnd)), rest.Substring(keyEnd + 1).Trim());
                         else Console.Out.WriteLine(rest + " " + RobotValue(RobotKey(rest)));
+                        break;
+                    case "page":
+                        if (!WebViewObject.Page(command.Trim().Substring(4).Trim())) Console.Out.WriteLine("error: no web page open");
                         break;
                     case "quit": return false;
                     default: Console.Out.WriteLine("error: unknown command " + name); break;

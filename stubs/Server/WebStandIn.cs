@@ -5,6 +5,7 @@
 // --Key=Value arguments):
 //   Geoip:CountryCode, Geoip:CountryName   the country the geoip endpoint answers
 //   Account:File                           where the sign-in stand-in keeps its accounts (Accounts.cs)
+//   Feedback:Folder                        where the feedback uploads are kept (Feedback.cs)
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -42,6 +43,7 @@ namespace BRIREREL.Server
             Services.MapGames(app.MapGroup("/games.example"));
             Firmware.MapActivation(app.MapGroup("/activation.example"));
             Firmware.MapFirmware(app.MapGroup("/flight.example"), app.Environment.ContentRootPath);
+            Feedback.Map(app.MapGroup("/feedback.example"), app.Configuration);
             app.Start();
             return app;
         }

@@ -13,6 +13,8 @@
 //   add PATH:Type                         a control no call or field names (an InputField the code only reads)
 //   anim PATH STATE SECONDS TARGET.METHOD an animation event: the method runs SECONDS after the
 //                                         Animator on PATH starts to play STATE
+//   set TARGET.MEMBER VALUE               a plain serialized value (a slider's range, a toggle's state; a
+//                                         list's items split at ',')
 // A path may hold spaces. On an engine control, field sets a reference property (Toggle.group).
 // A control, or a target component, that the placeholder lacks is added. A line naming a missing
 // method or field fails when the prefab is loaded.
@@ -60,6 +62,11 @@ namespace UnityEngine
                             break;
                         case "hide": Child(root, string.Join(" ", parts, 1, parts.Length - 1)).gameObject.SetActive(false); break;
                         case "add": Target(root, string.Join(" ", parts, 1, parts.Length - 1)); break;
+                        case "set":
+                            int v = MemberEnd(parts, 1);
+                            if (v < 0 || v + 1 >= parts.Length) throw new FormatException("expected set TARGET.MEMBER VALUE");
+                            Set(root, string.Join(" ", parts, 1, v), string.Join(" ", parts, v + 1, parts.Length - v - 1));
+                            break;
                         case "anim":
                             // anim PATH STATE SECONDS TARGET.METHOD: the path runs up to the state and its seconds.
                             int a = Array.FindIndex(parts, 3, p => float.TryParse(p, NumberStyles.Float, CultureInfo.InvariantCulture, out _));
@@ -126,7 +133,7 @@ namespace UnityEngine
             if (ev == null)
             {
                 var valueMethod = methods.FirstOrDefault(m => m.GetParameters().Length == 1);
-                var controlType = kind != null ? EngineType(kind)
+                var controlType = kind != null ? EngineType(kind) ?? Resources.BehaviourNamed(kind)
                     : eventName == "onClick" ? typeof(UI.Button)
                     : eventName == "onEndEdit" ? typeof(UI.InputField)
                     : eventName == "onValueChanged" && argument == null && valueMethod != null ? ControlFor(valueMethod.GetParameters()[0].ParameterType) : null;
@@ -177,6 +184,16 @@ namespace UnityEngine
             if (type == typeof(float)) return float.Parse(text, CultureInfo.InvariantCulture);
             if (type == typeof(bool)) return bool.Parse(text);
             if (type.IsEnum) return Enum.Parse(type, text);
+            if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+                foreach (var item in text.Split(',')) list.Add(Parse(item.Trim(), element));
+                if (!type.IsArray) return list;
+                var array = Array.CreateInstance(element, list.Count);
+                list.CopyTo(array, 0);
+                return array;
+            }
             throw new ArgumentException("a fixed argument cannot be a " + type.Name);
         }
 
@@ -208,6 +225,18 @@ namespace UnityEngine
                 else field.SetValue(target, list);
             }
             else field.SetValue(target, Reference(root, rest, type));
+        }
+
+        private static void Set(GameObject root, string spec, string value)
+        {
+            var (target, name) = Member(root, spec);
+            var property = target.GetType().GetProperty(name, Members);
+            if (property != null && property.CanWrite) { property.SetValue(target, Parse(value, property.PropertyType)); return; }
+            FieldInfo field = null;
+            for (var t = target.GetType(); t != null && field == null; t = t.BaseType)
+                field = t.GetField(name, Members | BindingFlags.DeclaredOnly);
+            if (field == null) throw new MissingMemberException(target.GetType().Name + " has no member " + name);
+            field.SetValue(target, Parse(value, field.FieldType));
         }
 
         private static object Reference(GameObject root, string path, Type type)

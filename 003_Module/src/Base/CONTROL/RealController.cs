@@ -712,8 +712,9 @@ namespace Base.CONTROL
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterArmPositionSubscribe, result.Value.LongValue);
-                        Debuger.Log("BRIRERELRobomasterArmPositionSubscribe " + result.Value.LongValue);
+                        BRIRERELVector2DIntParamValue position = (BRIRERELVector2DIntParamValue)result.Value;
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterArmPositionSubscribe, new Vector2(position.X, position.Y));
+                        Debuger.Log("BRIRERELRobomasterArmPositionSubscribe " + position.X + "," + position.Y);
                     }
                 }, true);
             }
@@ -793,16 +794,16 @@ namespace Base.CONTROL
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELCameraSDCardIsInserted)
+            else if (key == BRIRERELKeys.BRIRERELCameraSDCardIsInserted || key == BRIRERELKeys.BRIRERELCameraSDCardIsFormatting)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELCameraSDCardIsInserted, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(key, listener, delegate (BRIRERELResult result)
                 {
 
                     if (result.Succeeded)
                     {
                         bool isInsert = result.Value.BoolValue;
-                        Debuger.Log("----->BRIRERELCameraSDCardIsInserted:" + isInsert);
-                        Listener.Send(BRIRERELKeys.BRIRERELCameraSDCardIsInserted, isInsert);
+                        Debuger.Log("----->" + key + ":" + isInsert);
+                        Listener.Send(key, isInsert);
                     }
                 }, true);
             }
@@ -1787,9 +1788,9 @@ namespace Base.CONTROL
             {
                 BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELCameraConnection, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELCameraSDCardIsInserted)
+            else if (key == BRIRERELKeys.BRIRERELCameraSDCardIsInserted || key == BRIRERELKeys.BRIRERELCameraSDCardIsFormatting)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELCameraSDCardIsInserted, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(key, listener);
             }
             else if (key == BRIRERELKeys.BRIRERELCameraSDCardHasError)
             {
@@ -2781,7 +2782,7 @@ namespace Base.CONTROL
 
                 foreach (BRIRERELRobotDeviceType type in enums)
                 {
-                    mWorkingDeviceState.Add(type, new List<int>());
+                    mWorkingDeviceState[type] = new List<int>();
                 }
             }
             return mWorkingDeviceState;
