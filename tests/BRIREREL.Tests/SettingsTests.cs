@@ -37,14 +37,18 @@ namespace BRIREREL.Tests
             base.Dispose();
         }
 
+        private string mToken;
+
         /// <summary>Starts the app at the menu with the robot (the model given) connected.</summary>
         private void StartConnected(string model = "S1")
         {
             StandIns.SetNativeVariable("BRIREREL_ROBOT_MODEL", model);
             StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "ROBOT-AP");
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemIsActivated, "{\"value\":true}");
+            // A token the sign-in stand-in knows, so the menu's token check (J04) asks nothing.
+            mToken = StandIns.Register(System.Guid.NewGuid().ToString("N") + "@mail.test", "Secret123");
             if (!File.Exists(Path.Combine(PersistentPath, "PlayerPrefs.json")))
-                File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"userToken\":\"stored-token\",\"kNetworkInterfaceType\":1}");
+                File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"userToken\":\"" + mToken + "\",\"kNetworkInterfaceType\":1}");
             Host.Reset();
             StandIns.StartWebStandIn();
             EventMachine.Register(CommonEventID.Event_UIView_Toast, a => mToasts.Add(((ToastEntity)a[0]).content));
@@ -367,14 +371,14 @@ namespace BRIREREL.Tests
             Host.Run(0.2);
             Host.Click("UIViewRoot/ViewSupport/Cells/CellItem6");
             var web = "UIViewRoot/ViewFeedBack/FeedBackWebView/FeedbackModuleWebView";
-            Assert.True(Host.RunUntil(() => Host.Find(web)?.GetComponent<WebViewObject>().Scripts.Contains("loadFeedBack('stored-token')") == true, 3));
+            Assert.True(Host.RunUntil(() => Host.Find(web)?.GetComponent<WebViewObject>().Scripts.Contains("loadFeedBack('" + mToken + "')") == true, 3));
 
             var order = System.Guid.NewGuid().ToString("N");
             Assert.True(WebViewObject.Page("control://uploadFeedbackLogFile?cb_id=cb1&order_id=" + order));
             Assert.True(Host.RunUntil(() => Host.Find(web).GetComponent<WebViewObject>().Scripts.Contains("jsbridge.cb1(JSON.parse('{\"success\":true}'))"), 5));
             var kept = Directory.GetFiles(Path.Combine(Path.GetTempPath(), "brirerel-feedback"), "form.json", SearchOption.AllDirectories)
                 .Select(File.ReadAllText).Single(form => form.Contains(order));
-            Assert.Contains("stored-token", kept);
+            Assert.Contains(mToken, kept);
         }
     }
 }
