@@ -53,6 +53,14 @@ namespace BRIREREL.Tests
             new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler)).AddComponent<UI.UIViewRoot>();
             new GameObject("LogicRoot").AddComponent<LogicState>();
             Host.RunUntil(() => Shown(View + "Entrance") || Shown("UIViewRoot/ViewMenu"), 10);
+            // The network manager is process-wide: an earlier test may have left it offline. A Wi-Fi
+            // joined makes it test the internet again (the bulletins and the growth uploads wait for it).
+            var network = BRIREREL.Base.Service.BRIRERELNetworkManager.DefaultManager();
+            if (!network.InternetReachable)
+            {
+                StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "home-" + Guid.NewGuid().ToString("N"));
+                Host.RunUntil(() => network.InternetReachable, 10);
+            }
             Host.Run(1);
         }
 
@@ -297,6 +305,16 @@ namespace BRIREREL.Tests
             }
         }
 
+        /// <summary>The growth stand-in's scores for the token's account.</summary>
+        private static string Scores(string token)
+        {
+            using (var client = new System.Net.Http.HttpClient())
+            {
+                client.DefaultRequestHeaders.Add("token", token);
+                return client.GetStringAsync(StandIns.StartWebStandIn() + "/api.example/api/v2/user/score").Result;
+            }
+        }
+
         [Fact]
         public void J10_a_challenge_score_is_uploaded_once_tracking_is_agreed_and_ranked_on_the_rank_page()
         {
@@ -310,7 +328,8 @@ namespace BRIREREL.Tests
                 Host.Click(Account + "ProfilePage/RightPanel/MasterButton");
                 Host.Click(Prompt + "BackGroundCopy/SelectPanel/OKButton");
                 Assert.True(Shown(Account + "RankPage"));
-                Host.Run(6);
+                // The upload loop sends the pending score within five seconds.
+                Assert.True(Host.RunUntil(() => Scores(Pref("userToken")).Contains("999999"), 12));
 
                 const string content = Prompt + "MultiSelect/Scroll View/Viewport/Content/";
                 Host.Click(Account + "RankPage/RightPanel/RankPanel/TopPanel/ViewOtherRanksButton");
@@ -335,7 +354,7 @@ namespace BRIREREL.Tests
         {
             StartApp("{\"PrivacyPolicy\":1,\"Statistic_GuidanceStep\":5,\"userToken\":\"" + StandIns.Register(NewEmail(), "Right123") + "\"}");
             const string badge = "UIViewRoot/ViewMenu/BulletinButton/badageNumberSingle";
-            Assert.True(Host.RunUntil(() => Shown(badge), 3));
+            Assert.True(Host.RunUntil(() => Shown(badge), 5));
             Assert.Equal("1", Host.Find(badge + "/Text").GetComponent<Text>().text);
 
             const string list = "UIViewRoot/ViewBulletin/LeftBar/Viewport/Content/";
