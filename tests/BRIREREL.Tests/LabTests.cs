@@ -51,7 +51,9 @@ namespace BRIREREL.Tests
         /// <summary>The menu's LAB tile, then the entrance's button (CodeButton, CourseButton).</summary>
         private void EnterLab(string button, string page = CodePage + "/Left/webpage/CodeModuleWebView")
         {
-            File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"userToken\":\"stored-token\"}");
+            // A token the sign-in stand-in knows, so the token check (J04) asks nothing.
+            string token = StandIns.Register(System.Guid.NewGuid().ToString("N") + "@mail.test", "Secret123");
+            File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"userToken\":\"" + token + "\"}");
             Host.Reset();
             StandIns.StartWebStandIn();
             new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler)).AddComponent<UI.UIViewRoot>();
