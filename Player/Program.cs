@@ -93,13 +93,13 @@ namespace BRIREREL.Player
             int space = line.IndexOf(' ');
             string name = space < 0 ? line : line.Substring(0, space), rest = space < 0 ? "" : line.Substring(space + 1).Trim();
             int last = rest.LastIndexOf(' ');
-            string head = last < 0 ? rest : rest.Substring(0, last).Trim(), value = last < 0 ? "" : rest.Substring(last + 1);
+            string head = last < 0 ? rest : rest.Substring(0, last).Trim().Trim('"'), value = last < 0 ? "" : rest.Substring(last + 1);
             try
             {
                 switch (name)
                 {
                     case "wait": waitUntil = Time.realtimeSinceStartup + double.Parse(rest, CultureInfo.InvariantCulture); break;
-                    case "click": Host.Click(rest); break;
+                    case "click": Host.Click(rest.Trim('"')); break;
                     case "type":
                         int end = rest.StartsWith("\"") ? rest.IndexOf('"', 1) : rest.IndexOf(' ');
                         string path = end < 0 ? rest.Trim('"') : rest.Substring(0, end).Trim('"');
