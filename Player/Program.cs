@@ -4,7 +4,8 @@
 //   wait SECONDS | click PATH | type PATH TEXT | toggle PATH on|off | slide PATH VALUE | tree [PATH] | quit
 //   key NAME down|up (a KeyCode name) | mouse BUTTON down|up (0, 1, 2) | axis NAME VALUE
 //   robot KEY JSON (the robot changes a value by itself) | robot KEY (prints the value it holds);
-//   KEY is a BRIRERELKeys name or a wire id (0x05000033 or decimal)
+//   KEY is a BRIRERELKeys name or a wire id (0x05000033 or decimal); piped input's first robot KEY JSON
+//   lines are the robot as it is before the app starts (it connects as the app starts)
 // A path may hold spaces; type's path is quoted ("...") when it does.
 // Paths are object names from a root object ("UIViewRoot/ViewMenu/..."). At the end of input it quits.
 // Unless BRIREREL_WEB_STANDIN names a server, the local web stand-in is started here on a free port.
@@ -36,11 +37,17 @@ namespace BRIREREL.Player
             var systems = typeof(LOGIC.SystemManager).GetField("mSystemList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
             Host.Describe<LOGIC.SystemManager>(manager => ((System.Collections.IList)systems.GetValue(manager)).Count + " systems running");
 
+            double waitUntil = 0;
+            string first = null;
+            while (Console.IsInputRedirected && (first = Console.In.ReadLine()) != null && first.StartsWith("robot ") && first.Trim().Split(' ').Length > 2)
+                Run(first, ref waitUntil);
+
             var canvas = new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
             canvas.AddComponent<UI.UIViewRoot>();
             new GameObject("LogicRoot").AddComponent<LOGIC.LogicState>();
 
             var commands = new BlockingCollection<string>();
+            if (first != null) commands.Add(first);
             new Thread(() =>
             {
                 string line;
@@ -48,7 +55,6 @@ namespace BRIREREL.Player
                 commands.CompleteAdding();
             }) { IsBackground = true }.Start();
 
-            double waitUntil = 0;
             while (!Host.QuitRequested)
             {
                 Host.Step();

@@ -17,6 +17,7 @@
 #include <stdlib.h>
 #include <string.h>
 #include <time.h>
+#include <unistd.h>
 
 typedef void (*event_cb)(uint64_t e, void *data, int32_t len, uint64_t tag);
 
@@ -26,7 +27,8 @@ enum { CONN_START = 0, CONN_STOP = 1, CONN_SET_HOST = 2, CONN_RESET_PORT = 3 };
 enum { ACT_SET_APP_VERSION = 0, ACT_SET_USER_TOKEN = 1, ACT_SET_FIRMWARE = 2, ACT_SET_PRODUCT = 3,
        ACT_SERVER = 4, ACT_DO = 5, ACT_CANCEL = 6, ACT_RECV_SN = 7, ACT_REQUEST_FOREGROUND = 8,
        ACT_STATUS = 10 };
-enum { STATUS_REQUEST = 1, STATUS_FAILED = 4 };
+/* RMActivationStatus as the app's handler compares it (BRIREREL/Activation/RMActivationStatus.cs). */
+enum { STATUS_REQUEST = 1, STATUS_FAILED = 3 };
 #define ERROR_UNKNOWN_KEY 1
 #define SERIAL_NUMBER "STANDIN00000001"
 #define SECURITY_KEY_LEN 16
@@ -176,6 +178,16 @@ static void set_modules_connected(int connected)
     }
 }
 
+/* A connected robot that is not activated asks for its activation, and reports the exception
+ * 0x01000010 (it needs its first setup) among its exceptions (0x05000033). */
+static void ask_activation(void)
+{
+    if (!sConnected || strstr(lookup(kIsActivated)->json, "true") != NULL) return;
+    store(lookup(0x05000033), "{\"list\":[16777232]}");
+    post_text(ACTIVATION, ACT_RECV_SN, SERIAL_NUMBER);
+    post_int(ACTIVATION, ACT_STATUS, STATUS_REQUEST);
+}
+
 static void set_connected(int connected)
 {
     char log[320];
@@ -186,17 +198,17 @@ static void set_connected(int connected)
     snprintf(log, sizeof log, connected ? "robot connected at %s:%llu" : "robot disconnected from %s:%llu",
              sHost, (unsigned long long)sPort);
     post_text(PRINT_LOG, 0, log);
-    if (connected && strstr(lookup(kIsActivated)->json, "true") == NULL) {
-        post_text(ACTIVATION, ACT_RECV_SN, SERIAL_NUMBER);
-        post_int(ACTIVATION, ACT_STATUS, STATUS_REQUEST);
-    }
+    ask_activation();
 }
 
 static void on_activation(uint32_t subtype, const char *text)
 {
     char request[256];
     switch (subtype) {
-    case ACT_SET_APP_VERSION: snprintf(sAppVersion, sizeof sAppVersion, "%s", text ? text : ""); break;
+    case ACT_SET_APP_VERSION: /* the app's activation part starting: asked again, as it missed a request made before */
+        snprintf(sAppVersion, sizeof sAppVersion, "%s", text ? text : "");
+        ask_activation();
+        break;
     case ACT_SET_FIRMWARE: snprintf(sFirmware, sizeof sFirmware, "%s", text ? text : ""); break;
     case ACT_SET_PRODUCT: snprintf(sProduct, sizeof sProduct, "%s", text ? text : ""); break;
     case ACT_SERVER:
@@ -209,6 +221,182 @@ static void on_activation(uint32_t subtype, const char *text)
         post_int(ACTIVATION, ACT_STATUS, STATUS_FAILED);
         break;
     }
+}
+
+/* What the robot does by itself over time, each on a thread of its own that stops with a new
+ * bridge (sGeneration) or a newer run of the same task: the firmware upgrade (the transfer, the
+ * upgrade's progress, the reboot and the version the package names), the gamepad's upgrade, motor
+ * addressing (each wheel's step a second) and armor ID addressing (the next ID at each plate hit). */
+enum { FW_START = 0, FW_START_GAMEPAD = 1, FW_REQUEST_ACK = 2, FW_TRANSFER_PROGRESS = 12, FW_TRANSFER_STATUS = 13,
+       FW_UPGRADE_PROGRESS = 14, FW_UPGRADE_STATUS = 15, FW_REBOOT = 16, FW_GAMEPAD_STATUS = 17 };
+#define KEY_FIRMWARE_VERSION 0x05000002
+#define KEY_DEVICES_STATE 0x05000061
+#define KEY_GAMEPAD_CONNECTION 0x0E000001
+#define KEY_GAMEPAD_VERSION 0x0E000002
+#define KEY_ESC_STATUS 0x0200001f
+#define KEY_ESC_FLAG 0x02000020
+#define KEY_ARMOR_HIT 0x09000007
+#define KEY_ARMOR_ENTER 0x09000008
+#define KEY_ARMOR_CANCEL 0x09000009
+#define KEY_ARMOR_SKIP 0x0900000A
+#define KEY_ARMOR_STATUS 0x0900000B
+
+static int sGeneration, sRebooting, sEscRun, sArmorStep = -1;
+struct task { int generation, run; char version[32]; };
+
+/* Sleeps, then takes the lock: 1 (the lock held) while the same bridge and run go on, else 0. */
+static int after(int ms, const struct task *t, const int *run)
+{
+    usleep(ms * 1000);
+    pthread_mutex_lock(&sLock);
+    if (t->generation == sGeneration && (!run || t->run == *run)) return 1;
+    pthread_mutex_unlock(&sLock);
+    return 0;
+}
+
+static void start_task(void *(*body)(void *), const char *version, int run)
+{
+    pthread_t thread;
+    struct task *t = calloc(1, sizeof *t);
+    t->generation = sGeneration;
+    t->run = run;
+    snprintf(t->version, sizeof t->version, "%s", version ? version : "");
+    pthread_create(&thread, NULL, body, t);
+    pthread_detach(thread);
+}
+
+/* The version a firmware file names after marker ("" when unreadable or not found). */
+static void file_version(const char *path, const char *marker, char *out, size_t size)
+{
+    static char buf[1 << 20];
+    FILE *f = path ? fopen(path, "rb") : NULL;
+    size_t n = f ? fread(buf, 1, sizeof buf - 1, f) : 0, m = strlen(marker), i, j = 0;
+    out[0] = 0;
+    if (f) fclose(f);
+    for (i = 0; i + m <= n; i++)
+        if (memcmp(buf + i, marker, m) == 0) {
+            for (i += m; i < n && j + 1 < size && (buf[i] == '.' || (buf[i] >= '0' && buf[i] <= '9')); i++) out[j++] = buf[i];
+            out[j] = 0;
+            return;
+        }
+}
+
+/* The robot's upgrade: the package's transfer, its installation, the reboot (the link down for two
+ * seconds) and the version it comes back with (unchanged for the robot's own request). */
+static void *robot_upgrade(void *arg)
+{
+    struct task *t = arg;
+    char json[64];
+    int p;
+    for (p = 0; p <= 100; p += 20) {
+        if (!after(150, t, NULL)) goto done;
+        post_int(FIRMWARE_UPGRADE, FW_TRANSFER_PROGRESS, p);
+        if (p == 100) post_int(FIRMWARE_UPGRADE, FW_TRANSFER_STATUS, 0);
+        pthread_mutex_unlock(&sLock);
+    }
+    for (p = 0; p <= 100; p += 10) {
+        if (!after(200, t, NULL)) goto done;
+        post_int(FIRMWARE_UPGRADE, FW_UPGRADE_PROGRESS, p);
+        pthread_mutex_unlock(&sLock);
+    }
+    if (!after(300, t, NULL)) goto done;
+    post_int(FIRMWARE_UPGRADE, FW_UPGRADE_STATUS, 1);
+    post_int(FIRMWARE_UPGRADE, FW_REBOOT, 1);
+    post_text(PRINT_LOG, 0, "robot rebooting");
+    sRebooting = 1;
+    set_connected(0);
+    pthread_mutex_unlock(&sLock);
+    if (!after(2000, t, NULL)) goto done;
+    if (t->version[0]) {
+        snprintf(json, sizeof json, "{\"value\":\"%s\"}", t->version);
+        store(lookup(KEY_FIRMWARE_VERSION), json);
+    }
+    sRebooting = 0;
+    set_connected(1);
+    pthread_mutex_unlock(&sLock);
+done:
+    free(t);
+    return NULL;
+}
+
+/* The gamepad's upgrade: it reports upgrading, leaves, and comes back with the file's version. */
+static void *gamepad_upgrade(void *arg)
+{
+    struct task *t = arg;
+    char json[64];
+    if (!after(500, t, NULL)) goto done;
+    store(lookup(KEY_GAMEPAD_CONNECTION), "{\"value\":false}");
+    pthread_mutex_unlock(&sLock);
+    if (!after(2000, t, NULL)) goto done;
+    snprintf(json, sizeof json, "{\"value\":\"%s\"}", t->version);
+    store(lookup(KEY_GAMEPAD_VERSION), json);
+    store(lookup(KEY_GAMEPAD_CONNECTION), "{\"value\":true}");
+    pthread_mutex_unlock(&sLock);
+done:
+    free(t);
+    return NULL;
+}
+
+/* Motor addressing: each wheel addressed in turn, a second apart (0 %, then 25 % a wheel). */
+static void *esc_addressing(void *arg)
+{
+    struct task *t = arg;
+    char json[48];
+    for (int p = 0; p <= 100; p += 25) {
+        if (!after(p ? 1000 : 200, t, &sEscRun)) break;
+        snprintf(json, sizeof json, "{\"state\":1,\"percent\":%d}", p);
+        store(lookup(KEY_ESC_STATUS), json);
+        pthread_mutex_unlock(&sLock);
+    }
+    free(t);
+    return NULL;
+}
+
+/* The app's firmware commands (FirmwareUpgrade events): a package to install, the gamepad's file,
+ * the answer to the robot's own upgrade request (its request leaves its device messages). */
+static void on_firmware(uint32_t subtype, const char *path, int has_number, uint64_t number)
+{
+    char version[32];
+    switch (subtype) {
+    case FW_START:
+        file_version(path, "release version=\"", version, sizeof version);
+        if (!sConnected || !version[0]) post_int(FIRMWARE_UPGRADE, FW_TRANSFER_STATUS, 1);
+        else start_task(robot_upgrade, version, 0);
+        break;
+    case FW_START_GAMEPAD:
+        file_version(path, "release ", version, sizeof version);
+        post_int(FIRMWARE_UPGRADE, FW_GAMEPAD_STATUS, sGamepad && version[0] ? 0 : 1);
+        if (sGamepad && version[0]) start_task(gamepad_upgrade, version, 0);
+        break;
+    case FW_REQUEST_ACK:
+        store(lookup(KEY_DEVICES_STATE), "{\"list\":[]}");
+        post_text(PRINT_LOG, 0, has_number && number == 1 ? "robot upgrade request accepted" : "robot upgrade request declined");
+        if (has_number && number == 1) start_task(robot_upgrade, NULL, 0);
+        break;
+    }
+}
+
+/* A value or action of the app that sets the robot going: motor addressing (flag 1 starts it, 2
+ * stops it) and armor ID addressing (enter, skip, cancel). */
+static void on_robot_task(uint32_t id, const char *json)
+{
+    if (id == KEY_ESC_FLAG && json && strstr(json, "\"value\":1")) start_task(esc_addressing, NULL, ++sEscRun);
+    else if (id == KEY_ESC_FLAG) sEscRun++;
+    else if (id == KEY_ARMOR_ENTER) {
+        sArmorStep = 0;
+        store(lookup(KEY_ARMOR_STATUS), "{\"value\":0}");
+    } else if (id == KEY_ARMOR_SKIP && sArmorStep >= 0) sArmorStep = sArmorStep < 3 ? sArmorStep + 1 : -1;
+    else if (id == KEY_ARMOR_CANCEL) sArmorStep = -1;
+}
+
+/* A plate hit (a person's hand) while armor addressing runs: the plate gets the next ID (1-4). */
+static void on_armor_hit(void)
+{
+    char json[32];
+    if (sArmorStep < 0) return;
+    snprintf(json, sizeof json, "{\"value\":%d}", ++sArmorStep);
+    store(lookup(KEY_ARMOR_STATUS), json);
+    if (sArmorStep == 4) sArmorStep = -1;
 }
 
 /* 16 ASCII characters for a key-chain slot, the same on every run. */
@@ -243,6 +431,7 @@ static void handle(uint64_t e, const char *text, int has_number, uint64_t number
         struct key *k = lookup(sub);
         if (k && has_number) { snprintf(value, sizeof value, "{\"value\":%llu}", (unsigned long long)number); store(k, value); }
         else if (k && text) store(k, text);
+        if (k) on_robot_task(sub, k->json);
         post_reply(SET_VALUE, sub, tag);
         break;
     }
@@ -251,6 +440,7 @@ static void handle(uint64_t e, const char *text, int has_number, uint64_t number
         struct key *k = lookup(sub);
         if (k && has_number) { snprintf(value, sizeof value, "{\"value\":%llu}", (unsigned long long)number); store(k, value); }
         else if (k && text) store(k, text);
+        if (k) on_robot_task(sub, k->json);
         if (tag) {
             char s[96];
             snprintf(s, sizeof s, "{\"Tag\":%llu,\"Key\":%u,\"Error\":%d,\"Value\":{}}",
@@ -273,11 +463,14 @@ static void handle(uint64_t e, const char *text, int has_number, uint64_t number
     case CONNECTION:
         if (sub == CONN_SET_HOST && text) snprintf(sHost, sizeof sHost, "%s", text);
         else if (sub == CONN_RESET_PORT && has_number) sPort = number;
-        else if (sub == CONN_START && sHost[0] && !sConnected) set_connected(1);
+        else if (sub == CONN_START && sHost[0] && !sConnected && !sRebooting) set_connected(1);
         else if (sub == CONN_STOP && sConnected) set_connected(0);
         break;
     case ACTIVATION:
         on_activation(sub, text);
+        break;
+    case FIRMWARE_UPGRADE:
+        on_firmware(sub, text, has_number, number);
         break;
     case SECURITY:
         if (info) security_key(sub, info);
@@ -325,6 +518,9 @@ static void clear(void)
     sHost[0] = sAppVersion[0] = sFirmware[0] = sProduct[0] = 0;
     sPort = 0;
     sConnected = 0;
+    sGeneration++;
+    sRebooting = 0;
+    sArmorStep = -1;
 }
 
 void CreateUnityBridge(const char *name, int32_t debugable, const char *logpath)
@@ -380,6 +576,7 @@ void StandInRobotSet(uint32_t id, const char *json)
 {
     pthread_mutex_lock(&sLock);
     struct key *k = lookup(id);
+    if (id == KEY_ARMOR_HIT && json) on_armor_hit();
     if (k && json) store(k, json);
     pthread_mutex_unlock(&sLock);
 }

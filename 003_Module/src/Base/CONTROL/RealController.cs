@@ -1600,6 +1600,17 @@ namespace Base.CONTROL
                     }
                 }, true);
             }
+            else if (key == BRIRERELKeys.ARMORRESETIDNEXT)
+            {
+                // The ID the robot gave the plate just hit during armor ID addressing (0: none yet).
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(key, listener, delegate (BRIRERELResult result)
+                {
+                    if (result.Succeeded)
+                    {
+                        Listener.Send(key, (int)result.Value.LongValue);
+                    }
+                }, true);
+            }
         }
 
         private static bool IsGamePadStateKey(BRIRERELKeys key)
@@ -2027,7 +2038,8 @@ namespace Base.CONTROL
                 Debuger.Log("[UC] StopListening BRIRERELRobomasterSystemIsLowPowerConsumption");
             }
             else if (IsGamePadStateKey(key) || key == BRIRERELKeys.BRIRERELAirLinkSignalQuality || key == BRIRERELKeys.BRIRERELRobomasterGamePadBatteryPercent
-                || key == BRIRERELKeys.BRIRERELWiFiLinkInterference || key == BRIRERELKeys.BRIRERELRobomasterSystemExceptions)
+                || key == BRIRERELKeys.BRIRERELWiFiLinkInterference || key == BRIRERELKeys.BRIRERELRobomasterSystemExceptions
+                || key == BRIRERELKeys.ARMORRESETIDNEXT)
             {
                 BRIRERELServiceManager.Instance.Command.StopListening(key, listener);
             }

@@ -148,6 +148,9 @@ namespace Module.GamePadStatus.System
         private void OnGamePadConnect(params object[] args)
         {
             Debug.Log("OnGamePadConnect:" + args[0]);
+            // The gamepad's connection for the other systems (the firmware upgrade, the settings
+            // pages), also during its upgrade.
+            EventMachine.SendEvent(CommonEventID.Event_GamePadIsConnect, args[0]);
             // Connect changes are ignored during a gamepad firmware upgrade, and the stored state
             // is not updated, so a real change is still announced after the upgrade.
             if (BRIRERELServiceManager.Instance.FirmwareUpgrade.mGamePadIsUpgrading)
