@@ -1,7 +1,8 @@
 /* Stand-in for the robot behind the "unitybridge" native library (not the robot's code). It keeps
  * the robot's key values as JSON text, answers the app's get/set/action/listen events from them,
  * reports the link and the robot connected once the app starts the connection, and then asks for
- * the activation of a robot that is not activated. Replies are C strings
+ * the activation of a robot that is not activated (never granted). What it does by itself over time
+ * (a firmware upgrade and its reboot, motor addressing) runs on threads of its own. Replies are C strings
  * {"Tag":..,"Key":..,"Error":..,"Value":{..}} sent from the stand-in's own thread. It opens no
  * socket: the host it is pointed at is only remembered and logged. Which modules it carries is read
  * from the environment when a bridge is created: BRIREREL_ROBOT_MODEL=S1 (the default: the blaster)
@@ -41,6 +42,9 @@ static const struct { uint32_t id; const char *json; } kInitial[] = {
     { 0x05000002, "{\"value\":\"00.06.0100\"}" },
     { 0x0D000002, "{\"value\":100}" },
     { 0x13000003, "{\"list\":[1]}" }, { 0x14000004, "{\"list\":[1,2]}" }, { 0x15000002, "{\"list\":[1]}" },
+    /* the gamepad: its firmware and its activation settings (not activated) */
+    { 0x0E000002, "{\"value\":\"00.06.0100\"}" },
+    { 0x0E000017, "{\"IsActivated\":false,\"ActivateTime\":0,\"SerialNumber\":\"STANDINGP0000001\"}" },
 };
 /* Keys the robot only sends as events (a program upload's result, the gamepad's buttons and
  * low-battery warning): no value until one is sent. */
@@ -178,15 +182,12 @@ static void set_modules_connected(int connected)
     }
 }
 
-/* A connected robot that is not activated asks for its activation, and reports the exception
- * 0x01000010 (it needs its first setup) among its exceptions (0x05000033). */
-static void ask_activation(void)
-{
-    if (!sConnected || strstr(lookup(kIsActivated)->json, "true") != NULL) return;
-    store(lookup(0x05000033), "{\"list\":[16777232]}");
-    post_text(ACTIVATION, ACT_RECV_SN, SERIAL_NUMBER);
-    post_int(ACTIVATION, ACT_STATUS, STATUS_REQUEST);
-}
+/* A robot that is not activated reports the exception 0x01000010 (it needs its first setup) among
+ * its exceptions (0x05000033) as it connects, and asks for its activation two seconds later, once
+ * its own activation part is up. */
+static void *activation_request(void *arg);
+static void start_task(void *(*body)(void *), const char *version, int run);
+static int unactivated(void) { return strstr(lookup(kIsActivated)->json, "true") == NULL; }
 
 static void set_connected(int connected)
 {
@@ -198,17 +199,17 @@ static void set_connected(int connected)
     snprintf(log, sizeof log, connected ? "robot connected at %s:%llu" : "robot disconnected from %s:%llu",
              sHost, (unsigned long long)sPort);
     post_text(PRINT_LOG, 0, log);
-    ask_activation();
+    if (connected && unactivated()) {
+        store(lookup(0x05000033), "{\"list\":[16777232]}");
+        start_task(activation_request, NULL, 0);
+    }
 }
 
 static void on_activation(uint32_t subtype, const char *text)
 {
     char request[256];
     switch (subtype) {
-    case ACT_SET_APP_VERSION: /* the app's activation part starting: asked again, as it missed a request made before */
-        snprintf(sAppVersion, sizeof sAppVersion, "%s", text ? text : "");
-        ask_activation();
-        break;
+    case ACT_SET_APP_VERSION: snprintf(sAppVersion, sizeof sAppVersion, "%s", text ? text : ""); break;
     case ACT_SET_FIRMWARE: snprintf(sFirmware, sizeof sFirmware, "%s", text ? text : ""); break;
     case ACT_SET_PRODUCT: snprintf(sProduct, sizeof sProduct, "%s", text ? text : ""); break;
     case ACT_SERVER:
@@ -224,7 +225,7 @@ static void on_activation(uint32_t subtype, const char *text)
 }
 
 /* What the robot does by itself over time, each on a thread of its own that stops with a new
- * bridge (sGeneration) or a newer run of the same task: the firmware upgrade (the transfer, the
+ * bridge (sGeneration) or a newer run of the same task: its activation request, the firmware upgrade (the transfer, the
  * upgrade's progress, the reboot and the version the package names), the gamepad's upgrade, motor
  * addressing (each wheel's step a second) and armor ID addressing (the next ID at each plate hit). */
 enum { FW_START = 0, FW_START_GAMEPAD = 1, FW_REQUEST_ACK = 2, FW_TRANSFER_PROGRESS = 12, FW_TRANSFER_STATUS = 13,
@@ -263,6 +264,20 @@ static void start_task(void *(*body)(void *), const char *version, int run)
     snprintf(t->version, sizeof t->version, "%s", version ? version : "");
     pthread_create(&thread, NULL, body, t);
     pthread_detach(thread);
+}
+
+static void *activation_request(void *arg)
+{
+    struct task *t = arg;
+    if (after(2000, t, NULL)) {
+        if (sConnected && unactivated()) {
+            post_text(ACTIVATION, ACT_RECV_SN, SERIAL_NUMBER);
+            post_int(ACTIVATION, ACT_STATUS, STATUS_REQUEST);
+        }
+        pthread_mutex_unlock(&sLock);
+    }
+    free(t);
+    return NULL;
 }
 
 /* The version a firmware file names after marker ("" when unreadable or not found). */

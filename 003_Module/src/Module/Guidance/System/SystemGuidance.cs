@@ -112,7 +112,8 @@ namespace Module.Guidance.System {
         /// <summary>
         /// A disconnect during the motor or armour step shows a prompt. Confirming it closes that
         /// step's address view and shows the failure page. Disconnects during activation and the
-        /// other states are ignored.
+        /// other states are ignored. A connect while no guidance runs resumes one left at the motor
+        /// or armour step.
         /// </summary>
         void OnRobotIsConnect(params object[] args) {
             state current = (state)mStateMachine.CurrentStateKey();
@@ -136,7 +137,7 @@ namespace Module.Guidance.System {
                 }
             } else {
                 int guidanceStep = StatisticManager.GetStatisticValue(StatisticType.GuidanceStep);
-                if (current == state.none && guidanceStep == (int)state.MotorAddress && guidanceStep == (int)state.AmorAddress) {
+                if (current == state.none && (guidanceStep == (int)state.MotorAddress || guidanceStep == (int)state.AmorAddress)) {
                     GlobeValue.IsInGuidanceState = true;
                 }
             }
