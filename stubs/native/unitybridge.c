@@ -184,7 +184,8 @@ static void set_modules_connected(int connected)
 
 /* A robot that is not activated reports the exception 0x01000010 (it needs its first setup) among
  * its exceptions (0x05000033) as it connects, and asks for its activation two seconds later, once
- * its own activation part is up. */
+ * its own activation part is up; an activated one no longer reports it. */
+#define NEEDS_SETUP "{\"list\":[16777232]}"
 static void *activation_request(void *arg);
 static void start_task(void *(*body)(void *), const char *version, int run);
 static int unactivated(void) { return strstr(lookup(kIsActivated)->json, "true") == NULL; }
@@ -200,9 +201,10 @@ static void set_connected(int connected)
              sHost, (unsigned long long)sPort);
     post_text(PRINT_LOG, 0, log);
     if (connected && unactivated()) {
-        store(lookup(0x05000033), "{\"list\":[16777232]}");
+        store(lookup(0x05000033), NEEDS_SETUP);
         start_task(activation_request, NULL, 0);
-    }
+    } else if (connected && strcmp(lookup(0x05000033)->json, NEEDS_SETUP) == 0)
+        store(lookup(0x05000033), "{\"list\":[]}");
 }
 
 static void on_activation(uint32_t subtype, const char *text)

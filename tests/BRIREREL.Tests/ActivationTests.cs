@@ -26,6 +26,7 @@ namespace BRIREREL.Tests
         private readonly List<string> mToasts = new List<string>();
         private readonly List<string> mUpgradeStates = new List<string>();
         private string mState;
+        private readonly string mSsid = System.Environment.GetEnvironmentVariable("BRIREREL_WIFI_SSID");
 
         public override void Dispose()
         {
@@ -41,6 +42,7 @@ namespace BRIREREL.Tests
             GlobeValue.IsInUpgrading = false;
             GlobeValue.VersionComparison = 0;
             StandIns.SetNativeVariable("BRIREREL_ROBOT_GAMEPAD", "");
+            StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", mSsid);
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemIsActivated, "{\"value\":false}");
             StandIns.StandInRobotSet(BRIRERELKeys.FirmwareVersion, "{\"value\":\"00.06.0100\"}");
             StandIns.StandInRobotSet(BRIRERELKeys.GAMEPADQueryVersion, "{\"value\":\"00.06.0100\"}");
@@ -61,6 +63,7 @@ namespace BRIREREL.Tests
                 var reply = client.PostAsync(server + "/account-api.example/apis/apprest/v1/email_register_with_login", form).Result;
                 token = Newtonsoft.Json.Linq.JObject.Parse(reply.Content.ReadAsStringAsync().Result)["data"]["token"].ToString();
             }
+            Singleton<AccountManager>.Instance.DeleteModelsInFileAndMemory();
             StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "ROBOT-AP");
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemIsActivated, activated ? "{\"value\":true}" : "{\"value\":false}");
             File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"PrivacyPolicy\":1,\"kNetworkInterfaceType\":1" +

@@ -32,9 +32,11 @@ namespace UnityEngine
         /// <summary>Work the engine does once a frame after the scripts (scene loads, web requests).</summary>
         internal static event Action FrameEnd;
 
-        internal static IEnumerable<GameObject> SceneObjects() { return sObjects.Where(g => !g.destroyed).ToArray(); }
+        // The list is locked where it changes and where a search reads it: an app's worker thread may
+        // look for an object (a singleton's Instance) while the main thread makes or destroys them.
+        internal static IEnumerable<GameObject> SceneObjects() { lock (sObjects) return sObjects.Where(g => !g.destroyed).ToArray(); }
 
-        internal static void Register(GameObject go) { if (!sObjects.Contains(go)) sObjects.Add(go); }
+        internal static void Register(GameObject go) { lock (sObjects) if (!sObjects.Contains(go)) sObjects.Add(go); }
 
         internal static void EnterScene(GameObject go)
         {
@@ -205,7 +207,7 @@ namespace UnityEngine
                 foreach (var c in go.components.ToArray()) DestroyComponent(c, wasActive);
                 go.transform.mParent?.children.Remove(go.transform);
                 go.destroyed = true;
-                sObjects.Remove(go);
+                lock (sObjects) sObjects.Remove(go);
             }
             else if (obj is Transform t) DestroyNow(t.gameObject);
             else if (obj is Component c)
