@@ -227,9 +227,10 @@ static void on_activation(uint32_t subtype, const char *text)
 }
 
 /* What the robot does by itself over time, each on a thread of its own that stops with a new
- * bridge (sGeneration) or a newer run of the same task: its activation request, the firmware upgrade (the transfer, the
- * upgrade's progress, the reboot and the version the package names), the gamepad's upgrade, motor
- * addressing (each wheel's step a second) and armor ID addressing (the next ID at each plate hit). */
+ * bridge (sGeneration) or a newer run of the same task: its activation request, the firmware
+ * upgrade (the transfer, the upgrade's progress, the reboot and the version the package names), the
+ * gamepad's upgrade, motor addressing (each wheel's step a second); and armor ID addressing (the
+ * next ID at each plate hit). */
 enum { FW_START = 0, FW_START_GAMEPAD = 1, FW_REQUEST_ACK = 2, FW_TRANSFER_PROGRESS = 12, FW_TRANSFER_STATUS = 13,
        FW_UPGRADE_PROGRESS = 14, FW_UPGRADE_STATUS = 15, FW_REBOOT = 16, FW_GAMEPAD_STATUS = 17 };
 #define KEY_FIRMWARE_VERSION 0x05000002
