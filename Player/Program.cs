@@ -5,7 +5,8 @@
 //   key NAME down|up (a KeyCode name) | mouse BUTTON down|up (0, 1, 2) | axis NAME VALUE
 //   press PATH down|up (a press held on an object)
 //   robot KEY JSON (the robot changes a value by itself) | robot KEY (prints the value it holds);
-//   KEY is a BRIRERELKeys name or a wire id (0x05000033 or decimal)
+//   KEY is a BRIRERELKeys name or a wire id (0x05000033 or decimal); piped input's first robot KEY JSON
+//   lines are the robot as it is before the app starts (it connects as the app starts)
 //   page MESSAGE (the open web page sends MESSAGE, e.g. control://uploadFeedbackLogFile?cb_id=1&order_id=2)
 // A path may hold spaces; type's path is quoted ("...") when it does.
 // Paths are object names from a root object ("UIViewRoot/ViewMenu/..."). At the end of input it quits.
@@ -38,11 +39,17 @@ namespace BRIREREL.Player
             var systems = typeof(LOGIC.SystemManager).GetField("mSystemList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
             Host.Describe<LOGIC.SystemManager>(manager => ((System.Collections.IList)systems.GetValue(manager)).Count + " systems running");
 
+            double waitUntil = 0;
+            string first = null;
+            while (Console.IsInputRedirected && (first = Console.In.ReadLine()) != null && first.StartsWith("robot ") && first.Trim().Split(' ').Length > 2)
+                Run(first, ref waitUntil);
+
             var canvas = new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
             canvas.AddComponent<UI.UIViewRoot>();
             new GameObject("LogicRoot").AddComponent<LOGIC.LogicState>();
 
             var commands = new BlockingCollection<string>();
+            if (first != null) commands.Add(first);
             new Thread(() =>
             {
                 string line;
@@ -50,7 +57,6 @@ namespace BRIREREL.Player
                 commands.CompleteAdding();
             }) { IsBackground = true }.Start();
 
-            double waitUntil = 0;
             while (!Host.QuitRequested)
             {
                 Host.Step();
@@ -95,13 +101,13 @@ namespace BRIREREL.Player
             int space = line.IndexOf(' ');
             string name = space < 0 ? line : line.Substring(0, space), rest = space < 0 ? "" : line.Substring(space + 1).Trim();
             int last = rest.LastIndexOf(' ');
-            string head = last < 0 ? rest : rest.Substring(0, last).Trim(), value = last < 0 ? "" : rest.Substring(last + 1);
+            string head = last < 0 ? rest : rest.Substring(0, last).Trim().Trim('"'), value = last < 0 ? "" : rest.Substring(last + 1);
             try
             {
                 switch (name)
                 {
                     case "wait": waitUntil = Time.realtimeSinceStartup + double.Parse(rest, CultureInfo.InvariantCulture); break;
-                    case "click": Host.Click(rest); break;
+                    case "click": Host.Click(rest.Trim('"')); break;
                     case "type":
                         int end = rest.StartsWith("\"") ? rest.IndexOf('"', 1) : rest.IndexOf(' ');
                         string path = end < 0 ? rest.Trim('"') : rest.Substring(0, end).Trim('"');

@@ -1613,6 +1613,17 @@ namespace Base.CONTROL
                     }
                 }, true);
             }
+            else if (key == BRIRERELKeys.ARMORRESETIDNEXT)
+            {
+                // The ID the robot gave the plate just hit during armor ID addressing (0: none yet).
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(key, listener, delegate (BRIRERELResult result)
+                {
+                    if (result.Succeeded)
+                    {
+                        Listener.Send(key, (int)result.Value.LongValue);
+                    }
+                }, true);
+            }
         }
 
         private static bool IsGamePadStateKey(BRIRERELKeys key)
@@ -2044,7 +2055,8 @@ namespace Base.CONTROL
                 Debuger.Log("[UC] StopListening BRIRERELRobomasterSystemIsLowPowerConsumption");
             }
             else if (IsGamePadStateKey(key) || key == BRIRERELKeys.BRIRERELAirLinkSignalQuality || key == BRIRERELKeys.BRIRERELRobomasterGamePadBatteryPercent
-                || key == BRIRERELKeys.BRIRERELWiFiLinkInterference || key == BRIRERELKeys.BRIRERELRobomasterSystemExceptions)
+                || key == BRIRERELKeys.BRIRERELWiFiLinkInterference || key == BRIRERELKeys.BRIRERELRobomasterSystemExceptions
+                || key == BRIRERELKeys.ARMORRESETIDNEXT)
             {
                 BRIRERELServiceManager.Instance.Command.StopListening(key, listener);
             }
