@@ -33,7 +33,9 @@ namespace BRIREREL
     {
         PAGE_UNKNOW = 0,
         Launch = 1,
-        PAGE_HOME = 2,
+        // The menu, the app's home page, tells the robot PAGE_UNKNOW (no module open); the robot's
+        // upgrade request is answered only there.
+        PAGE_HOME = PAGE_UNKNOW,
         PageGame = 3,
         ScratchPage = 4,
         APP_MULTIPLAYER = 5,

@@ -32,7 +32,7 @@ namespace Module.Menu.System
             ConnectMode mode = COMMON.GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.Usb;
             mController = ControllerFactory.GetControl(mode);
             // 发送当前状态
-            mController.SendCurrState(BRIRERELAppPage.PAGE_HOME, BRIRERELAppScene.SCENE_KEYCODE_ROBOFLOW);
+            mController.SendCurrState(BRIRERELAppPage.PAGE_UNKNOW, BRIRERELAppScene.SCENE_KEYCODE_ROBOFLOW);
             // 进入菜单，关闭连接状态事件上报
             BRIRERELFunctionEnableParamValue param = new BRIRERELFunctionEnableParamValue();
             // Turns off connection-status reporting to the app while the menu is open.
