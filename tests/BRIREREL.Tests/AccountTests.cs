@@ -362,7 +362,7 @@ namespace BRIREREL.Tests
             Host.Step();
             var cells = Host.Find(list.TrimEnd('/')).GetComponentsInChildren<Button>();
             Assert.Single(cells);
-            Assert.Equal("New firmware 01.02.0300", Host.Find(list + "BulletinCell(Clone)/Panel/Title").GetComponent<Text>().text);
+            Assert.Equal("New firmware 00.06.0200", Host.Find(list + "BulletinCell(Clone)/Panel/Title").GetComponent<Text>().text);
             Assert.True(Shown(list + "BulletinCell(Clone)/ReadMark"));
             Host.Click(list + "BulletinCell(Clone)");
             Assert.False(Shown(list + "BulletinCell(Clone)/ReadMark"));

@@ -170,14 +170,14 @@ namespace BRIREREL.Tests
             // The release the server lists is downloaded into the data folder, its md5s checked: ready to install.
             Assert.True(Host.RunUntil(() => mUpgradeStates.Contains("WaitInstall") && Shown("UIViewRoot/ViewMenu/FirmwareUpgradeStateInfo/ImageBg"), 15));
             Assert.Contains("Downloading", mUpgradeStates);
-            Assert.Equal("6a0e7454539fc6f0d3845b4492e28c75", global::Base.TOOL.FilesHelper.md5file(Path.Combine(Firmware, "01.02.0300", "xw607_0100_01.02.0300.bin")));
+            Assert.Equal("e089255062342388cd49fa7750b10abe", global::Base.TOOL.FilesHelper.md5file(Path.Combine(Firmware, "00.06.0200", "xw607_0100_00.06.0200.bin")));
 
             Host.Click("UIViewRoot/ViewMenu/FirmwareUpgradeStateInfo/ImageBg");
             Assert.True(Host.RunUntil(() => Shown("UIViewRoot/ViewFirmwareUpgrade/PageWaitInstall/Root/ButtonOK"), 8));
             Host.Click("UIViewRoot/ViewFirmwareUpgrade/PageWaitInstall/Root/ButtonOK");
             Assert.True(Host.RunUntil(() => ShownPrompt() == "firmware_upgrade_suc_desc", 10));
             Assert.Contains("DeviceUpgradeing", mUpgradeStates);
-            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.FirmwareVersion) == "{\"value\":\"01.02.0300\"}", 5));
+            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.FirmwareVersion) == "{\"value\":\"00.06.0200\"}", 5));
 
             Answer("BackGroundCopy/Panel/OKButton");
             Assert.True(Host.RunUntil(() => mState == "LOGIC.LogicState+StateMenu" && Shown("UIViewRoot/ViewMenu"), 5));
@@ -225,8 +225,8 @@ namespace BRIREREL.Tests
             // Its upgrade button (ViewSettingSystem.OnUpgradeGamePad) sends the file.
             BRIRERELServiceManager.Instance.FirmwareUpgrade.SendStartGamePadFirmwareUpgrade((string)info[4]);
             Assert.True(Host.RunUntil(() => mToasts.Contains("firmware_upgrade_gamepad_suc"), 8));
-            Assert.True(Host.RunUntil(() => (string)info[2] == "01.02.0300" && (int)info[3] == 0, 3));
-            Assert.Equal("{\"value\":\"01.02.0300\"}", Robot(BRIRERELKeys.GAMEPADQueryVersion));
+            Assert.True(Host.RunUntil(() => (string)info[2] == "00.06.0200" && (int)info[3] == 0, 3));
+            Assert.Equal("{\"value\":\"00.06.0200\"}", Robot(BRIRERELKeys.GAMEPADQueryVersion));
         }
 
         [Fact]
@@ -297,19 +297,19 @@ namespace BRIREREL.Tests
             string cfg;
             using (var client = new HttpClient())
             {
-                var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "product_id", "xw607" }, { "product_version", "01.02.0300" } });
+                var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "product_id", "xw607" }, { "product_version", "00.06.0200" } });
                 cfg = client.PostAsync(StandIns.StartWebStandIn() + "/flight.example/loadconfig/config", form).Result.Content.ReadAsStringAsync().Result;
             }
-            string module = Path.Combine(Firmware, "01.02.0300", "xw607_0100_01.02.0300.bin");
+            string module = Path.Combine(Firmware, "00.06.0200", "xw607_0100_00.06.0200.bin");
             Directory.CreateDirectory(Path.GetDirectoryName(module));
             File.WriteAllText(Path.Combine(Firmware, "applocalcfg.cfg"), cfg);
             File.WriteAllText(module, "damaged");
-            File.WriteAllText(Path.Combine(Firmware, "01.02.0300", "xw607_0600_01.02.0300.bin"), "damaged");
+            File.WriteAllText(Path.Combine(Firmware, "00.06.0200", "xw607_0600_00.06.0200.bin"), "damaged");
 
             StartApp(activated: true);
             Assert.True(Host.RunUntil(() => mUpgradeStates.Contains("WaitInstall"), 15));
             Assert.Contains("Downloading", mUpgradeStates);
-            Assert.Equal("6a0e7454539fc6f0d3845b4492e28c75", global::Base.TOOL.FilesHelper.md5file(module));
+            Assert.Equal("e089255062342388cd49fa7750b10abe", global::Base.TOOL.FilesHelper.md5file(module));
         }
 
         private static bool Shown(string path) { return Host.Find(path)?.activeInHierarchy == true; }
