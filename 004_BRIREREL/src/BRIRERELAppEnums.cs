@@ -128,6 +128,15 @@ namespace BRIREREL
     }
 
     /// <summary>
+    /// Values of the camera photo size key, as the inner camera page sets them (0, 1; 2 is 2K).
+    /// </summary>
+    public enum BRIRERELCameraPhotoSize
+    {
+        T4000 = 0,
+        T1080 = 1,
+    }
+
+    /// <summary>
     /// The player number a skill-table entry is for.
     /// </summary>
     public enum BRIRERELPlayerID

@@ -174,6 +174,98 @@ static void security_key(uint32_t index, char *out)
     snprintf(out, SECURITY_KEY_LEN + 1, "%016llx", (unsigned long long)h);
 }
 
+/* The local album (LocalAblum events, the text the album folder): the robot's camera writes the
+ * photo or recording the app asks for into that folder, each with its thumbnail beside it
+ * ("name.thum.jpg"), named by the time taken. Pictures are plain grey JPEGs of the camera's size; a
+ * recording is an MP4 with no frames whose movie header holds the time it was recording. Only a
+ * connected robot takes them. */
+enum { ALBUM = 7 };
+enum { ALBUM_PATH = 0, ALBUM_START_RECORDING = 2, ALBUM_STOP_RECORDING = 3, ALBUM_TAKE_PHOTO = 4 };
+static char sAlbum[1024], sRecording[1100];
+static time_t sRecordingStart;
+
+/* A baseline greyscale JPEG, every 8x8 block flat grey: one-symbol Huffman tables make each block
+ * two zero bits. */
+static void write_jpeg(const char *path, int width, int height)
+{
+    static const uint8_t dht[] = { 0xFF, 0xC4, 0, 20, 0x00, 1, 0,0,0,0,0,0,0,0,0,0,0,0,0,0,0, 0,
+                                   0xFF, 0xC4, 0, 20, 0x10, 1, 0,0,0,0,0,0,0,0,0,0,0,0,0,0,0, 0 };
+    static const uint8_t sos[] = { 0xFF, 0xDA, 0, 8, 1, 1, 0x00, 0, 63, 0 };
+    uint8_t head[] = { 0xFF, 0xD8, 0xFF, 0xDB, 0, 67, 0, [71] = 0xFF, 0xC0, 0, 11, 8,
+                       (uint8_t)(height >> 8), (uint8_t)height, (uint8_t)(width >> 8), (uint8_t)width, 1, 1, 0x11, 0 };
+    long blocks = (long)((width + 7) / 8) * ((height + 7) / 8), bits = 2 * blocks;
+    FILE *f = fopen(path, "wb");
+    if (!f) return;
+    memset(head + 7, 1, 64);
+    fwrite(head, 1, sizeof head, f);
+    fwrite(dht, 1, sizeof dht, f);
+    fwrite(sos, 1, sizeof sos, f);
+    for (long i = 0; i < bits / 8; i++) fputc(0, f);
+    if (bits % 8) fputc(0xFF >> (bits % 8), f);
+    fputc(0xFF, f); fputc(0xD9, f);
+    fclose(f);
+}
+
+static void write_thumbnail(const char *media)
+{
+    char thumb[1200];
+    const char *dot = strrchr(media, '.');
+    snprintf(thumb, sizeof thumb, "%.*s.thum.jpg", (int)(dot ? dot - media : (long)strlen(media)), media);
+    write_jpeg(thumb, 160, 96);
+}
+
+static void album_name(char *out, size_t n, const char *prefix, const char *ext)
+{
+    static unsigned sCount;
+    char stamp[32];
+    time_t t = time(NULL);
+    struct tm tm;
+    localtime_r(&t, &tm);
+    strftime(stamp, sizeof stamp, "%Y%m%d_%H%M%S", &tm);
+    snprintf(out, n, "%s%s_%s_%03u%s", sAlbum, prefix, stamp, sCount++ % 1000, ext);
+}
+
+/* ftyp, then moov holding only mvhd (version 0, time scale 1000, identity matrix). */
+static void write_mp4(const char *path, uint32_t milliseconds)
+{
+    static const uint8_t ftyp[] = { 0, 0, 0, 24, 'f', 't', 'y', 'p', 'i', 's', 'o', 'm', 0, 0, 2, 0,
+                                    'i', 's', 'o', 'm', 'm', 'p', '4', '1' };
+    uint8_t moov[116] = { 0, 0, 0, 116, 'm', 'o', 'o', 'v', 0, 0, 0, 108, 'm', 'v', 'h', 'd',
+                          [28] = 0, 0, 0x03, 0xE8, [36] = 0, 1, 0, 0, 1, 0, [52] = 0, 1, 0, 0,
+                          [68] = 0, 1, 0, 0, [84] = 0x40, 0, 0, 0, [112] = 0, 0, 0, 2 };
+    FILE *f = fopen(path, "wb");
+    if (!f) return;
+    for (int i = 0; i < 4; i++) moov[32 + i] = (uint8_t)(milliseconds >> (24 - 8 * i));
+    fwrite(ftyp, 1, sizeof ftyp, f);
+    fwrite(moov, 1, sizeof moov, f);
+    fclose(f);
+}
+
+static void on_album(uint32_t subtype, const char *text)
+{
+    char path[1100];
+    if (subtype == ALBUM_PATH) { snprintf(sAlbum, sizeof sAlbum, "%s", text ? text : ""); return; }
+    if (!sConnected || !sAlbum[0]) return;
+    switch (subtype) {
+    case ALBUM_TAKE_PHOTO:
+        album_name(path, sizeof path, "IMG", ".jpg");
+        write_jpeg(path, 1280, 720);
+        write_thumbnail(path);
+        break;
+    case ALBUM_START_RECORDING:
+        album_name(sRecording, sizeof sRecording, "VID", ".mp4");
+        write_mp4(sRecording, 0);
+        sRecordingStart = time(NULL);
+        break;
+    case ALBUM_STOP_RECORDING:
+        if (!sRecording[0]) break;
+        write_mp4(sRecording, (uint32_t)(time(NULL) - sRecordingStart) * 1000);
+        write_thumbnail(sRecording);
+        sRecording[0] = 0;
+        break;
+    }
+}
+
 /* One event from the app; info is a C string, a number or a pointer as the event's kind says. */
 static void handle(uint64_t e, const char *text, int has_number, uint64_t number, void *info, uint64_t tag)
 {
@@ -229,6 +321,9 @@ static void handle(uint64_t e, const char *text, int has_number, uint64_t number
         break;
     case SECURITY:
         if (info) security_key(sub, info);
+        break;
+    case ALBUM:
+        on_album(sub, text);
         break;
     }
     pthread_mutex_unlock(&sLock);

@@ -9,9 +9,9 @@ namespace BRIREREL
 {
     /// <summary>
     /// The photos and videos taken from the robot's camera, kept in the album folder
-    /// (persistentDataPath/Media/), each with its thumbnail beside it ("name.thum.jpg"). Taking a
-    /// photo or recording is asked of the robot bridge (LocalAblum events), which writes the
-    /// files into the folder it is given.
+    /// (persistentDataPath/Media/), each with its thumbnail beside it ("name.thum.jpg" for
+    /// "name.jpg" or "name.mp4"). Taking a photo or recording is asked of the robot bridge
+    /// (LocalAblum events), which writes the files into the folder it is given.
     /// </summary>
     public class BRIRERELLocalAlbumController
     {
@@ -54,9 +54,10 @@ namespace BRIREREL
                 files.Add(new AlbumFileEntity
                 {
                     filePath = path,
-                    thumbnailPath = path + kThumbnailSuffix,
+                    thumbnailPath = Path.ChangeExtension(path, kThumbnailSuffix),
                     fileName = Path.GetFileName(path),
                     isPicture = extension == ".jpg" || extension == ".png",
+                    videoLength = extension == ".mp4" ? VideoLength(path) : 0,
                 });
             }
             return files;
@@ -75,6 +76,26 @@ namespace BRIREREL
         public void LoadOrignalFile(AlbumFileEntity file, Action<bool, string> completion)
         {
             completion?.Invoke(File.Exists(file.filePath), file.filePath);
+        }
+
+        /// <summary>A recording's length in whole seconds, from its movie header (mvhd, version 0).</summary>
+        private static int VideoLength(string path)
+        {
+            byte[] data = File.ReadAllBytes(path);
+            for (int i = 0; i + 24 <= data.Length; i++)
+            {
+                if (data[i] == 'm' && data[i + 1] == 'v' && data[i + 2] == 'h' && data[i + 3] == 'd' && data[i + 4] == 0)
+                {
+                    long scale = ReadUInt32(data, i + 16), duration = ReadUInt32(data, i + 20);
+                    return scale == 0 ? 0 : (int)(duration / scale);
+                }
+            }
+            return 0;
+        }
+
+        private static long ReadUInt32(byte[] data, int at)
+        {
+            return ((long)data[at] << 24) | ((long)data[at + 1] << 16) | ((long)data[at + 2] << 8) | data[at + 3];
         }
 
         private static void Send(BRIRERELLocalAblumKeys key)

@@ -8,7 +8,8 @@
 //                                         fixed int/float/bool/string argument (the rest of the line),
 //                                         else a one-parameter method gets the event's own value
 //   field TARGET.FIELD PATH [PATH ...]    a serialized reference (one per PATH for an array or List,
-//                                         split at ';' when a path holds a space)
+//                                         split at ';' when a path holds a space); a string field
+//                                         takes the rest of the line as its value
 //   hide PATH                             a child that starts inactive
 // A path may hold spaces.
 // A control, or a target component, that the placeholder lacks is added. A line naming a missing
@@ -150,7 +151,7 @@ namespace UnityEngine
         }
 
         /// <summary>An array or List field takes several paths, split at ';' or else at spaces; any
-        /// other field takes the whole rest of the line as its path.</summary>
+        /// other field takes the whole rest of the line as its path, or as its value for a string.</summary>
         private static void Field(GameObject root, string spec, string rest)
         {
             var (target, name) = Member(root, spec);
@@ -173,7 +174,7 @@ namespace UnityEngine
                 }
                 else field.SetValue(target, list);
             }
-            else field.SetValue(target, Reference(root, rest, type));
+            else field.SetValue(target, type == typeof(string) ? rest : Reference(root, rest, type));
         }
 
         private static object Reference(GameObject root, string path, Type type)

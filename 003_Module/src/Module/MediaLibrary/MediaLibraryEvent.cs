@@ -1,4 +1,3 @@
-using BRIREREL.EventDispatcher;
 
 namespace Module.MediaLibrary
 {

@@ -1,4 +1,4 @@
-using Base.TOOL;
+using BRIREREL.Foundations;
 using COMMON;
 using System;
 using System.Collections.Generic;

@@ -6,8 +6,6 @@ using UnityEngine.UI;
 using COMMON;
 using Base.TOOL;
 using UnityEngineEx;
-using Native.AR;
-using MathEx.UnityEngine;
 
 namespace Module.MediaLibrary
 {

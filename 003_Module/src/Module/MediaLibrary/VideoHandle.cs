@@ -107,7 +107,7 @@ namespace Module.MediaLibrary
         {
             try
             {
-                if (!System.IO.File.Exists(entity.filePathAndName))
+                if (!global::System.IO.File.Exists(entity.filePathAndName))
                 {
                     Debug.LogError("VideoHandle----->加载了一个不存在的视频文件:" + entity.filePathAndName);
                     return;

@@ -11,20 +11,16 @@ using BRIREREL.Foundations;
 using BRIREREL.Robot.Advance;
 using COMMON;
 using Module.RMConnection;
+using BRIREREL.Base.Service;
 using System;
 using Base.AppService;
 using System.IO;
 using BRIREREL;
 using BRIREREL.Robot.Service.Internal;
-using Base.UI;
-using Base.UI.View;
 using Base.CONTROL;
 using UnityEngine.UI;
 using ICSharpCode.SharpZipLib.Tar;
-using ICSharpCode.SharpZipLib.BZip2;
-using Module.FirmwareUpgrade.Model;
 using Module.FirmwareUpgrade.View;
-using Module.FirmwareUpgrade.Controler;
 using BRIREREL.Robot;
 
 /// <summary>
@@ -143,7 +139,7 @@ namespace Module.InnerTools.View
         /// </summary>
         void Awake()
         {
-            if (ProductIdentifyManager.defaultManager().ProductType==BRIRERELProductType.RoboMasterSAppKit)
+            if (ProductIdentifyManager.defaultManager().ProductType==BRIRERELProductType.RoboMaster_S1_EDU)
             {
                 sProductid = "xw607edu";
             }
@@ -154,7 +150,7 @@ namespace Module.InnerTools.View
             DontDestroyOnLoad(this.gameObject);
             FirmwareUpgradeDirectory = Common.DataPath + "TestFirewareUpgrade/";
             mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.TCP : ConnectMode.UART);
-            mFirmwareUpgradeController = Singleton<BRIRERELServiceManager>.Instance.FirmwareUpgrade;
+            mFirmwareUpgradeController = BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.FirmwareUpgrade;
 
             //固件
             mFirmwareUpgradeController.AddBRIRERELFirmwareUpgradeGetFirmwareLogResultCallback(OnGetLogCallback);
@@ -170,8 +166,8 @@ namespace Module.InnerTools.View
             EventMachine.Register(RMConnectionEvent.WiFiSSIDChange, OnWifiSSIDChangeMethod);
             //监听固件下载出错
             FirmwareDownlaodFileTestTool._Instance.RegisteCompleteBack(sigDownError);
-            mToken = Singleton<AccountManager>.Instance.SignProfileModel.token;
-            mNickName = Singleton<AccountManager>.Instance.SignProfileModel.email;
+            mToken = BRIREREL.Foundations.Singleton<AccountManager>.Instance.SignProfileModel.token;
+            mNickName = BRIREREL.Foundations.Singleton<AccountManager>.Instance.SignProfileModel.email;
             // Without a signed-in profile, fixed token and account values are used, so the
             // signatures can still be built.
             if (string.IsNullOrEmpty(mToken))
@@ -507,7 +503,7 @@ namespace Module.InnerTools.View
         private IEnumerator GetVersionList()
         {
             //登录成功之后才能下载升级信息
-            if (Singleton<AccountManager>.Instance.isLogin == false)
+            if (BRIREREL.Foundations.Singleton<AccountManager>.Instance.isLogin == false)
             {
                 yield break;
             }

@@ -4,7 +4,6 @@ using Base.AppService;
 using Base.CONTROL;
 using COMMON;
 using BRIREREL;
-using Module.SDKInterface;
 using UnityEngine;
 using UnityEngine.UI;
 using Base.TOOL;
@@ -163,7 +162,7 @@ namespace Module.InnerTools.View
             // Sets every arm servo to ID 4 in one step.
             param.ID = 4;
 
-            controller.SendAddressing(BRIRERELRobotDeviceType.BRIREREL_DEVICE_TYPE_ROBOTIC_ARM_SERVO, param, (bool res) => {
+            controller.SendAddressing(BRIRERELRobotDeviceType.BRIREREL_System_ID_RMCServoIndex, param, (bool res) => {
                 if (res)
                 {
                     COMMON.Toast.MakeMessage("设置所有舵机为4号成功", COMMON.ToastSheme.Sucess);

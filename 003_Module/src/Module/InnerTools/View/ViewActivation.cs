@@ -7,8 +7,6 @@ using Base.TOOL;
 using UI;
 using Newtonsoft.Json;
 using BRIREREL.Foundations;
-using Foundations;
-using Foundations.CrossPlatform;
 namespace Module.InnerTools.View
 {
     /// <summary>
@@ -43,7 +41,7 @@ namespace Module.InnerTools.View
 
         public void OnDeactivateButtonClicked()
         {
-            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.performAction(
                 BRIRERELKeys.ACTION_APP_DEACTIVATION,
                 (BRIRERELResult result) =>
                 {

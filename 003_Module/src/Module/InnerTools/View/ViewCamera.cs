@@ -2,9 +2,7 @@ using System;
 using UnityEngine;
 using BRIREREL;
 using BRIREREL.Foundations;
-using UI.Foundations;
 using UnityEngine.UI;
-using UI.RM;
 
 namespace Module.InnerTools.View
 {

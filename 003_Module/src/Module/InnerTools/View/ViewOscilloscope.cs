@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using COMMON;
-using Debuger;
 using Base.TOOL;
 using UnityEngine.UI.Extensions;
 

@@ -1,5 +1,4 @@
 using BRIREREL;
-using BRIREREL.FetchEvent;
 using BRIREREL.Foundations;
 using UnityEngine;
 using UnityEngine.UI;

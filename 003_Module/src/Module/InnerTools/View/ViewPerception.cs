@@ -1,6 +1,5 @@
 using BRIREREL;
 using Base.TOOL;
-using BRIREREL.Controller;
 using BRIREREL.Foundations;
 using UI;
 using UnityEngine;
@@ -36,7 +35,7 @@ namespace Module.InnerTools.View
 
         private void GetCurrentMarkState()
         {
-            Singleton<BRIRERELServiceManager>.Instance.Command.GetValueForKey(BRIRERELKeys.IsPerceptionKeyPointsDisplayEnabled,
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.GetValueForKey(BRIRERELKeys.IsPerceptionKeyPointsDisplayEnabled,
                 result =>
                 {
                     if (result.Succeeded)
@@ -97,7 +96,7 @@ namespace Module.InnerTools.View
             currentIsOn = isOn;
             // The key is set on the robot before the overlay is created or removed locally. Any
             // outcome of the set is ignored because no callback is given.
-            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(
                 BRIRERELKeys.IsPerceptionKeyPointsDisplayEnabled, (long)isOn, null);
             OnSwitchMark(isOn);
         }

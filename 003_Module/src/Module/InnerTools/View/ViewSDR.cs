@@ -257,7 +257,7 @@ namespace Module.InnerTools.View
             {
                 DJISDRFreqBand freqBand = GetFreqBandFromFreqChannel(freqChannel);
                 // 单频情况下刷新 频段 UI
-                if (freqBand == DJISDRFreqBand.Freq_2G)
+                if (freqBand == DJISDRFreqBand.Freq_2_4_G)
                 {
                     mFreq2_4Toggle.isOn = true;
                     mFreq5_8Toggle.isOn = false;
@@ -266,7 +266,7 @@ namespace Module.InnerTools.View
                     mIsFreq2_4G = true;
                     Debug.Log("SDR: 2.4G");
                 }
-                else if (freqBand == DJISDRFreqBand.Freq_5G)
+                else if (freqBand == DJISDRFreqBand.Freq_5_8_G)
                 {
                     mFreq2_4Toggle.isOn = false;
                     mFreq5_8Toggle.isOn = true;
@@ -324,7 +324,7 @@ namespace Module.InnerTools.View
             if (freqPointResult.Succeeded)
             {
                 DJISDRFreqBand freqBand = GetFreqBandFromFreqChannel(freqPointResult.Value.IntValue);
-                if (freqBand == DJISDRFreqBand.Freq_2G)
+                if (freqBand == DJISDRFreqBand.Freq_2_4_G)
                 {
                     UpdateSlider(freqPointResult);
                 }
@@ -348,7 +348,7 @@ namespace Module.InnerTools.View
             if (freqPointResult.Succeeded)
             {
                 DJISDRFreqBand freqBand = GetFreqBandFromFreqChannel(freqPointResult.Value.IntValue);
-                if (freqBand == DJISDRFreqBand.Freq_5G)
+                if (freqBand == DJISDRFreqBand.Freq_5_8_G)
                 {
                     UpdateSlider(freqPointResult);
                 }
@@ -376,7 +376,7 @@ namespace Module.InnerTools.View
             if (freqPointResult.Succeeded)
             {
                 DJISDRFreqBand freqBand = GetFreqBandFromFreqChannel(freqPointResult.Value.IntValue);
-                if (freqBand == DJISDRFreqBand.Freq_5G)
+                if (freqBand == DJISDRFreqBand.Freq_5_8_G)
                 {
                     UpdateSlider(freqPointResult);
                 }
@@ -520,18 +520,18 @@ namespace Module.InnerTools.View
         {
             if (freqChannel >= 901 && freqChannel <= 1200)
             {
-                return DJISDRFreqBand.Freq_2G;
+                return DJISDRFreqBand.Freq_2_4_G;
             }
             else if (freqChannel >= 2084 && freqChannel <= 2283)
             {
-                return DJISDRFreqBand.Freq_5G;
+                return DJISDRFreqBand.Freq_5_8_G;
             }
             else if (freqChannel >= 2284 && freqChannel <= 2663)
             {
-                return DJISDRFreqBand.Freq_5G;
+                return DJISDRFreqBand.Freq_5_8_G;
             }
 
-            return DJISDRFreqBand.FrequencyBandDual;
+            return DJISDRFreqBand.Freq_Dual;
         }
 
         #endregion Freq
@@ -539,10 +539,10 @@ namespace Module.InnerTools.View
         //切换带宽
         public void OnBandwidthChanged(bool isOn)
         {
-            DJISDRBandwidth bandWidth = DJISDRBandwidth.Bandwidth_20M;
+            DJISDRBandwidth bandWidth = DJISDRBandwidth.Bandwidth20M;
             if (!isOn)
             {
-                bandWidth = DJISDRBandwidth.Bandwidth_10M;
+                bandWidth = DJISDRBandwidth.Bandwidth10M;
             }
 
             BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.SdrSetBandWidth, (int)bandWidth, (BRIRERELResult obj) => { });

@@ -25,7 +25,7 @@ namespace Module.InnerTools.View
             OnCountryCodeChanged(BRIRERELCountryCodeManager.defaultManager().CountryCode);
             InitWiFiLinkChannelSelectionMode();
 
-            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(
                 BRIRERELKeys.WiFiSignalQuality,
                 this,
                 (BRIRERELResult result) =>
@@ -38,7 +38,7 @@ namespace Module.InnerTools.View
                     }
                 },
                 true);
-            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.WiFiLinkChannel, this, (BRIRERELResult result) =>
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.WiFiLinkChannel, this, (BRIRERELResult result) =>
             {
                 if (result.Succeeded)
                 {
@@ -48,10 +48,10 @@ namespace Module.InnerTools.View
             }, true);
 
             //设置启动监听信噪比
-            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.WiFiEnableSNRInfo, new BRIRERELBoolParamValue(true));
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.WiFiEnableSNRInfo, new BRIRERELBoolParamValue(true));
             // The cells read mCurrChannel, which is set only by the WiFiLinkChannel listener.
             // Until that value arrives it is 0, so no cell is marked as current.
-            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(
                 BRIRERELKeys.WiFiLinkSNR,
                 this,
                 (BRIRERELResult result) =>
@@ -83,7 +83,7 @@ namespace Module.InnerTools.View
                                 var currchannel = value.channels[i].channel;
                                 cell.Find("Button").GetComponent<Button>().onClick.AddListener(() =>
                                 {
-                                    Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.WiFiLinkChannel, new BRIRERELLongParamValue(currchannel));
+                                    BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.WiFiLinkChannel, new BRIRERELLongParamValue(currchannel));
                                 });
                             }
 
@@ -116,7 +116,7 @@ namespace Module.InnerTools.View
                 },
                 true);
 
-            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(
                 BRIRERELKeys.WiFiSSID,
                 this,
                 (BRIRERELResult result) =>
@@ -128,7 +128,7 @@ namespace Module.InnerTools.View
                     }
                 }, true);
 
-            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(
                 BRIRERELKeys.WiFiPassword,
                 this,
                 (BRIRERELResult result) =>
@@ -152,8 +152,8 @@ namespace Module.InnerTools.View
         {
             // This undoes everything Awake set up: it stops every key listener owned by this
             // panel, turns SNR reporting back off, and unsubscribes from country code changes.
-            Singleton<BRIRERELServiceManager>.Instance.Command.StopListening(this);
-            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.WiFiEnableSNRInfo, new BRIRERELBoolParamValue(false));
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StopListening(this);
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.WiFiEnableSNRInfo, new BRIRERELBoolParamValue(false));
             BRIRERELCountryCodeManager.defaultManager().OnCountryCodeChanged -= OnCountryCodeChanged;
         }
 
@@ -184,17 +184,17 @@ namespace Module.InnerTools.View
         public void OnSetWIFISSID()
         {
             var text = transform.Find("Viewport/Content/WiFiSSIDNode/InputField").GetComponent<InputField>().text;
-            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.WiFiSSID, new BRIRERELStringParamValue(text));
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.WiFiSSID, new BRIRERELStringParamValue(text));
             // Runs WiFiSettingClear straight after writing the new value, in the same order as the
             // password setter.
-            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.WiFiSettingClear);
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.WiFiSettingClear);
         }
 
         public void OnSetWIFIPassword()
         {
             var text = transform.Find("Viewport/Content/WiFiPasswordNode/InputField").GetComponent<InputField>().text;
-            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.WiFiPassword, new BRIRERELStringParamValue(text));
-            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.WiFiSettingClear);
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.WiFiPassword, new BRIRERELStringParamValue(text));
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.WiFiSettingClear);
         }
 
         public void OnSendCountryCode()
@@ -219,13 +219,13 @@ namespace Module.InnerTools.View
         {
             // The toggle's true state means Auto, which is sent as 0. Manual is sent as 1,
             // matching how InitWiFiLinkChannelSelectionMode reads the value.
-            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.WiFiLinkChannelSelectionMode, new BRIRERELLongParamValue(value ? 0L : 1L));
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.WiFiLinkChannelSelectionMode, new BRIRERELLongParamValue(value ? 0L : 1L));
             transform.Find("Viewport/Content/WiFiChannelModeNode/Mode").GetComponent<Text>().text = value ? "Auto" : "Manual";
         }
 
         void InitWiFiLinkChannelSelectionMode()
         {
-            BRIRERELResult result = Singleton<BRIRERELServiceManager>.Instance.Command.GetAvailableValueForKey(BRIRERELKeys.WiFiLinkChannelSelectionMode);
+            BRIRERELResult result = BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.GetAvailableValueForKey(BRIRERELKeys.WiFiLinkChannelSelectionMode);
             // The label is left as it is when no value is available yet.
             if (result.Value != null)
             {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using COMMON;
 using BRIREREL;
+using BRIREREL.Foundations;
 using BRIREREL.Native;
 using UnityEngine;
 using UnityEngine.UI;
@@ -20,7 +21,7 @@ namespace Module.MediaLibrary.System
         // 开始媒体库模块
         public void start()
         {
-            Loading.SetTipInfo(ModuleType.MT_MediaLibrary);
+            COMMON.Loading.SetTipInfo(ModuleType.MT_MediaLibrary);
             originFrameRate = Application.targetFrameRate;
             Application.targetFrameRate = 60;
             multiTouchEnabledValue = Input.multiTouchEnabled;
@@ -178,16 +179,16 @@ namespace Module.MediaLibrary.System
         {
             switch (result)
             {
-                case BRIRERELNativeResult.SUCCEEDED:
+                case BRIRERELNativeResult.Succeeded:
                     Toast.MakeDirectMessage(Languages.GetTextByKey("common_save_file_sucess"), ToastSheme.Sucess);
                     break;
-                case BRIRERELNativeResult.FAILED:
+                case BRIRERELNativeResult.Failed:
                     Toast.MakeDirectMessage(Languages.GetTextByKey("common_save_file_failed"), ToastSheme.Error);
                     break;
-                case BRIRERELNativeResult.CANCELED:
+                case BRIRERELNativeResult.Canceled:
                     // A cancelled dialog shows no toast.
                     break;
-                case BRIRERELNativeResult.NO_PERMISSION:
+                case BRIRERELNativeResult.NoPermission:
                     Toast.MakeMessage(Languages.GetTextByKey("media_toast_share_no_permission"), ToastSheme.Error);
                     break;
             }

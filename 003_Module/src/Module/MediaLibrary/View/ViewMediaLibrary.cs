@@ -4,6 +4,7 @@ using System.Net.Mime;
 using COMMON;
 using DG.Tweening;
 using BRIREREL;
+using BRIREREL.Foundations;
 using BRIREREL.Native;
 using LOGIC;
 using UI;
