@@ -36,6 +36,7 @@ namespace BRIREREL.Server
                 builder.WebHost.UseUrls(DefaultUrl);
             var app = builder.Build();
             MapFlight(app.MapGroup("/flight.example"), app.Configuration);
+            FirmwareService.Map(app.MapGroup("/firmware-service.example"), app.Environment.ContentRootPath);
             app.Start();
             return app;
         }

@@ -176,7 +176,7 @@ static void security_key(uint32_t index, char *out)
 
 /* The local album (LocalAblum events, the text the album folder): the robot's camera writes the
  * photo or recording the app asks for into that folder, each with its thumbnail beside it
- * ("name.thum.jpg"), named by the time taken. Pictures are plain grey JPEGs of the camera's size; a
+ * ("name.jpg.thum.jpg" for name.jpg or name.mp4), named by the time taken. Pictures are plain grey JPEGs of the camera's size; a
  * recording is an MP4 with no frames whose movie header holds the time it was recording. Only a
  * connected robot takes them. */
 enum { ALBUM = 7 };
@@ -210,7 +210,7 @@ static void write_thumbnail(const char *media)
 {
     char thumb[1200];
     const char *dot = strrchr(media, '.');
-    snprintf(thumb, sizeof thumb, "%.*s.thum.jpg", (int)(dot ? dot - media : (long)strlen(media)), media);
+    snprintf(thumb, sizeof thumb, "%.*s.jpg.thum.jpg", (int)(dot ? dot - media : (long)strlen(media)), media);
     write_jpeg(thumb, 160, 96);
 }
 
@@ -265,6 +265,10 @@ static void on_album(uint32_t subtype, const char *text)
         break;
     }
 }
+
+/* A factory cross-activation (RCLOST 12, an activation-free start): a licence this robot never
+ * grants, so it answers with the activation's failure code (2 when it is activated already). */
+enum { RC_LOST = 102, CROSS_ACTIVATE = 12, ACT_CROSS_ACTIVATE_RESULT = 11 };
 
 /* One event from the app; info is a C string, a number or a pointer as the event's kind says. */
 static void handle(uint64_t e, const char *text, int has_number, uint64_t number, void *info, uint64_t tag)
@@ -324,6 +328,10 @@ static void handle(uint64_t e, const char *text, int has_number, uint64_t number
         break;
     case ALBUM:
         on_album(sub, text);
+        break;
+    case RC_LOST:
+        if (sub == CROSS_ACTIVATE)
+            post_int(ACTIVATION, ACT_CROSS_ACTIVATE_RESULT, strstr(lookup(kIsActivated)->json, "true") ? 2 : 1);
         break;
     }
     pthread_mutex_unlock(&sLock);

@@ -53,7 +53,7 @@ namespace BRIREREL.Tests
             StartApp();
             Assert.Equal("LOGIC.LogicState+StateLoginAndRegister", mState);
             Assert.NotNull(Host.Find("UIViewRoot/ViewLoginAndRegister"));
-            Assert.Equal(15 + 1, RunningSystems());
+            Assert.Equal(16 + 1, RunningSystems());
         }
 
         [Fact]
@@ -96,7 +96,7 @@ namespace BRIREREL.Tests
             StartApp();
             Assert.Equal("LOGIC.LogicState+StateMenu", mState);
             Assert.NotNull(Host.Find("UIViewRoot/ViewMenu"));
-            Assert.Equal(15 + 1, RunningSystems());
+            Assert.Equal(16 + 1, RunningSystems());
         }
 
         [Fact]
@@ -118,7 +118,7 @@ namespace BRIREREL.Tests
                 Assert.True(connected);
                 Assert.Equal("LOGIC.LogicState+StateMenu", mState);
                 Assert.NotNull(Host.Find("UIViewRoot/ViewMenu"));
-                Assert.Equal(15 + 1, RunningSystems());
+                Assert.Equal(16 + 1, RunningSystems());
             }
             finally
             {

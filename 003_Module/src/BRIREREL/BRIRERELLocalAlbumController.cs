@@ -9,9 +9,10 @@ namespace BRIREREL
 {
     /// <summary>
     /// The photos and videos taken from the robot's camera, kept in the album folder
-    /// (persistentDataPath/Media/), each with its thumbnail beside it ("name.thum.jpg" for
-    /// "name.jpg" or "name.mp4"). Taking a photo or recording is asked of the robot bridge
-    /// (LocalAblum events), which writes the files into the folder it is given.
+    /// (persistentDataPath/Media/), each with its thumbnail beside it, a picture named as the
+    /// media's own picture would be ("name.jpg.thum.jpg" for "name.jpg" or "name.mp4"), as the
+    /// simulator's photos and the media cells name it. Taking a photo or recording is asked of the
+    /// robot bridge (LocalAblum events), which writes the files into the folder it is given.
     /// </summary>
     public class BRIRERELLocalAlbumController
     {
@@ -54,7 +55,7 @@ namespace BRIREREL
                 files.Add(new AlbumFileEntity
                 {
                     filePath = path,
-                    thumbnailPath = Path.ChangeExtension(path, kThumbnailSuffix),
+                    thumbnailPath = path.Replace(".mp4", ".jpg") + kThumbnailSuffix,
                     fileName = Path.GetFileName(path),
                     isPicture = extension == ".jpg" || extension == ".png",
                     videoLength = extension == ".mp4" ? VideoLength(path) : 0,

@@ -185,6 +185,7 @@ namespace LOGIC
                 SystemManager.StartSystem<SystemTutorial>();
                 SystemManager.StartSystem<Module.VersionComparison.System.SystemVersionComparison>();
                 SystemManager.StartSystem<SystemExtensionModule>();
+                SystemManager.StartSystem<Module.RobotFactory.System.SystemRobotFactory>();
                 DevicePaltform.SetAPPQuality(SettingManager.GetValue<int>(new string[] { "Display", "APPQuatily" }));
                 // Only in full-screen mode and when resolutions are listed. It switches to the
                 // last listed resolution and skips the call if it already matches.
