@@ -73,7 +73,7 @@ namespace BRIREREL.Tests
             StandIns.StartWebStandIn();
             new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler)).AddComponent<UI.UIViewRoot>();
             new GameObject("LogicRoot").AddComponent<LogicState>();
-            Host.Run(3);
+            Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewMenu/MediaLibraryButton") != null, 6), Host.Tree());
             Host.Click("UIViewRoot/ViewMenu/MediaLibraryButton");
             Assert.True(Host.RunUntil(() => Host.Find(List + "/Day 0") != null, 5));
         }
