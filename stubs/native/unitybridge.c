@@ -6,8 +6,10 @@
  * socket: the host it is pointed at is only remembered and logged. Keys of modules this robot
  * does not carry (gamepad, remote controller, SDR link, claw, arm, infrared gun, TOF, servo,
  * sensor adapter) are unknown and answered with an error; a key the robot only sends as an event
- * has no value, and is answered with an error, until one is sent. StandInRobotSet/Get, not part of
- * the bridge, are the robot's own side: a value it changes by itself, and the value it holds. */
+ * has no value, and is answered with an error, until one is sent. Its camera writes the photos and
+ * recordings the local album asks for into the album's folder; a factory cross-activation is
+ * refused. StandInRobotSet/Get, not part of the bridge, are the robot's own side: a value it
+ * changes by itself, and the value it holds. */
 #include <pthread.h>
 #include <stdint.h>
 #include <stdio.h>
