@@ -147,26 +147,32 @@ namespace BRIREREL.Tests
             finally
             {
                 listener.Stop();
+                StandIns.StartWebStandIn();
             }
         }
 
         [Fact]
         public void J65_a_factory_users_cross_activation_goes_out_when_the_robot_connects_and_is_refused()
         {
-            // The whitelist's bulletin is not reached, so the stored flags stand.
+            // The whitelist's bulletin is not reached, so the stored flags stand. The robot is an
+            // activated one (an unactivated one would also start the activation's guidance).
             object result = null;
             EventMachine.Register(FactoryEventID.Event_CrossActivateResult, args => result = args[0]);
+            uint activated = BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.BRIRERELRobomasterSystemIsActivated);
+            StandIns.StandInRobotSet(activated, "{\"value\":true}");
             string ssid = Environment.GetEnvironmentVariable("BRIREREL_WIFI_SSID");
             StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "ROBOT-AP");
             try
             {
                 StartApp("\"userToken\":\"stored-token\",\"kNetworkInterfaceType\":1,\"IsCrossActivateKey\":1,\"isFactoryUserKey\":1", StandIns.UnansweredUrl());
                 Assert.True(Host.RunUntil(() => result != null, 3));
-                Assert.Equal(1, result);
+                Assert.Equal(2, result);
             }
             finally
             {
+                StandIns.StandInRobotSet(activated, "{\"value\":false}");
                 StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", ssid);
+                StandIns.StartWebStandIn();
                 FactoryGlobalValue.isCrossActivate = FactoryGlobalValue.isFactoryUser = false;
             }
         }
