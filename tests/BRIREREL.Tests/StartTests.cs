@@ -55,7 +55,7 @@ namespace BRIREREL.Tests
             StartApp();
             Assert.Equal("LOGIC.LogicState+StateLoginAndRegister", mState);
             Assert.NotNull(Host.Find("UIViewRoot/ViewLoginAndRegister"));
-            Assert.Equal(15 + 1, RunningSystems());
+            Assert.Equal(16 + 1, RunningSystems());
         }
 
         [Fact]
@@ -107,7 +107,7 @@ namespace BRIREREL.Tests
             StartApp();
             Assert.Equal("LOGIC.LogicState+StateMenu", mState);
             Assert.NotNull(Host.Find("UIViewRoot/ViewMenu"));
-            Assert.Equal(15 + 1, RunningSystems());
+            Assert.Equal(16 + 1, RunningSystems());
         }
 
         [Fact]
@@ -129,7 +129,7 @@ namespace BRIREREL.Tests
                 Assert.True(connected);
                 Assert.Equal("LOGIC.LogicState+StateMenu", mState);
                 Assert.NotNull(Host.Find("UIViewRoot/ViewMenu"));
-                Assert.Equal(15 + 1, RunningSystems());
+                Assert.Equal(16 + 1, RunningSystems());
             }
             finally
             {

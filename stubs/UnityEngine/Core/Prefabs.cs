@@ -8,7 +8,8 @@
 //                                         fixed int/float/bool/string argument (the rest of the line),
 //                                         else a one-parameter method gets the event's own value
 //   field TARGET.FIELD PATH [PATH ...]    a serialized reference (one per PATH for an array or List,
-//                                         split at ';' when a path holds a space)
+//                                         split at ';' when a path holds a space); a string field
+//                                         takes the rest of the line as its value
 //   hide PATH                             a child that starts inactive
 //   add PATH:Type                         a control no call or field names (an InputField the code only reads)
 //   anim PATH STATE SECONDS TARGET.METHOD an animation event: the method runs SECONDS after the
@@ -198,7 +199,7 @@ namespace UnityEngine
         }
 
         /// <summary>An array or List field takes several paths, split at ';' or else at spaces; any
-        /// other field takes the whole rest of the line as its path.</summary>
+        /// other field takes the whole rest of the line as its path, or as its value for a string.</summary>
         private static void Field(GameObject root, string spec, string rest)
         {
             var (target, name) = Member(root, spec);
@@ -224,7 +225,7 @@ namespace UnityEngine
                 }
                 else field.SetValue(target, list);
             }
-            else field.SetValue(target, Reference(root, rest, type));
+            else field.SetValue(target, type == typeof(string) ? rest : Reference(root, rest, type));
         }
 
         private static void Set(GameObject root, string spec, string value)
