@@ -7,6 +7,8 @@
 //                        config (a release's config XML), download (a module file, by headers); each
 //                        answers from Data/firmware/<product_id>/: list.json,
 //                        <version>/release.cfg and the module files beside it
+//   firmware-service.example  the upgrade test tool's (an inner tool's) same three: getfile/getallfile,
+//                        getfile/download (the config XML), getfile/firmware (a module file)
 // The app's signature fields are not checked: the stand-in answers what its data holds.
 using System.IO;
 using Microsoft.AspNetCore.Builder;
@@ -38,20 +40,26 @@ namespace BRIREREL.Server
 
         public static void MapFirmware(RouteGroupBuilder flight, string contentRoot)
         {
-            var root = Path.Combine(contentRoot, "Data", "firmware");
             const string loadconfig = "https://flight.example/loadconfig/";
             flight.MapPost("/loadconfig/geturl", () => Results.Json(new
             {
                 apis = new { allfile = loadconfig + "allfile", config = loadconfig + "config", firm = loadconfig + "download" },
             }));
-            flight.MapPost("/loadconfig/allfile", async (HttpRequest request) =>
+            MapReleases(flight, contentRoot, "/loadconfig/allfile", "/loadconfig/config", "/loadconfig/download");
+        }
+
+        /// <summary>The release list, a release's config XML and a module file (by headers), from the data folder.</summary>
+        public static void MapReleases(RouteGroupBuilder host, string contentRoot, string list, string config, string file)
+        {
+            var root = Path.Combine(contentRoot, "Data", "firmware");
+            host.MapPost(list, async (HttpRequest request) =>
                 Answer(root, "application/json", (await request.ReadFormAsync())["product_id"], "list.json"));
-            flight.MapPost("/loadconfig/config", async (HttpRequest request) =>
+            host.MapPost(config, async (HttpRequest request) =>
             {
                 var form = await request.ReadFormAsync();
                 return Answer(root, "text/xml", form["product_id"], form["product_version"], "release.cfg");
             });
-            flight.MapGet("/loadconfig/download", (HttpRequest request) =>
+            host.MapGet(file, (HttpRequest request) =>
                 Answer(root, "application/octet-stream", request.Headers["product_id"], request.Headers["product_version"], request.Headers["filename"]));
         }
 

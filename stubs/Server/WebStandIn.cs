@@ -44,7 +44,7 @@ namespace BRIREREL.Server
             Firmware.MapActivation(app.MapGroup("/activation.example"));
             Firmware.MapFirmware(app.MapGroup("/flight.example"), app.Environment.ContentRootPath);
             Feedback.Map(app.MapGroup("/feedback.example"), app.Configuration);
-            FirmwareService.Map(app.MapGroup("/firmware-service.example"), app.Environment.ContentRootPath);
+            Firmware.MapReleases(app.MapGroup("/firmware-service.example"), app.Environment.ContentRootPath, "/getfile/getallfile", "/getfile/download", "/getfile/firmware");
             app.Start();
             return app;
         }

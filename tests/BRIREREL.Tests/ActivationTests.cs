@@ -28,6 +28,12 @@ namespace BRIREREL.Tests
         private string mState;
         private readonly string mSsid = System.Environment.GetEnvironmentVariable("BRIREREL_WIFI_SSID");
 
+        public ActivationTests()
+        {
+            // Other tests' starts download the package too; each of these starts without it.
+            if (Directory.Exists(Firmware)) Directory.Delete(Firmware, true);
+        }
+
         public override void Dispose()
         {
             foreach (var name in new[] { "LogicRoot", "UIViewRoot", "BRIRERELControllerManager" })
