@@ -8,8 +8,7 @@
 //                                         fixed int/float/bool/string argument (the rest of the line),
 //                                         else a one-parameter method gets the event's own value
 //   field TARGET.FIELD PATH [PATH ...]    a serialized reference (one per PATH for an array or List,
-//                                         split at ';' when a path holds a space); a string field
-//                                         takes the rest of the line as its value
+//                                         split at ';' when a path holds a space)
 //   hide PATH                             a child that starts inactive
 //   add PATH:Type                         a control no call or field names (an InputField the code only reads)
 //   anim PATH STATE SECONDS TARGET.METHOD an animation event: the method runs SECONDS after the
@@ -185,47 +184,57 @@ namespace UnityEngine
             if (type == typeof(float)) return float.Parse(text, CultureInfo.InvariantCulture);
             if (type == typeof(bool)) return bool.Parse(text);
             if (type.IsEnum) return Enum.Parse(type, text);
-            if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-                var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
-                foreach (var item in text.Split(',')) list.Add(Parse(item.Trim(), element));
-                if (!type.IsArray) return list;
-                var array = Array.CreateInstance(element, list.Count);
-                list.CopyTo(array, 0);
-                return array;
-            }
+            var element = ElementType(type);
+            if (element != null) return Collection(type, text.Split(',').Select(item => Parse(item.Trim(), element)));
             throw new ArgumentException("a fixed argument cannot be a " + type.Name);
         }
 
+        /// <summary>The element type of an array or List type, or null for any other.</summary>
+        private static Type ElementType(Type type)
+        {
+            return type.IsArray ? type.GetElementType()
+                : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+        }
+
+        /// <summary>An array or List of the given type holding the items.</summary>
+        private static object Collection(Type type, IEnumerable<object> items)
+        {
+            var element = ElementType(type);
+            var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+            foreach (var item in items) list.Add(item);
+            if (!type.IsArray) return list;
+            var array = Array.CreateInstance(element, list.Count);
+            list.CopyTo(array, 0);
+            return array;
+        }
+
+        /// <summary>An instance field declared on the type or a base type, or null.</summary>
+        private static FieldInfo FindField(Type type, string name)
+        {
+            FieldInfo field = null;
+            for (var t = type; t != null && field == null; t = t.BaseType)
+                field = t.GetField(name, Members | BindingFlags.DeclaredOnly);
+            return field;
+        }
+
         /// <summary>An array or List field takes several paths, split at ';' or else at spaces; any
-        /// other field takes the whole rest of the line as its path, or as its value for a string.</summary>
+        /// other field takes the whole rest of the line as its path.</summary>
         private static void Field(GameObject root, string spec, string rest)
         {
             var (target, name) = Member(root, spec);
-            FieldInfo field = null;
-            for (var t = target.GetType(); t != null && field == null; t = t.BaseType)
-                field = t.GetField(name, Members | BindingFlags.DeclaredOnly);
+            var field = FindField(target.GetType(), name);
             // An engine control keeps a serialized reference behind a property (Toggle.group registers the toggle).
             var property = field == null ? target.GetType().GetProperty(name, Members) : null;
             if (property != null && property.CanWrite) { property.SetValue(target, Reference(root, rest, property.PropertyType)); return; }
             if (field == null) throw new MissingMemberException(target.GetType().Name + " has no field " + name);
-            var type = field.FieldType;
-            if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            var element = ElementType(field.FieldType);
+            if (element == null)
             {
-                var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-                var paths = rest.Split(rest.Contains(';') ? new[] { ';' } : new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Trim());
-                var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
-                foreach (var p in paths) list.Add(Reference(root, p, element));
-                if (type.IsArray)
-                {
-                    var array = Array.CreateInstance(element, list.Count);
-                    list.CopyTo(array, 0);
-                    field.SetValue(target, array);
-                }
-                else field.SetValue(target, list);
+                field.SetValue(target, Reference(root, rest, field.FieldType));
+                return;
             }
-            else field.SetValue(target, type == typeof(string) ? rest : Reference(root, rest, type));
+            var paths = rest.Split(rest.Contains(';') ? new[] { ';' } : new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            field.SetValue(target, Collection(field.FieldType, paths.Select(p => Reference(root, p.Trim(), element))));
         }
 
         private static void Set(GameObject root, string spec, string value)
@@ -233,10 +242,7 @@ namespace UnityEngine
             var (target, name) = Member(root, spec);
             var property = target.GetType().GetProperty(name, Members);
             if (property != null && property.CanWrite) { property.SetValue(target, Parse(value, property.PropertyType)); return; }
-            FieldInfo field = null;
-            for (var t = target.GetType(); t != null && field == null; t = t.BaseType)
-                field = t.GetField(name, Members | BindingFlags.DeclaredOnly);
-            if (field == null) throw new MissingMemberException(target.GetType().Name + " has no member " + name);
+            var field = FindField(target.GetType(), name) ?? throw new MissingMemberException(target.GetType().Name + " has no member " + name);
             field.SetValue(target, Parse(value, field.FieldType));
         }
 
