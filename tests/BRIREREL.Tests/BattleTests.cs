@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.InteropServices;
 using COMMON;
 using LOGIC;
 using Module.Battle;
@@ -25,8 +24,6 @@ namespace BRIREREL.Tests
         private GameObject mOtherPlayer;
         private string mState;
 
-        [DllImport("unitybridge")] private static extern IntPtr StandInRobotGet(uint key);
-        [DllImport("libc")] private static extern void free(IntPtr p);
 
         public override void Dispose()
         {
@@ -94,10 +91,7 @@ namespace BRIREREL.Tests
 
         private static string RobotValue(BRIRERELKeys key)
         {
-            IntPtr json = StandInRobotGet(BRIRERELKeyHelper.GetKeyValueByKey(key));
-            string text = Marshal.PtrToStringUTF8(json);
-            free(json);
-            return text;
+            return StandIns.StandInRobotGet(BRIRERELKeyHelper.GetKeyValueByKey(key));
         }
 
         /// <summary>The room's row of this app's player.</summary>

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using COMMON;
 using LOGIC;
@@ -24,8 +23,6 @@ namespace BRIREREL.Tests
         private WebViewObject mPage;
         private int mCallback, mMark;
 
-        [DllImport("unitybridge")] private static extern IntPtr StandInRobotGet(uint key);
-        [DllImport("libc")] private static extern void free(IntPtr p);
 
         public override void Dispose()
         {
@@ -41,11 +38,7 @@ namespace BRIREREL.Tests
 
         private static string Robot(uint key)
         {
-            var json = StandInRobotGet(key);
-            if (json == IntPtr.Zero) return null;
-            var text = Marshal.PtrToStringUTF8(json);
-            free(json);
-            return text;
+            return StandIns.StandInRobotGet(key);
         }
 
         /// <summary>The menu's LAB tile, then the entrance's button (CodeButton, CourseButton).</summary>
