@@ -108,11 +108,11 @@ namespace BRIREREL.Tests
             Host.Click(view + "PageDisclaimer/AgreeButton");
             Answer("BackGroundCopy/SelectPanel/OKButton");
             Host.Click(view + "PageConfirmation/ActivationButton");
-            Assert.True(Host.RunUntil(() => ShownPrompt() == "deviceActivation_message3", 8));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "deviceActivation_message3", 8));
             // Retry: refused again.
             Answer("BackGroundCopy/Panel/OKButton");
             Host.Click(view + "ConnectPanel/Panel/OKButton");
-            Assert.True(Host.RunUntil(() => ShownPrompt() == "deviceActivation_message3", 8));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "deviceActivation_message3", 8));
             Answer("BackGroundCopy/Panel/OKButton");
 
             // Cancel, then leave the activation: the guidance stays at its activation step.
@@ -181,7 +181,7 @@ namespace BRIREREL.Tests
             Host.Click("UIViewRoot/ViewMenu/FirmwareUpgradeStateInfo/ImageBg");
             Assert.True(Host.RunUntil(() => Shown("UIViewRoot/ViewFirmwareUpgrade/PageWaitInstall/Root/ButtonOK"), 8));
             Host.Click("UIViewRoot/ViewFirmwareUpgrade/PageWaitInstall/Root/ButtonOK");
-            Assert.True(Host.RunUntil(() => ShownPrompt() == "firmware_upgrade_suc_desc", 10));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "firmware_upgrade_suc_desc", 10));
             Assert.Contains("DeviceUpgradeing", mUpgradeStates);
             Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.FirmwareVersion) == "{\"value\":\"00.06.0200\"}", 5));
 
@@ -194,12 +194,12 @@ namespace BRIREREL.Tests
         {
             StartApp(activated: true);
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevicesState, "{\"list\":[16809988]}");
-            Assert.True(Host.RunUntil(() => ShownPrompt() == "firmware_upgrade_device_request_desc", 5));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "firmware_upgrade_device_request_desc", 5));
             Answer("BackGroundCopy/SelectPanel/OKButton");
             // The robot takes the answer: its request goes, it upgrades and reboots; the app follows it.
             Assert.Equal("{\"list\":[]}", Robot(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevicesState));
             Assert.True(Host.RunUntil(() => mUpgradeStates.Contains("DeviceUpgradeing") && Host.Find("UIViewRoot/ViewFirmwareUpgrade") != null, 8));
-            Assert.True(Host.RunUntil(() => ShownPrompt() == "firmware_upgrade_suc_desc", 10));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "firmware_upgrade_suc_desc", 10));
         }
 
         [Fact]
@@ -207,11 +207,11 @@ namespace BRIREREL.Tests
         {
             StartApp(activated: true);
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevicesState, "{\"list\":[16809988]}");
-            Assert.True(Host.RunUntil(() => ShownPrompt() == "firmware_upgrade_device_request_desc", 5));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "firmware_upgrade_device_request_desc", 5));
             Answer("BackGroundCopy/SelectPanel/CancelButton");
             Assert.Equal("{\"list\":[]}", Robot(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevicesState));
             Host.Run(4);
-            Assert.Null(ShownPrompt());
+            Assert.Null(StandIns.ShownPrompt());
             Assert.DoesNotContain("DeviceUpgradeing", mUpgradeStates);
             Assert.Equal("LOGIC.LogicState+StateMenu", mState);
         }
@@ -327,9 +327,7 @@ namespace BRIREREL.Tests
             Host.Click(Prompt + button);
         }
 
-        private static string ShownPrompt() { return Host.Find(Prompt + "BackGround/ContentText")?.GetComponent<Text>().text; }
-
-        private static string Robot(BRIRERELKeys key) { return StandIns.StandInRobotGet(BRIRERELKeyHelper.GetKeyValueByKey(key)); }
+        private static string Robot(BRIRERELKeys key) { return StandIns.StandInRobotGet(key); }
 
         private static int Guided() { return StatisticManager.GetStatisticValue(StatisticType.GuidanceStep); }
     }

@@ -91,7 +91,7 @@ namespace BRIREREL.Tests
 
         private static string RobotValue(BRIRERELKeys key)
         {
-            return StandIns.StandInRobotGet(BRIRERELKeyHelper.GetKeyValueByKey(key));
+            return StandIns.StandInRobotGet(key);
         }
 
         /// <summary>The room's row of this app's player.</summary>

@@ -67,11 +67,6 @@ namespace BRIREREL.Tests
             Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewMenu") != null && mToasts.Contains("common_connect_sucess_toast"), 8));
         }
 
-        private static string ShownPrompt()
-        {
-            return Host.Find("UIViewRoot/InfoShowLayer/ViewInfoShow/BackGround/ContentText")?.GetComponent<Text>().text;
-        }
-
         /// <summary>The network (SSID, password) in the QR code an image shows, read as the robot reads
         /// BRIRERELNetworkQRMessage's text: lengths, app id, country, SSID, password, encrypted, base64.</summary>
         private static (string, string) ReadQRCode(string path)
@@ -143,7 +138,7 @@ namespace BRIREREL.Tests
         public void J15_the_geoip_country_reaches_the_robots_radio_region()
         {
             StartConnected();
-            Assert.True(Host.RunUntil(() => StandIns.StandInRobotGet(BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.WirelessLinkCountryCode)) == "{\"countryCode\":\"DE\",\"isSupport5G\":true}", 5));
+            Assert.True(Host.RunUntil(() => StandIns.StandInRobotGet(BRIRERELKeys.WirelessLinkCountryCode) == "{\"countryCode\":\"DE\",\"isSupport5G\":true}", 5));
         }
 
         [Fact]
@@ -151,7 +146,7 @@ namespace BRIREREL.Tests
         {
             StartConnected(prefs: ",\"WiFiCountryCodeSwitch\":0");
             Host.Run(2);
-            Assert.Equal("{}", StandIns.StandInRobotGet(BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.WirelessLinkCountryCode)));
+            Assert.Equal("{}", StandIns.StandInRobotGet(BRIRERELKeys.WirelessLinkCountryCode));
         }
 
         [Fact]
@@ -175,13 +170,13 @@ namespace BRIREREL.Tests
             StandIns.StandInRobotSet(BRIRERELKeys.ConnectionState, "{\"value\":false}");
             Host.Run(0.5);
             StandIns.StandInRobotSet(BRIRERELKeys.ConnectionState, "{\"value\":true}");
-            Assert.True(Host.RunUntil(() => ShownPrompt() == "version_comparison_info2", 3));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "version_comparison_info2", 3));
             Assert.Equal(1, GlobeValue.VersionComparison);
 
             Host.Click("UIViewRoot/InfoShowLayer/ViewInfoShow/BackGroundCopy/Panel/OKButton");
-            Assert.True(Host.RunUntil(() => ShownPrompt() == null, 2));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == null, 2));
             Host.Click("UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterLAB");
-            Assert.True(Host.RunUntil(() => ShownPrompt() == "version_comparison_info2", 2));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "version_comparison_info2", 2));
             Host.Run(1);
             Assert.NotNull(Host.Find("UIViewRoot/ViewMenu"));
         }
@@ -195,7 +190,7 @@ namespace BRIREREL.Tests
             StandIns.StandInRobotSet(BRIRERELKeys.ConnectionState, "{\"value\":false}");
             Host.Run(0.5);
             StandIns.StandInRobotSet(BRIRERELKeys.ConnectionState, "{\"value\":true}");
-            Assert.True(Host.RunUntil(() => ShownPrompt() == "version_comparison_info1", 3));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "version_comparison_info1", 3));
             Assert.Equal(-1, GlobeValue.VersionComparison);
         }
 
@@ -223,8 +218,8 @@ namespace BRIREREL.Tests
         {
             StartConnected("EDU");
             Assert.True(Host.RunUntil(() => mToasts.Contains("setting_modules_robotic_arm_connected") && mToasts.Contains("setting_modules_gripper_connected"), 3));
-            Assert.Contains("\"Step\":", StandIns.StandInRobotGet(BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.BRIRERELRobomasterClawAddressing)));
-            Assert.Contains("\"Step\":", StandIns.StandInRobotGet(BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.BRIRERELMainCtrlerGimbalAddressing)));
+            Assert.Contains("\"Step\":", StandIns.StandInRobotGet(BRIRERELKeys.BRIRERELRobomasterClawAddressing));
+            Assert.Contains("\"Step\":", StandIns.StandInRobotGet(BRIRERELKeys.BRIRERELMainCtrlerGimbalAddressing));
         }
 
         [Fact]

@@ -69,12 +69,7 @@ namespace BRIREREL.Tests
 
         private static string Robot(BRIRERELKeys key)
         {
-            return StandIns.StandInRobotGet(BRIRERELKeyHelper.GetKeyValueByKey(key));
-        }
-
-        private static string ShownPrompt()
-        {
-            return Host.Find(Prompt + "/BackGround/ContentText")?.GetComponent<Text>().text;
+            return StandIns.StandInRobotGet(key);
         }
 
         private static void ConfirmPrompt()
@@ -155,7 +150,7 @@ namespace BRIREREL.Tests
             Host.Type(step1 + "PasswordInput", "secret123");
             Host.Click(step1 + "OKButton");
             Host.Run(0.3);
-            Assert.Equal(Languages.GetTextByKey("setting_connect_ap_set_wifi_reboot_tips"), ShownPrompt());
+            Assert.Equal(Languages.GetTextByKey("setting_connect_ap_set_wifi_reboot_tips"), StandIns.ShownPrompt());
             Assert.Equal("{\"value\":\"RM_Home-1\"}", Robot(BRIRERELKeys.BRIRERELWiFiLinkSSID));
             Assert.Equal("{\"value\":\"secret123\"}", Robot(BRIRERELKeys.BRIRERELWiFiLinkPassword));
             var rebooted = new List<string>();
@@ -173,7 +168,7 @@ namespace BRIREREL.Tests
             Host.Toggle(content + "WiFiSignalQualityPanel/TapToggle/Auto", true);
             Host.Run(0.3);
             Assert.Equal("{\"value\":0}", Robot(BRIRERELKeys.BRIRERELWiFiLinkChannelSelectionMode));
-            Assert.Equal("setting_connect_channel_change_popup_content", ShownPrompt());
+            Assert.Equal("setting_connect_channel_change_popup_content", StandIns.ShownPrompt());
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemReturnEnabled, "{\"value\":true}");
         }
 
@@ -194,7 +189,7 @@ namespace BRIREREL.Tests
                 Host.Type(step1 + "PasswordInput", pass);
                 Host.Click(step1 + "OKButton");
                 Host.Run(0.2);
-                Assert.Equal(Languages.GetTextByKey(warning), ShownPrompt());
+                Assert.Equal(Languages.GetTextByKey(warning), StandIns.ShownPrompt());
                 ConfirmPrompt();
             }
             Assert.Equal("{\"value\":\"RM-STANDIN\"}", Robot(BRIRERELKeys.BRIRERELWiFiLinkSSID));
@@ -271,7 +266,7 @@ namespace BRIREREL.Tests
             var steps = new List<string>();
             Application.logMessageReceived += (text, stack, type) => { if (text.StartsWith("Calibratting:")) steps.Add(text.Substring(13)); };
             Host.Click(view + "Start/StartButton");
-            Assert.True(Host.RunUntil(() => ShownPrompt() == Languages.GetTextByKey("calibrate_popup_result_suc_desc"), 15));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == Languages.GetTextByKey("calibrate_popup_result_suc_desc"), 15));
             Assert.Equal(new[] { "EStepChassisHorizontal", "EStepChassisFront", "EStepChassisLeft", "EStepChassisBack", "EStepChassisRight", "EStepGimbal" },
                 steps.Distinct());
             Assert.Equal(100, Host.Find(view + "Calibratting/Gimbal").GetComponent<Slider>().value);
@@ -301,14 +296,14 @@ namespace BRIREREL.Tests
             Assert.Equal("{\"MainServoID\":4,\"ViceServoID\":3}", Robot(BRIRERELKeys.BRIRERELMainControllerArmServoID));
             Assert.True(Host.RunUntil(() => Host.Find(panels + "Panel5/OkButton").GetComponent<Button>().interactable, 5));
             Host.Click(panels + "Panel5/OkButton");
-            Assert.True(Host.RunUntil(() => ShownPrompt() == "setting_system_robotic_arm_calibrate_arm_sucess", 2));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "setting_system_robotic_arm_calibrate_arm_sucess", 2));
             ConfirmPrompt();
             Assert.Null(Host.Find("UIViewRoot/ViewRoboticArmInstall"));
 
             Host.Click(system + "RoboticArmUnInstallNode");
             Host.Run(0.2);
             ConfirmPrompt();
-            Assert.True(Host.RunUntil(() => ShownPrompt() == "setting_system_robotic_arm_unintsall_arm_sucess", 2));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "setting_system_robotic_arm_unintsall_arm_sucess", 2));
             Assert.Contains("\"MainServoID\":255", Robot(BRIRERELKeys.BRIRERELMainControllerArmServoID));
             ConfirmPrompt();
 

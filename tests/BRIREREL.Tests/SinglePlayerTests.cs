@@ -68,7 +68,7 @@ namespace BRIREREL.Tests
 
         private static string Robot(BRIRERELKeys key)
         {
-            return StandIns.StandInRobotGet(BRIRERELKeyHelper.GetKeyValueByKey(key));
+            return StandIns.StandInRobotGet(key);
         }
 
         private static ulong RobotNumber(BRIRERELKeys key)
@@ -87,11 +87,6 @@ namespace BRIREREL.Tests
         private static string Text(string path)
         {
             return Host.Find(path)?.GetComponent<Text>().text;
-        }
-
-        private static string ShownPrompt()
-        {
-            return Text("UIViewRoot/InfoShowLayer/ViewInfoShow/BackGround/ContentText");
         }
 
         [Fact]
@@ -130,7 +125,7 @@ namespace BRIREREL.Tests
             const string media = View + "/CommonMediaPanel/CommonMediaPanel";
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELCameraMode, "{\"value\":1}");
             Host.Click(media + "/TakePhotoButton");
-            Assert.Equal("media_toast_sdcard_not_connect_photo", ShownPrompt());
+            Assert.Equal("media_toast_sdcard_not_connect_photo", StandIns.ShownPrompt());
 
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELCameraSDCardIsInserted, "{\"value\":true}");
             Host.Run(0.3);
@@ -310,7 +305,7 @@ namespace BRIREREL.Tests
         public void Without_a_robot_the_module_asks_for_one_and_zoom_is_refused()
         {
             EnterSinglePlayer(robot: false);
-            Assert.Equal("single_device_not_connect", ShownPrompt());
+            Assert.Equal("single_device_not_connect", StandIns.ShownPrompt());
             Host.Click(View + "/ButtonDigitalZoom");
             Assert.Contains("single_device_not_connect", mToasts);
         }

@@ -29,6 +29,18 @@ namespace BRIREREL.Tests
             StandInRobotSet(BRIRERELKeyHelper.GetKeyValueByKey(key), json);
         }
 
+        /// <summary>The value the robot holds, by the key's name.</summary>
+        public static string StandInRobotGet(BRIRERELKeys key)
+        {
+            return StandInRobotGet(BRIRERELKeyHelper.GetKeyValueByKey(key));
+        }
+
+        /// <summary>The text of the prompt the app shows, or null when none is open.</summary>
+        public static string ShownPrompt()
+        {
+            return UnityEngine.StandIn.Host.Find("UIViewRoot/InfoShowLayer/ViewInfoShow/BackGround/ContentText")?.GetComponent<UnityEngine.UI.Text>().text;
+        }
+
         [DllImport("libc", EntryPoint = "unsetenv")]
         private static extern int unsetenv(string name);
 
