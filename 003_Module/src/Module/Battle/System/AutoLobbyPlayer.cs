@@ -233,7 +233,7 @@ namespace Module.Battle.System
         }
 
         /// <summary>A command's message to the server; null on the server, where it runs at once.</summary>
-        private NetworkWriter CommandWriter(int hash)
+        protected NetworkWriter CommandWriter(int hash)
         {
             if (isServer)
             {

@@ -38,17 +38,21 @@ namespace Module.Battle.System
 
         public override void start()
         {
-            EventMachine.Register(BattleTeamEventID.EventID_UI2ChangeGunTyp, OnChangeGuntype);
-            EventMachine.Register(BattleTeamEventID.EventID_UI2ChangeGameTime, OnChangeGameTime);
-            EventMachine.Register(BattleTeamEventID.EventID_UI2ChangeMaxHp, OnChangeMaxHP);
-            EventMachine.Register(BattleTeamEventID.EventID_UI2ChangeReviveEnable, OnChangeReviveEnable);
-            EventMachine.Register(BattleTeamEventID.EventID_UI2ChangeSpeed, OnChangeSpeed);
-            EventMachine.Register(BattleTeamEventID.EventID_UI2ChangeStronghold, OnChangeStronghold);
-            EventMachine.Register(BattleEventID.EventID_UI2EnterLobby, OnBackToLobby);
-            EventMachine.Register(BattleTeamEventID.EventID_UI2RoomRequestChangeIndex, OnRequestChangeIndex);
+            // The server starts every player; only the player's own copy answers its Player's UI.
+            if (mIsLocal)
+            {
+                EventMachine.Register(BattleTeamEventID.EventID_UI2ChangeGunTyp, OnChangeGuntype);
+                EventMachine.Register(BattleTeamEventID.EventID_UI2ChangeGameTime, OnChangeGameTime);
+                EventMachine.Register(BattleTeamEventID.EventID_UI2ChangeMaxHp, OnChangeMaxHP);
+                EventMachine.Register(BattleTeamEventID.EventID_UI2ChangeReviveEnable, OnChangeReviveEnable);
+                EventMachine.Register(BattleTeamEventID.EventID_UI2ChangeSpeed, OnChangeSpeed);
+                EventMachine.Register(BattleTeamEventID.EventID_UI2ChangeStronghold, OnChangeStronghold);
+                EventMachine.Register(BattleEventID.EventID_UI2EnterLobby, OnBackToLobby);
+                EventMachine.Register(BattleTeamEventID.EventID_UI2RoomRequestChangeIndex, OnRequestChangeIndex);
+            }
             EventMachine.Register(BattleTeamEventID.EventID_RequestHostJudgeChangeIndex, OnRequesJudgeChangeIndex);
             // The team and slot are assigned on the server as soon as this player starts.
-            CmdServerCalcTeamID();
+            CallCmdServerCalcTeamID();
 
             // Fixed skill and buff cooldowns are written into the configuration and armor, blood
             // calculation and stick judging are switched off, each time a lobby player starts.
@@ -191,50 +195,49 @@ namespace Module.Battle.System
 
         /// <summary>
         /// Each handler casts args[0] straight to int, so a missing or non-int argument throws. The
-        /// Rpc calls are made directly from the handler, which assumes the UI events are raised on
-        /// the server side.
+        /// Rpcs are sent from the handler, which assumes the UI events are raised on the server side.
         /// </summary>
         void OnChangeGuntype(params object[] args)
         {
             int gun = (int)args[0];
-            RpcWaterGunType(gun);
+            CallRpcWaterGunType(gun);
         }
 
         void OnChangeGameTime(params object[] args)
         {
             int time = (int)args[0];
-            RpcGameTime(time);
+            CallRpcGameTime(time);
         }
 
         void OnChangeMaxHP(params object[] args)
         {
             int hp = (int)args[0];
-            RpcMaxHp(hp);
+            CallRpcMaxHp(hp);
         }
 
         void OnChangeSpeed(params object[] args)
         {
             int speed = (int)args[0];
-            RpcSpeed(speed);
+            CallRpcSpeed(speed);
         }
 
         void OnChangeReviveEnable(params object[] args)
         {
             int enable = (int)args[0];
-            RpcReviveEnable(enable);
+            CallRpcReviveEnable(enable);
         }
 
         void OnChangeStronghold(params object[] args)
         {
             int enable = (int)args[0];
             Debug.LogWarning("OnChangeStronghold:" + enable);
-            RpcStronghold(enable);
+            CallRpcStronghold(enable);
         }
 
         void OnRequestChangeIndex(params object[] args)
         {
             int team = (int)args[0],num = (int)args[1];
-            CmdOnRequestChangeIndex(team, num);
+            CallCmdOnRequestChangeIndex(team, num);
         }
 
         void OnRequesJudgeChangeIndex(params object[] args)
@@ -425,5 +428,71 @@ namespace Module.Battle.System
         public void RpcRequestChangeIndexResult(bool bSuccess)
         {
         }
+
+        #region UNET
+
+        private const int kCmdCmdOnRequestChangeIndex = 1926747151;
+        private const int kCmdCmdServerCalcTeamID = -1788636200;
+        private const int kRpcRpcWaterGunType = 395253927;
+        private const int kRpcRpcGameTime = -327502391;
+        private const int kRpcRpcMaxHp = 129227022;
+        private const int kRpcRpcStronghold = -1322862141;
+        private const int kRpcRpcSpeed = -238054685;
+        private const int kRpcRpcReviveEnable = -2041110322;
+
+        static BattleLobbyPlayerTeam()
+        {
+            NetworkBehaviour.RegisterCommandDelegate(typeof(BattleLobbyPlayerTeam), kCmdCmdOnRequestChangeIndex, (obj, reader) => ((BattleLobbyPlayerTeam)obj).CmdOnRequestChangeIndex((int)reader.ReadPackedUInt32(), (int)reader.ReadPackedUInt32()));
+            NetworkBehaviour.RegisterCommandDelegate(typeof(BattleLobbyPlayerTeam), kCmdCmdServerCalcTeamID, (obj, reader) => ((BattleLobbyPlayerTeam)obj).CmdServerCalcTeamID());
+            NetworkBehaviour.RegisterRpcDelegate(typeof(BattleLobbyPlayerTeam), kRpcRpcWaterGunType, (obj, reader) => ((BattleLobbyPlayerTeam)obj).RpcWaterGunType((int)reader.ReadPackedUInt32()));
+            NetworkBehaviour.RegisterRpcDelegate(typeof(BattleLobbyPlayerTeam), kRpcRpcGameTime, (obj, reader) => ((BattleLobbyPlayerTeam)obj).RpcGameTime((int)reader.ReadPackedUInt32()));
+            NetworkBehaviour.RegisterRpcDelegate(typeof(BattleLobbyPlayerTeam), kRpcRpcMaxHp, (obj, reader) => ((BattleLobbyPlayerTeam)obj).RpcMaxHp((int)reader.ReadPackedUInt32()));
+            NetworkBehaviour.RegisterRpcDelegate(typeof(BattleLobbyPlayerTeam), kRpcRpcStronghold, (obj, reader) => ((BattleLobbyPlayerTeam)obj).RpcStronghold((int)reader.ReadPackedUInt32()));
+            NetworkBehaviour.RegisterRpcDelegate(typeof(BattleLobbyPlayerTeam), kRpcRpcSpeed, (obj, reader) => ((BattleLobbyPlayerTeam)obj).RpcSpeed((int)reader.ReadPackedUInt32()));
+            NetworkBehaviour.RegisterRpcDelegate(typeof(BattleLobbyPlayerTeam), kRpcRpcReviveEnable, (obj, reader) => ((BattleLobbyPlayerTeam)obj).RpcReviveEnable((int)reader.ReadPackedUInt32()));
+            NetworkCRC.RegisterBehaviour("BattleLobbyPlayerTeam", 0);
+        }
+
+        public void CallCmdOnRequestChangeIndex(int team, int num)
+        {
+            NetworkWriter w = CommandWriter(kCmdCmdOnRequestChangeIndex);
+            if (w == null) { CmdOnRequestChangeIndex(team, num); return; }
+            w.WritePackedUInt32((uint)team);
+            w.WritePackedUInt32((uint)num);
+            SendCommandInternal(w, 0, "CmdOnRequestChangeIndex");
+        }
+
+        public void CallCmdServerCalcTeamID()
+        {
+            NetworkWriter w = CommandWriter(kCmdCmdServerCalcTeamID);
+            if (w == null) { CmdServerCalcTeamID(); return; }
+            SendCommandInternal(w, 0, "CmdServerCalcTeamID");
+        }
+
+        /// <summary>An RPC with one int to every client, the host's own included.</summary>
+        private void CallRpc(int hash, string rpcName, int value)
+        {
+            if (!NetworkServer.active)
+            {
+                Debug.LogError("RPC Function " + rpcName + " called on client.");
+                return;
+            }
+            NetworkWriter networkWriter = new NetworkWriter();
+            networkWriter.Write((short)0);
+            networkWriter.Write((short)2);
+            networkWriter.WritePackedUInt32((uint)hash);
+            networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+            networkWriter.WritePackedUInt32((uint)value);
+            SendRPCInternal(networkWriter, 0, rpcName);
+        }
+
+        public void CallRpcWaterGunType(int type) { CallRpc(kRpcRpcWaterGunType, "RpcWaterGunType", type); }
+        public void CallRpcGameTime(int time) { CallRpc(kRpcRpcGameTime, "RpcGameTime", time); }
+        public void CallRpcMaxHp(int hp) { CallRpc(kRpcRpcMaxHp, "RpcMaxHp", hp); }
+        public void CallRpcStronghold(int hold) { CallRpc(kRpcRpcStronghold, "RpcStronghold", hold); }
+        public void CallRpcSpeed(int speed) { CallRpc(kRpcRpcSpeed, "RpcSpeed", speed); }
+        public void CallRpcReviveEnable(int enable) { CallRpc(kRpcRpcReviveEnable, "RpcReviveEnable", enable); }
+
+        #endregion
     }
 }
