@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Text;
 using COMMON;
 using LOGIC;
 using Module.Battle;
@@ -14,7 +16,7 @@ namespace BRIREREL.Tests
 {
     /// <summary>J31-J36: battle over the local network through SystemBattle and its views, as the menu's
     /// Battle tile enters it with the robot connected; this process is the host, and another Player's
-    /// part is a second discovery announcing its room on this machine.</summary>
+    /// part is a second discovery announcing its room on this machine, or a second Player that joins.</summary>
     public class BattleTests : StandInTest
     {
         private const string View = "UIViewRoot/ViewBattle";
@@ -22,12 +24,19 @@ namespace BRIREREL.Tests
         private const string Room = View + "/RoomPanel";
         private readonly uint mActivated = BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.BRIRERELRobomasterSystemIsActivated);
         private GameObject mOtherPlayer;
+        private Process mClient;
+        private readonly StringBuilder mClientOutput = new StringBuilder();
         private string mState;
 
 
         public override void Dispose()
         {
             if (mOtherPlayer != null) UnityEngine.Object.DestroyImmediate(mOtherPlayer);
+            if (mClient != null)
+            {
+                if (!mClient.HasExited) mClient.StandardInput.WriteLine("quit");
+                if (!mClient.WaitForExit(10000)) mClient.Kill();
+            }
             NetworkManager.Shutdown();
             NetworkTransport.Shutdown();
             foreach (var name in new[] { "AutoNetworkManager", "LogicRoot", "UIViewRoot", "BRIRERELControllerManager" })
@@ -81,6 +90,44 @@ namespace BRIREREL.Tests
             discovery.broadcastData = room + "\0";
             discovery.Initialize();
             discovery.StartAsServer();
+        }
+
+        /// <summary>A second Player on this machine (its own robot, activated, and its own account and
+        /// data folder), typed to on its standard input as the README's two Players are.</summary>
+        private void StartClient(string name)
+        {
+            string data = Path.Combine(PersistentPath, name);
+            Directory.CreateDirectory(data);
+            string token = StandIns.Register(Guid.NewGuid().ToString("N") + "@mail.test", "Secret123");
+            File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), "{\"userToken\":\"" + token + "\",\"kNetworkInterfaceType\":1,\"userName\":\"" + name + "\"}");
+            var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "BRIREREL.Player.dll") + "\"")
+            {
+                RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true
+            };
+            start.Environment["UNITY_PERSISTENT_DATA_PATH"] = data;
+            start.Environment["UNITY_LOG"] = "0";
+            mClient = Process.Start(start);
+            mClient.OutputDataReceived += (sender, e) => { lock (mClientOutput) mClientOutput.AppendLine(e.Data); };
+            mClient.ErrorDataReceived += (sender, e) => { };
+            mClient.BeginOutputReadLine();
+            mClient.BeginErrorReadLine();
+            mClient.StandardInput.AutoFlush = true;
+            mClient.StandardInput.WriteLine("robot BRIRERELRobomasterSystemIsActivated {\"value\":true}");
+        }
+
+        /// <summary>Asks the second Player for its tree at path, about once a second while this app runs
+        /// its frames, until it shows text.</summary>
+        private bool ClientShows(string path, string text, double seconds)
+        {
+            for (double waited = 0; waited < seconds; waited += 1)
+            {
+                int from;
+                lock (mClientOutput) from = mClientOutput.Length;
+                mClient.StandardInput.WriteLine("tree " + path);
+                Host.Run(1);
+                lock (mClientOutput) if (mClientOutput.ToString(from, mClientOutput.Length - from).Contains(text)) return true;
+            }
+            return false;
         }
 
         private class Listener : NetworkDiscovery
@@ -171,6 +218,31 @@ namespace BRIREREL.Tests
             Assert.True(Host.RunUntil(() => Host.Find(Room + "/ReadyButton/BackgroundBlack") != null
                 && Host.Find(SelfRow() + "/Ready").activeInHierarchy, 3));
             Assert.True(NetworkManager.singleton.GetComponentInChildren<AutoLobbyPlayer>().IsReady);
+        }
+
+        [Fact]
+        public void J33_a_client_in_a_team_room_changes_seat_and_gets_the_hosts_settings()
+        {
+            EnterBattle();
+            HostRoom("Team");
+            StartClient("Bob");
+            Assert.True(ClientShows("UIViewRoot/ViewMenu", "ButtonEnterBattle", 20));
+            mClient.StandardInput.WriteLine("click UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterBattle");
+            Assert.True(ClientShows(Lobby + "/BottomBar", "Team[127.0.0.1]", 15));
+            mClient.StandardInput.WriteLine("click " + Lobby + "/BottomBar/Viewport/Content/Team[127.0.0.1]/ClientPanel/Button");
+            string seats = Room + "/PlayersInfo/Content/PlayerInfo_Red_";
+            Assert.True(ClientShows(seats + "1", "\"Bob\"", 10));
+
+            mClient.StandardInput.WriteLine("click " + seats + "2/JoinButton");
+            Assert.True(Host.RunUntil(() => Host.Tree(seats + "2").Contains("\"Bob\""), 5));
+            Assert.True(ClientShows(seats + "2", "\"Bob\"", 5));
+
+            string settings = Room + "/RoomSettingPanel/HostModeSetting/Viewport/Content";
+            Host.Click(settings + "/Time/ButtonSelect/Next");
+            Assert.True(ClientShows(Room + "/RoomSettingPanel/ClientModeSetting/Viewport/Content/Time", "4battle_room_min", 5));
+            // The host's panel is still its own: its next change is taken too.
+            Host.Click(settings + "/Armor/ButtonSelect/Next");
+            Assert.True(ClientShows(Room + "/RoomSettingPanel/ClientModeSetting/Viewport/Content/Armor", "1300", 5));
         }
 
         [Fact]
