@@ -113,13 +113,16 @@ namespace BRIREREL.Tests
         }
 
         [Fact]
-        public void J05_a_first_login_goes_to_the_guidance()
+        public void J05_a_first_login_goes_to_the_guidance_whose_questionnaire_stays_open()
         {
             string email = NewEmail();
             StandIns.Register(email, "Right123");
             StartApp("{\"PrivacyPolicy\":1}");
             LogIn(email, "Right123");
             Assert.True(Host.RunUntil(() => mState == "LOGIC.LogicState+StateGuidance", 5));
+            Assert.True(Host.RunUntil(() => Shown("UIViewRoot/ViewQuestionnaire"), 5));
+            Host.Run(2);
+            Assert.True(Shown("UIViewRoot/ViewQuestionnaire"));
         }
 
         /// <summary>Register step 2: avatar, nickname, sex, terms, OK.</summary>

@@ -99,13 +99,15 @@ namespace LOGIC
         private IEnumerator EnterGuidanceState()
         {
             // Polls every 0.25 s until the login state is left, then waits 1 s more. It goes to
-            // guidance whichever state login moved to.
+            // guidance from whichever state login moved to; a first login is there already (its
+            // Enter raised this event), and entering it again would reopen the guidance.
             while ((LogicState.State)mStateMachine.CurrentStateKey() == State.GS_LoginAndRegister)
             {
                 yield return new WaitForSeconds(0.25f);
             }
             yield return new WaitForSeconds(1f);
-            ChangeState(State.GS_Guidance);
+            if ((LogicState.State)mStateMachine.CurrentStateKey() != State.GS_Guidance)
+                ChangeState(State.GS_Guidance);
         }
 
 
