@@ -56,7 +56,7 @@ namespace BRIREREL.Tests
         }
 
         [Fact]
-        public void J64_the_app_page_switches_the_simulator_on_and_deletes_the_firmware_cache()
+        public void J64_the_app_page_switches_the_simulator_on_deletes_the_firmware_cache_and_makes_and_removes_the_overlay()
         {
             string cache = Common.DataPath + "FirewareUpgrade/";
             Directory.CreateDirectory(cache + "00.06.0200");
@@ -68,6 +68,14 @@ namespace BRIREREL.Tests
                 Assert.True(GlobeValue.IsSimulator);
                 Host.Click(page + "DeleteCacheNode/Button");
                 Assert.False(Directory.Exists(cache));
+
+                Assert.True(Host.Find(page + "DebugInfoSwitchNode/OffToggle").GetComponent<Toggle>().isOn);
+                Host.Toggle(page + "DebugInfoSwitchNode/OnToggle", true);
+                Host.Step();
+                Assert.Contains("FPS : ", Host.Find("UIViewRoot/ViewDebugInfo(Clone)/Text").GetComponent<Text>().text);
+                Host.Toggle(page + "DebugInfoSwitchNode/OffToggle", true);
+                Host.Step();
+                Assert.Null(Host.Find("UIViewRoot/ViewDebugInfo(Clone)"));
             }
             finally
             {

@@ -5,7 +5,9 @@ namespace Base.TOOL
     /// <summary>
     /// A component singleton. The first component of the type that asks IsSingle (its Awake) or
     /// is found by Instance becomes the instance; later copies see IsSingle false and remove
-    /// themselves. With none in the scene, Instance makes one on a new object.
+    /// themselves. With none in the scene, Instance makes one on a new object, but not a view
+    /// (a type of a *.View namespace): that is made from its prefab by the code that shows it,
+    /// which asks Instance first whether one is up (ViewAPP's overlay switch), so it answers null.
     /// </summary>
     public class U3DSingleton<T> : MonoBehaviour where T : U3DSingleton<T>
     {
@@ -18,7 +20,7 @@ namespace Base.TOOL
                 if (sInstance == null)
                 {
                     sInstance = FindObjectOfType<T>();
-                    if (sInstance == null)
+                    if (sInstance == null && !(typeof(T).Namespace ?? "").EndsWith(".View"))
                     {
                         sInstance = new GameObject(typeof(T).Name).AddComponent<T>();
                     }
