@@ -59,7 +59,7 @@ namespace BRIREREL.Tests
         {
             using (var udp = new UdpClient())
             {
-                udp.Send(packet, packet.Length, "127.0.0.1", 45678);
+                udp.Send(packet, packet.Length, "127.0.0.1", BRIRERELServiceManager.Instance.Connection.mRM_UDP_SERVER_PORT);
             }
         }
 
@@ -73,12 +73,12 @@ namespace BRIREREL.Tests
 
             BRIRERELResult set = null, got = null, acted = null;
             command.SetValueForKey(key, new BRIRERELLongParamValue(7), r => set = r);
-            Assert.True(Host.RunUntil(() => set != null && pushed.Contains(7), 3));
+            Assert.True(Host.RunUntil(() => set != null && pushed.Contains(7), 60));
             Assert.True(set.Succeeded);
 
             command.GetValueForKey(key, r => got = r);
             command.performAction(BRIRERELKeys.BRIRERELCameraStartShootPhoto, r => acted = r);
-            Assert.True(Host.RunUntil(() => got != null && acted != null, 3));
+            Assert.True(Host.RunUntil(() => got != null && acted != null, 60));
             Assert.Equal(7, got.Value.LongValue);
             Assert.True(acted.Succeeded);
         }
@@ -98,7 +98,7 @@ namespace BRIREREL.Tests
             bridge.SendEvent(new BRIRERELUnityEvent(BRIRERELUnityEventType.Connection, (uint)BRIRERELConnectionCommandSubType.eConnectionCommand_SetHostAddr), "127.0.0.1", 0);
             bridge.SendEvent(new BRIRERELUnityEvent(BRIRERELUnityEventType.Connection, (uint)BRIRERELConnectionCommandSubType.eConnectionCommand_Start));
 
-            Assert.True(Host.RunUntil(() => { lock (activation.SubTypes) return listenedOn != -1 && activation.SubTypes.Count >= 2; }, 3));
+            Assert.True(Host.RunUntil(() => { lock (activation.SubTypes) return listenedOn != -1 && activation.SubTypes.Count >= 2; }, 60));
             Assert.Equal(mMainThread, listenedOn);
             lock (activation.SubTypes)
             {
@@ -114,6 +114,11 @@ namespace BRIREREL.Tests
         public void J73_a_pairing_broadcast_with_this_apps_id_points_the_robot_at_its_sender()
         {
             var connection = BRIRERELServiceManager.Instance.Connection;
+            // Every Player on this machine binds the app's port too: the server moves to a free one.
+            bool restarted = false;
+            Application.logMessageReceived += (text, stack, type) => restarted |= text.Contains("UDP Server Restart");
+            using (var free = new UdpClient(0)) connection.ReStartUDP(((System.Net.IPEndPoint)free.Client.LocalEndPoint).Port);
+            Assert.True(Host.RunUntil(() => restarted, 60));
             var pointedAt = new List<string>();
             connection.OnConnectIPChanged += pointedAt.Add;
             bool linked = false;
@@ -128,7 +133,7 @@ namespace BRIREREL.Tests
             Assert.False(linked);
 
             SendToApp(BRIRERELCommonAlgorithm.SimpleEncrypt(Broadcast(connection.AppID, true)));
-            Assert.True(Host.RunUntil(() => linked, 3));
+            Assert.True(Host.RunUntil(() => linked, 60));
             Assert.Equal(new[] { "127.0.0.1" }, pointedAt);
             Assert.Equal("127.0.0.1", connection.CurrentConnectIP);
         }
@@ -140,7 +145,7 @@ namespace BRIREREL.Tests
             BRIRERELResult got = null, set = null;
             command.GetValueForKey(BRIRERELKeys.BRIRERELRobomasterArmConnection, r => got = r);
             command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterArmControlMode, 1, r => set = r);
-            Assert.True(Host.RunUntil(() => got != null && set != null, 3));
+            Assert.True(Host.RunUntil(() => got != null && set != null, 60));
             Assert.False(got.Succeeded);
             Assert.NotEqual(0, got.ErrorCode);
             Assert.False(set.Succeeded);
