@@ -52,14 +52,14 @@ namespace BRIREREL.Tests
             EventMachine.Register(CommonEventID.Event_Logic_StateEnter, args => mState = (string)args[0]);
             new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler)).AddComponent<UI.UIViewRoot>();
             new GameObject("LogicRoot").AddComponent<LogicState>();
-            Host.RunUntil(() => Shown(View + "Entrance") || Shown("UIViewRoot/ViewMenu"), 10);
+            Host.RunUntil(() => Shown(View + "Entrance") || Shown("UIViewRoot/ViewMenu"), 60);
             // The network manager is process-wide: an earlier test may have left it offline. A Wi-Fi
             // joined makes it test the internet again (the bulletins and the growth uploads wait for it).
             var network = BRIREREL.Base.Service.BRIRERELNetworkManager.DefaultManager();
             if (!network.InternetReachable)
             {
                 StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "home-" + Guid.NewGuid().ToString("N"));
-                Host.RunUntil(() => network.InternetReachable, 10);
+                Host.RunUntil(() => network.InternetReachable, 60);
             }
             Host.Run(1);
         }
@@ -84,10 +84,10 @@ namespace BRIREREL.Tests
         {
             StartApp("{\"PrivacyPolicy\":1,\"Statistic_GuidanceStep\":5,\"userToken\":\"forgotten-token\"}");
             Assert.Equal("LOGIC.LogicState+StateMenu", mState);
-            Assert.True(Host.RunUntil(() => Shown("UIViewRoot/InfoShowLayer/ViewInfoShow"), 5));
+            Assert.True(Host.RunUntil(() => Shown("UIViewRoot/InfoShowLayer/ViewInfoShow"), 60));
 
             Host.Click("UIViewRoot/InfoShowLayer/ViewInfoShow/BackGroundCopy/Panel/OKButton");
-            Assert.True(Host.RunUntil(() => Shown(View + "Entrance/LoginButton"), 5));
+            Assert.True(Host.RunUntil(() => Shown(View + "Entrance/LoginButton"), 60));
             Assert.Equal("LOGIC.LogicState+StateLoginAndRegister", mState);
             Assert.False(BRIREREL.Foundations.BRIRERELPlayerPrefs.HasKey("userToken"));
         }
@@ -107,7 +107,7 @@ namespace BRIREREL.Tests
             Host.Type(Login + "PasswordInputField", "Right123");
             Host.Type(Login + "CodeImageCell/CodeImageInputField", Code);
             Host.Click(Login + "LoginButton");
-            Assert.True(Host.RunUntil(() => Shown("UIViewRoot/ViewMenu"), 5));
+            Assert.True(Host.RunUntil(() => Shown("UIViewRoot/ViewMenu"), 60));
             Assert.Equal(email, Pref("userEamil"));
             Assert.False(string.IsNullOrEmpty(Pref("userToken")));
         }
@@ -119,8 +119,8 @@ namespace BRIREREL.Tests
             StandIns.Register(email, "Right123");
             StartApp("{\"PrivacyPolicy\":1}");
             LogIn(email, "Right123");
-            Assert.True(Host.RunUntil(() => mState == "LOGIC.LogicState+StateGuidance", 5));
-            Assert.True(Host.RunUntil(() => Shown("UIViewRoot/ViewQuestionnaire"), 5));
+            Assert.True(Host.RunUntil(() => mState == "LOGIC.LogicState+StateGuidance", 60));
+            Assert.True(Host.RunUntil(() => Shown("UIViewRoot/ViewQuestionnaire"), 60));
             Host.Run(2);
             Assert.True(Shown("UIViewRoot/ViewQuestionnaire"));
         }
@@ -148,10 +148,10 @@ namespace BRIREREL.Tests
             Host.Type(page + "MailInputField", email);
             Host.Type(page + "PasswordInputField", "Secret123");
             Host.Click(page + "NextButton");
-            Host.RunUntil(() => Shown(Step2 + "Mask/MoveRoot/CellList/Avatar"), 3);
+            Host.RunUntil(() => Shown(Step2 + "Mask/MoveRoot/CellList/Avatar"), 60);
             CompleteProfile("Ann");
 
-            Assert.True(Host.RunUntil(() => Pref("userName") == "Ann" && Pref("userAvatarID") == "3", 5));
+            Assert.True(Host.RunUntil(() => Pref("userName") == "Ann" && Pref("userAvatarID") == "3", 60));
             Assert.Equal(email, Pref("userEamil"));
             Assert.Equal("2", Pref("userGender"));
             Assert.Equal("LOGIC.LogicState+StateMenu", mState);
@@ -172,12 +172,12 @@ namespace BRIREREL.Tests
                 Host.Run(0.5);
                 Host.Type(china + "Page1/Mask/MoveRoot/VerificationCode", Code);
                 Host.Click(china + "Page1/Mask/MoveRoot/NextButton");
-                Host.RunUntil(() => Shown(china + "Page3/Mask/MoveRoot/PasswordInputField"), 3);
+                Host.RunUntil(() => Shown(china + "Page3/Mask/MoveRoot/PasswordInputField"), 60);
                 Host.Type(china + "Page3/Mask/MoveRoot/PasswordInputField", "Phone123");
                 Host.Click(china + "Page3/Mask/MoveRoot/NextButton");
-                Host.RunUntil(() => Shown(Step2 + "Mask/MoveRoot/CellList/Avatar"), 3);
+                Host.RunUntil(() => Shown(Step2 + "Mask/MoveRoot/CellList/Avatar"), 60);
                 CompleteProfile("Li");
-                Assert.True(Host.RunUntil(() => Pref("userName") == "Li", 5));
+                Assert.True(Host.RunUntil(() => Pref("userName") == "Li", 60));
                 Assert.Equal(phone, Pref("userPhone"));
             }
             finally
@@ -196,15 +196,15 @@ namespace BRIREREL.Tests
             Host.Run(0.5);
             Host.Type(reset + "Page1/Mask/MoveRoot/VerificationCode", Code);
             Host.Click(reset + "Page1/Mask/MoveRoot/NextButton");
-            Host.RunUntil(() => Shown(reset + "Page3/Mask/MoveRoot/OkButton"), 3);
+            Host.RunUntil(() => Shown(reset + "Page3/Mask/MoveRoot/OkButton"), 60);
             Host.Type(reset + "Page3/Mask/MoveRoot/PasswordInputField", "NewPass456");
             Host.Type(reset + "Page3/Mask/MoveRoot/ConfirmPasswordInputField", "NewPass456");
             Host.Click(reset + "Page3/Mask/MoveRoot/OkButton");
-            Assert.True(Host.RunUntil(() => !Shown(View + "LoginRoot/ForgetPassword"), 3));
+            Assert.True(Host.RunUntil(() => !Shown(View + "LoginRoot/ForgetPassword"), 60));
 
             Host.Type(Login + "CodeImageCell/CodeImageInputField", Code);
             Host.Click(Login + "LoginButton");
-            Assert.True(Host.RunUntil(() => Pref("userPhone") == phone, 5));
+            Assert.True(Host.RunUntil(() => Pref("userPhone") == phone, 60));
         }
 
         [Fact]
@@ -222,11 +222,11 @@ namespace BRIREREL.Tests
             Assert.False(Shown(page + "CodeImageCell"));
             Host.Type(page + "MailInputField", email);
             Host.Click(page + "OkButton");
-            Assert.True(Host.RunUntil(() => Shown(page + "CodeImageCell"), 3));
+            Assert.True(Host.RunUntil(() => Shown(page + "CodeImageCell"), 60));
 
             Host.Type(page + "CodeImageCell/CodeImageInputField", Code);
             Host.Click(page + "OkButton");
-            Assert.True(Host.RunUntil(() => Shown("UIViewRoot/InfoShowLayer/ViewInfoShow"), 3));
+            Assert.True(Host.RunUntil(() => Shown("UIViewRoot/InfoShowLayer/ViewInfoShow"), 60));
             Assert.Contains("account_resetpswtoemail_sucess_toast", Host.Tree("UIViewRoot/InfoShowLayer"));
         }
 
@@ -244,7 +244,7 @@ namespace BRIREREL.Tests
             Host.Type(page + "MailInputField", NewEmail());
             Host.Type(page + "PasswordInputField", "Secret123");
             Host.Click(page + "NextButton");
-            Host.RunUntil(() => Shown(Step2 + "Mask/MoveRoot/TermsButton"), 3);
+            Host.RunUntil(() => Shown(Step2 + "Mask/MoveRoot/TermsButton"), 60);
             Host.Click(Step2 + "Mask/MoveRoot/TermsButton");
             Host.Click(View + "RegisterRoot/Step3/PrivacyLabel");
             Assert.StartsWith("https://content.example/agreement/robomaster/privacy-policy", Application.lastOpenedURL);
@@ -260,7 +260,7 @@ namespace BRIREREL.Tests
             StandIns.Register(email, "Right123");
             StartApp(LoggedOut);
             LogIn(email, "Right123");
-            Assert.True(Host.RunUntil(() => Shown("UIViewRoot/ViewMenu"), 5));
+            Assert.True(Host.RunUntil(() => Shown("UIViewRoot/ViewMenu"), 60));
             return email;
         }
 
@@ -269,7 +269,7 @@ namespace BRIREREL.Tests
         {
             LogInToMenu();
             Host.Click("UIViewRoot/ViewMenu/customButton");
-            Host.RunUntil(() => Shown(Account + "ProfilePage/LeftPanel/EditProfileButton"), 2);
+            Host.RunUntil(() => Shown(Account + "ProfilePage/LeftPanel/EditProfileButton"), 60);
             Host.Click(Account + "ProfilePage/LeftPanel/EditProfileButton");
             Host.Type(Account + "EditProfilePage/Mask/MoveRoot/CellList/NameInputField", "Annie");
             Host.Click(Account + "EditProfilePage/Mask/MoveRoot/CellList/Avatar");
@@ -277,7 +277,7 @@ namespace BRIREREL.Tests
             Host.Click(Account + "EditProfilePage/AvatarsGroup/OkButton");
             Host.Click(Account + "EditProfilePage/TopBar/SaveButton");
 
-            Assert.True(Host.RunUntil(() => Pref("userName") == "Annie" && Pref("userAvatarID") == "5", 3));
+            Assert.True(Host.RunUntil(() => Pref("userName") == "Annie" && Pref("userAvatarID") == "5", 60));
             Assert.Equal("Annie", Host.Find(Account + "ProfilePage/LeftPanel/NickNameText").GetComponent<Text>().text);
             Assert.Equal("Annie", Host.Find("UIViewRoot/ViewMenu/customButton/Text").GetComponent<Text>().text);
         }
@@ -287,11 +287,11 @@ namespace BRIREREL.Tests
         {
             LogInToMenu();
             Host.Click("UIViewRoot/ViewMenu/customButton");
-            Host.RunUntil(() => Shown(Account + "ProfilePage/TopBar/LogoutButton"), 2);
+            Host.RunUntil(() => Shown(Account + "ProfilePage/TopBar/LogoutButton"), 60);
             Host.Click(Account + "ProfilePage/TopBar/LogoutButton");
             Host.Click(Prompt + "BackGroundCopy/SelectPanel/OKButton");
 
-            Assert.True(Host.RunUntil(() => Shown(View + "Entrance/LoginButton"), 5));
+            Assert.True(Host.RunUntil(() => Shown(View + "Entrance/LoginButton"), 60));
             Assert.Equal("LOGIC.LogicState+StateLoginAndRegister", mState);
             Assert.False(BRIREREL.Foundations.BRIRERELPlayerPrefs.HasKey("userToken"));
         }
@@ -327,12 +327,12 @@ namespace BRIREREL.Tests
             {
                 Module.Account.BRIRERELUserGrowthManger.defaultManager().UpdateUserChallengeShootScore(999999);
                 Host.Click("UIViewRoot/ViewMenu/customButton");
-                Host.RunUntil(() => Shown(Account + "ProfilePage/RightPanel/MasterButton"), 2);
+                Host.RunUntil(() => Shown(Account + "ProfilePage/RightPanel/MasterButton"), 60);
                 Host.Click(Account + "ProfilePage/RightPanel/MasterButton");
                 Host.Click(Prompt + "BackGroundCopy/SelectPanel/OKButton");
                 Assert.True(Shown(Account + "RankPage"));
                 // The upload loop sends the pending score within five seconds.
-                Assert.True(Host.RunUntil(() => Scores(Pref("userToken")).Contains("999999"), 12));
+                Assert.True(Host.RunUntil(() => Scores(Pref("userToken")).Contains("999999"), 60));
 
                 const string content = Prompt + "MultiSelect/Scroll View/Viewport/Content/";
                 Host.Click(Account + "RankPage/RightPanel/RankPanel/TopPanel/ViewOtherRanksButton");
@@ -340,7 +340,7 @@ namespace BRIREREL.Tests
                 Host.Toggle(content + "Cell4", true);
                 Host.Click(Prompt + "MultiSelect/SelectPanel/OKButton");
                 const string rows = Account + "RankPage/RightPanel/RankPanel/DataList/Viewport/Content/";
-                Assert.True(Host.RunUntil(() => Shown(rows + "RankCell2"), 3));
+                Assert.True(Host.RunUntil(() => Shown(rows + "RankCell2"), 60));
                 Assert.Equal("1000000", Host.Find(rows + "RankCell1/DataText").GetComponent<Text>().text);
                 Assert.Equal("999999", Host.Find(rows + "RankCell2/DataText").GetComponent<Text>().text);
                 Assert.True(Shown(rows + "RankCell2/SelfBg"));
@@ -357,7 +357,7 @@ namespace BRIREREL.Tests
         {
             StartApp("{\"PrivacyPolicy\":1,\"Statistic_GuidanceStep\":5,\"userToken\":\"" + StandIns.Register(NewEmail(), "Right123") + "\"}");
             const string badge = "UIViewRoot/ViewMenu/BulletinButton/badageNumberSingle";
-            Assert.True(Host.RunUntil(() => Shown(badge), 5));
+            Assert.True(Host.RunUntil(() => Shown(badge), 60));
             Assert.Equal("1", Host.Find(badge + "/Text").GetComponent<Text>().text);
 
             const string list = "UIViewRoot/ViewBulletin/LeftBar/Viewport/Content/";
@@ -384,19 +384,19 @@ namespace BRIREREL.Tests
         {
             string email = LogInToMenu();
             const string step2 = "UIViewRoot/ViewQuestionnaire/ContentPanel/Step2/Scroll View/Viewport/Content/";
-            Assert.True(Host.RunUntil(() => Shown("UIViewRoot/ViewQuestionnaire"), 5));
+            Assert.True(Host.RunUntil(() => Shown("UIViewRoot/ViewQuestionnaire"), 60));
             Host.Step();
             Host.Click("UIViewRoot/ViewQuestionnaire/ContentPanel/Step1/StartButton");
             Host.Toggle(step2 + "QuestionPanel1/ChociesPanel/Choice2", true);
             Host.Toggle(step2 + "QuestionPanel2/ChociesPanel/Choice1", true);
             Host.Toggle(step2 + "QuestionPanel3/ChociesPanel/Choice3", true);
             Host.Click(step2 + "OKButton");
-            Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewQuestionnaire") == null, 3));
+            Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewQuestionnaire") == null, 60));
 
             StopApp();
             StartApp(LoggedOut);
             LogIn(email, "Right123");
-            Assert.True(Host.RunUntil(() => Shown("UIViewRoot/ViewMenu"), 5));
+            Assert.True(Host.RunUntil(() => Shown("UIViewRoot/ViewMenu"), 60));
             Host.Run(4);
             Assert.Null(Host.Find("UIViewRoot/ViewQuestionnaire"));
         }

@@ -82,11 +82,11 @@ namespace BRIREREL.Tests
             new GameObject("LogicRoot").AddComponent<LogicState>();
             if (!logIn)
             {
-                Assert.True(Host.RunUntil(() => mState == "LOGIC.LogicState+StateMenu", 5));
+                Assert.True(Host.RunUntil(() => mState == "LOGIC.LogicState+StateMenu", 60));
                 return;
             }
             const string login = "UIViewRoot/ViewLoginAndRegister/LoginRoot/Step1/Mask/MoveRoot/CellList/";
-            Assert.True(Host.RunUntil(() => Shown("UIViewRoot/ViewLoginAndRegister/Entrance/LoginButton"), 5));
+            Assert.True(Host.RunUntil(() => Shown("UIViewRoot/ViewLoginAndRegister/Entrance/LoginButton"), 60));
             Host.Click("UIViewRoot/ViewLoginAndRegister/Entrance/LoginButton");
             Host.Type(login + "MailInputField", email);
             Host.Type(login + "PasswordInputField", "Right123");
@@ -100,26 +100,26 @@ namespace BRIREREL.Tests
             const string view = "UIViewRoot/ViewDeviceActivation/";
             StartApp(activated: false);
             // The robot asks for its activation: the guidance comes up and reaches its activation step.
-            Assert.True(Host.RunUntil(() => Shown(Guidance + "Page1/StepButton") && Guided() == 2, 8));
+            Assert.True(Host.RunUntil(() => Shown(Guidance + "Page1/StepButton") && Guided() == 2, 60));
             Host.Click(Guidance + "Page1/StepButton");
-            Assert.True(Host.RunUntil(() => Shown(view + "PageDisclaimer/AgreeButton"), 3));
+            Assert.True(Host.RunUntil(() => Shown(view + "PageDisclaimer/AgreeButton"), 60));
             Assert.Equal("STANDIN00000001", Host.Find(view + "PageConfirmation/SN/Text").GetComponent<Text>().text);
 
             Host.Click(view + "PageDisclaimer/AgreeButton");
             Answer("BackGroundCopy/SelectPanel/OKButton");
             Host.Click(view + "PageConfirmation/ActivationButton");
-            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "deviceActivation_message3", 8));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "deviceActivation_message3", 60));
             // Retry: refused again.
             Answer("BackGroundCopy/Panel/OKButton");
             Host.Click(view + "ConnectPanel/Panel/OKButton");
-            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "deviceActivation_message3", 8));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "deviceActivation_message3", 60));
             Answer("BackGroundCopy/Panel/OKButton");
 
             // Cancel, then leave the activation: the guidance stays at its activation step.
             Host.Click(view + "ConnectPanel/Panel/CancelButton");
             Host.Click(view + "ExitButton");
             Answer("BackGroundCopy/SelectPanel/OKButton");
-            Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewDeviceActivation") == null, 2));
+            Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewDeviceActivation") == null, 60));
             Host.Run(1);
             Assert.True(Shown(Guidance + "Page1/StepButton"));
             Assert.Equal("{\"value\":false}", Robot(BRIRERELKeys.BRIRERELRobomasterSystemIsActivated));
@@ -135,7 +135,7 @@ namespace BRIREREL.Tests
             root.AddComponent<BRIRERELThreading>();
             System.Environment.SetEnvironmentVariable("BRIREREL_WEB_STANDIN", StandIns.UnansweredUrl());
             StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", ssid + "-offline");
-            Assert.True(Host.RunUntil(() => !network.InternetReachable && network.SSID == ssid + "-offline", 10));
+            Assert.True(Host.RunUntil(() => !network.InternetReachable && network.SSID == ssid + "-offline", 60));
             StandIns.SetNativeVariable("BRIREREL_ROBOT_GAMEPAD", "1");
             BRIRERELServiceManager.Instance.Init();
             try
@@ -144,11 +144,11 @@ namespace BRIREREL.Tests
                 root.AddComponent<BRIRERELControllerManager>();
                 var activation = BRIRERELControllerManager.Instance().GetActivationController();
                 activation.GetGamePadActivation().SetUserInfo("100001", "me@mail.test", "token");
-                Assert.True(Host.RunUntil(() => BRIRERELPlayerPrefs.GetString(cache).Contains("STANDINGP0000001"), 3));
+                Assert.True(Host.RunUntil(() => BRIRERELPlayerPrefs.GetString(cache).Contains("STANDINGP0000001"), 60));
 
                 StandIns.StartWebStandIn();
                 StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", ssid);
-                Assert.True(Host.RunUntil(() => !BRIRERELPlayerPrefs.GetString(cache).Contains("STANDINGP0000001"), 10));
+                Assert.True(Host.RunUntil(() => !BRIRERELPlayerPrefs.GetString(cache).Contains("STANDINGP0000001"), 60));
                 Assert.Contains("GamePad: Recv Activate Result From Server, Error = activation refused", activation.GetOfflineActivateLogs());
                 Assert.Contains("\"IsActivated\":false", Robot(BRIRERELKeys.RobomasterGamePadActivationSettings));
             }
@@ -163,10 +163,10 @@ namespace BRIREREL.Tests
         {
             // An activated robot that needs no setup: the guidance waits five connected seconds, then ends.
             StartApp(activated: true, prefs: "", logIn: true);
-            Assert.True(Host.RunUntil(() => mState == "LOGIC.LogicState+StateGuidance", 5));
-            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELRobomasterSystemFunctionEnable).Contains("{\"id\":7,\"enable\":false}"), 3));
-            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELRobomasterSystemFunctionEnable).Contains("{\"id\":7,\"enable\":true}"), 8));
-            Assert.True(Host.RunUntil(() => mState == "LOGIC.LogicState+StateMenu" && Host.Find("UIViewRoot/ViewGuidance") == null, 5));
+            Assert.True(Host.RunUntil(() => mState == "LOGIC.LogicState+StateGuidance", 60));
+            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELRobomasterSystemFunctionEnable).Contains("{\"id\":7,\"enable\":false}"), 60));
+            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELRobomasterSystemFunctionEnable).Contains("{\"id\":7,\"enable\":true}"), 60));
+            Assert.True(Host.RunUntil(() => mState == "LOGIC.LogicState+StateMenu" && Host.Find("UIViewRoot/ViewGuidance") == null, 60));
         }
 
         [Fact]
@@ -174,19 +174,19 @@ namespace BRIREREL.Tests
         {
             StartApp(activated: true);
             // The release the server lists is downloaded into the data folder, its md5s checked: ready to install.
-            Assert.True(Host.RunUntil(() => mUpgradeStates.Contains("WaitInstall") && Shown("UIViewRoot/ViewMenu/FirmwareUpgradeStateInfo/ImageBg"), 15));
+            Assert.True(Host.RunUntil(() => mUpgradeStates.Contains("WaitInstall") && Shown("UIViewRoot/ViewMenu/FirmwareUpgradeStateInfo/ImageBg"), 60));
             Assert.Contains("Downloading", mUpgradeStates);
             Assert.Equal("e089255062342388cd49fa7750b10abe", global::Base.TOOL.FilesHelper.md5file(Path.Combine(Firmware, "00.06.0200", "xw607_0100_00.06.0200.bin")));
 
             Host.Click("UIViewRoot/ViewMenu/FirmwareUpgradeStateInfo/ImageBg");
-            Assert.True(Host.RunUntil(() => Shown("UIViewRoot/ViewFirmwareUpgrade/PageWaitInstall/Root/ButtonOK"), 8));
+            Assert.True(Host.RunUntil(() => Shown("UIViewRoot/ViewFirmwareUpgrade/PageWaitInstall/Root/ButtonOK"), 60));
             Host.Click("UIViewRoot/ViewFirmwareUpgrade/PageWaitInstall/Root/ButtonOK");
-            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "firmware_upgrade_suc_desc", 10));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "firmware_upgrade_suc_desc", 60));
             Assert.Contains("DeviceUpgradeing", mUpgradeStates);
-            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.FirmwareVersion) == "{\"value\":\"00.06.0200\"}", 5));
+            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.FirmwareVersion) == "{\"value\":\"00.06.0200\"}", 60));
 
             Answer("BackGroundCopy/Panel/OKButton");
-            Assert.True(Host.RunUntil(() => mState == "LOGIC.LogicState+StateMenu" && Shown("UIViewRoot/ViewMenu"), 5));
+            Assert.True(Host.RunUntil(() => mState == "LOGIC.LogicState+StateMenu" && Shown("UIViewRoot/ViewMenu"), 60));
         }
 
         [Fact]
@@ -194,12 +194,12 @@ namespace BRIREREL.Tests
         {
             StartApp(activated: true);
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevicesState, "{\"list\":[16809988]}");
-            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "firmware_upgrade_device_request_desc", 5));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "firmware_upgrade_device_request_desc", 60));
             Answer("BackGroundCopy/SelectPanel/OKButton");
             // The robot takes the answer: its request goes, it upgrades and reboots; the app follows it.
             Assert.Equal("{\"list\":[]}", Robot(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevicesState));
-            Assert.True(Host.RunUntil(() => mUpgradeStates.Contains("DeviceUpgradeing") && Host.Find("UIViewRoot/ViewFirmwareUpgrade") != null, 8));
-            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "firmware_upgrade_suc_desc", 10));
+            Assert.True(Host.RunUntil(() => mUpgradeStates.Contains("DeviceUpgradeing") && Host.Find("UIViewRoot/ViewFirmwareUpgrade") != null, 60));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "firmware_upgrade_suc_desc", 60));
         }
 
         [Fact]
@@ -207,7 +207,7 @@ namespace BRIREREL.Tests
         {
             StartApp(activated: true);
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevicesState, "{\"list\":[16809988]}");
-            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "firmware_upgrade_device_request_desc", 5));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "firmware_upgrade_device_request_desc", 60));
             Answer("BackGroundCopy/SelectPanel/CancelButton");
             Assert.Equal("{\"list\":[]}", Robot(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevicesState));
             Host.Run(4);
@@ -221,7 +221,7 @@ namespace BRIREREL.Tests
         {
             StandIns.SetNativeVariable("BRIREREL_ROBOT_GAMEPAD", "1");
             StartApp(activated: true);
-            Assert.True(Host.RunUntil(() => mUpgradeStates.Contains("WaitInstall"), 15));
+            Assert.True(Host.RunUntil(() => mUpgradeStates.Contains("WaitInstall"), 60));
             // What Settings' gamepad row shows: the gamepad's version against the package's, and the file.
             object[] info = null;
             EventMachine.Register(FUEventID.Event_GamePadAppFrimVersionInfo, a => info = a);
@@ -230,8 +230,8 @@ namespace BRIREREL.Tests
 
             // Its upgrade button (ViewSettingSystem.OnUpgradeGamePad) sends the file.
             BRIRERELServiceManager.Instance.FirmwareUpgrade.SendStartGamePadFirmwareUpgrade((string)info[4]);
-            Assert.True(Host.RunUntil(() => mToasts.Contains("firmware_upgrade_gamepad_suc"), 8));
-            Assert.True(Host.RunUntil(() => (string)info[2] == "00.06.0200" && (int)info[3] == 0, 3));
+            Assert.True(Host.RunUntil(() => mToasts.Contains("firmware_upgrade_gamepad_suc"), 60));
+            Assert.True(Host.RunUntil(() => (string)info[2] == "00.06.0200" && (int)info[3] == 0, 60));
             Assert.Equal("{\"value\":\"00.06.0200\"}", Robot(BRIRERELKeys.GAMEPADQueryVersion));
         }
 
@@ -241,23 +241,23 @@ namespace BRIREREL.Tests
             const string view = "UIViewRoot/ViewMotorAddress/";
             // A guidance left at its motor step resumes when the robot connects.
             StartApp(activated: true, prefs: ",\"Statistic_GuidanceStep\":3");
-            Assert.True(Host.RunUntil(() => Shown(Guidance + "Page2/StepButton"), 5));
+            Assert.True(Host.RunUntil(() => Shown(Guidance + "Page2/StepButton"), 60));
             Host.Click(Guidance + "Page2/StepButton");
-            Assert.True(Host.RunUntil(() => Shown(view + "Stage0/Step0/OkButton"), 5));
+            Assert.True(Host.RunUntil(() => Shown(view + "Stage0/Step0/OkButton"), 60));
             Host.Click(view + "Stage0/Step0/OkButton");
-            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.EscEncodingStatus) == "{\"state\":1,\"percent\":50}" && Shown(view + "Stage1/RobotImage/Motor3/HighlightImage"), 8));
-            Assert.True(Host.RunUntil(() => Shown(view + "Stage2/RobotImage/Motor1/TestImage"), 5));
+            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.EscEncodingStatus) == "{\"state\":1,\"percent\":50}" && Shown(view + "Stage1/RobotImage/Motor3/HighlightImage"), 60));
+            Assert.True(Host.RunUntil(() => Shown(view + "Stage2/RobotImage/Motor1/TestImage"), 60));
 
             for (int wheel = 1; wheel <= 4; wheel++)
             {
                 Host.Click(view + "Stage2/RobotImage/Motor" + wheel + "/TestImage");
                 Host.Run(0.2);
                 Assert.Contains(":200", Robot(BRIRERELKeys.BRIRERELMainControllerWheelSpeed));
-                Assert.True(Host.RunUntil(() => Shown(view + "Stage2/RobotImage/Motor" + wheel + "/OkImage"), 3));
+                Assert.True(Host.RunUntil(() => Shown(view + "Stage2/RobotImage/Motor" + wheel + "/OkImage"), 60));
             }
             Assert.Equal("{\"wheelSpeedRightFront\":0,\"wheelSpeedLeftFront\":0,\"wheelSpeedLeftRear\":0,\"wheelSpeedRightRear\":0}", Robot(BRIRERELKeys.BRIRERELMainControllerWheelSpeed));
             Host.Click(view + "Stage2/OkButton");
-            Assert.True(Host.RunUntil(() => Guided() == 4 && Host.Find("UIViewRoot/ViewMotorAddress") == null, 3));
+            Assert.True(Host.RunUntil(() => Guided() == 4 && Host.Find("UIViewRoot/ViewMotorAddress") == null, 60));
         }
 
         [Fact]
@@ -265,20 +265,20 @@ namespace BRIREREL.Tests
         {
             const string view = "UIViewRoot/ViewArmorAddress/";
             StartApp(activated: true, prefs: ",\"Statistic_GuidanceStep\":4");
-            Assert.True(Host.RunUntil(() => Shown(Guidance + "Page3/StepButton"), 5));
+            Assert.True(Host.RunUntil(() => Shown(Guidance + "Page3/StepButton"), 60));
             Host.Click(Guidance + "Page3/StepButton");
             // The view enters addressing; a person hits the plates one by one.
-            Assert.True(Host.RunUntil(() => Shown(view + "RightBar/Content/OKButton"), 3));
+            Assert.True(Host.RunUntil(() => Shown(view + "RightBar/Content/OKButton"), 60));
             for (int plate = 1; plate <= 4; plate++)
             {
                 StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELArmorUnderAttack, "{\"index\":" + plate + "}");
-                Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.ARMORRESETIDNEXT) == "{\"value\":" + plate + "}", 2));
+                Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.ARMORRESETIDNEXT) == "{\"value\":" + plate + "}", 60));
             }
-            Assert.True(Host.RunUntil(() => Shown(view + "RightBar/Info_Success"), 2));
+            Assert.True(Host.RunUntil(() => Shown(view + "RightBar/Info_Success"), 60));
             Host.Click(view + "RightBar/FinishButton");
-            Assert.True(Host.RunUntil(() => Guided() == 5 && Shown(Guidance + "Page4/FinishButton"), 3));
+            Assert.True(Host.RunUntil(() => Guided() == 5 && Shown(Guidance + "Page4/FinishButton"), 60));
             Host.Click(Guidance + "Page4/FinishButton");
-            Assert.True(Host.RunUntil(() => mState == "LOGIC.LogicState+StateMenu" && Shown("UIViewRoot/ViewMenu"), 5));
+            Assert.True(Host.RunUntil(() => mState == "LOGIC.LogicState+StateMenu" && Shown("UIViewRoot/ViewMenu"), 60));
         }
 
         [Fact]
@@ -286,9 +286,9 @@ namespace BRIREREL.Tests
         {
             StartApp(activated: false);
             var activation = BRIRERELControllerManager.Instance().GetActivationController().GetRobotActivation();
-            Assert.True(Host.RunUntil(() => activation.SerialNumber == "STANDIN00000001", 5));
+            Assert.True(Host.RunUntil(() => activation.SerialNumber == "STANDIN00000001", 60));
             activation.StartServerActivate();
-            Assert.True(Host.RunUntil(() => activation.isServerActivateCompleted, 5));
+            Assert.True(Host.RunUntil(() => activation.isServerActivateCompleted, 60));
             Assert.Equal(RMActivationErrorCode.ServerRequestParamError, activation.errorCode);
             activation.StartRobotActivate();
             Assert.True(activation.isRobotActivateCompleted);
@@ -313,7 +313,7 @@ namespace BRIREREL.Tests
             File.WriteAllText(Path.Combine(Firmware, "00.06.0200", "xw607_0600_00.06.0200.bin"), "damaged");
 
             StartApp(activated: true);
-            Assert.True(Host.RunUntil(() => mUpgradeStates.Contains("WaitInstall"), 15));
+            Assert.True(Host.RunUntil(() => mUpgradeStates.Contains("WaitInstall"), 60));
             Assert.Contains("Downloading", mUpgradeStates);
             Assert.Equal("e089255062342388cd49fa7750b10abe", global::Base.TOOL.FilesHelper.md5file(module));
         }

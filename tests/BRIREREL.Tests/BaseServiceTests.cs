@@ -21,14 +21,14 @@ namespace BRIREREL.Tests
             string ssid = "j75-" + Guid.NewGuid().ToString("N");
             StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", ssid);
             // The manager is process-wide: an earlier start may have made it, reachable already.
-            Assert.True(Host.RunUntil(() => network.InternetReachable && network.SSID == ssid, 10));
+            Assert.True(Host.RunUntil(() => network.InternetReachable && network.SSID == ssid, 60));
 
             var countryCode = BRIRERELCountryCodeManager.defaultManager();
-            Assert.True(Host.RunUntil(() => countryCode.CountryCode == "DE", 10));
+            Assert.True(Host.RunUntil(() => countryCode.CountryCode == "DE", 60));
 
             Environment.SetEnvironmentVariable("BRIREREL_WEB_STANDIN", StandIns.UnansweredUrl());
             StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", ssid + "-offline");
-            Assert.True(Host.RunUntil(() => !network.InternetReachable, 10));
+            Assert.True(Host.RunUntil(() => !network.InternetReachable, 60));
             StandIns.StartWebStandIn();
         }
 

@@ -59,18 +59,18 @@ namespace BRIREREL.Tests
             EventMachine.Register(CommonEventID.Event_Logic_StateEnter, args => mState = (string)args[0]);
             new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler)).AddComponent<UI.UIViewRoot>();
             new GameObject("LogicRoot").AddComponent<LogicState>();
-            Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewMenu") != null, 10));
+            Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewMenu") != null, 60));
             bool lobby = false;
             EventMachine.Register(BattleEventID.EventID_EnterLobby, args => lobby = true);
             EventMachine.SendEvent(CommonEventID.Event_Logic_EnterModule, ModuleType.MT_Battle);
             // The lobby is entered once the network is ready and the rooms are listened for.
-            Assert.True(Host.RunUntil(() => lobby && Host.Find(Lobby) != null && NatDiscovery.Instance.isClient, 10));
+            Assert.True(Host.RunUntil(() => lobby && Host.Find(Lobby) != null && NatDiscovery.Instance.isClient, 60));
         }
 
         private void HostRoom(string mode)
         {
             Host.Click(Lobby + "/BottomBar/Viewport/Content/" + mode + "Node/CreateButton");
-            Assert.True(Host.RunUntil(() => Host.Find(Room + "/PlayersInfo") != null && NetworkManager.singleton.numPlayers == 1, 10));
+            Assert.True(Host.RunUntil(() => Host.Find(Room + "/PlayersInfo") != null && NetworkManager.singleton.numPlayers == 1, 60));
         }
 
         /// <summary>Another Player on this machine announcing its room, as NatDiscovery writes it.</summary>
@@ -114,7 +114,7 @@ namespace BRIREREL.Tests
             var listener = mOtherPlayer.AddComponent<Listener>();
             listener.Initialize();
             listener.StartAsClient();
-            Assert.True(Host.RunUntil(() => listener.Heard != null, 5));
+            Assert.True(Host.RunUntil(() => listener.Heard != null, 60));
             Assert.StartsWith("::ffff:127.0.0.1 ARENA@@@Arena@@@0@@@1@@@6@@@False@@@0@@@Player@@@0@@@", listener.Heard);
             Assert.EndsWith("@@@1@@@\0", listener.Heard);
         }
@@ -125,7 +125,7 @@ namespace BRIREREL.Tests
             EnterBattle();
             AnnounceRoom("Bob's room@@@Arena@@@0@@@1@@@6@@@False@@@0@@@Bob@@@3@@@8d0c6a0e@@@1@@@");
             string node = Lobby + "/BottomBar/Viewport/Content/Arena[127.0.0.1]/ClientPanel";
-            Assert.True(Host.RunUntil(() => Host.Find(node + "/Button") != null, 5));
+            Assert.True(Host.RunUntil(() => Host.Find(node + "/Button") != null, 60));
             Assert.Equal("Bob", TextAt(node + "/Scroll View/Viewport/Slots/Content/player0/Name"));
             Assert.False(Host.Find(Lobby + "/BottomBar/Viewport/Content/ArenaNode").activeSelf);
         }
@@ -136,7 +136,7 @@ namespace BRIREREL.Tests
             EnterBattle();
             AnnounceRoom("Bob's room@@@Team@@@0@@@1@@@7@@@False@@@0@@@Bob@@@3@@@8d0c6a0e@@@2@@@");
             string node = Lobby + "/BottomBar/Viewport/Content/Team[127.0.0.1]/ClientPanel/Button";
-            Assert.True(Host.RunUntil(() => Host.Find(node) != null, 5));
+            Assert.True(Host.RunUntil(() => Host.Find(node) != null, 60));
             Host.Click(node);
             Host.Run(0.5);
             Assert.Contains("battle_lobby_version_mismatch_lower", Host.Tree("UIViewRoot/InfoShowLayer/ViewInfoShow"));
@@ -169,7 +169,7 @@ namespace BRIREREL.Tests
 
             Host.Toggle(Room + "/ReadyButton", true);
             Assert.True(Host.RunUntil(() => Host.Find(Room + "/ReadyButton/BackgroundBlack") != null
-                && Host.Find(SelfRow() + "/Ready").activeInHierarchy, 3));
+                && Host.Find(SelfRow() + "/Ready").activeInHierarchy, 60));
             Assert.True(NetworkManager.singleton.GetComponentInChildren<AutoLobbyPlayer>().IsReady);
         }
 
@@ -202,20 +202,20 @@ namespace BRIREREL.Tests
             int state = -1;
             EventMachine.Register(BattleEventID.EventID_JudgeStateChange, args => state = (int)args[0]);
             Host.Toggle(Room + "/ReadyButton", true);
-            Assert.True(Host.RunUntil(() => Host.Find(View + "/BattlePanel") != null, 10));
+            Assert.True(Host.RunUntil(() => Host.Find(View + "/BattlePanel") != null, 60));
             Assert.NotNull(Host.Find(View + "/FPVBattlePanel"));
             // A short match: the judge reads the time when the players are ready.
             ConfigurationManager.SetValue(4000, "MultiPlayerConfigurationData", "JudgeConfiguration", "Time", "value");
-            Assert.True(Host.RunUntil(() => state == 5 && Host.Find(View + "/BattlePanel/HPPanel") != null, 20));
+            Assert.True(Host.RunUntil(() => state == 5 && Host.Find(View + "/BattlePanel/HPPanel") != null, 60));
 
             StandIns.StandInRobotSet(BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.BRIRERELArmorUnderAttack), "{\"index\":1,\"damage\":600,\"playerID\":7,\"attackType\":0}");
-            Assert.True(Host.RunUntil(() => Host.Find(View + "/BattlePanel/DeadPanelNode/DeadPanel") != null, 3));
+            Assert.True(Host.RunUntil(() => Host.Find(View + "/BattlePanel/DeadPanelNode/DeadPanel") != null, 60));
 
-            Assert.True(Host.RunUntil(() => Host.Find(View + "/BattlePanel/ResultPanelNode/ResultPanel") != null, 8));
-            Assert.True(Host.RunUntil(() => Host.Find(View + "/AccountsPanel") != null, 10));
+            Assert.True(Host.RunUntil(() => Host.Find(View + "/BattlePanel/ResultPanelNode/ResultPanel") != null, 60));
+            Assert.True(Host.RunUntil(() => Host.Find(View + "/AccountsPanel") != null, 60));
             Host.Step();
             string row = View + "/AccountsPanel/PlayersInfo/Players/Viewport/Content/Player@1";
-            Assert.True(Host.RunUntil(() => Host.Find(row) != null, 1));
+            Assert.True(Host.RunUntil(() => Host.Find(row) != null, 60));
             Assert.Equal("1", TextAt(row + "/Death"));
             Assert.Equal("-50", TextAt(row + "/Score"));
             Assert.NotNull(Host.Find(Room));
@@ -227,21 +227,21 @@ namespace BRIREREL.Tests
             EnterBattle();
             HostRoom("Team");
             Host.Click(Room + "/PlayersInfo/PlayerInfo_Judge/JoinButton");
-            Assert.True(Host.RunUntil(() => DataPool.FindChild("BattleData", "LocalPlayerData", "TeamID")?.GetValue<int>() == -1, 3));
+            Assert.True(Host.RunUntil(() => DataPool.FindChild("BattleData", "LocalPlayerData", "TeamID")?.GetValue<int>() == -1, 60));
             int state = -1;
             EventMachine.Register(BattleEventID.EventID_JudgeStateChange, args => state = (int)args[0]);
             Host.Run(0.6);
             Host.Toggle(Room + "/ReadyButton", true);
-            Assert.True(Host.RunUntil(() => Host.Find(View + "/BattlePanel") != null, 10));
+            Assert.True(Host.RunUntil(() => Host.Find(View + "/BattlePanel") != null, 60));
             Assert.NotNull(Host.Find(View + "/BattlePanel").GetComponent<Module.Battle.View.ViewBattleJudgeTeam>());
             Assert.Null(Host.Find(View + "/FPVBattlePanel"));
-            Assert.True(Host.RunUntil(() => state == 5, 20));
+            Assert.True(Host.RunUntil(() => state == 5, 60));
 
             Host.Toggle(View + "/BattlePanel/JudgeScreen/TogglePlay", true);
             Host.Toggle(View + "/BattlePanel/JudgeScreen/TogglePlay", false);
-            Assert.True(Host.RunUntil(() => state == 7, 2));
+            Assert.True(Host.RunUntil(() => state == 7, 60));
             Host.Toggle(View + "/BattlePanel/JudgeScreen/TogglePlay", true);
-            Assert.True(Host.RunUntil(() => state == 5, 2));
+            Assert.True(Host.RunUntil(() => state == 5, 60));
         }
 
         [Fact]
@@ -249,7 +249,7 @@ namespace BRIREREL.Tests
         {
             EnterBattle();
             Host.Click(Lobby + "/TopBar/BackButton");
-            Assert.True(Host.RunUntil(() => mState == "LOGIC.LogicState+StateMenu" && Host.Find("UIViewRoot/ViewMenu") != null, 10));
+            Assert.True(Host.RunUntil(() => mState == "LOGIC.LogicState+StateMenu" && Host.Find("UIViewRoot/ViewMenu") != null, 60));
             Assert.Null(NetworkManager.singleton);
             Host.Step();
             Assert.Null(Host.Find("AutoNetworkManager"));

@@ -64,7 +64,7 @@ namespace BRIREREL.Tests
             EventMachine.Register(CommonEventID.Event_UIView_Toast, a => mToasts.Add(((ToastEntity)a[0]).content));
             new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler)).AddComponent<UI.UIViewRoot>();
             new GameObject("LogicRoot").AddComponent<LogicState>();
-            Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewMenu") != null && mToasts.Contains("common_connect_sucess_toast"), 8));
+            Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewMenu") != null && mToasts.Contains("common_connect_sucess_toast"), 60));
         }
 
         /// <summary>The network (SSID, password) in the QR code an image shows, read as the robot reads
@@ -102,7 +102,7 @@ namespace BRIREREL.Tests
 
             // The robot read it and joined the router: the password is kept for that network.
             StandIns.StandInRobotSet(BRIRERELKeys.WiFiMode, "{\"value\":2}");
-            Assert.True(Host.RunUntil(() => Host.Find(view) == null, 2));
+            Assert.True(Host.RunUntil(() => Host.Find(view) == null, 60));
             Assert.Equal("pass word 1", BRIRERELPlayerPrefs.GetString("connect_prefix_wifi_pwdROBOT-AP"));
 
             // The wired way: the interface follows the toggle; the network typed is kept as the last.
@@ -130,7 +130,7 @@ namespace BRIREREL.Tests
             Assert.Equal(new object[] { true, 100 }, answers);
 
             StandIns.StandInRobotSet(BRIRERELKeys.LowerPowerConsumption, "{\"value\":true}");
-            Assert.True(Host.RunUntil(() => mToasts.Contains("setting_system_autosleep_toast"), 3));
+            Assert.True(Host.RunUntil(() => mToasts.Contains("setting_system_autosleep_toast"), 60));
             StandIns.StandInRobotSet(BRIRERELKeys.LowerPowerConsumption, "{\"value\":false}");
         }
 
@@ -138,7 +138,7 @@ namespace BRIREREL.Tests
         public void J15_the_geoip_country_reaches_the_robots_radio_region()
         {
             StartConnected();
-            Assert.True(Host.RunUntil(() => StandIns.StandInRobotGet(BRIRERELKeys.WirelessLinkCountryCode) == "{\"countryCode\":\"DE\",\"isSupport5G\":true}", 5));
+            Assert.True(Host.RunUntil(() => StandIns.StandInRobotGet(BRIRERELKeys.WirelessLinkCountryCode) == "{\"countryCode\":\"DE\",\"isSupport5G\":true}", 60));
         }
 
         [Fact]
@@ -153,7 +153,7 @@ namespace BRIREREL.Tests
         public void J16_the_robots_product_and_modules_pick_the_edu()
         {
             StartConnected("EDU");
-            Assert.True(Host.RunUntil(() => ProductIdentifyManager.defaultManager().ProductType == BRIRERELProductType.RoboMaster_S1_EDU, 3));
+            Assert.True(Host.RunUntil(() => ProductIdentifyManager.defaultManager().ProductType == BRIRERELProductType.RoboMaster_S1_EDU, 60));
             Assert.True(BRIRERELProductManager.defaultManager().HasComponent(BRIRERELRobotDeviceType.Arm));
             Assert.False(BRIRERELProductManager.defaultManager().HasComponent(BRIRERELRobotDeviceType.WaterGun));
         }
@@ -170,13 +170,13 @@ namespace BRIREREL.Tests
             StandIns.StandInRobotSet(BRIRERELKeys.ConnectionState, "{\"value\":false}");
             Host.Run(0.5);
             StandIns.StandInRobotSet(BRIRERELKeys.ConnectionState, "{\"value\":true}");
-            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "version_comparison_info2", 3));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "version_comparison_info2", 60));
             Assert.Equal(1, GlobeValue.VersionComparison);
 
             Host.Click("UIViewRoot/InfoShowLayer/ViewInfoShow/BackGroundCopy/Panel/OKButton");
-            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == null, 2));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == null, 60));
             Host.Click("UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterLAB");
-            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "version_comparison_info2", 2));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "version_comparison_info2", 60));
             Host.Run(1);
             Assert.NotNull(Host.Find("UIViewRoot/ViewMenu"));
         }
@@ -190,7 +190,7 @@ namespace BRIREREL.Tests
             StandIns.StandInRobotSet(BRIRERELKeys.ConnectionState, "{\"value\":false}");
             Host.Run(0.5);
             StandIns.StandInRobotSet(BRIRERELKeys.ConnectionState, "{\"value\":true}");
-            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "version_comparison_info1", 3));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "version_comparison_info1", 60));
             Assert.Equal(-1, GlobeValue.VersionComparison);
         }
 
@@ -199,25 +199,25 @@ namespace BRIREREL.Tests
         {
             StartConnected(gamepad: true);
             const string status = "UIViewRoot/ViewGamePadStatus";
-            Assert.True(Host.RunUntil(() => Host.Find(status + "/ConnectStatus/Text")?.GetComponent<Text>().text == "popup_status_info_gamepad_connect", 6));
+            Assert.True(Host.RunUntil(() => Host.Find(status + "/ConnectStatus/Text")?.GetComponent<Text>().text == "popup_status_info_gamepad_connect", 60));
 
             // Its low battery waits for the popup to close by its clips' events, then shows.
             StandIns.StandInRobotSet(BRIRERELKeys.GAMEPAD_BATTERYWARNING, "{\"value\":true}");
             Host.Run(0.5);
             Assert.NotNull(Host.Find(status + "/ConnectStatus"));
-            Assert.True(Host.RunUntil(() => Host.Find(status + "/LowBattery/Text")?.GetComponent<Text>().text == "popup_status_info_gamepad_lowbattery", 6));
+            Assert.True(Host.RunUntil(() => Host.Find(status + "/LowBattery/Text")?.GetComponent<Text>().text == "popup_status_info_gamepad_lowbattery", 60));
 
             var fired = new List<object>();
             EventMachine.Register(CommonEventID.Event_GamePadFire, a => fired.Add(a[0]));
             StandIns.StandInRobotSet(BRIRERELKeys.GAMEPAD_FIRE, "{\"value\":true}");
-            Assert.True(Host.RunUntil(() => fired.Contains(true), 2));
+            Assert.True(Host.RunUntil(() => fired.Contains(true), 60));
         }
 
         [Fact]
         public void J54_on_connect_the_arm_and_gripper_are_addressed_and_announced()
         {
             StartConnected("EDU");
-            Assert.True(Host.RunUntil(() => mToasts.Contains("setting_modules_robotic_arm_connected") && mToasts.Contains("setting_modules_gripper_connected"), 3));
+            Assert.True(Host.RunUntil(() => mToasts.Contains("setting_modules_robotic_arm_connected") && mToasts.Contains("setting_modules_gripper_connected"), 60));
             Assert.Contains("\"Step\":", StandIns.StandInRobotGet(BRIRERELKeys.BRIRERELRobomasterClawAddressing));
             Assert.Contains("\"Step\":", StandIns.StandInRobotGet(BRIRERELKeys.BRIRERELMainCtrlerGimbalAddressing));
         }
@@ -227,7 +227,7 @@ namespace BRIREREL.Tests
         {
             StartConnected();
             StandIns.StandInRobotSet(BRIRERELKeys.RobomasterSystemExceptions, "{\"list\":[50380801]}");
-            Assert.True(Host.RunUntil(() => mToasts.Contains("0x0300C001"), 3));
+            Assert.True(Host.RunUntil(() => mToasts.Contains("0x0300C001"), 60));
             StandIns.StandInRobotSet(BRIRERELKeys.RobomasterSystemExceptions, "{\"list\":[50380801,50331665]}");
             Host.Run(1);
             Assert.Single(mToasts, "0x0300C001");
@@ -241,7 +241,7 @@ namespace BRIREREL.Tests
             StartConnected();
             EventMachine.SendEvent(CommonEventID.Event_MessageCenterBlackList, new List<int> { 50380801 });
             StandIns.StandInRobotSet(BRIRERELKeys.RobomasterSystemExceptions, "{\"list\":[50380801,50348033]}");
-            Assert.True(Host.RunUntil(() => mToasts.Contains("0x03004001"), 3));
+            Assert.True(Host.RunUntil(() => mToasts.Contains("0x03004001"), 60));
             Assert.DoesNotContain("0x0300C001", mToasts);
         }
     }

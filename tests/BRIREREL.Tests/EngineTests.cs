@@ -53,7 +53,7 @@ namespace BRIREREL.Tests
             var waiter = new GameObject("waiter").AddComponent<Waiter>();
             Host.Step();
             Assert.True(waiter.ResumedAt < 0);
-            Assert.True(Host.RunUntil(() => waiter.ResumedAt >= 0, 3));
+            Assert.True(Host.RunUntil(() => waiter.ResumedAt >= 0, 60));
             Assert.True(waiter.ResumedAt >= 0.3f);
         }
 

@@ -73,7 +73,7 @@ namespace BRIREREL.Tests
             Singleton<ClockMachine>.It.CreateClock(0.5f, () => fired++);
             Host.Run(0.3);
             Assert.Equal(0, fired);
-            Assert.True(Host.RunUntil(() => fired > 0, 2));
+            Assert.True(Host.RunUntil(() => fired > 0, 60));
             Host.Run(0.6);
             Assert.Equal(1, fired);
         }

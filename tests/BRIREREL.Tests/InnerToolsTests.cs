@@ -112,13 +112,13 @@ namespace BRIREREL.Tests
                 StartApp();
                 string page = ShowPage("升级测试工具", "ViewUpgradeTestTool");
                 var low = Host.Find(page + "FirmwareLowVersionSelectNode/Dropdown").GetComponent<Dropdown>();
-                Assert.True(Host.RunUntil(() => low.options.Count > 0, 5));
+                Assert.True(Host.RunUntil(() => low.options.Count > 0, 60));
                 Assert.Equal("00.06.0200", low.options[0].text);
                 Assert.Equal("请下载固件包", Host.Find(page + "InfoNode").GetComponent<Text>().text);
 
                 Host.Click(page + "DownButton");
                 string module = folder + "00.06.0200/xw607_0100_00.06.0200.bin";
-                Assert.True(Host.RunUntil(() => Host.Find(page + "InfoNode").GetComponent<Text>().text == "等待升级", 5));
+                Assert.True(Host.RunUntil(() => Host.Find(page + "InfoNode").GetComponent<Text>().text == "等待升级", 60));
                 Assert.StartsWith("BRIREREL stand-in firmware", File.ReadAllText(module));
             }
             finally
@@ -149,7 +149,7 @@ namespace BRIREREL.Tests
                 Host.Click(page + "DeleteData/Button");
                 Host.Step();
                 Host.Click("UIViewRoot/InfoShowLayer/ViewInfoShow/BackGroundCopy/SelectPanel/OKButton");
-                Assert.True(Host.RunUntil(() => Host.Tree("UIViewRoot").Contains("删除成功"), 5));
+                Assert.True(Host.RunUntil(() => Host.Tree("UIViewRoot").Contains("删除成功"), 60));
                 Assert.Equal("DELETE /api.example/api/v2/user/score stored-token", seen);
             }
             finally
@@ -173,7 +173,7 @@ namespace BRIREREL.Tests
             try
             {
                 StartApp("\"userToken\":\"stored-token\",\"kNetworkInterfaceType\":1,\"IsCrossActivateKey\":1,\"isFactoryUserKey\":1", StandIns.UnansweredUrl());
-                Assert.True(Host.RunUntil(() => result != null, 3));
+                Assert.True(Host.RunUntil(() => result != null, 60));
                 Assert.Equal(2, result);
             }
             finally

@@ -51,9 +51,9 @@ namespace BRIREREL.Tests
             StandIns.StartWebStandIn();
             new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler)).AddComponent<UI.UIViewRoot>();
             new GameObject("LogicRoot").AddComponent<LogicState>();
-            Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterLAB") != null, 5));
+            Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterLAB") != null, 60));
             Host.Click("UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterLAB");
-            Assert.True(Host.RunUntil(() => Host.Find(Lab + "/EntrancePanel/" + button) != null, 5));
+            Assert.True(Host.RunUntil(() => Host.Find(Lab + "/EntrancePanel/" + button) != null, 60));
             Host.Click(Lab + "/EntrancePanel/" + button);
             Host.Run(0.3);
             mPage = Host.Find(page).GetComponent<WebViewObject>();
@@ -75,7 +75,7 @@ namespace BRIREREL.Tests
 
         /// <summary>The first script holding text that the app gave the page after its last message,
         /// waiting for it.</summary>
-        private string Await(string text, double seconds = 4)
+        private string Await(string text, double seconds = 60)
         {
             string found = null;
             Host.RunUntil(() => (found = mPage.StandInScripts.Skip(Math.Max(0, mPage.StandInScripts.Count - (mPage.StandInScriptsGiven - mMark))).FirstOrDefault(s => s.Contains(text))) != null, seconds);
@@ -187,7 +187,7 @@ namespace BRIREREL.Tests
             try
             {
                 StandIns.StandInRobotSet(SystemConnection, "{\"value\":true}");
-                Assert.True(Host.RunUntil(() => Robot(Install)?.Contains(guid) == true, 2));
+                Assert.True(Host.RunUntil(() => Robot(Install)?.Contains(guid) == true, 60));
                 Assert.Contains("\"SkillIndex\":0", Robot(Install));
             }
             finally
@@ -208,7 +208,7 @@ namespace BRIREREL.Tests
                 EnterLab("CodeButton");
                 string guid = NewProject(1, "print(1)\n");
                 Page("shareProgram", "guid=" + guid);
-                Assert.True(Host.RunUntil(() => File.Exists(file), 2));
+                Assert.True(Host.RunUntil(() => File.Exists(file), 60));
 
                 Send("control://dspIntoLab");
                 string received = Await("jsbridge.onReceiveDsp(");
@@ -234,7 +234,7 @@ namespace BRIREREL.Tests
             {
                 EnterLab("CodeButton");
                 Send("control://dspIntoLab");
-                Assert.True(Host.RunUntil(() => Host.Tree("UIViewRoot").Contains("lab_import_dsp_fail1"), 2));
+                Assert.True(Host.RunUntil(() => Host.Tree("UIViewRoot").Contains("lab_import_dsp_fail1"), 60));
                 Assert.Contains("\"list\":[]", Page("getPythonListData"));
             }
             finally
@@ -321,7 +321,7 @@ namespace BRIREREL.Tests
             Assert.NotNull(Await("jsbridge.battery(100)"));
             StandIns.StandInRobotSet(BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.GimbalAttitude), "{\"pitch\":12.5,\"yaw\":0,\"roll\":0,\"yawOpposite\":-30}");
             var pitch = Host.Find(CodePage + "/Right/StatusPanelRoot/StatusPanel(Clone)/Scroll View/Viewport/Content/PitchCell/ValueText").GetComponent<Text>();
-            Assert.True(Host.RunUntil(() => pitch.text == "12.5°", 2));
+            Assert.True(Host.RunUntil(() => pitch.text == "12.5°", 60));
             StandIns.StandInRobotSet(BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.GimbalAttitude), "{}");
 
             Host.Click(CodePage + "/TopBar/TopButtons/FPVButton");

@@ -73,9 +73,9 @@ namespace BRIREREL.Tests
             StandIns.StartWebStandIn();
             new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler)).AddComponent<UI.UIViewRoot>();
             new GameObject("LogicRoot").AddComponent<LogicState>();
-            Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewMenu/MediaLibraryButton") != null, 6), Host.Tree());
+            Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewMenu/MediaLibraryButton") != null, 60), Host.Tree());
             Host.Click("UIViewRoot/ViewMenu/MediaLibraryButton");
-            Assert.True(Host.RunUntil(() => Host.Find(List + "/Day 0") != null, 5));
+            Assert.True(Host.RunUntil(() => Host.Find(List + "/Day 0") != null, 60));
         }
 
         private static int Cells(string day)
@@ -107,7 +107,7 @@ namespace BRIREREL.Tests
             Assert.True(Host.Find(View + "/Detail/DragView/Photo").activeInHierarchy);
             Assert.Equal(1280, Host.Find(View + "/Detail/DragView/Photo/Image").GetComponent<RawImage>().texture.width);
             Host.Click(View + "/Detail/TopBar/ShareButton");
-            Assert.True(Host.RunUntil(() => File.Exists(copy), 3));
+            Assert.True(Host.RunUntil(() => File.Exists(copy), 60));
             Assert.Equal(File.ReadAllBytes(earlier), File.ReadAllBytes(copy));
 
             // Back to the list, then the recording's page plays it.

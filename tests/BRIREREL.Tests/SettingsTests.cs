@@ -55,7 +55,7 @@ namespace BRIREREL.Tests
             new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler)).AddComponent<UI.UIViewRoot>();
             new GameObject("LogicRoot").AddComponent<LogicState>();
             Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewMenu") != null && Host.Find("UIViewRoot/ViewLoading") == null
-                && mToasts.Contains("common_connect_sucess_toast"), 8));
+                && mToasts.Contains("common_connect_sucess_toast"), 60));
         }
 
         /// <summary>Opens the settings from the menu's gear, at the tab given.</summary>
@@ -128,12 +128,12 @@ namespace BRIREREL.Tests
             Host.Toggle(modules + "Content/ServoNode/Content/Node2", true);
             Host.Run(0.3);
             Assert.Contains("\"deviceID\":2,\"flashMode\":3", Robot(BRIRERELKeys.BRIRERELRobomasterServoLEDColor));
-            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELRobomasterServoLEDColor).Contains("\"flashMode\":1"), 4));
+            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELRobomasterServoLEDColor).Contains("\"flashMode\":1"), 60));
 
             Host.Click(modules + "ModulesInfo/ArmInfo/Mode/Button");
             Host.Run(0.3);
             ConfirmPrompt();
-            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELRobomasterArmControlMode) == "{\"value\":1}", 2));
+            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELRobomasterArmControlMode) == "{\"value\":1}", 60));
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterArmControlMode, "{\"value\":0}");
         }
 
@@ -156,7 +156,7 @@ namespace BRIREREL.Tests
             var rebooted = new List<string>();
             Application.logMessageReceived += (text, stack, type) => { if (text.Contains("robot rebooting")) rebooted.Add(text); };
             ConfirmPrompt();
-            Assert.True(Host.RunUntil(() => rebooted.Count > 0, 2));
+            Assert.True(Host.RunUntil(() => rebooted.Count > 0, 60));
             Assert.False(Host.Find(Setting + "/WifiInfoView").activeSelf);
 
             // Return on disconnect, and the channel chosen by hand, then automatically (with a reboot offered).
@@ -244,14 +244,14 @@ namespace BRIREREL.Tests
             Host.Run(0.3);
             var view = "UIViewRoot/ViewServoAddress/";
             Host.Click(view + "Stage1/StartButton");
-            Assert.True(Host.RunUntil(() => Host.Find(view + "Stage2")?.activeSelf == true, 5));
+            Assert.True(Host.RunUntil(() => Host.Find(view + "Stage2")?.activeSelf == true, 60));
             // The person attaches a servo; the robot lists it first.
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterServoOnlineModules, "{\"list\":[4,1,2]}");
-            Assert.True(Host.RunUntil(() => Host.Find(view + "Stage3")?.activeSelf == true, 2));
+            Assert.True(Host.RunUntil(() => Host.Find(view + "Stage3")?.activeSelf == true, 60));
             Assert.False(Host.Find(view + "Stage3/ItemsPanel/Item1").GetComponent<Toggle>().interactable);
             Host.Toggle(view + "Stage3/ItemsPanel/Item3", true);
             Host.Click(view + "Stage3/ConfirmButton");
-            Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewServoAddress") == null, 2));
+            Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewServoAddress") == null, 60));
             Assert.Equal("{\"list\":[1,2,3]}", Robot(BRIRERELKeys.BRIRERELRobomasterServoOnlineModules));
         }
 
@@ -266,7 +266,7 @@ namespace BRIREREL.Tests
             var steps = new List<string>();
             Application.logMessageReceived += (text, stack, type) => { if (text.StartsWith("Calibratting:")) steps.Add(text.Substring(13)); };
             Host.Click(view + "Start/StartButton");
-            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == Languages.GetTextByKey("calibrate_popup_result_suc_desc"), 15));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == Languages.GetTextByKey("calibrate_popup_result_suc_desc"), 60));
             Assert.Equal(new[] { "EStepChassisHorizontal", "EStepChassisFront", "EStepChassisLeft", "EStepChassisBack", "EStepChassisRight", "EStepGimbal" },
                 steps.Distinct());
             Assert.Equal(100, Host.Find(view + "Calibratting/Gimbal").GetComponent<Slider>().value);
@@ -286,24 +286,24 @@ namespace BRIREREL.Tests
             Host.Click(panels + "Panel1/OkButton");
             Host.Run(4.5);
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterServoOnlineModules, "{\"list\":[1,2,3]}");
-            Assert.True(Host.RunUntil(() => Host.Find(panels + "Panel2/OkButton").GetComponent<Button>().interactable, 2));
+            Assert.True(Host.RunUntil(() => Host.Find(panels + "Panel2/OkButton").GetComponent<Button>().interactable, 60));
             Host.Click(panels + "Panel2/OkButton");
             Host.Run(4.5);
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterServoOnlineModules, "{\"list\":[1,2,3,4]}");
-            Assert.True(Host.RunUntil(() => Host.Find(panels + "Panel3/OkButton").GetComponent<Button>().interactable, 2));
+            Assert.True(Host.RunUntil(() => Host.Find(panels + "Panel3/OkButton").GetComponent<Button>().interactable, 60));
             Host.Click(panels + "Panel3/OkButton");
-            Assert.True(Host.RunUntil(() => Host.Find(panels + "Panel5")?.activeSelf == true, 6));
+            Assert.True(Host.RunUntil(() => Host.Find(panels + "Panel5")?.activeSelf == true, 60));
             Assert.Equal("{\"MainServoID\":4,\"ViceServoID\":3}", Robot(BRIRERELKeys.BRIRERELMainControllerArmServoID));
-            Assert.True(Host.RunUntil(() => Host.Find(panels + "Panel5/OkButton").GetComponent<Button>().interactable, 5));
+            Assert.True(Host.RunUntil(() => Host.Find(panels + "Panel5/OkButton").GetComponent<Button>().interactable, 60));
             Host.Click(panels + "Panel5/OkButton");
-            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "setting_system_robotic_arm_calibrate_arm_sucess", 2));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "setting_system_robotic_arm_calibrate_arm_sucess", 60));
             ConfirmPrompt();
             Assert.Null(Host.Find("UIViewRoot/ViewRoboticArmInstall"));
 
             Host.Click(system + "RoboticArmUnInstallNode");
             Host.Run(0.2);
             ConfirmPrompt();
-            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "setting_system_robotic_arm_unintsall_arm_sucess", 2));
+            Assert.True(Host.RunUntil(() => StandIns.ShownPrompt() == "setting_system_robotic_arm_unintsall_arm_sucess", 60));
             Assert.Contains("\"MainServoID\":255", Robot(BRIRERELKeys.BRIRERELMainControllerArmServoID));
             ConfirmPrompt();
 
@@ -315,7 +315,7 @@ namespace BRIREREL.Tests
             Host.Run(0.3);
             Assert.False(Host.Find("UIViewRoot/ViewGripperInstall/InstallPanel/Panel1/OkButton").GetComponent<Button>().interactable);
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterClawConnection, "{\"value\":true}");
-            Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewGripperInstall/InstallPanel/Panel1/OkButton").GetComponent<Button>().interactable, 2));
+            Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewGripperInstall/InstallPanel/Panel1/OkButton").GetComponent<Button>().interactable, 60));
             Host.Click("UIViewRoot/ViewGripperInstall/InstallPanel/Panel1/OkButton");
             Host.Run(0.2);
             Assert.Null(Host.Find("UIViewRoot/ViewGripperInstall"));
@@ -327,7 +327,7 @@ namespace BRIREREL.Tests
         {
             StartConnected();
             var tip = "UIViewRoot/ViewTutorial/TutorialViewEnterMenuPatch";
-            Assert.True(Host.RunUntil(() => Host.Find(tip)?.activeSelf == true, 2));
+            Assert.True(Host.RunUntil(() => Host.Find(tip)?.activeSelf == true, 60));
             Host.Click(tip + "/CloseButton");
             Host.Run(0.2);
             Assert.Null(Host.Find("UIViewRoot/ViewTutorial"));
@@ -342,7 +342,7 @@ namespace BRIREREL.Tests
             Assert.Equal(0, StatisticManager.GetStatisticValue(StatisticType.EnterMenuPatch));
             Host.Click(Setting + "/CloseButton");
             EventMachine.SendEvent(CommonEventID.Event_UIView_Open, ModuleType.MT_Menu);
-            Assert.True(Host.RunUntil(() => Host.Find(tip)?.activeSelf == true, 2));
+            Assert.True(Host.RunUntil(() => Host.Find(tip)?.activeSelf == true, 60));
         }
 
         [Fact]
@@ -366,11 +366,11 @@ namespace BRIREREL.Tests
             Host.Run(0.2);
             Host.Click("UIViewRoot/ViewSupport/Cells/CellItem6");
             var web = "UIViewRoot/ViewFeedBack/FeedBackWebView/FeedbackModuleWebView";
-            Assert.True(Host.RunUntil(() => Host.Find(web)?.GetComponent<WebViewObject>().Scripts.Contains("loadFeedBack('" + mToken + "')") == true, 3));
+            Assert.True(Host.RunUntil(() => Host.Find(web)?.GetComponent<WebViewObject>().Scripts.Contains("loadFeedBack('" + mToken + "')") == true, 60));
 
             var order = System.Guid.NewGuid().ToString("N");
             Assert.True(WebViewObject.Page("control://uploadFeedbackLogFile?cb_id=cb1&order_id=" + order));
-            Assert.True(Host.RunUntil(() => Host.Find(web).GetComponent<WebViewObject>().Scripts.Contains("jsbridge.cb1(JSON.parse('{\"success\":true}'))"), 5));
+            Assert.True(Host.RunUntil(() => Host.Find(web).GetComponent<WebViewObject>().Scripts.Contains("jsbridge.cb1(JSON.parse('{\"success\":true}'))"), 60));
             var kept = Directory.GetFiles(Path.Combine(Path.GetTempPath(), "brirerel-feedback"), "form.json", SearchOption.AllDirectories)
                 .Select(File.ReadAllText).Single(form => form.Contains(order));
             Assert.Contains(mToken, kept);

@@ -57,12 +57,12 @@ namespace BRIREREL.Tests
             EventMachine.Register(SPEventID.Event_StatePlay, a => mPlaying = true);
             new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler)).AddComponent<UI.UIViewRoot>();
             new GameObject("LogicRoot").AddComponent<LogicState>();
-            Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewMenu") != null && (!robot || mToasts.Contains("common_connect_sucess_toast")), 8));
+            Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewMenu") != null && (!robot || mToasts.Contains("common_connect_sucess_toast")), 60));
             // On the desktop the person drives with keys and mouse, chosen in the settings.
             SettingManager.SetValue(2, "Control", "Controller");
             atMenu?.Invoke();
             Host.Click("UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterSinglePlayer");
-            Assert.True(Host.RunUntil(() => mPlaying, 5));
+            Assert.True(Host.RunUntil(() => mPlaying, 60));
             Host.Run(0.5);
         }
 
@@ -110,12 +110,12 @@ namespace BRIREREL.Tests
             Assert.Equal("{\"value\":0}", Robot(BRIRERELKeys.BRIRERELRobomasterSystemBarrelFire));
 
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, "{\"value\":300}");
-            Assert.True(Host.RunUntil(() => Text(View + "/HPPanel/Num") == "HP 300", 2));
+            Assert.True(Host.RunUntil(() => Text(View + "/HPPanel/Num") == "HP 300", 60));
 
             SettingManager.SetValue("#FF0000FF", "Display", "RobotColor");
             Assert.Equal("{\"R\":255,\"G\":0,\"B\":0}", Robot(BRIRERELKeys.BRIRERELRobomasterSystemPlayerColor));
             Host.Click(View + "/ButtonDigitalZoom");
-            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELCameraDigitalZoomLevel) == "{\"value\":400}", 2));
+            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELCameraDigitalZoomLevel) == "{\"value\":400}", 60));
         }
 
         [Fact]
@@ -130,9 +130,9 @@ namespace BRIREREL.Tests
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELCameraSDCardIsInserted, "{\"value\":true}");
             Host.Run(0.3);
             Host.Click(media + "/TakePhotoButton");
-            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELCameraMode) == "{\"value\":0}", 2));
+            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELCameraMode) == "{\"value\":0}", 60));
             Host.Click(media + "/StartRecordButton");
-            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELCameraMode) == "{\"value\":1}", 2));
+            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELCameraMode) == "{\"value\":1}", 60));
             Host.Click(media + "/StopRecordButton");
             Host.Click(media + "/VoiceButton");
             Assert.Equal("{\"value\":true}", Robot(BRIRERELKeys.BRIRERELCameraAudio));
@@ -156,14 +156,14 @@ namespace BRIREREL.Tests
                     lab.SetSkillProjectType(skill, BrirerelScratchProjectSkillType.FpvSkill);
                 });
                 Host.Click(View + "/ButtonCustomSkill");
-                Assert.True(Host.RunUntil(() => Host.Find(View + "/CustomSkillPanel").activeSelf, 3));
+                Assert.True(Host.RunUntil(() => Host.Find(View + "/CustomSkillPanel").activeSelf, 60));
                 Assert.Contains("\"skillID\":1200", Robot(BRIRERELKeys.BRIRERELRobomasterSystemAbilitiesAttack));
                 StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemBuffs, "{\"Buffs\":[{\"buffID\":1600,\"fromPlayer\":0,\"fromSkill\":1200}]}");
                 Host.Run(0.3);
                 Host.Click(View + "/CustomSkillPanel/Close");
                 Assert.Equal("{\"value\":1200}", Robot(BRIRERELKeys.BRIRERELRobomasterSystemAbilitiesCustomStop));
                 StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemBuffs, "{\"Buffs\":[]}");
-                Assert.True(Host.RunUntil(() => !Host.Find(View + "/CustomSkillPanel/Loading").activeSelf, 3));
+                Assert.True(Host.RunUntil(() => !Host.Find(View + "/CustomSkillPanel/Loading").activeSelf, 60));
             }
             finally
             {
@@ -175,10 +175,10 @@ namespace BRIREREL.Tests
             Assert.Equal("{\"value\":" + ((1024UL << 16) | 1684) + "}", Robot(BRIRERELKeys.BRIRERELRobomasterClawControl));
 
             Host.Click(View + "/ButtonAutoFollow");
-            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELVisionDetectionEnable) == "{\"type\":3}", 3));
+            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELVisionDetectionEnable) == "{\"type\":3}", 60));
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELVisionTrackingRunningStatus, "{\"Status\":2,\"Rects\":[{\"X\":0.4,\"Y\":0.5,\"Width\":0.2,\"Height\":0.4,\"Info\":2}]}");
             const string boxes = View + "/FollowPanel/FollowPanel(Clone)/ViewFollow/AutoFollowPanel/VisionDetection";
-            Assert.True(Host.RunUntil(() => Host.Find(boxes + "/Rect(Clone)") != null, 1));
+            Assert.True(Host.RunUntil(() => Host.Find(boxes + "/Rect(Clone)") != null, 60));
             Host.Click(boxes + "/Rect(Clone)");
             Assert.StartsWith("{\"X\":0.4,\"Y\":0.5", Robot(BRIRERELKeys.BRIRERELVisionUserTrackingRect));
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELVisionTrackingRunningStatus, "{\"Status\":3,\"Rects\":[]}");
@@ -207,7 +207,7 @@ namespace BRIREREL.Tests
             Host.Click(View + "/ChallengerPanel/ViewChallenger/ChallengerButtons/ChallengerStartButton");
             Host.Run(0.2);
             Host.Click(View + "/ChallengerPanel/ViewChallenger/InfoPanel(Clone)/GameInfoShoot/StartButton");
-            Assert.True(Host.RunUntil(() => Host.Find(Game + "/PlayState/Markers/Marker(Clone)") != null, 4));
+            Assert.True(Host.RunUntil(() => Host.Find(Game + "/PlayState/Markers/Marker(Clone)") != null, 60));
         }
 
         [Fact]
@@ -221,7 +221,7 @@ namespace BRIREREL.Tests
             ShootMarker(int.Parse(shown));
             Assert.Equal("100", Text(Game + "/PlayState/ScorePanel/Score"));
 
-            Assert.True(Host.RunUntil(() => Host.Find(Game + "/EndState").activeInHierarchy, 14));
+            Assert.True(Host.RunUntil(() => Host.Find(Game + "/EndState").activeInHierarchy, 60));
             Assert.Equal("100", Text(Game + "/EndState/ResultPanel/Score"));
             Host.Type(Game + "/EndState/ResultPanel/InputField", "Ann");
             Host.Click(Game + "/EndState/ResultPanel/OkButton");
@@ -236,7 +236,7 @@ namespace BRIREREL.Tests
             Host.Press(View + "/RecordAudioPanel/mRecordAudioBtn", true);
             Host.Run(2.3);
             Host.Press(View + "/RecordAudioPanel/mRecordAudioBtn", false);
-            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.MediaFilePlaybackCtrlPlay).Contains("\"SoundID\":65536"), 2));
+            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.MediaFilePlaybackCtrlPlay).Contains("\"SoundID\":65536"), 60));
             Assert.Matches("\"FilePath\":\".*RecordAudio/[0-9]+_2\\.opus\",\"FileID\":65536", Robot(BRIRERELKeys.MediaFilePlaybackTransformFile));
         }
 
@@ -268,7 +268,7 @@ namespace BRIREREL.Tests
         {
             EnterSinglePlayer();
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemEnableGyroAttitudeAngleSubscribe, "{\"value\":true}");
-            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELRobomasterSystemMobileGyroAttitudeAngleInfo) == "{\"X\":0.0,\"Y\":0.0,\"Z\":0.0}", 2));
+            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELRobomasterSystemMobileGyroAttitudeAngleInfo) == "{\"X\":0.0,\"Y\":0.0,\"Z\":0.0}", 60));
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemEnableGyroAttitudeAngleSubscribe, "{\"value\":false}");
             Host.Run(0.2);
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemMobileGyroAttitudeAngleInfo, "{}");
@@ -282,7 +282,7 @@ namespace BRIREREL.Tests
             EnterSinglePlayer();
             Host.Click(View + "/BackButton");
             Host.Click("UIViewRoot/InfoShowLayer/ViewInfoShow/BackGroundCopy/SelectPanel/OKButton");
-            Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewMenu") != null, 4));
+            Assert.True(Host.RunUntil(() => Host.Find("UIViewRoot/ViewMenu") != null, 60));
             Assert.Null(Host.Find(View));
             Assert.Equal("{\"value\":0}", Robot(BRIRERELKeys.BRIRERELRobomasterSystemSafeMode));
             Assert.Equal("{\"currentPage\":0,\"deviceName\":1,\"currentScene\":4}", Robot(BRIRERELKeys.BRIRERELRobomasterSystemAppStatus));

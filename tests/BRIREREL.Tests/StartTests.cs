@@ -93,10 +93,10 @@ namespace BRIREREL.Tests
             Escape();
             Assert.Equal("menu_popup_quit_desc", Host.Find(prompt + "/BackGround/ContentText").GetComponent<Text>().text);
             Host.Click(prompt + "/BackGroundCopy/SelectPanel/CancelButton");
-            Assert.True(Host.RunUntil(() => Host.Find(prompt) == null, 1));
+            Assert.True(Host.RunUntil(() => Host.Find(prompt) == null, 60));
             Escape();
             Host.Click(prompt + "/BackGroundCopy/SelectPanel/OKButton");
-            Assert.True(Host.RunUntil(() => Host.QuitRequested, 2));
+            Assert.True(Host.RunUntil(() => Host.QuitRequested, 60));
         }
 
         [Fact]

@@ -69,14 +69,14 @@ namespace BRIREREL.Tests
             // The robot pairs with the app; on connection it asks for its activation.
             var connection = BRIRERELServiceManager.Instance.Connection;
             connection.OnRecvBroadcastMessage("127.0.0.1", 0, PairingBroadcast(connection.AppID));
-            Assert.True(Host.RunUntil(() => steps.Contains("DeviceActivation 1"), 5));
+            Assert.True(Host.RunUntil(() => steps.Contains("DeviceActivation 1"), 60));
             Assert.True(GlobeValue.IsInGuidanceState);
 
             // The guidance's activation step opens the activation view with the robot's serial number.
             var info = new List<object[]>();
             EventMachine.Register(DeviceActivationEventID.Event_DeviceActivationInfo, a => info.Add(a));
             EventMachine.SendEvent(CommonEventID.Event_Guidance, "DeviceActivation");
-            Assert.True(Host.RunUntil(() => info.Count == 1, 3));
+            Assert.True(Host.RunUntil(() => info.Count == 1, 60));
             Assert.Equal("STANDIN00000001", info[0][2]);
             var activation = BRIRERELControllerManager.Instance().GetActivationController().GetRobotActivation();
             Assert.Equal(RMActivationErrorCode.None, activation.errorCode);

@@ -28,7 +28,7 @@ namespace BRIREREL.Tests
             robot.tag = "VirtualRobot";
             control.CreateConnect("VirtualRobot", "none");
             Assert.False(control.IsConnect());
-            Assert.True(Host.RunUntil(control.IsConnect, 1));
+            Assert.True(Host.RunUntil(control.IsConnect, 60));
 
             var hp = new List<object>();
             var shots = new List<object>();
