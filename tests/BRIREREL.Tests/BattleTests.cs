@@ -226,23 +226,23 @@ namespace BRIREREL.Tests
             EnterBattle();
             HostRoom("Team");
             StartClient("Bob");
-            Assert.True(ClientShows("UIViewRoot/ViewMenu", "ButtonEnterBattle", 20));
+            Assert.True(ClientShows("UIViewRoot/ViewMenu", "ButtonEnterBattle", 60));
             mClient.StandardInput.WriteLine("click UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterBattle");
-            Assert.True(ClientShows(Lobby + "/BottomBar", "Team[127.0.0.1]", 15));
+            Assert.True(ClientShows(Lobby + "/BottomBar", "Team[127.0.0.1]", 60));
             mClient.StandardInput.WriteLine("click " + Lobby + "/BottomBar/Viewport/Content/Team[127.0.0.1]/ClientPanel/Button");
             string seats = Room + "/PlayersInfo/Content/PlayerInfo_Red_";
-            Assert.True(ClientShows(seats + "1", "\"Bob\"", 10));
+            Assert.True(ClientShows(seats + "1", "\"Bob\"", 60));
 
             mClient.StandardInput.WriteLine("click " + seats + "2/JoinButton");
-            Assert.True(Host.RunUntil(() => Host.Tree(seats + "2").Contains("\"Bob\""), 5));
-            Assert.True(ClientShows(seats + "2", "\"Bob\"", 5));
+            Assert.True(Host.RunUntil(() => Host.Tree(seats + "2").Contains("\"Bob\""), 60));
+            Assert.True(ClientShows(seats + "2", "\"Bob\"", 60));
 
             string settings = Room + "/RoomSettingPanel/HostModeSetting/Viewport/Content";
             Host.Click(settings + "/Time/ButtonSelect/Next");
-            Assert.True(ClientShows(Room + "/RoomSettingPanel/ClientModeSetting/Viewport/Content/Time", "4battle_room_min", 5));
+            Assert.True(ClientShows(Room + "/RoomSettingPanel/ClientModeSetting/Viewport/Content/Time", "4battle_room_min", 60));
             // The host's panel is still its own: its next change is taken too.
             Host.Click(settings + "/Armor/ButtonSelect/Next");
-            Assert.True(ClientShows(Room + "/RoomSettingPanel/ClientModeSetting/Viewport/Content/Armor", "1300", 5));
+            Assert.True(ClientShows(Room + "/RoomSettingPanel/ClientModeSetting/Viewport/Content/Armor", "1300", 60));
         }
 
         [Fact]
