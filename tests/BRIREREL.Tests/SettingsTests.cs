@@ -233,6 +233,14 @@ namespace BRIREREL.Tests
             Assert.Equal("简体中文", Host.Find(current).GetComponent<Text>().text);
             Assert.Equal("离线", Languages.GetTextByKey("setting_device_offline"));
             Assert.Equal("zh", SettingManager.GetValue<string>("System", "Language"));
+
+            // Back to English, a row below the one on (J48).
+            Host.Click(Setting + "/RightBar/SystemScrollView/Viewport/Content/LanguageNode");
+            Host.Run(0.2);
+            Host.Toggle(Prompt + "/MultiSelect/Scroll View/Viewport/Content/Cell1", true);
+            Host.Click(Prompt + "/MultiSelect/SelectPanel/OKButton");
+            Host.Run(0.2);
+            Assert.Equal("en", SettingManager.GetValue<string>("System", "Language"));
         }
 
         [Fact]

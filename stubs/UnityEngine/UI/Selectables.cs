@@ -89,6 +89,8 @@ namespace UnityEngine.UI
             if (IsActive() && IsInteractable()) isOn = !isOn;
         }
 
+        /// <summary>As the engine's does, an enabled toggle joins its group (a copy's group included).</summary>
+        protected override void OnEnable() { mGroup?.Register(this); }
         protected override void OnDestroy() { mGroup?.Unregister(this); }
 
         internal override string Describe() { return mIsOn ? "on" : "off"; }
