@@ -31,6 +31,7 @@ namespace BRIREREL.Tests
             StandIns.SetNativeVariable("BRIREREL_ROBOT_MODEL", "");
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemIsActivated, "{\"value\":false}");
             StandIns.StandInRobotSet(BRIRERELKeys.WirelessLinkCountryCode, "{}");
+            StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELWiFiLinkSNR, "{}");
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterServoOnlineModules, "{\"list\":[1,2]}");
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELWiFiLinkSSID, "{\"value\":\"RM-STANDIN\"}");
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELWiFiLinkPassword, "{\"value\":\"12345678\"}");
@@ -165,6 +166,12 @@ namespace BRIREREL.Tests
             Host.Run(0.3);
             Assert.Equal("{\"value\":1}", Robot(BRIRERELKeys.BRIRERELWiFiLinkChannelSelectionMode));
             Assert.Equal("{\"value\":false}", Robot(BRIRERELKeys.BRIRERELRobomasterSystemReturnEnabled));
+            StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELWiFiLinkSNR, "{\"channels\":[{\"channel\":36,\"value\":-80},{\"channel\":149,\"value\":-65}]}");
+            Assert.True(Host.RunUntil(() => Host.Find(content + "WiFiSignalQualityPanel/Form/Viewport/Content/channel149") != null, 2));
+            Host.Click(content + "WiFiSignalQualityPanel/Form/Viewport/Content/channel149");
+            Host.Run(0.3);
+            ConfirmPrompt();
+            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELWiFiLinkCurrentChannelNumber) == "{\"value\":149}", 2));
             Host.Toggle(content + "WiFiSignalQualityPanel/TapToggle/Auto", true);
             Host.Run(0.3);
             Assert.Equal("{\"value\":0}", Robot(BRIRERELKeys.BRIRERELWiFiLinkChannelSelectionMode));

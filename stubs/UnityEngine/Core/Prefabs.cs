@@ -14,7 +14,9 @@
 //   anim PATH STATE SECONDS TARGET.METHOD an animation event: the method runs SECONDS after the
 //                                         Animator on PATH starts to play STATE
 //   set TARGET.MEMBER VALUE               a plain serialized value (a slider's range, a toggle's state; a
-//                                         list's items split at ',')
+//                                         list's items split at ','); set PATH:GameObject.placeholder false:
+//                                         an object whose children are only those named above it and those
+//                                         the code makes (a list's rows), so Find gives null for another
 // A path may hold spaces. On an engine control, field sets a reference property (Toggle.group).
 // A control, or a target component, that the placeholder lacks is added. A line naming a missing
 // method or field fails when the prefab is loaded.
