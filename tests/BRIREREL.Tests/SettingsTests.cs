@@ -348,8 +348,9 @@ namespace BRIREREL.Tests
             Assert.Null(Host.Find("UIViewRoot/ViewTutorial"));
             Host.Click("UIViewRoot/ViewMenu/TutorialButton");
             Host.Run(0.2);
-            Assert.NotNull(Host.Find("UIViewRoot/ViewTutorial"));
-            EventMachine.SendEvent(CommonEventID.Event_UIView_Close, ModuleType.MT_Tutorial);
+            Host.Click(tip + "/CloseButton");
+            Host.Run(0.2);
+            Assert.Null(Host.Find("UIViewRoot/ViewTutorial"));
 
             OpenSettings("System");
             Host.Click(Setting + "/RightBar/SystemScrollView/Viewport/Content/ResetTutorialNode");
