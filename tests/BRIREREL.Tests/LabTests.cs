@@ -33,6 +33,8 @@ namespace BRIREREL.Tests
             }
             BRIREREL.Foundations.Singleton<global::Base.AppService.AccountManager>.Instance.DeleteModelsInFileAndMemory();
             EventMachine.SetNull();
+            StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "");
+            StandIns.StandInRobotSet(Activated, "{\"value\":false}");
             base.Dispose();
         }
 
@@ -41,12 +43,15 @@ namespace BRIREREL.Tests
             return StandIns.StandInRobotGet(key);
         }
 
-        /// <summary>The menu's LAB tile, then the entrance's button (CodeButton, CourseButton).</summary>
-        private void EnterLab(string button, string page = CodePage + "/Left/webpage/CodeModuleWebView")
+        /// <summary>The menu's LAB tile, then the entrance's button (CodeButton, CourseButton); with
+        /// the robot's Wi-Fi joined, the robot connects as the app starts.</summary>
+        private void EnterLab(string button, string page = CodePage + "/Left/webpage/CodeModuleWebView", bool robot = false)
         {
+            if (robot) StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "ROBOT-AP");
+            if (robot) StandIns.StandInRobotSet(Activated, "{\"value\":true}");
             // A token the sign-in stand-in knows, so the token check (J04) asks nothing.
             string token = StandIns.Register(System.Guid.NewGuid().ToString("N") + "@mail.test", "Secret123");
-            File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"userToken\":\"" + token + "\"}");
+            File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"userToken\":\"" + token + "\"" + (robot ? ",\"kNetworkInterfaceType\":1}" : "}"));
             Host.Reset();
             StandIns.StartWebStandIn();
             new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler)).AddComponent<UI.UIViewRoot>();
@@ -316,7 +321,7 @@ namespace BRIREREL.Tests
         [Fact]
         public void J44_the_status_panel_shows_the_robots_values_and_the_FPV_button_opens_the_FPV_tool()
         {
-            EnterLab("CodeButton");
+            EnterLab("CodeButton", robot: true);
             Page("bookBattery", "evt=battery");
             Assert.NotNull(Await("jsbridge.battery(100)"));
             StandIns.StandInRobotSet(BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.GimbalAttitude), "{\"pitch\":12.5,\"yaw\":0,\"roll\":0,\"yawOpposite\":-30}");
@@ -324,9 +329,11 @@ namespace BRIREREL.Tests
             Assert.True(Host.RunUntil(() => pitch.text == "12.5°", 2));
             StandIns.StandInRobotSet(BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.GimbalAttitude), "{}");
 
+            // The robot's camera on the code page's FPV panel and in the FPV tool.
+            Assert.True(Host.RunUntil(() => Regex.IsMatch(Host.Tree(CodePage + "/Right/LabFPVPanelRoot"), "Screen \\[Image texture 1280x720 RGB24, [1-9]"), 3));
             Host.Click(CodePage + "/TopBar/TopButtons/FPVButton");
             Host.Step();
-            Assert.NotNull(Host.Find("UIViewRoot/ViewFPVTool"));
+            Assert.True(Host.RunUntil(() => Regex.IsMatch(Host.Tree("UIViewRoot/ViewFPVTool/FPVScreen"), "Screen \\[Image texture 1280x720 RGB24, [1-9]"), 3));
             Assert.False(mPage.GetVisibility());
             Host.Click("UIViewRoot/ViewFPVTool/BackImage/ExistButton");
             Host.Run(0.2);
