@@ -3,7 +3,7 @@
 // runs frames about 30 times a second. The person's input comes on standard input, one command a line:
 //   wait SECONDS | click PATH | type PATH TEXT | toggle PATH on|off | slide PATH VALUE | tree [PATH] | quit
 //   key NAME down|up (a KeyCode name) | mouse BUTTON down|up (0, 1, 2) | axis NAME VALUE
-//   press PATH down|up (a press held on an object)
+//   press PATH down|up (a press held on an object; a slider held keeps its slide until up)
 //   robot KEY JSON (the robot changes a value by itself) | robot KEY (prints the value it holds);
 //   KEY is a BRIRERELKeys name or a wire id (0x05000033 or decimal); piped input's first robot KEY JSON
 //   lines are the robot as it is before the app starts (it connects as the app starts)

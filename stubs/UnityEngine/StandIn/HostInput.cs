@@ -28,15 +28,21 @@ namespace UnityEngine.StandIn
             if (click == press) Send<IPointerClickHandler>(click, h => h.OnPointerClick(data));
         }
 
-        /// <summary>A press held on an object (pointer down), or let go there (pointer up): a tap
-        /// that lasts, as a hold-to-record button takes it.</summary>
+        /// <summary>The objects a press holds (Press down until up), and those of them a slide dragged.</summary>
+        private static readonly HashSet<GameObject> sHeld = new HashSet<GameObject>(), sDragged = new HashSet<GameObject>();
+
+        /// <summary>A press held on an object (pointer down), or let go there (pointer up, and the
+        /// drag's end when a slide dragged it meanwhile): a tap that lasts, as a hold-to-record
+        /// button takes it, or a finger kept on a slider.</summary>
         public static void Press(string path, bool down)
         {
             var go = Reachable(path);
             var press = HandlerObject<IPointerDownHandler>(go) ?? throw new InvalidOperationException(path + " takes no press");
             var data = Pointer(go);
-            if (down) Send<IPointerDownHandler>(press, h => h.OnPointerDown(data));
-            else Send<IPointerUpHandler>(press, h => h.OnPointerUp(data));
+            if (down) { sHeld.Add(press); Send<IPointerDownHandler>(press, h => h.OnPointerDown(data)); return; }
+            sHeld.Remove(press);
+            Send<IPointerUpHandler>(press, h => h.OnPointerUp(data));
+            if (sDragged.Remove(press)) Send<IEndDragHandler>(press, h => h.OnEndDrag(data));
         }
 
         /// <summary>Taps an InputField and types into it: the typed text replaces its text, one
@@ -60,17 +66,20 @@ namespace UnityEngine.StandIn
         }
 
         /// <summary>Drags a Slider to a value: pointer down, begin drag, the value (clamped to the
-        /// slider's range; onValueChanged), drag, pointer up, end drag.</summary>
+        /// slider's range; onValueChanged), drag, pointer up, end drag. A slider a press holds
+        /// stays held: no pointer down or up, no end of the drag until the press lets go.</summary>
         public static void Slide(string path, float value)
         {
             var go = Reachable(path);
             var slider = Control<Slider>(go, path);
             var data = Pointer(go);
-            Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
-            Send<IBeginDragHandler>(go, h => h.OnBeginDrag(data));
+            bool held = sHeld.Contains(go);
+            if (!held) Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
+            if (!held || sDragged.Add(go)) Send<IBeginDragHandler>(go, h => h.OnBeginDrag(data));
             try { slider.value = value; }
             catch (Exception e) { Debug.LogException(e); }
             Send<IDragHandler>(go, h => h.OnDrag(data));
+            if (held) return;
             Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
             Send<IEndDragHandler>(go, h => h.OnEndDrag(data));
         }
