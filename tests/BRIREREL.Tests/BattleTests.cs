@@ -222,6 +222,20 @@ namespace BRIREREL.Tests
         }
 
         [Fact]
+        public void J35_a_race_match_starts_with_its_voice_panel_and_no_exception()
+        {
+            EnterBattle();
+            var thrown = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception) thrown.Add(text); };
+            HostRoom("Race");
+            int state = -1;
+            EventMachine.Register(BattleEventID.EventID_JudgeStateChange, args => state = (int)args[0]);
+            Host.Toggle(Room + "/ReadyButton", true);
+            Assert.True(Host.RunUntil(() => state == 5 && Host.Find(View + "/FPVBattlePanel/RecordAudioPanel")?.activeInHierarchy == true, 25));
+            Assert.Empty(thrown);
+        }
+
+        [Fact]
         public void J35_a_referee_gets_the_judge_panel_and_pauses_the_match()
         {
             EnterBattle();
