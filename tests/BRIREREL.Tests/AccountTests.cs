@@ -333,7 +333,6 @@ namespace BRIREREL.Tests
 
                 const string content = Prompt + "MultiSelect/Scroll View/Viewport/Content/";
                 Host.Click(Account + "RankPage/RightPanel/RankPanel/TopPanel/ViewOtherRanksButton");
-                Host.Toggle(content + "Cell0", false);
                 Host.Toggle(content + "Cell4", true);
                 Host.Click(Prompt + "MultiSelect/SelectPanel/OKButton");
                 const string rows = Account + "RankPage/RightPanel/RankPanel/DataList/Viewport/Content/";
