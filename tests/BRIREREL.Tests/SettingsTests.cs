@@ -31,6 +31,7 @@ namespace BRIREREL.Tests
             StandIns.SetNativeVariable("BRIREREL_ROBOT_MODEL", "");
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemIsActivated, "{\"value\":false}");
             StandIns.StandInRobotSet(BRIRERELKeys.WirelessLinkCountryCode, "{}");
+            StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELWiFiLinkSNR, "{}");
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterServoOnlineModules, "{\"list\":[1,2]}");
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELWiFiLinkSSID, "{\"value\":\"RM-STANDIN\"}");
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELWiFiLinkPassword, "{\"value\":\"12345678\"}");
@@ -165,6 +166,12 @@ namespace BRIREREL.Tests
             Host.Run(0.3);
             Assert.Equal("{\"value\":1}", Robot(BRIRERELKeys.BRIRERELWiFiLinkChannelSelectionMode));
             Assert.Equal("{\"value\":false}", Robot(BRIRERELKeys.BRIRERELRobomasterSystemReturnEnabled));
+            StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELWiFiLinkSNR, "{\"channels\":[{\"channel\":36,\"value\":-80},{\"channel\":149,\"value\":-65}]}");
+            Assert.True(Host.RunUntil(() => Host.Find(content + "WiFiSignalQualityPanel/Form/Viewport/Content/channel149") != null, 2));
+            Host.Click(content + "WiFiSignalQualityPanel/Form/Viewport/Content/channel149");
+            Host.Run(0.3);
+            ConfirmPrompt();
+            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELWiFiLinkCurrentChannelNumber) == "{\"value\":149}", 2));
             Host.Toggle(content + "WiFiSignalQualityPanel/TapToggle/Auto", true);
             Host.Run(0.3);
             Assert.Equal("{\"value\":0}", Robot(BRIRERELKeys.BRIRERELWiFiLinkChannelSelectionMode));
@@ -233,6 +240,14 @@ namespace BRIREREL.Tests
             Assert.Equal("简体中文", Host.Find(current).GetComponent<Text>().text);
             Assert.Equal("离线", Languages.GetTextByKey("setting_device_offline"));
             Assert.Equal("zh", SettingManager.GetValue<string>("System", "Language"));
+
+            // Back to English, a row below the one on (J48).
+            Host.Click(Setting + "/RightBar/SystemScrollView/Viewport/Content/LanguageNode");
+            Host.Run(0.2);
+            Host.Toggle(Prompt + "/MultiSelect/Scroll View/Viewport/Content/Cell1", true);
+            Host.Click(Prompt + "/MultiSelect/SelectPanel/OKButton");
+            Host.Run(0.2);
+            Assert.Equal("en", SettingManager.GetValue<string>("System", "Language"));
         }
 
         [Fact]
@@ -333,8 +348,9 @@ namespace BRIREREL.Tests
             Assert.Null(Host.Find("UIViewRoot/ViewTutorial"));
             Host.Click("UIViewRoot/ViewMenu/TutorialButton");
             Host.Run(0.2);
-            Assert.NotNull(Host.Find("UIViewRoot/ViewTutorial"));
-            EventMachine.SendEvent(CommonEventID.Event_UIView_Close, ModuleType.MT_Tutorial);
+            Host.Click(tip + "/CloseButton");
+            Host.Run(0.2);
+            Assert.Null(Host.Find("UIViewRoot/ViewTutorial"));
 
             OpenSettings("System");
             Host.Click(Setting + "/RightBar/SystemScrollView/Viewport/Content/ResetTutorialNode");
