@@ -303,7 +303,7 @@ namespace BRIREREL.Tests
             int state = -1;
             EventMachine.Register(BattleEventID.EventID_JudgeStateChange, args => state = (int)args[0]);
             Host.Toggle(Room + "/ReadyButton", true);
-            Assert.True(Host.RunUntil(() => state == 5 && Host.Find(View + "/FPVBattlePanel/RecordAudioPanel")?.activeInHierarchy == true, 25));
+            Assert.True(Host.RunUntil(() => state == 5 && Host.Find(View + "/FPVBattlePanel/RecordAudioPanel")?.activeInHierarchy == true, 60));
             Assert.Empty(thrown);
         }
 

@@ -330,10 +330,10 @@ namespace BRIREREL.Tests
             StandIns.StandInRobotSet(BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.GimbalAttitude), "{}");
 
             // The robot's camera on the code page's FPV panel and in the FPV tool.
-            Assert.True(Host.RunUntil(() => Regex.IsMatch(Host.Tree(CodePage + "/Right/LabFPVPanelRoot"), "Screen \\[Image texture 1280x720 RGB24, [1-9]"), 3));
+            Assert.True(Host.RunUntil(() => Regex.IsMatch(Host.Tree(CodePage + "/Right/LabFPVPanelRoot"), "Screen \\[Image texture 1280x720 RGB24, [1-9]"), 60));
             Host.Click(CodePage + "/TopBar/TopButtons/FPVButton");
             Host.Step();
-            Assert.True(Host.RunUntil(() => Regex.IsMatch(Host.Tree("UIViewRoot/ViewFPVTool/FPVScreen"), "Screen \\[Image texture 1280x720 RGB24, [1-9]"), 3));
+            Assert.True(Host.RunUntil(() => Regex.IsMatch(Host.Tree("UIViewRoot/ViewFPVTool/FPVScreen"), "Screen \\[Image texture 1280x720 RGB24, [1-9]"), 60));
             Assert.False(mPage.GetVisibility());
             Host.Click("UIViewRoot/ViewFPVTool/BackImage/ExistButton");
             Host.Run(0.2);

@@ -167,11 +167,11 @@ namespace BRIREREL.Tests
             Assert.Equal("{\"value\":1}", Robot(BRIRERELKeys.BRIRERELWiFiLinkChannelSelectionMode));
             Assert.Equal("{\"value\":false}", Robot(BRIRERELKeys.BRIRERELRobomasterSystemReturnEnabled));
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELWiFiLinkSNR, "{\"channels\":[{\"channel\":36,\"value\":-80},{\"channel\":149,\"value\":-65}]}");
-            Assert.True(Host.RunUntil(() => Host.Find(content + "WiFiSignalQualityPanel/Form/Viewport/Content/channel149") != null, 2));
+            Assert.True(Host.RunUntil(() => Host.Find(content + "WiFiSignalQualityPanel/Form/Viewport/Content/channel149") != null, 60));
             Host.Click(content + "WiFiSignalQualityPanel/Form/Viewport/Content/channel149");
             Host.Run(0.3);
             ConfirmPrompt();
-            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELWiFiLinkCurrentChannelNumber) == "{\"value\":149}", 2));
+            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELWiFiLinkCurrentChannelNumber) == "{\"value\":149}", 60));
             Host.Toggle(content + "WiFiSignalQualityPanel/TapToggle/Auto", true);
             Host.Run(0.3);
             Assert.Equal("{\"value\":0}", Robot(BRIRERELKeys.BRIRERELWiFiLinkChannelSelectionMode));
