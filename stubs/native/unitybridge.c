@@ -1,6 +1,7 @@
 /* Stand-in for the robot behind the "unitybridge" native library (not the robot's code). It keeps
  * the robot's key values as JSON text, answers the app's get/set/action/listen events from them,
- * reports the link and the robot connected once the app starts the connection, and then asks for
+ * reports the link and the robot connected once the app starts the connection (as it connects, it
+ * reports again each listened value it holds, then its configuration), and then asks for
  * the activation of a robot that is not activated (never granted). What it does by itself over time
  * (a firmware upgrade and its reboot, motor addressing) runs on threads of its own. Replies are C strings
  * {"Tag":..,"Key":..,"Error":..,"Value":{..}} sent from the stand-in's own thread. It opens no
@@ -114,21 +115,28 @@ static int known(uint32_t id)
     return sGamepad && module == 0x0E;
 }
 
-/* The entry of a known key, made with an empty value on first use; NULL for an unknown key. */
+/* A key of kEventKeys. */
+static int event_key(uint32_t id)
+{
+    for (size_t i = 0; i < sizeof kEventKeys / sizeof kEventKeys[0]; i++)
+        if (kEventKeys[i] == id) return 1;
+    return 0;
+}
+
+/* The entry of a known key, made with an empty value on first use (kept in the order made); NULL
+ * for an unknown key. */
 static struct key *lookup(uint32_t id)
 {
+    struct key **end = &sKeys;
     if (!known(id)) return NULL;
-    for (struct key *k = sKeys; k; k = k->next)
-        if (k->id == id) return k;
+    for (; *end; end = &(*end)->next)
+        if ((*end)->id == id) return *end;
     struct key *k = calloc(1, sizeof *k);
     k->id = id;
-    k->json = strdup("{}");
-    for (size_t i = 0; i < sizeof kEventKeys / sizeof kEventKeys[0]; i++)
-        if (kEventKeys[i] == id) { free(k->json); k->json = NULL; }
+    k->json = event_key(id) ? NULL : strdup("{}");
     for (size_t i = 0; i < sizeof kInitial / sizeof kInitial[0]; i++)
         if (kInitial[i].id == id) { free(k->json); k->json = strdup(kInitial[i].json); }
-    k->next = sKeys;
-    sKeys = k;
+    *end = k;
     return k;
 }
 
@@ -172,6 +180,7 @@ static void post_int(int type, uint32_t subtype, int32_t value)
 }
 
 static struct key *lookup(uint32_t id);
+#define KEY_PRODUCT 0x00000002
 
 /* The robot's configuration (FirmwareUpgrade DeviceCfg, 10), which it reports as it connects: its
  * product and the firmware version its FirmwareVersion key (0x05000002) holds. */
@@ -186,14 +195,30 @@ static void post_device_cfg(void)
     post_text(FIRMWARE_UPGRADE, 10, cfg);
 }
 
+/* A key that follows the link: the robot's connection keys, its modules' and the gamepad's. */
+static int link_key(uint32_t id)
+{
+    for (size_t i = 0; i < sizeof kConnectionKeys / sizeof kConnectionKeys[0]; i++)
+        if (kConnectionKeys[i] == id) return 1;
+    return (id & 0xFFFFFF) == 1 && (id == 0x0E000001 || memchr(sEdu ? kEduModules : kS1Modules, (int)(id >> 24),
+                                                               sEdu ? sizeof kEduModules : sizeof kS1Modules));
+}
+
 /* Stores a value; a listened key whose value changed is pushed. The system connection going true
- * is preceded by the robot's configuration. */
+ * is preceded by the robot reporting again, oldest key first, each listened value it holds (its
+ * product and working devices before its exceptions; not an event's; the link's keys follow as they
+ * change), and then its configuration, which waits for the app to listen to its product (see
+ * START_LISTEN). */
 static void store(struct key *k, const char *json)
 {
     if (k->json && strcmp(k->json, json) == 0) return;
     free(k->json);
     k->json = strdup(json);
-    if (k->id == 0x05000001 && strstr(json, "true")) post_device_cfg();
+    if (k->id == 0x05000001 && strstr(json, "true")) {
+        for (struct key *o = sKeys; o; o = o->next)
+            if (o->listening && o->json && !event_key(o->id) && !link_key(o->id)) post_reply(START_LISTEN, o->id, 0);
+        if (lookup(KEY_PRODUCT)->listening) post_device_cfg();
+    }
     if (k->listening) post_reply(START_LISTEN, k->id, 0);
 }
 
@@ -839,8 +864,11 @@ static void handle(uint64_t e, const char *text, int has_number, uint64_t number
     }
     case START_LISTEN: {
         struct key *k = lookup(sub);
+        int first = k && !k->listening;
         if (k) k->listening = 1;
         if (!k || k->json) post_reply(START_LISTEN, sub, 0);
+        /* A robot linked before the app listened to its product reports its configuration after it. */
+        if (first && sub == KEY_PRODUCT && strstr(lookup(0x05000001)->json, "true")) post_device_cfg();
         break;
     }
     case STOP_LISTEN: {

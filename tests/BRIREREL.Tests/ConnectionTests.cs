@@ -233,6 +233,11 @@ namespace BRIREREL.Tests
             Assert.Single(mToasts, "0x0300C001");
             // A debug-level code (type 0) is no toast.
             Assert.DoesNotContain("0x03000011", mToasts);
+            // The robot leaves and comes back reporting its codes again: a toast on the new connection.
+            StandIns.StandInRobotSet(BRIRERELKeys.ConnectionState, "{\"value\":false}");
+            Host.Run(0.5);
+            StandIns.StandInRobotSet(BRIRERELKeys.ConnectionState, "{\"value\":true}");
+            Assert.True(Host.RunUntil(() => mToasts.FindAll(t => t == "0x0300C001").Count == 2, 3));
         }
 
         [Fact]
