@@ -69,10 +69,10 @@ static const struct { uint32_t id; const char *json; } kInitial[] = {
     { 0x0E000002, "{\"value\":\"00.06.0100\"}" },
     { 0x0E000017, "{\"IsActivated\":false,\"ActivateTime\":0,\"SerialNumber\":\"STANDINGP0000001\"}" },
 };
-/* Keys the robot only sends as events (a program upload's result, the gamepad's buttons and
- * low-battery warning): no value until one is sent. */
-static const uint32_t kEventKeys[] = { 0x05000022, 0x0E00000D, 0x0E00000E, 0x0E00000F, 0x0E000010, 0x0E000011,
-                                       0x0E000012, 0x0E000015 };
+/* Keys the robot only sends as events (a program upload's result, motor addressing's state, the
+ * gamepad's buttons and low-battery warning): no value until one is sent. */
+static const uint32_t kEventKeys[] = { 0x05000022, 0x0200001f, 0x0E00000D, 0x0E00000E, 0x0E00000F, 0x0E000010,
+                                       0x0E000011, 0x0E000012, 0x0E000015 };
 #define ERROR_NO_VALUE 2
 
 struct key { uint32_t id; char *json; int listening; struct key *next; };

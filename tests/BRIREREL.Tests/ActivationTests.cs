@@ -244,6 +244,8 @@ namespace BRIREREL.Tests
             Assert.True(Host.RunUntil(() => Shown(Guidance + "Page2/StepButton"), 5));
             Host.Click(Guidance + "Page2/StepButton");
             Assert.True(Host.RunUntil(() => Shown(view + "Stage0/Step0/OkButton"), 5));
+            // Nothing is addressed before the person's OK.
+            Assert.NotEqual("{\"value\":1}", Robot(BRIRERELKeys.BRIRERELMainControllerEscEncodingFlag));
             Host.Click(view + "Stage0/Step0/OkButton");
             Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.EscEncodingStatus) == "{\"state\":1,\"percent\":50}" && Shown(view + "Stage1/RobotImage/Motor3/HighlightImage"), 8));
             Assert.True(Host.RunUntil(() => Shown(view + "Stage2/RobotImage/Motor1/TestImage"), 5));
