@@ -34,7 +34,7 @@ namespace BRIREREL.Tests
             StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", null);
             foreach (var key in new[] { BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, BRIRERELKeys.BRIRERELRobomasterSystemTotalHP })
                 StandIns.StandInRobotSet(key, "{\"value\":1200}");
-            foreach (var key in new[] { BRIRERELKeys.BRIRERELCameraSDCardIsInserted, BRIRERELKeys.BRIRERELRobomasterSystemEnableGyroAttitudeAngleSubscribe })
+            foreach (var key in new[] { BRIRERELKeys.BRIRERELCameraSDCardIsInserted, BRIRERELKeys.BRIRERELRobomasterSystemEnableGyroAttitudeAngleSubscribe, BRIRERELKeys.BRIRERELCameraAudio })
                 StandIns.StandInRobotSet(key, "{\"value\":false}");
             foreach (var key in new[] { BRIRERELKeys.BRIRERELVisionTrackingRunningStatus, BRIRERELKeys.BRIRERELVisionMarkerRunningStatus, BRIRERELKeys.BRIRERELCameraMode })
                 StandIns.StandInRobotSet(key, "{}");
@@ -136,6 +136,13 @@ namespace BRIREREL.Tests
             Host.Click(media + "/StopRecordButton");
             Host.Click(media + "/VoiceButton");
             Assert.Equal("{\"value\":true}", Robot(BRIRERELKeys.BRIRERELCameraAudio));
+            // The robot's sound comes back to the button: it turns it off, then on again.
+            foreach (var sound in new[] { "{\"value\":false}", "{\"value\":true}" })
+            {
+                Host.Run(0.2);
+                Host.Click(media + "/VoiceButton");
+                Assert.Equal(sound, Robot(BRIRERELKeys.BRIRERELCameraAudio));
+            }
         }
 
         [Fact]

@@ -1624,6 +1624,17 @@ namespace Base.CONTROL
                     }
                 }, true);
             }
+            else if (key == BRIRERELKeys.Robot_System_Sound_Enabled)
+            {
+                // The robot's sound: the camera audio that SendAudio sets.
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELCameraAudio, listener, delegate (BRIRERELResult result)
+                {
+                    if (result.Succeeded)
+                    {
+                        Listener.Send(key, result.Value.BoolValue);
+                    }
+                }, true);
+            }
         }
 
         private static bool IsGamePadStateKey(BRIRERELKeys key)
@@ -2059,6 +2070,10 @@ namespace Base.CONTROL
                 || key == BRIRERELKeys.ARMORRESETIDNEXT)
             {
                 BRIRERELServiceManager.Instance.Command.StopListening(key, listener);
+            }
+            else if (key == BRIRERELKeys.Robot_System_Sound_Enabled)
+            {
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELCameraAudio, listener);
             }
             Listener.Remove(key, callback);
         }
