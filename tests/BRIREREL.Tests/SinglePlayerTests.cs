@@ -31,12 +31,13 @@ namespace BRIREREL.Tests
             }
             EventMachine.SetNull();
             StandIns.SetNativeVariable("BRIREREL_ROBOT_MODEL", null);
+            StandIns.SetNativeVariable("BRIREREL_ROBOT_GAMEPAD", null);
             StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", null);
             foreach (var key in new[] { BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, BRIRERELKeys.BRIRERELRobomasterSystemTotalHP })
                 StandIns.StandInRobotSet(key, "{\"value\":1200}");
             foreach (var key in new[] { BRIRERELKeys.BRIRERELCameraSDCardIsInserted, BRIRERELKeys.BRIRERELRobomasterSystemEnableGyroAttitudeAngleSubscribe, BRIRERELKeys.BRIRERELCameraAudio })
                 StandIns.StandInRobotSet(key, "{\"value\":false}");
-            foreach (var key in new[] { BRIRERELKeys.BRIRERELVisionTrackingRunningStatus, BRIRERELKeys.BRIRERELVisionMarkerRunningStatus, BRIRERELKeys.BRIRERELCameraMode })
+            foreach (var key in new[] { BRIRERELKeys.BRIRERELVisionTrackingRunningStatus, BRIRERELKeys.BRIRERELVisionMarkerRunningStatus, BRIRERELKeys.BRIRERELCameraMode, BRIRERELKeys.BRIRERELCameraDigitalZoomLevel })
                 StandIns.StandInRobotSet(key, "{}");
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemBuffs, "{\"Buffs\":[]}");
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemIsActivated, "{\"value\":false}");
@@ -268,6 +269,16 @@ namespace BRIREREL.Tests
             Host.Run(0.2);
             pose = RobotNumber(BRIRERELKeys.BRIRERELRobomasterArmControl);
             Assert.Equal(new ulong[] { 1, 694, 364 }, new[] { (pose >> 4) & 1, (pose >> 20) & 0x7FF, (pose >> 31) & 0x7FF });
+        }
+
+        [Fact]
+        public void J29_the_gamepads_right_button_zooms_the_fpv()
+        {
+            StandIns.SetNativeVariable("BRIREREL_ROBOT_GAMEPAD", "1");
+            EnterSinglePlayer();
+            StandIns.StandInRobotSet(BRIRERELKeys.GAMEPAD_MOUSERIGHTBUTTON, "{\"value\":true}");
+            Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELCameraDigitalZoomLevel) == "{\"value\":400}", 2));
+            StandIns.StandInRobotSet(BRIRERELKeys.GAMEPAD_MOUSERIGHTBUTTON, "{\"value\":false}");
         }
 
         [Fact]

@@ -14,7 +14,7 @@
 //   anim PATH STATE SECONDS TARGET.METHOD an animation event: the method runs SECONDS after the
 //                                         Animator on PATH starts to play STATE
 //   set TARGET.MEMBER VALUE               a plain serialized value (a slider's range, a toggle's state; a
-//                                         list's items split at ',')
+//                                         list's items, or a Vector2's x and y, split at ',')
 // A path may hold spaces. On an engine control, field sets a reference property (Toggle.group).
 // A control, or a target component, that the placeholder lacks is added. A line naming a missing
 // method or field fails when the prefab is loaded.
@@ -184,6 +184,7 @@ namespace UnityEngine
             if (type == typeof(float)) return float.Parse(text, CultureInfo.InvariantCulture);
             if (type == typeof(bool)) return bool.Parse(text);
             if (type.IsEnum) return Enum.Parse(type, text);
+            if (type == typeof(Vector2)) { var xy = (float[])Parse(text, typeof(float[])); return new Vector2(xy[0], xy[1]); }
             var element = ElementType(type);
             if (element != null) return Collection(type, text.Split(',').Select(item => Parse(item.Trim(), element)));
             throw new ArgumentException("a fixed argument cannot be a " + type.Name);

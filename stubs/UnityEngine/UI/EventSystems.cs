@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (not Unity's code): UnityEngine.EventSystems. There is no pointer
-// and no layout, so nothing is hit by a ray from a screen point; pointer events reach the app's
-// handlers through the host's input calls (UnityEngine.StandIn.Host.Click and the others), which
-// pass them up the parent chain to the nearest handler as the event system does.
+// and no layout: a ray from a screen point meets what the transforms place there (RaycastAll);
+// pointer events reach the app's handlers through the host's input calls (UnityEngine.StandIn.Host.Click
+// and the others), which pass them up the parent chain to the nearest handler as the event system does.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -70,7 +70,27 @@ namespace UnityEngine.EventSystems
 
         public void SetSelectedGameObject(GameObject selected) { mSelected = selected; }
 
-        /// <summary>Nothing is drawn, so a ray from a screen point hits nothing.</summary>
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
+        /// <summary>A ray meets the active objects taking a pointer (a raycast-target graphic, or a
+        /// control, whose graphic a placeholder may lack) whose rect, where its transform places it,
+        /// holds the point, under no CanvasGroup letting pointers through; the last drawn (last in
+        /// the hierarchy) first.</summary>
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+            var targets = new List<UIBehaviour>();
+            foreach (var root in Engine.SceneObjects().Where(g => g.transform.parent == null)) Engine.Collect(root.transform, false, targets);
+            foreach (var go in targets.Where(c => c.enabled && (c is UI.Graphic g ? g.raycastTarget : c is UI.Selectable) && Holds(c.transform as RectTransform, eventData.position)
+                                                  && !c.GetComponentsInParent<CanvasGroup>().Any(group => group.enabled && !group.blocksRaycasts))
+                                      .Select(c => c.gameObject).Distinct().Reverse())
+                raycastResults.Add(new RaycastResult { gameObject = go, index = raycastResults.Count });
+        }
+
+        private static bool Holds(RectTransform t, Vector2 point)
+        {
+            if (t == null) return false;
+            Rect r = t.rect;
+            Vector3 p = t.position;
+            return point.x >= p.x + r.xMin && point.x <= p.x + r.xMax && point.y >= p.y + r.yMin && point.y <= p.y + r.yMax;
+        }
     }
 }
