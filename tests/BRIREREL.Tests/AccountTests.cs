@@ -46,6 +46,8 @@ namespace BRIREREL.Tests
         /// <summary>Starts the app on the given prefs and runs until its first view is up.</summary>
         private void StartApp(string prefs)
         {
+            // An earlier test class may have left its account in memory.
+            BRIREREL.Foundations.Singleton<global::Base.AppService.AccountManager>.Instance.DeleteModelsInFileAndMemory();
             File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), prefs);
             Host.Reset();
             StandIns.StartWebStandIn();

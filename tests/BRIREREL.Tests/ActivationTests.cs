@@ -70,11 +70,11 @@ namespace BRIREREL.Tests
                 token = Newtonsoft.Json.Linq.JObject.Parse(reply.Content.ReadAsStringAsync().Result)["data"]["token"].ToString();
             }
             Singleton<AccountManager>.Instance.DeleteModelsInFileAndMemory();
-            StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "ROBOT-AP");
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemIsActivated, activated ? "{\"value\":true}" : "{\"value\":false}");
             File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"PrivacyPolicy\":1,\"kNetworkInterfaceType\":1" +
                 (logIn ? "" : ",\"userToken\":\"" + token + "\",\"userEamil\":\"" + email + "\",\"userID\":\"100001\"") + prefs + "}");
             Host.Reset();
+            StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "ROBOT-AP");
             EventMachine.Register(CommonEventID.Event_Logic_StateEnter, a => mState = (string)a[0]);
             EventMachine.Register(CommonEventID.Event_UIView_Toast, a => mToasts.Add(((ToastEntity)a[0]).content));
             EventMachine.Register(FUEventID.Event_UIChangeState, a => mUpgradeStates.Add(a[0].ToString()));

@@ -60,11 +60,11 @@ namespace BRIREREL.Tests
             StandIns.StandInRobotSet(mActivated, "{\"value\":true}");
             // The robot carries its gimbal and blaster, which the rooms' guns need.
             StandIns.StandInRobotSet(BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevices), "{\"list\":[1024,5888]}");
-            StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "ROBOT-AP");
             // A token the sign-in stand-in knows, so the menu's token check (J04) asks nothing.
             string token = StandIns.Register(System.Guid.NewGuid().ToString("N") + "@mail.test", "Secret123");
             File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"userToken\":\"" + token + "\",\"kNetworkInterfaceType\":1}");
             Host.Reset();
+            StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "ROBOT-AP");
             EventMachine.Register(CommonEventID.Event_Logic_StateEnter, args => mState = (string)args[0]);
             new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler)).AddComponent<UI.UIViewRoot>();
             new GameObject("LogicRoot").AddComponent<LogicState>();

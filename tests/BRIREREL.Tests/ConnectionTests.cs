@@ -54,12 +54,12 @@ namespace BRIREREL.Tests
             ClearRobotValues();
             StandIns.SetNativeVariable("BRIREREL_ROBOT_MODEL", model);
             StandIns.SetNativeVariable("BRIREREL_ROBOT_GAMEPAD", gamepad ? "1" : null);
-            StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "ROBOT-AP");
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemIsActivated, "{\"value\":true}");
             // A token the sign-in stand-in knows, so the menu's token check (J04) asks nothing.
             string token = StandIns.Register(System.Guid.NewGuid().ToString("N") + "@mail.test", "Secret123");
             File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"userToken\":\"" + token + "\",\"kNetworkInterfaceType\":1" + prefs + "}");
             Host.Reset();
+            StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "ROBOT-AP");
             StandIns.StartWebStandIn();
             EventMachine.Register(CommonEventID.Event_UIView_Toast, a => mToasts.Add(((ToastEntity)a[0]).content));
             new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler)).AddComponent<UI.UIViewRoot>();

@@ -47,12 +47,12 @@ namespace BRIREREL.Tests
         /// the robot's Wi-Fi joined, the robot connects as the app starts.</summary>
         private void EnterLab(string button, string page = CodePage + "/Left/webpage/CodeModuleWebView", bool robot = false)
         {
-            if (robot) StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "ROBOT-AP");
             if (robot) StandIns.StandInRobotSet(Activated, "{\"value\":true}");
             // A token the sign-in stand-in knows, so the token check (J04) asks nothing.
             string token = StandIns.Register(System.Guid.NewGuid().ToString("N") + "@mail.test", "Secret123");
             File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"userToken\":\"" + token + "\"" + (robot ? ",\"kNetworkInterfaceType\":1}" : "}"));
             Host.Reset();
+            if (robot) StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "ROBOT-AP");
             StandIns.StartWebStandIn();
             new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler)).AddComponent<UI.UIViewRoot>();
             new GameObject("LogicRoot").AddComponent<LogicState>();

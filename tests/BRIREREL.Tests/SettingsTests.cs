@@ -44,13 +44,13 @@ namespace BRIREREL.Tests
         private void StartConnected(string model = "S1")
         {
             StandIns.SetNativeVariable("BRIREREL_ROBOT_MODEL", model);
-            StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "ROBOT-AP");
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemIsActivated, "{\"value\":true}");
             // A token the sign-in stand-in knows, so the menu's token check (J04) asks nothing.
             mToken = StandIns.Register(System.Guid.NewGuid().ToString("N") + "@mail.test", "Secret123");
             if (!File.Exists(Path.Combine(PersistentPath, "PlayerPrefs.json")))
                 File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"userToken\":\"" + mToken + "\",\"kNetworkInterfaceType\":1}");
             Host.Reset();
+            StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "ROBOT-AP");
             StandIns.StartWebStandIn();
             EventMachine.Register(CommonEventID.Event_UIView_Toast, a => mToasts.Add(((ToastEntity)a[0]).content));
             new GameObject("UIViewRoot", typeof(Canvas), typeof(CanvasScaler)).AddComponent<UI.UIViewRoot>();

@@ -124,7 +124,9 @@ namespace BRIREREL.Tests
         {
             EnterSinglePlayer();
             const string media = View + "/CommonMediaPanel/CommonMediaPanel";
+            StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELCameraSDCardIsInserted, "{\"value\":false}");
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELCameraMode, "{\"value\":1}");
+            Host.Run(0.3);
             Host.Click(media + "/TakePhotoButton");
             Assert.Equal("media_toast_sdcard_not_connect_photo", StandIns.ShownPrompt());
 

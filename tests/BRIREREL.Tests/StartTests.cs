@@ -118,9 +118,9 @@ namespace BRIREREL.Tests
             uint activated = BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.BRIRERELRobomasterSystemIsActivated);
             StandIns.StandInRobotSet(activated, "{\"value\":true}");
             string ssid = System.Environment.GetEnvironmentVariable("BRIREREL_WIFI_SSID");
-            StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "ROBOT-AP");
             File.WriteAllText(Path.Combine(PersistentPath, "PlayerPrefs.json"), "{\"userToken\":\"stored-token\",\"kNetworkInterfaceType\":1}");
             Host.Reset();
+            StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "ROBOT-AP");
             bool connected = false;
             EventMachine.Register(CommonEventID.Event_RobotIsConnect, args => connected |= (bool)args[0]);
             try
