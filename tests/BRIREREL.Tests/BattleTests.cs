@@ -330,6 +330,107 @@ namespace BRIREREL.Tests
             Assert.True(Host.RunUntil(() => state == 5, 60));
         }
 
+        // The rules (issue 28): the robots' sightings, deaths and revivals judged on the host and shown on the Players.
+
+        /// <summary>The robot sights a marker, as the single player's challenge reads it (x keeps each sighting a new value).</summary>
+        private static void Sight(int marker, double x)
+        {
+            StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELVisionMarkerRunningStatus, "{\"Status\":3,\"Rects\":[{\"X\":" + x.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",\"Y\":0.5,\"Width\":0.1,\"Height\":0.1,\"Info\":" + marker + "}]}");
+        }
+
+        private static bool Shown(string path) { return Host.Find(path)?.activeInHierarchy == true; }
+
+        private bool Playing()
+        {
+            int state = -1;
+            EventMachine.Register(BattleEventID.EventID_JudgeStateChange, args => state = (int)args[0]);
+            Host.Toggle(Room + "/ReadyButton", true);
+            return Host.RunUntil(() => state == 5, 60) && Host.RunUntil(() => Shown(View + "/BattlePanel/QuitButton"), 60);
+        }
+
+        [Fact]
+        public void J35_a_race_of_two_laps_over_two_checkpoints_ranks_its_finisher_first_on_both_players()
+        {
+            EnterBattle();
+            HostRoom("Race");
+            string settings = Room + "/RoomSettingPanel/HostModeSetting/Viewport/Content";
+            for (int i = 0; i < 3; i++) Host.Click(settings + "/CheckPoint/ButtonSelect/Last");
+            Host.Click(settings + "/LAP/ButtonSelect/Last");
+            StartClient("Bob");
+            Assert.True(ClientShows("UIViewRoot/ViewMenu", "ButtonEnterBattle", 60));
+            mClient.StandardInput.WriteLine("click UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterBattle");
+            Assert.True(ClientShows(Lobby + "/BottomBar", "Race[127.0.0.1]", 60));
+            mClient.StandardInput.WriteLine("click " + Lobby + "/BottomBar/Viewport/Content/Race[127.0.0.1]/ClientPanel/Button");
+            Assert.True(Host.RunUntil(() => NetworkManager.singleton.numPlayers == 2, 60));
+            mClient.StandardInput.WriteLine("toggle " + Room + "/ReadyButton on");
+            Assert.True(Playing());
+
+            string race = View + "/BattlePanel";
+            Sight(1, 0.1);
+            Host.Run(1);
+            Sight(2, 0.2);
+            Assert.True(Host.RunUntil(() => TextAt(race + "/LAP/Image/Text") == "LAP    2 / 2", 60));
+            Sight(2, 0.3);
+            Assert.True(Host.RunUntil(() => Shown(race + "/CheckPointCatch/WrongCheckPoint/CheckPointBg2"), 60));
+            Sight(1, 0.4);
+            Host.Run(1);
+            Sight(2, 0.5);
+            Assert.True(Host.RunUntil(() => Shown(race + "/FinalCountDownPanel"), 60));
+            int self = DataPool.FindChild("BattleData", "LocalPlayerData", "ID").GetValue<int>();
+            Assert.Equal("4", TextAt(race + "/PlayerRank/RankPanel/Viewport/Content/RankCell" + self + "/RankInfo/CheckPointNum"));
+
+            string first = View + "/AccountsPanel/PlayersInfo/Players/Viewport/Content/Player@1";
+            Assert.True(Host.RunUntil(() => Shown(first + "/Rank"), 60));
+            Assert.Equal("4", TextAt(first + "/CheckPointNum"));
+            Assert.True(Shown(first + "/SelfBg"));
+            Assert.True(ClientShows(first, "CheckPointNum [Text \"4\"]", 60));
+        }
+
+        [Fact]
+        public void J35_an_arena_robot_at_hp_0_is_dead_injured_and_revives_at_the_reviver_marker()
+        {
+            EnterBattle();
+            HostRoom("Arena");
+            Assert.True(Playing());
+            string arena = View + "/BattlePanel";
+            StandIns.StandInRobotSet(BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.BRIRERELArmorUnderAttack), "{\"index\":1,\"damage\":600,\"playerID\":7,\"attackType\":0}");
+            Assert.True(Host.RunUntil(() => Shown(arena + "/DeadPanelNode/DeadPanel/CD"), 60));
+            // Not before the injury countdown ends.
+            Sight(8, 0.5);
+            Host.Run(0.5);
+            Assert.False(Shown(arena + "/ReviveTipsPanel"));
+            Assert.True(Host.RunUntil(() => Shown(arena + "/ReviveTipsPanel"), 60));
+            Assert.False(Shown(arena + "/DeadPanelNode/DeadPanel"));
+
+            Sight(8, 0.6);
+            Assert.True(Host.RunUntil(() => !Shown(arena + "/ReviveTipsPanel"), 60));
+            // Invincible a while after the revival.
+            StandIns.StandInRobotSet(BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.BRIRERELArmorUnderAttack), "{\"index\":2,\"damage\":600,\"playerID\":7,\"attackType\":0}");
+            Host.Run(1);
+            Assert.False(Shown(arena + "/DeadPanelNode/DeadPanel"));
+        }
+
+        [Fact]
+        public void J35_a_team_stronghold_is_held_after_four_sightings_of_its_marker()
+        {
+            EnterBattle();
+            HostRoom("Team");
+            Assert.True(Playing());
+            string stronghold = View + "/BattlePanel/StrongholdStatusPanel/Content/StrongholdA";
+            foreach (double x in new[] { 0.1, 0.2, 0.3 })
+            {
+                Sight(20, x);
+                Host.Run(0.5);
+            }
+            Assert.Equal(0.75f, Host.Find(stronghold + "/Progress").GetComponent<Image>().fillAmount);
+            Assert.False(Shown(View + "/BattlePanel/StrongholdSucce"));
+            Sight(20, 0.4);
+            Host.Run(0.5);
+            Assert.Equal(1f, Host.Find(stronghold + "/Progress").GetComponent<Image>().fillAmount);
+            Assert.True(Shown(View + "/BattlePanel/StrongholdSucce"));
+            Assert.False(Shown(View + "/BattlePanel/StrongholdStatusPanel/Content/StrongholdC"));
+        }
+
         [Fact]
         public void J36_leaving_the_lobby_shuts_the_network_and_returns_to_the_menu()
         {

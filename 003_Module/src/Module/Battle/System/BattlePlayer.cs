@@ -13,7 +13,7 @@ namespace Module.Battle.System
     /// to its robot, and reports the hits its robot's armor takes. On the server the judge reads
     /// these values.
     /// </summary>
-    public class BattlePlayer : NetworkBehaviour
+    public partial class BattlePlayer : NetworkBehaviour
     {
         public enum state
         {
@@ -50,6 +50,7 @@ namespace Module.Battle.System
                 Common.FindData("BattleData", "LocalPlayerData", "ColorID")?.GetValue<int>() ?? 0,
                 SettingManager.GetValue<int>("Battle", "BattleSkillA"), SettingManager.GetValue<int>("Battle", "BattleSkillB"));
             Reached(state.ClientReady);
+            StartRules();
         }
 
         private static T Local<T>(string key)
@@ -67,6 +68,7 @@ namespace Module.Battle.System
             if (mController != null)
             {
                 mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemUnderAttack, OnUnderAttack, this);
+                StopRules();
             }
             EventMachine.SendEvent(BattleEventID.EventID_DestroyBattlePlayer, ID);
         }
