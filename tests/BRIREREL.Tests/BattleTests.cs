@@ -46,6 +46,7 @@ namespace BRIREREL.Tests
             }
             BRIREREL.Foundations.Singleton<global::Base.AppService.AccountManager>.Instance.DeleteModelsInFileAndMemory();
             StandIns.StandInRobotSet(mActivated, "{\"value\":false}");
+            foreach (var key in new[] { BRIRERELKeys.BRIRERELRobomasterSystemChannelsControl, BRIRERELKeys.BRIRERELRobomasterSystemBarrelFire, BRIRERELKeys.BRIRERELCameraDigitalZoomLevel }) StandIns.StandInRobotSet(key, "{}");
             StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "");
             ConfigurationManager.ResetAllConfiguration();
             File.Delete(Common.DataPath + "/MultiPlayerConfiguration.xml");
@@ -291,6 +292,46 @@ namespace BRIREREL.Tests
             Assert.Equal("1", TextAt(row + "/Death"));
             Assert.Equal("-50", TextAt(row + "/Score"));
             Assert.NotNull(Host.Find(Room));
+        }
+
+        [Fact]
+        public void J35_keys_and_mouse_drive_and_fire_while_the_match_plays_not_while_paused_and_the_zoom_reaches_the_robot()
+        {
+            EnterBattle();
+            // On the desktop the person drives with keys and mouse, chosen in the settings.
+            SettingManager.SetValue(2, "Control", "Controller");
+            HostRoom("Arena");
+            int state = -1;
+            EventMachine.Register(BattleEventID.EventID_JudgeStateChange, args => state = (int)args[0]);
+            Host.Toggle(Room + "/ReadyButton", true);
+            Assert.True(Host.RunUntil(() => state == 5 && Host.Find(View + "/FPVBattlePanel/JoystickPanel") != null, 60));
+            Func<ulong> forward = () => { var json = RobotValue(BRIRERELKeys.BRIRERELRobomasterSystemChannelsControl); return ulong.Parse(json.Substring(json.IndexOf(':') + 1).TrimEnd('}')) & 0x7FF; };
+
+            Host.Key("W", true);
+            Host.Mouse(0, true);
+            Host.Run(0.3);
+            Assert.Equal(1354UL, forward());
+            Assert.Equal("{\"value\":1}", RobotValue(BRIRERELKeys.BRIRERELRobomasterSystemBarrelFire));
+            Host.Key("W", false);
+            Host.Mouse(0, false);
+            Host.Run(0.3);
+            Assert.Equal(1024UL, forward());
+            // The quit prompt pauses the match: W and the button pressed then reach the robot only once it closes.
+            Host.Click(View + "/BattlePanel/QuitButton");
+            Host.Key("W", true);
+            Host.Mouse(0, true);
+            Host.Run(0.3);
+            Assert.Equal(1024UL, forward());
+            Assert.Equal("{\"value\":0}", RobotValue(BRIRERELKeys.BRIRERELRobomasterSystemBarrelFire));
+            Host.Click("UIViewRoot/InfoShowLayer/ViewInfoShow/BackGroundCopy/SelectPanel/CancelButton");
+            Host.Run(0.3);
+            Assert.Equal(1354UL, forward());
+            Assert.Equal("{\"value\":1}", RobotValue(BRIRERELKeys.BRIRERELRobomasterSystemBarrelFire));
+            Host.Key("W", false);
+            Host.Mouse(0, false);
+
+            Host.Click(View + "/FPVBattlePanel/ButtonDigitalZoom");
+            Assert.True(Host.RunUntil(() => RobotValue(BRIRERELKeys.BRIRERELCameraDigitalZoomLevel) == "{\"value\":400}", 60));
         }
 
         [Fact]

@@ -49,6 +49,7 @@ namespace Module.Battle.System
             CallCmdInit(Local<int>("ID"), Local<int>("TeamID"), Local<int>("TeamNum"), Local<string>("Name"), Local<int>("AvatarID"),
                 Common.FindData("BattleData", "LocalPlayerData", "ColorID")?.GetValue<int>() ?? 0,
                 SettingManager.GetValue<int>("Battle", "BattleSkillA"), SettingManager.GetValue<int>("Battle", "BattleSkillB"));
+            StartControls();
             Reached(state.ClientReady);
         }
 
@@ -67,6 +68,7 @@ namespace Module.Battle.System
             if (mController != null)
             {
                 mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemUnderAttack, OnUnderAttack, this);
+                StopControls();
             }
             EventMachine.SendEvent(BattleEventID.EventID_DestroyBattlePlayer, ID);
         }
@@ -141,6 +143,88 @@ namespace Module.Battle.System
                 CallCmdHit((int)args[2], (int)args[1]);
             }
         }
+
+        #region The FPV's requests
+
+        private bool mControlPlaying;
+        private bool mControlPaused;
+
+        /// <summary>The FPV's requests reach the robot while this player's match view is up.</summary>
+        private void StartControls()
+        {
+            EventMachine.Register(BattleEventID.EventID_JudgeStateChange, OnControlJudgeState);
+            EventMachine.Register(BattleEventID.EventID_UI2Pause, OnPause);
+            EventMachine.Register(BattleEventID.EventID_UI2RobotCameraDigitalZoom, OnCameraDigitalZoom);
+            EventMachine.Register(BattleEventID.EventID_UI2RobotInfraredRay, OnInfraredRay);
+            EventMachine.Register(BattleEventID.EventID_UI2RobotAutoAimed, OnAutoAimed);
+            EventMachine.Register(BattleEventID.EventID_UI2RobotCustomSkill, OnCustomSkill);
+            EventMachine.Register(BattleEventID.EventID_MarkerEnable, OnMarkerEnable);
+        }
+
+        /// <summary>Leaving the match locks control and gun again, as the single player's end of play does.</summary>
+        private void StopControls()
+        {
+            EventMachine.Unregister(BattleEventID.EventID_JudgeStateChange, OnControlJudgeState);
+            EventMachine.Unregister(BattleEventID.EventID_UI2Pause, OnPause);
+            EventMachine.Unregister(BattleEventID.EventID_UI2RobotCameraDigitalZoom, OnCameraDigitalZoom);
+            EventMachine.Unregister(BattleEventID.EventID_UI2RobotInfraredRay, OnInfraredRay);
+            EventMachine.Unregister(BattleEventID.EventID_UI2RobotAutoAimed, OnAutoAimed);
+            EventMachine.Unregister(BattleEventID.EventID_UI2RobotCustomSkill, OnCustomSkill);
+            EventMachine.Unregister(BattleEventID.EventID_MarkerEnable, OnMarkerEnable);
+            mControlPlaying = false;
+            LockControl();
+        }
+
+        /// <summary>Driving and firing are unlocked while the match plays (judge state 5) and no popup,
+        /// settings or end pauses it.</summary>
+        private void LockControl()
+        {
+            mController.ControlLock = !mControlPlaying || mControlPaused;
+            mController.GunLock = !mControlPlaying;
+        }
+
+        private void OnControlJudgeState(params object[] args)
+        {
+            mControlPlaying = (int)args[0] == 5;
+            LockControl();
+        }
+
+        private void OnPause(params object[] args)
+        {
+            mControlPaused = (bool)args[0];
+            LockControl();
+        }
+
+        /// <summary>The zoom (400 or 100), smooth unless the view asks otherwise.</summary>
+        private void OnCameraDigitalZoom(params object[] args)
+        {
+            mController.SendCameraDigitalZoom((int)args[0], args.Length < 2 || (bool)args[1]);
+        }
+
+        /// <summary>Skill A (0) or B (1): the skill chosen in the Battle settings.</summary>
+        private void OnInfraredRay(params object[] args)
+        {
+            mController.SendInfraredRay(SettingManager.GetValue<int>("Battle", (int)args[0] == 0 ? "BattleSkillA" : "BattleSkillB"));
+        }
+
+        private void OnAutoAimed(params object[] args)
+        {
+            mController.SendUserConfirmAutoAim(BRIRERELDetectionType.Aim, (bool)args[0]);
+        }
+
+        /// <summary>Starts or stops the custom skill; the robot's answer goes to the view's callback.</summary>
+        private void OnCustomSkill(params object[] args)
+        {
+            if ((bool)args[0]) mController.SendCustomSkill((global::System.Action<bool>)args[1]);
+            else mController.StopCustomSkill((global::System.Action<bool>)args[1]);
+        }
+
+        private void OnMarkerEnable(params object[] args)
+        {
+            mController.SendDetectionEnable((bool)args[0] ? BRIRERELDetectionType.MarkerMultiPoint : BRIRERELDetectionType.NONE, (global::System.Action<bool>)args[1]);
+        }
+
+        #endregion
 
         [Command]
         private void CmdInit(int id, int teamID, int teamNum, string name, int avatarID, int colorID, int skillA, int skillB)
