@@ -2329,7 +2329,7 @@ namespace Base.CONTROL
 
         public override void SendInfraredRay(int skillID)
         {
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemAbilitiesAttack, new BRIRERELLongParamValue(skillID));
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemAbilitiesAttack, new BRIRERELAbilitiesAttackParamValue { skillID = skillID });
             Debuger.LogWarning("BRIRERELRobomasterSystemAbilitiesAttack : [" + skillID + "]");
 
         }
