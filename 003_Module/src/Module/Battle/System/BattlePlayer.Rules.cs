@@ -21,7 +21,7 @@ namespace Module.Battle.System
             mController.AddListener(BRIRERELKeys.RobomasterSystemCurrentHP, OnHP, this);
             mController.AddListener(BRIRERELKeys.VisionMarker, OnMarkers, this);
             EventMachine.Register(BattleEventID.EventID_SendRandomSkill, OnUseSkill);
-            EventMachine.Register(BattleEventID.EventID_UI2RobotInfraredRay, OnInfraredRay);
+            EventMachine.Register(BattleEventID.EventID_UI2RobotInfraredRay, OnInfraredRayCD);
             EventMachine.Register(BattleArenaEventID.EventID_RobotDead, OnDead);
             EventMachine.Register(BattleTeamEventID.EventID_RobotDead, OnDead);
             EventMachine.Register(BattleArenaEventID.EventID_RobotRevive, OnRevive);
@@ -34,7 +34,7 @@ namespace Module.Battle.System
             mController.RemoveListener(BRIRERELKeys.RobomasterSystemCurrentHP, OnHP, this);
             mController.RemoveListener(BRIRERELKeys.VisionMarker, OnMarkers, this);
             EventMachine.Unregister(BattleEventID.EventID_SendRandomSkill, OnUseSkill);
-            EventMachine.Unregister(BattleEventID.EventID_UI2RobotInfraredRay, OnInfraredRay);
+            EventMachine.Unregister(BattleEventID.EventID_UI2RobotInfraredRay, OnInfraredRayCD);
             EventMachine.Unregister(BattleArenaEventID.EventID_RobotDead, OnDead);
             EventMachine.Unregister(BattleTeamEventID.EventID_RobotDead, OnDead);
             EventMachine.Unregister(BattleArenaEventID.EventID_RobotRevive, OnRevive);
@@ -81,7 +81,7 @@ namespace Module.Battle.System
         }
 
         /// <summary>An infrared skill (0 A, 1 B) fired: its cooldown, in seconds, from the skill table.</summary>
-        private void OnInfraredRay(params object[] args)
+        private void OnInfraredRayCD(params object[] args)
         {
             int skill = SettingManager.GetValue<int>("Battle", (int)args[0] == 0 ? "BattleSkillA" : "BattleSkillB");
             if (skill >= 1101 && skill <= 1104)
