@@ -46,7 +46,7 @@ namespace BRIREREL.Tests
             }
             BRIREREL.Foundations.Singleton<global::Base.AppService.AccountManager>.Instance.DeleteModelsInFileAndMemory();
             StandIns.StandInRobotSet(mActivated, "{\"value\":false}");
-            foreach (var key in new[] { BRIRERELKeys.BRIRERELRobomasterSystemChannelsControl, BRIRERELKeys.BRIRERELRobomasterSystemBarrelFire, BRIRERELKeys.BRIRERELCameraDigitalZoomLevel }) StandIns.StandInRobotSet(key, "{}");
+            foreach (var key in new[] { BRIRERELKeys.BRIRERELRobomasterSystemChannelsControl, BRIRERELKeys.BRIRERELRobomasterSystemBarrelFire, BRIRERELKeys.BRIRERELCameraDigitalZoomLevel, BRIRERELKeys.BRIRERELArmorUnderAttack, BRIRERELKeys.BRIRERELVisionMarkerRunningStatus }) StandIns.StandInRobotSet(key, "{}");
             StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "");
             ConfigurationManager.ResetAllConfiguration();
             File.Delete(Common.DataPath + "/MultiPlayerConfiguration.xml");
