@@ -175,10 +175,9 @@ namespace Module.Battle.System
             else if (marker.Info == (int)EMarkerId.EMarkerId_RandSkill && r.HP > 0 && r.Skill == 0 && !r.SkillCooling)
             {
                 var skills = new List<int>();
-                string[] names = { "BlindnessEnable", "VertigoEnable", "InvincibleEnable", "SpeedUpEnable" };
-                for (int i = 0; i < names.Length; i++)
+                for (int i = 0; i < BattlePlayer.kSkillNames.Length; i++)
                 {
-                    if (Param(names[i]) == 1) skills.Add(1101 + i);
+                    if (Param(BattlePlayer.kSkillNames[i] + "Enable") == 1) skills.Add(1101 + i);
                 }
                 if (skills.Count == 0) return;
                 r.Skill = skills[Random.Range(0, skills.Count)];

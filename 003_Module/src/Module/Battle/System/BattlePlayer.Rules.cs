@@ -13,7 +13,8 @@ namespace Module.Battle.System
     /// </summary>
     public partial class BattlePlayer
     {
-        private static readonly string[] kSkillNames = { "Blindness", "Vertigo", "Invincible", "SpeedUp" };
+        /// <summary>The skills 1101-1104 by their names in the skill and battle parameter tables.</summary>
+        internal static readonly string[] kSkillNames = { "Blindness", "Vertigo", "Invincible", "SpeedUp" };
 
         private void StartRules()
         {
@@ -21,7 +22,6 @@ namespace Module.Battle.System
             mController.AddListener(BRIRERELKeys.RobomasterSystemCurrentHP, OnHP, this);
             mController.AddListener(BRIRERELKeys.VisionMarker, OnMarkers, this);
             EventMachine.Register(BattleEventID.EventID_SendRandomSkill, OnUseSkill);
-            EventMachine.Register(BattleEventID.EventID_UI2RobotInfraredRay, OnInfraredRayCD);
             EventMachine.Register(BattleArenaEventID.EventID_RobotDead, OnDead);
             EventMachine.Register(BattleTeamEventID.EventID_RobotDead, OnDead);
             EventMachine.Register(BattleArenaEventID.EventID_RobotRevive, OnRevive);
@@ -34,7 +34,6 @@ namespace Module.Battle.System
             mController.RemoveListener(BRIRERELKeys.RobomasterSystemCurrentHP, OnHP, this);
             mController.RemoveListener(BRIRERELKeys.VisionMarker, OnMarkers, this);
             EventMachine.Unregister(BattleEventID.EventID_SendRandomSkill, OnUseSkill);
-            EventMachine.Unregister(BattleEventID.EventID_UI2RobotInfraredRay, OnInfraredRayCD);
             EventMachine.Unregister(BattleArenaEventID.EventID_RobotDead, OnDead);
             EventMachine.Unregister(BattleTeamEventID.EventID_RobotDead, OnDead);
             EventMachine.Unregister(BattleArenaEventID.EventID_RobotRevive, OnRevive);
@@ -81,13 +80,12 @@ namespace Module.Battle.System
         }
 
         /// <summary>An infrared skill (0 A, 1 B) fired: its cooldown, in seconds, from the skill table.</summary>
-        private void OnInfraredRayCD(params object[] args)
+        private void InfraredRayCD(int index, int skill)
         {
-            int skill = SettingManager.GetValue<int>("Battle", (int)args[0] == 0 ? "BattleSkillA" : "BattleSkillB");
             if (skill >= 1101 && skill <= 1104)
             {
                 int cd = ConfigurationManager.GetValue<int>("MultiPlayerConfigurationData", "SkillConfiguration", kSkillNames[skill - 1101], "cd");
-                EventMachine.SendEvent(CommonEventID.Event_RobotInfraredRaySkillCD, (int)args[0], cd / 1000f);
+                EventMachine.SendEvent(CommonEventID.Event_RobotInfraredRaySkillCD, index, cd / 1000f);
             }
         }
 

@@ -203,10 +203,12 @@ namespace Module.Battle.System
             mController.SendCameraDigitalZoom((int)args[0], args.Length < 2 || (bool)args[1]);
         }
 
-        /// <summary>Skill A (0) or B (1): the skill chosen in the Battle settings.</summary>
+        /// <summary>Skill A (0) or B (1): the skill chosen in the Battle settings, sent and cooling down.</summary>
         private void OnInfraredRay(params object[] args)
         {
-            mController.SendInfraredRay(SettingManager.GetValue<int>("Battle", (int)args[0] == 0 ? "BattleSkillA" : "BattleSkillB"));
+            int skill = SettingManager.GetValue<int>("Battle", (int)args[0] == 0 ? "BattleSkillA" : "BattleSkillB");
+            mController.SendInfraredRay(skill);
+            InfraredRayCD((int)args[0], skill);
         }
 
         private void OnAutoAimed(params object[] args)
