@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text;
 using COMMON;
 using LOGIC;
@@ -46,7 +47,7 @@ namespace BRIREREL.Tests
             }
             BRIREREL.Foundations.Singleton<global::Base.AppService.AccountManager>.Instance.DeleteModelsInFileAndMemory();
             StandIns.StandInRobotSet(mActivated, "{\"value\":false}");
-            foreach (var key in new[] { BRIRERELKeys.BRIRERELRobomasterSystemChannelsControl, BRIRERELKeys.BRIRERELRobomasterSystemBarrelFire, BRIRERELKeys.BRIRERELCameraDigitalZoomLevel, BRIRERELKeys.BRIRERELArmorUnderAttack, BRIRERELKeys.BRIRERELVisionMarkerRunningStatus }) StandIns.StandInRobotSet(key, "{}");
+            foreach (var key in new[] { BRIRERELKeys.BRIRERELRobomasterSystemChannelsControl, BRIRERELKeys.BRIRERELRobomasterSystemBarrelFire, BRIRERELKeys.BRIRERELCameraDigitalZoomLevel, BRIRERELKeys.BRIRERELArmorUnderAttack, BRIRERELKeys.BRIRERELVisionMarkerRunningStatus, BRIRERELKeys.BRIRERELRobomasterSystemAbilitiesAttack }) StandIns.StandInRobotSet(key, "{}");
             StandIns.SetNativeVariable("BRIREREL_WIFI_SSID", "");
             ConfigurationManager.ResetAllConfiguration();
             File.Delete(Common.DataPath + "/MultiPlayerConfiguration.xml");
@@ -449,6 +450,20 @@ namespace BRIREREL.Tests
             StandIns.StandInRobotSet(BRIRERELKeyHelper.GetKeyValueByKey(BRIRERELKeys.BRIRERELArmorUnderAttack), "{\"index\":2,\"damage\":600,\"playerID\":7,\"attackType\":0}");
             Host.Run(1);
             Assert.False(Shown(arena + "/DeadPanelNode/DeadPanel"));
+        }
+
+        [Fact]
+        public void J35_a_random_skill_from_a_skill_box_reaches_the_robot_when_used()
+        {
+            EnterBattle();
+            HostRoom("Arena");
+            Assert.True(Playing());
+            string random = View + "/FPVBattlePanel/ButtonRandomSkill";
+            Sight(47, 0.5);
+            int skill = 0;
+            Assert.True(Host.RunUntil(() => (skill = Enumerable.Range(1101, 4).FirstOrDefault(id => Shown(random + "/Skill" + id))) != 0, 60));
+            Host.Click(random + "/Button");
+            Assert.True(Host.RunUntil(() => RobotValue(BRIRERELKeys.BRIRERELRobomasterSystemAbilitiesAttack).Contains("\"skillID\":" + skill), 60));
         }
 
         [Fact]

@@ -22,6 +22,7 @@ namespace Module.Battle.System
             mController.AddListener(BRIRERELKeys.RobomasterSystemCurrentHP, OnHP, this);
             mController.AddListener(BRIRERELKeys.VisionMarker, OnMarkers, this);
             EventMachine.Register(BattleEventID.EventID_SendRandomSkill, OnUseSkill);
+            EventMachine.Register(BattleEventID.EventID_SendRandomSkillUI, OnRandomSkillSent);
             EventMachine.Register(BattleArenaEventID.EventID_RobotDead, OnDead);
             EventMachine.Register(BattleTeamEventID.EventID_RobotDead, OnDead);
             EventMachine.Register(BattleArenaEventID.EventID_RobotRevive, OnRevive);
@@ -34,6 +35,7 @@ namespace Module.Battle.System
             mController.RemoveListener(BRIRERELKeys.RobomasterSystemCurrentHP, OnHP, this);
             mController.RemoveListener(BRIRERELKeys.VisionMarker, OnMarkers, this);
             EventMachine.Unregister(BattleEventID.EventID_SendRandomSkill, OnUseSkill);
+            EventMachine.Unregister(BattleEventID.EventID_SendRandomSkillUI, OnRandomSkillSent);
             EventMachine.Unregister(BattleArenaEventID.EventID_RobotDead, OnDead);
             EventMachine.Unregister(BattleTeamEventID.EventID_RobotDead, OnDead);
             EventMachine.Unregister(BattleArenaEventID.EventID_RobotRevive, OnRevive);
@@ -77,6 +79,12 @@ namespace Module.Battle.System
         private void OnUseSkill(params object[] args)
         {
             CallCmdUseSkill();
+        }
+
+        /// <summary>The judge let this player use its random skill: the robot carries it out, as skills A and B.</summary>
+        private void OnRandomSkillSent(params object[] args)
+        {
+            mController.SendInfraredRay((int)args[0]);
         }
 
         /// <summary>An infrared skill (0 A, 1 B) fired: its cooldown, in seconds, from the skill table.</summary>
