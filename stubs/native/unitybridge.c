@@ -14,8 +14,8 @@
  * has no value, and is answered with an error, until one is sent. StandInRobotSet/Get, not part of
  * the bridge, are the robot's own side: a value it changes by itself, and the value it holds. While
  * the app asks for video (StartVideo until StopVideo) a linked robot sends generated RGB24 frames.
- * Its camera writes the photos and recordings the local album asks for into the album's folder; a
- * factory cross-activation is refused. */
+ * Its camera writes the photos and recordings the local album asks for into the album's folder,
+ * reporting a recording's time as it records; a factory cross-activation is refused. */
 #include <pthread.h>
 #include <stdint.h>
 #include <stdio.h>
@@ -720,11 +720,24 @@ static void on_addressing(uint32_t id, const char *json)
  * photo or recording the app asks for into that folder, each with its thumbnail beside it
  * ("name.jpg.thum.jpg" for name.jpg or name.mp4), named by the time taken. Pictures are plain grey JPEGs of the camera's size; a
  * recording is an MP4 with no frames whose movie header holds the time it was recording. Only a
- * connected robot takes them. */
+ * connected robot takes them. While it records, it reports the recording's time each second
+ * (RecordTime, milliseconds as a uint64). */
 enum { ALBUM = 7 };
-enum { ALBUM_PATH = 0, ALBUM_START_RECORDING = 2, ALBUM_STOP_RECORDING = 3, ALBUM_TAKE_PHOTO = 4 };
+enum { ALBUM_PATH = 0, ALBUM_START_RECORDING = 2, ALBUM_STOP_RECORDING = 3, ALBUM_TAKE_PHOTO = 4, ALBUM_RECORD_TIME = 7 };
 static char sAlbum[1024], sRecording[1100];
 static time_t sRecordingStart;
+static int sRecordRun;
+
+static void *record_time(void *arg)
+{
+    struct task *t = arg;
+    for (uint64_t ms = 1000; after(1000, t, &sRecordRun); ms += 1000) {
+        post((uint64_t)ALBUM << 32 | ALBUM_RECORD_TIME, &ms, sizeof ms, 0);
+        pthread_mutex_unlock(&sLock);
+    }
+    free(t);
+    return NULL;
+}
 
 /* A baseline greyscale JPEG, every 8x8 block flat grey: one-symbol Huffman tables make each block
  * two zero bits. */
@@ -798,12 +811,14 @@ static void on_album(uint32_t subtype, const char *text)
         album_name(sRecording, sizeof sRecording, "VID", ".mp4");
         write_mp4(sRecording, 0);
         sRecordingStart = time(NULL);
+        start_task(record_time, NULL, ++sRecordRun);
         break;
     case ALBUM_STOP_RECORDING:
         if (!sRecording[0]) break;
         write_mp4(sRecording, (uint32_t)(time(NULL) - sRecordingStart) * 1000);
         write_thumbnail(sRecording);
         sRecording[0] = 0;
+        sRecordRun++;
         break;
     }
 }

@@ -136,6 +136,8 @@ namespace BRIREREL.Tests
             Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELCameraMode) == "{\"value\":0}", 60));
             Host.Click(media + "/StartRecordButton");
             Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELCameraMode) == "{\"value\":1}", 60));
+            // The robot reports the recording's time as it goes, and the label counts it.
+            Assert.True(Host.RunUntil(() => Text(media + "/StopRecordButton/TimeText") != "00:00", 60));
             Host.Click(media + "/StopRecordButton");
             Host.Click(media + "/VoiceButton");
             Assert.Equal("{\"value\":true}", Robot(BRIRERELKeys.BRIRERELCameraAudio));

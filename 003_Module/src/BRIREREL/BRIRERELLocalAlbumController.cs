@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.InteropServices;
+using BRIREREL.Foundations;
 using BRIREREL.Robot.Service.Internal;
+using COMMON;
 using Module.MediaLibrary;
 using UnityEngine;
 
@@ -12,11 +15,26 @@ namespace BRIREREL
     /// (persistentDataPath/Media/), each with its thumbnail beside it, a picture named as the
     /// media's own picture would be ("name.jpg.thum.jpg" for "name.jpg" or "name.mp4"), as the
     /// simulator's photos and the media cells name it. Taking a photo or recording is asked of the
-    /// robot bridge (LocalAblum events), which writes the files into the folder it is given.
+    /// robot bridge (LocalAblum events), which writes the files into the folder it is given; the
+    /// recording's time it reports goes on to the app as Event_RecordVideoTimeUpdate.
     /// </summary>
-    public class BRIRERELLocalAlbumController
+    public class BRIRERELLocalAlbumController : IEventHandler
     {
         private const string kThumbnailSuffix = ".thum.jpg";
+
+        public BRIRERELLocalAlbumController()
+        {
+            BRIRERELUnityBridge.Instance().RegisterEventHandler(this, BRIRERELUnityEventType.LocalAblum);
+        }
+
+        public void OnEventCallback(BRIRERELUnityEvent e, IntPtr data, int length, ulong tag)
+        {
+            if (e.SubType == (uint)BRIRERELLocalAblumKeys.RecordTime)
+            {
+                ulong time = (ulong)Marshal.ReadInt64(data);
+                BRIRERELThreading.Instance.DispatchOnMainThread(() => EventMachine.SendEvent(CommonEventID.Event_RecordVideoTimeUpdate, time));
+            }
+        }
 
         public static string AlbumPath
         {
