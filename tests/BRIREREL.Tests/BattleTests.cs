@@ -452,11 +452,26 @@ namespace BRIREREL.Tests
         }
 
         [Fact]
-        public void J35_a_team_stronghold_is_held_after_four_sightings_of_its_marker()
+        public void J35_a_team_stronghold_is_held_after_four_sightings_of_its_marker_and_counted_in_both_players_results()
         {
             EnterBattle();
+            var thrown = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception) thrown.Add(text); };
             HostRoom("Team");
-            Assert.True(Playing());
+            StartClient("Bob");
+            Assert.True(ClientShows("UIViewRoot/ViewMenu", "ButtonEnterBattle", 60));
+            mClient.StandardInput.WriteLine("click UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterBattle");
+            Assert.True(ClientShows(Lobby + "/BottomBar", "Team[127.0.0.1]", 60));
+            mClient.StandardInput.WriteLine("click " + Lobby + "/BottomBar/Viewport/Content/Team[127.0.0.1]/ClientPanel/Button");
+            Assert.True(Host.RunUntil(() => NetworkManager.singleton.numPlayers == 2, 60));
+            mClient.StandardInput.WriteLine("toggle " + Room + "/ReadyButton on");
+            int state = -1;
+            EventMachine.Register(BattleEventID.EventID_JudgeStateChange, args => state = (int)args[0]);
+            Host.Toggle(Room + "/ReadyButton", true);
+            Assert.True(Host.RunUntil(() => Host.Find(View + "/BattlePanel") != null, 60));
+            // A short match: the judge reads the time when the players are ready.
+            ConfigurationManager.SetValue(15000, "MultiPlayerConfigurationData", "JudgeConfiguration", "Time", "value");
+            Assert.True(Host.RunUntil(() => state == 5 && Shown(View + "/BattlePanel/QuitButton"), 60));
             string stronghold = View + "/BattlePanel/StrongholdStatusPanel/Content/StrongholdA";
             foreach (double x in new[] { 0.1, 0.2, 0.3 })
             {
@@ -470,6 +485,18 @@ namespace BRIREREL.Tests
             Assert.Equal(1f, Host.Find(stronghold + "/Progress").GetComponent<Image>().fillAmount);
             Assert.True(Shown(View + "/BattlePanel/StrongholdSucce"));
             Assert.False(Shown(View + "/BattlePanel/StrongholdStatusPanel/Content/StrongholdC"));
+
+            // The host's robot (blue) hits Bob's: blue wins on score.
+            int self = DataPool.FindChild("BattleData", "LocalPlayerData", "ID").GetValue<int>();
+            mClient.StandardInput.WriteLine("robot BRIRERELArmorUnderAttack {\"index\":1,\"damage\":600,\"playerID\":" + self + ",\"attackType\":0}");
+            string title = View + "/AccountsPanel/Title";
+            Assert.True(Host.RunUntil(() => Shown(title + "/WIN"), 60));
+            Assert.Equal("1", TextAt(title + "/BluelTitle/Num"));
+            Assert.Equal("0", TextAt(title + "/RedTitle/Num"));
+            Assert.True(ClientShows(title, "LOSE", 60));
+            Assert.True(ClientShows(title + "/BluelTitle/Num", "Num [Text \"1\"]", 60));
+            Assert.True(ClientShows(title + "/RedTitle/Num", "Num [Text \"0\"]", 60));
+            Assert.Empty(thrown);
         }
 
         [Fact]

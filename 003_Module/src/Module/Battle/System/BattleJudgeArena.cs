@@ -37,7 +37,7 @@ namespace Module.Battle.System
 
         private class Result
         {
-            public int Time;
+            public int Time, BlueStrongHoldCount, RedStrongHoldCount;
             public List<Record> Players;
         }
 
@@ -94,7 +94,7 @@ namespace Module.Battle.System
                 Second();
             }
             State = state.GameEnd;
-            CallRpcGameEnd(Winner(), JsonConvert.SerializeObject(new Result { Time = elapsed, Players = mRecords.Values.ToList() }));
+            CallRpcGameEnd(Winner(), JsonConvert.SerializeObject(new Result { Time = elapsed, BlueStrongHoldCount = Held(ETeamType.EBlue), RedStrongHoldCount = Held(ETeamType.ERed), Players = mRecords.Values.ToList() }));
             yield return new WaitForSeconds(5);
             CallRpcReturnToRoom();
         }
@@ -124,6 +124,9 @@ namespace Module.Battle.System
 
         /// <summary>The mode's own end, before the time is up.</summary>
         protected virtual bool Ended() { return false; }
+
+        /// <summary>The number of strongholds team holds at the end (Team).</summary>
+        protected virtual int Held(ETeamType team) { return 0; }
 
         /// <summary>Whether a dead robot may revive (the Team room can turn it off).</summary>
         protected virtual bool Revives { get { return true; } }
@@ -356,6 +359,9 @@ namespace Module.Battle.System
             battle.DeleteChildData("JudgeData");
             LOGIC.Data judge = battle.CreatChildData("JudgeData", "JudgeData");
             judge.CreatChildData("Time", result.Time);
+            judge.CreatChildData("BlueStrongHoldCount", result.BlueStrongHoldCount);
+            judge.CreatChildData("RedStrongHoldCount", result.RedStrongHoldCount);
+            judge.CreatChildData("WinTeam", winnerTeam);
             int rank = -1;
             foreach (Record r in result.Players)
             {
@@ -608,6 +614,8 @@ namespace Module.Battle.System
             }
             return teams[0].Team;
         }
+
+        protected override int Held(ETeamType team) { return mOwner.Values.Count(o => o == (int)team); }
 
         protected override bool Revives { get { return Room("ReviveEnable", true); } }
         protected override global::System.Enum DeadID { get { return BattleTeamEventID.EventID_RobotDead; } }
