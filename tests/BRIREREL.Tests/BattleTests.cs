@@ -119,6 +119,16 @@ namespace BRIREREL.Tests
 
         /// <summary>Asks the second Player for its tree at path, about once a second while this app runs
         /// its frames, until it shows text.</summary>
+        /// <summary>A second Player, Bob, enters the Battle tile and joins the host's room of this mode.</summary>
+        private void BobJoins(string mode)
+        {
+            StartClient("Bob");
+            Assert.True(ClientShows("UIViewRoot/ViewMenu", "ButtonEnterBattle", 60));
+            mClient.StandardInput.WriteLine("click UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterBattle");
+            Assert.True(ClientShows(Lobby + "/BottomBar", mode + "[127.0.0.1]", 60));
+            mClient.StandardInput.WriteLine("click " + Lobby + "/BottomBar/Viewport/Content/" + mode + "[127.0.0.1]/ClientPanel/Button");
+        }
+
         private bool ClientShows(string path, string text, double seconds)
         {
             for (double waited = 0; waited < seconds; waited += 1)
@@ -227,11 +237,7 @@ namespace BRIREREL.Tests
         {
             EnterBattle();
             HostRoom("Team");
-            StartClient("Bob");
-            Assert.True(ClientShows("UIViewRoot/ViewMenu", "ButtonEnterBattle", 60));
-            mClient.StandardInput.WriteLine("click UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterBattle");
-            Assert.True(ClientShows(Lobby + "/BottomBar", "Team[127.0.0.1]", 60));
-            mClient.StandardInput.WriteLine("click " + Lobby + "/BottomBar/Viewport/Content/Team[127.0.0.1]/ClientPanel/Button");
+            BobJoins("Team");
             string seats = Room + "/PlayersInfo/Content/PlayerInfo_Red_";
             Assert.True(ClientShows(seats + "1", "\"Bob\"", 60));
 
@@ -398,11 +404,7 @@ namespace BRIREREL.Tests
             string settings = Room + "/RoomSettingPanel/HostModeSetting/Viewport/Content";
             for (int i = 0; i < 3; i++) Host.Click(settings + "/CheckPoint/ButtonSelect/Last");
             Host.Click(settings + "/LAP/ButtonSelect/Last");
-            StartClient("Bob");
-            Assert.True(ClientShows("UIViewRoot/ViewMenu", "ButtonEnterBattle", 60));
-            mClient.StandardInput.WriteLine("click UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterBattle");
-            Assert.True(ClientShows(Lobby + "/BottomBar", "Race[127.0.0.1]", 60));
-            mClient.StandardInput.WriteLine("click " + Lobby + "/BottomBar/Viewport/Content/Race[127.0.0.1]/ClientPanel/Button");
+            BobJoins("Race");
             Assert.True(Host.RunUntil(() => NetworkManager.singleton.numPlayers == 2, 60));
             mClient.StandardInput.WriteLine("toggle " + Room + "/ReadyButton on");
             Assert.True(Playing());
@@ -473,11 +475,7 @@ namespace BRIREREL.Tests
             var thrown = new System.Collections.Generic.List<string>();
             Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception) thrown.Add(text); };
             HostRoom("Team");
-            StartClient("Bob");
-            Assert.True(ClientShows("UIViewRoot/ViewMenu", "ButtonEnterBattle", 60));
-            mClient.StandardInput.WriteLine("click UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterBattle");
-            Assert.True(ClientShows(Lobby + "/BottomBar", "Team[127.0.0.1]", 60));
-            mClient.StandardInput.WriteLine("click " + Lobby + "/BottomBar/Viewport/Content/Team[127.0.0.1]/ClientPanel/Button");
+            BobJoins("Team");
             Assert.True(Host.RunUntil(() => NetworkManager.singleton.numPlayers == 2, 60));
             mClient.StandardInput.WriteLine("toggle " + Room + "/ReadyButton on");
             int state = -1;
