@@ -206,8 +206,8 @@ static int link_key(uint32_t id)
 
 /* Stores a value; a listened key whose value changed is pushed. The system connection going true
  * is preceded by the robot reporting again, oldest key first, each listened value it holds (its
- * product and working devices before its exceptions; not an event's; the link's keys follow as they
- * change), and then its configuration, which waits for the app to listen to its product (see
+ * exceptions last, after its product and working devices, whichever key was made first; not an
+ * event's; the link's keys follow as they change), and then its configuration, which waits for the app to listen to its product (see
  * START_LISTEN). */
 static void store(struct key *k, const char *json)
 {
@@ -215,8 +215,10 @@ static void store(struct key *k, const char *json)
     free(k->json);
     k->json = strdup(json);
     if (k->id == 0x05000001 && strstr(json, "true")) {
-        for (struct key *o = sKeys; o; o = o->next)
-            if (o->listening && o->json && !event_key(o->id) && !link_key(o->id)) post_reply(START_LISTEN, o->id, 0);
+        for (int last = 0; last < 2; last++)
+            for (struct key *o = sKeys; o; o = o->next)
+                if (o->listening && o->json && !event_key(o->id) && !link_key(o->id) && (o->id == 0x05000033) == last)
+                    post_reply(START_LISTEN, o->id, 0);
         if (lookup(KEY_PRODUCT)->listening) post_device_cfg();
     }
     if (k->listening) post_reply(START_LISTEN, k->id, 0);
