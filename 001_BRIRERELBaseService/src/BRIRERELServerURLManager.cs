@@ -1,4 +1,3 @@
-using System.IO;
 using BRIREREL.Base.Service.Internal;
 
 namespace BRIREREL.Base.Service
@@ -44,9 +43,9 @@ namespace BRIREREL.Base.Service
                 if (info.Extras.ContainsKey(lan))
                 {
                     string lan_str = info.Extras[lan];
-                    // Path.Combine inserts the platform's path separator, which on Windows is a
-                    // backslash rather than the '/' used in URLs.
-                    url_str = Path.Combine(url_str, lan_str);
+                    // URL parts are joined with '/', independent of the platform's path separator;
+                    // as with Path.Combine, an empty part adds no separator.
+                    url_str = url_str.Length == 0 || lan_str.Length == 0 || url_str.EndsWith("/") ? url_str + lan_str : url_str + "/" + lan_str;
                     return url_str;
                 }
             }
