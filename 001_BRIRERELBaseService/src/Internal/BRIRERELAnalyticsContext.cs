@@ -170,6 +170,9 @@ namespace BRIREREL.Base.Service.Internal
             AnalyticsSetAppVersion(GetNonnull(mCommonInfo.Version, "Unknown"));
             AnalyticsSetAppChannel(GetNonnull(mCommonInfo.Channel, "Unknown"));
             AnalyticsSetUserToken(GetNonnull(mCommonInfo.Token,"Unknown"));
+            AnalyticsSetAppLanguage(GetNonnull(mCommonInfo.Language, "Unknown"));
+            if (mCommonInfo.CountryCode != null)
+                AnalyticsSetCountryInfo(GetNonnull(mCommonInfo.Country), mCommonInfo.CountryCode);
 
             PrintCommonInfo();
         }
@@ -230,7 +233,8 @@ namespace BRIREREL.Base.Service.Internal
             // Null or empty input is ignored and keeps the previous language.
             if (string.IsNullOrEmpty(language)) return;
             mCommonInfo.Language = language;
-            AnalyticsSetAppLanguage(GetNonnull(language));
+            if (mInitializd)
+                AnalyticsSetAppLanguage(GetNonnull(language));
             PrintCommonInfo();
 
         }
@@ -256,7 +260,8 @@ namespace BRIREREL.Base.Service.Internal
 
             mCommonInfo.CountryCode = countryCode;
             mCommonInfo.Country = name;
-            AnalyticsSetCountryInfo(GetNonnull(name), GetNonnull(countryCode));
+            if (mInitializd)
+                AnalyticsSetCountryInfo(GetNonnull(name), GetNonnull(countryCode));
             PrintCommonInfo();
         }
 
