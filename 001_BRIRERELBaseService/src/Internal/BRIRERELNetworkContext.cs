@@ -38,6 +38,7 @@ namespace BRIREREL.Base.Service.Internal
             // Wi-Fi events can arrive off the main thread, so the handler moves its work onto the
             // main thread.
             BRIRERELNative.Windows.WiFi.OnWiFiChanged += OnWiFiSSIDChanged;
+            mCoroutine = mCoroutineTool.StartCoroutine(TestNetwork());
          }
 
         /// <summary>
