@@ -23,7 +23,7 @@ namespace BRIREREL.Native.MacOS.Internal
                 }
                 filelist = msg.Split('|');
             }
-            Handler?.Invoke((BRIRERELNativeResult) status, filelist);
+            Action<BRIRERELNativeResult, string[]> callback = Handler;
             if (Handler != null)
             {
                 foreach (Action<BRIRERELNativeResult, string[]> handler in Handler.GetInvocationList())
@@ -31,6 +31,7 @@ namespace BRIREREL.Native.MacOS.Internal
                     Handler -= handler;
                 }
             }
+            callback?.Invoke((BRIRERELNativeResult) status, filelist);
         }
     }
 }

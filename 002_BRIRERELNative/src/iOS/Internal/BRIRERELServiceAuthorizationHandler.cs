@@ -13,7 +13,7 @@ namespace BRIREREL.Native.iOS.Internal
         [MonoPInvokeCallback(typeof(DJIiOSNativeCallback))]
         public static void OnServiceAuthorization(int status, string msg)
         {
-            Handler?.Invoke((ServiceAuthorizationStatus) status);
+            Action<ServiceAuthorizationStatus> completed = Handler;
             if (Handler != null)
             {
                 foreach (Action<ServiceAuthorizationStatus> handler in Handler.GetInvocationList())
@@ -21,6 +21,7 @@ namespace BRIREREL.Native.iOS.Internal
                     Handler -= handler;
                 }
             }
+            completed?.Invoke((ServiceAuthorizationStatus) status);
         }
     }
 }

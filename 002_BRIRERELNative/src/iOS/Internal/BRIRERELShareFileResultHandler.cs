@@ -13,9 +13,9 @@ namespace BRIREREL.Native.iOS.Internal
         [MonoPInvokeCallback(typeof(DJIiOSNativeCallback))]
         public static void OnShareCompletedWithResult(int status, string msg)
         {
-            Handler?.Invoke((BRIRERELNativeResult) status, msg);
+            Action<BRIRERELNativeResult, string> completed = Handler;
             
-            // Removal from a snapshot means callbacks added during the invocation are removed too.
+            // Removal from a snapshot before the call means callbacks added during the invocation stay.
             if (Handler != null)
             {
                 foreach (Action<BRIRERELNativeResult, string> handler in Handler.GetInvocationList())
@@ -23,6 +23,7 @@ namespace BRIREREL.Native.iOS.Internal
                     Handler -= handler;
                 }
             }
+            completed?.Invoke((BRIRERELNativeResult) status, msg);
         }
     }
 }
