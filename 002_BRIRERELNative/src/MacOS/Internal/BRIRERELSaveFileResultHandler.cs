@@ -12,7 +12,7 @@ namespace BRIREREL.Native.MacOS.Internal
         [MonoPInvokeCallback(typeof(BRIRERELMacNativeCallback))]
         public static void OnSaveFileCompletion(int status, string msg)
         {
-            Handler?.Invoke((BRIRERELNativeResult) status);
+            Action<BRIRERELNativeResult> completed = Handler;
             if (Handler != null)
             {
                 // The invocation list is a snapshot, so removing entries inside the loop is safe.
@@ -21,6 +21,7 @@ namespace BRIREREL.Native.MacOS.Internal
                     Handler -= handler;
                 }
             }
+            completed?.Invoke((BRIRERELNativeResult) status);
         }
     }
 }
