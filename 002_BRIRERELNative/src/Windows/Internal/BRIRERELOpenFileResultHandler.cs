@@ -26,16 +26,17 @@ namespace BRIREREL.Native.Windows.Internal
                 }
                 filelist = msg.Split('|');
             }
-            Handler?.Invoke((BRIRERELNativeResult) status, filelist);
-            if (Handler != null)
+            Action<BRIRERELNativeResult, string[]> pending = Handler;
+            if (pending != null)
             {
                 // GetInvocationList returns a snapshot, so removing entries inside the loop is
                 // allowed.
-                foreach (Action<BRIRERELNativeResult, string[]> handler in Handler.GetInvocationList())
+                foreach (Action<BRIRERELNativeResult, string[]> handler in pending.GetInvocationList())
                 {
                     Handler -= handler;
                 }
             }
+            pending?.Invoke((BRIRERELNativeResult) status, filelist);
         }
     }
 }
