@@ -13,16 +13,17 @@ namespace BRIREREL.Native.Windows.Internal
         [MonoPInvokeCallback(typeof(BRIRERELWindowsNativeCallback))]
         public static void OnSaveFileCompletion(int status, string msg)
         {
-            Handler?.Invoke((BRIRERELNativeResult) status);
-            if (Handler != null)
+            Action<BRIRERELNativeResult> current = Handler;
+            if (current != null)
             {
-                // Subscribers are removed after the call, so each save request gets exactly one
+                // Subscribers are removed before the call, so each save request gets exactly one
                 // result.
-                foreach (Action<BRIRERELNativeResult> handler in Handler.GetInvocationList())
+                foreach (Action<BRIRERELNativeResult> handler in current.GetInvocationList())
                 {
                     Handler -= handler;
                 }
             }
+            current?.Invoke((BRIRERELNativeResult) status);
         }
     }
 }
