@@ -14,16 +14,17 @@ namespace BRIREREL.Native.Windows.Internal
         [MonoPInvokeCallback(typeof(BRIRERELWindowsNativeCallback))]
         public static void OnUpdateInBoundRulesCompletion(int status, string msg)
         {
-            Handler?.Invoke((BRIRERELNativeResult) status, msg);
-            if (Handler != null)
+            Action<BRIRERELNativeResult, string> current = Handler;
+            if (current != null)
             {
-                // The snapshot lets handlers be removed while iterating. Removal happens after
-                // invocation, so a handler added during the callback is removed too.
-                foreach (Action<BRIRERELNativeResult, string> handler in Handler.GetInvocationList())
+                // The snapshot lets handlers be removed while iterating. Removal happens before
+                // invocation, so a handler added during the callback stays.
+                foreach (Action<BRIRERELNativeResult, string> handler in current.GetInvocationList())
                 {
                     Handler -= handler;
                 }
             }
+            current?.Invoke((BRIRERELNativeResult) status, msg);
         }
     }
 }
