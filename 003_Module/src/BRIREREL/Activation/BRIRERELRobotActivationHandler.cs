@@ -191,6 +191,11 @@ namespace BRIREREL.Activation
             errorCode = RMActivationErrorCode.None;
             isRobotActivateCompleted = true;
             isServerActivateCompleted = true;
+            if (mCoroutine != null)
+            {
+                mCoroutineTool.StopCoroutine(mCoroutine);
+                mCoroutine = null;
+            }
             BRIRERELUnityEvent activateEvent = new BRIRERELUnityEvent(BRIRERELUnityEventType.BRIRERELActivationEventType,
                 (uint)BRIRERELActivationEventSubTypes.ActivateCancel);
             BRIRERELUnityBridge.Instance().SendEvent(activateEvent, null, 0);
