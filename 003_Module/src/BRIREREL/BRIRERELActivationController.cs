@@ -66,6 +66,7 @@ namespace BRIREREL
             mRobotActivation.Destroy();
             mGamePadActivation.Destroy();
             EventMachine.Unregister(CommonEventID.Event_Logic_LoginSucess, OnLoginSucess);
+            EventMachine.Unregister(CommonEventID.Event_RobotDeviceCfg, OnGetFirmwareVersion);
             BRIRERELServiceManager.Instance.Command.StopListening(this);
         }
 
