@@ -221,13 +221,12 @@ namespace BRIREREL
             }
             else if (BRIRERELPlatform.Windows)
             {
-                // The window is hidden while the native dialog is open and shown again only after
-                // a successful pick.
+                // The window is hidden while the native dialog is open and shown again once the
+                // dialog closes, whatever the result.
                 HideWindow();
                 BRIRERELNative.Windows.ShowOpenFileDialog(fileType, (result, filePaths) =>
             {
-                // On cancel or failure the callback leaves the window hidden, because ShowWindow
-                // is reached only on success.
+                // On cancel or failure only ShowWindow runs; listeners hear of successful picks.
                 if (result == BRIRERELNativeResult.Succeeded)
                 {
                     // The native callback may arrive off the main thread, so listeners and
@@ -240,6 +239,10 @@ namespace BRIREREL
                         ShowWindow();
                     });
                 }
+                else
+                {
+                    BRIRERELThreading.Instance.DispatchOnMainThread(ShowWindow);
+                }
             });
             }
             else if (BRIRERELPlatform.MacOS)
@@ -251,7 +254,7 @@ namespace BRIREREL
         {
             if (BRIRERELPlatform.Windows)
             {
-                // Unlike the open dialog, the window is restored whatever the save result is.
+                // As with the open dialog, the window is restored whatever the save result is.
                 HideWindow();
                 BRIRERELNative.Windows.ShowSaveFileDialog(filePath, result =>
                 {
