@@ -40,9 +40,8 @@ namespace Base.AppService
         {
             if (requestObject.request.method.Equals("POST",StringComparison.OrdinalIgnoreCase)) {
                 UnityWebRequest webRequest = UnityWebRequest.Post(requestObject.request.URLString, requestObject.request.parameters);
-                // headers is iterated unchecked, so requests must set a headers dictionary, even
-                // an empty one.
-                foreach (var h in requestObject.request.headers) {
+                // A request without a headers dictionary is sent with no extra headers.
+                if (requestObject.request.headers != null) foreach (var h in requestObject.request.headers) {
                     webRequest.SetRequestHeader(h.Key, h.Value);
                 }
                 // Set after the caller's headers, so it replaces any Content-Type they gave.
@@ -70,17 +69,16 @@ namespace Base.AppService
             } else if (requestObject.request.method.Equals("GET",StringComparison.OrdinalIgnoreCase)) {
                 StringBuilder sb = new StringBuilder();
                 foreach (var p in requestObject.request.parameters) {
-                    // Keys and values are not URL-encoded, so '&', '=' or spaces in them corrupt
-                    // the query. For a=1 and b=2 this builds "a=1&b=2&" before the trailing '&' is
-                    // cut.
-                    sb.Append(p.Key + "=" + p.Value + "&");
+                    // Keys and values are URL-encoded. For a=1 and b=2 this builds "a=1&b=2&"
+                    // before the trailing '&' is cut.
+                    sb.Append(Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(p.Value ?? "") + "&");
                 }
 
                 // With no parameters the URL still ends in a bare "?".
                 string url = requestObject.request.URLString + "?" + (sb.Length > 0 ? sb.ToString().Substring(0, sb.Length - 1) : string.Empty);
                 
                 UnityWebRequest webRequest = UnityWebRequest.Get(url);
-                foreach (var h in requestObject.request.headers) {
+                if (requestObject.request.headers != null) foreach (var h in requestObject.request.headers) {
                     webRequest.SetRequestHeader(h.Key, h.Value);
                 }
 
@@ -106,14 +104,14 @@ namespace Base.AppService
             } else if (requestObject.request.method.Equals("PUT",StringComparison.OrdinalIgnoreCase)){
                 StringBuilder sb = new StringBuilder();
                 foreach (var p in requestObject.request.parameters) {
-                    sb.Append(p.Key + "=" + p.Value + "&");
+                    sb.Append(Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(p.Value ?? "") + "&");
                 }
 
                 string paramContent = sb.Length > 0 ? sb.ToString().Substring(0, sb.Length - 1) : string.Empty;
                 
                 // The body is the same form string as GET, sent as PUT with form content type.
                 UnityWebRequest webRequest = UnityWebRequest.Put(requestObject.request.URLString, paramContent);
-                foreach (var h in requestObject.request.headers) {
+                if (requestObject.request.headers != null) foreach (var h in requestObject.request.headers) {
                     webRequest.SetRequestHeader(h.Key, h.Value);
                 }
                 webRequest.SetRequestHeader("Content-Type", "application/x-www-form-urlencoded");
