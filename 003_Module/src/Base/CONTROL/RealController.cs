@@ -1418,7 +1418,7 @@ namespace Base.CONTROL
             }
             else if (key == BRIRERELKeys.BRIRERELRobomasterSystemEnableGyroAttitudeAnglePush)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemEnableGyroAttitudeAnglePush, Listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemEnableGyroAttitudeAnglePush, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
@@ -1429,7 +1429,7 @@ namespace Base.CONTROL
             }
             else if (key == BRIRERELKeys.BRIRERELRobomasterSystemEnableGyroRotationRatePush)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemEnableGyroRotationRatePush, Listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemEnableGyroRotationRatePush, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
@@ -1440,7 +1440,7 @@ namespace Base.CONTROL
             }
             else if (key == BRIRERELKeys.BRIRERELMainControllerIMUCalibrationStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELMainControllerIMUCalibrationStatus, Listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELMainControllerIMUCalibrationStatus, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
@@ -1452,7 +1452,7 @@ namespace Base.CONTROL
             }
             else if (key == BRIRERELKeys.BRIRERELMainControllerIMUCalibrationCurrSide)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELMainControllerIMUCalibrationCurrSide, Listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELMainControllerIMUCalibrationCurrSide, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
@@ -1464,7 +1464,7 @@ namespace Base.CONTROL
             }
             else if (key == BRIRERELKeys.BRIRERELMainControllerIMUCalibrationProgress)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELMainControllerIMUCalibrationProgress, Listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELMainControllerIMUCalibrationProgress, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
@@ -1476,7 +1476,7 @@ namespace Base.CONTROL
             }
             else if (key == BRIRERELKeys.BRIRERELMainControllerIMUCalibrationFailCode)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELMainControllerIMUCalibrationFailCode, Listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELMainControllerIMUCalibrationFailCode, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
@@ -1488,7 +1488,7 @@ namespace Base.CONTROL
             }
             else if (key == BRIRERELKeys.BRIRERELMainControllerIMUCalibrationFinishFlag)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELMainControllerIMUCalibrationFinishFlag, Listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELMainControllerIMUCalibrationFinishFlag, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
@@ -1500,7 +1500,7 @@ namespace Base.CONTROL
             }
             else if (key == BRIRERELKeys.BRIRERELGimbalCalibrationStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELGimbalCalibrationStatus, Listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELGimbalCalibrationStatus, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
@@ -1512,7 +1512,7 @@ namespace Base.CONTROL
             }
             else if (key == BRIRERELKeys.BRIRERELGimbalCalibrationProgress)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELGimbalCalibrationProgress, Listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELGimbalCalibrationProgress, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
@@ -1524,7 +1524,7 @@ namespace Base.CONTROL
             }
             else if (key == BRIRERELKeys.BRIRERELWiFiLinkChannelSelectionMode)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELWiFiLinkChannelSelectionMode, Listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELWiFiLinkChannelSelectionMode, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
@@ -1536,7 +1536,7 @@ namespace Base.CONTROL
             }
             else if (key == BRIRERELKeys.BRIRERELWiFiLinkSNR)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELWiFiLinkSNR, Listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELWiFiLinkSNR, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
