@@ -361,12 +361,16 @@ namespace Base.CONTROL
 			float speed = (float)angle / duration;
 			gimbalCoroutine = StartGimbalMove((int)speed, axis);
 			StartCoroutine(gimbalCoroutine);
-			// When the timer fires, it stops whichever gimbal coroutine is current by then, which
-			// may be a later command.
+			IEnumerator angleCoroutine = gimbalCoroutine;
+			// When the timer fires, it stops the gimbal only if this command's coroutine is still
+			// the current one.
 			Singleton<ClockMachine>.It.CreateClock(duration, delegate
 			{
-				StopCoroutine(gimbalCoroutine);
-				SendStopGimbal();
+				if (gimbalCoroutine == angleCoroutine)
+				{
+					StopCoroutine(gimbalCoroutine);
+					SendStopGimbal();
+				}
 			});
 		}
 
