@@ -55,9 +55,8 @@ namespace Base.CONTROL
 		{
 			get
 			{
-				// Returns true when no target texture is set, the opposite of what the name reads
-				// as.
-				return GetComponent<Camera>().targetTexture == null;
+				// Returns true when a target texture is set.
+				return GetComponent<Camera>().targetTexture != null;
 			}
 			set
 			{
@@ -81,9 +80,9 @@ namespace Base.CONTROL
 			set
 			{
 				mSearchName = value;
-				// The returned coroutine is never started, so this call does nothing; a name
-				// change takes effect only after a later search.
-				SearchTargetWithName();
+				// Clears the current target and searches again with the new name.
+				mTarget = null;
+				StartCoroutine(SearchTargetWithName());
 			}
 		}
 
