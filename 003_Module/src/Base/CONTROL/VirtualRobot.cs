@@ -55,10 +55,8 @@ namespace Base.CONTROL
                 // The explosion object is shown exactly while HP is zero or below, so a revive
                 // above zero hides it again.
                 transform.Find("Explosion").gameObject.SetActive(mHP <= 0);
-                // Setters read mListener directly rather than through Listener. They depend on the
-                // listener already having been created, for example by the Update that sends
-                // gimbal angles.
-                mListener.Send(BRIREREL.BRIRERELKeys.BATTLE_ROBOT_CURR_HP, mHP);
+                // Setters go through Listener, which creates the listener on first use.
+                Listener.Send(BRIREREL.BRIRERELKeys.BATTLE_ROBOT_CURR_HP, mHP);
             }
         }
 
@@ -68,7 +66,7 @@ namespace Base.CONTROL
             set
             {
                 mMaxHP = value;
-                mListener.Send(BRIREREL.BRIRERELKeys.BATTLE_ROBOT_MAX_HP, mMaxHP);
+                Listener.Send(BRIREREL.BRIRERELKeys.BATTLE_ROBOT_MAX_HP, mMaxHP);
             }
         }
 
@@ -78,7 +76,7 @@ namespace Base.CONTROL
             set
             {
                 mBullets = value;
-                mListener.Send(BRIREREL.BRIRERELKeys.BATTLE_AMMO_INFO, mBullets);
+                Listener.Send(BRIREREL.BRIRERELKeys.BATTLE_AMMO_INFO, mBullets);
             }
         }
 
@@ -88,7 +86,7 @@ namespace Base.CONTROL
             set
             {
                 mMaxBullets = value;
-                mListener.Send(BRIREREL.BRIRERELKeys.BATTLE_AMMO_INFO, mMaxBullets);
+                Listener.Send(BRIREREL.BRIRERELKeys.BATTLE_AMMO_INFO, mMaxBullets);
             }
         }
 
@@ -433,6 +431,7 @@ namespace Base.CONTROL
             }
             else
             {
+                mCurrZoom = zoom;
                 U3DSingleton<VirtualCamera>.Instance.GetComponent<Camera>().fieldOfView = Mathf.Lerp(mUnRealMinZoom, mUnRealMaxZoom, (zoom - mRealMinZoom) * 1f / (mRealMaxZoom - mRealMinZoom));
             }
         }
@@ -441,9 +440,10 @@ namespace Base.CONTROL
         {
             while (mTargetZoom != mCurrZoom)
             {
-                mCurrZoom = (long)Mathf.Lerp(mCurrZoom, mTargetZoom, Time.deltaTime * 10f);
-                // Truncation to long can stall the lerp short of the target, so a gap under 2
-                // snaps it to the target.
+                var nextZoom = Mathf.Lerp(mCurrZoom, mTargetZoom, Time.deltaTime * 10f);
+                mCurrZoom = (long)(mTargetZoom > mCurrZoom ? Mathf.Ceil(nextZoom) : Mathf.Floor(nextZoom));
+                // Rounding toward the target keeps the lerp moving, and a gap under 2 snaps it
+                // to the target.
                 mCurrZoom = Mathf.Abs((mTargetZoom - mCurrZoom)) < 2 ? mTargetZoom : mCurrZoom;
                 U3DSingleton<VirtualCamera>.Instance.GetComponent<Camera>().fieldOfView = Mathf.Lerp(mUnRealMinZoom, mUnRealMaxZoom, (mCurrZoom - mRealMinZoom) * 1f / (mRealMaxZoom - mRealMinZoom));
                 yield return true;
