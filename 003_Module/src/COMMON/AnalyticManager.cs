@@ -12,7 +12,7 @@ namespace COMMON
 
     /// <summary>
     /// Sends usage analytics only after the "ProductImprove" setting turns on; turning it off later
-    /// does not call Exit, so collection continues until this object is destroyed.
+    /// calls Exit, which stops collection.
     /// </summary>
     public class AnalyticManager : MonoBehaviour
     {
@@ -208,6 +208,10 @@ namespace COMMON
             {
                 Initilize();
             }
+            else
+            {
+                Exit();
+            }
         }
 
         /// <summary>
@@ -321,7 +325,7 @@ namespace COMMON
                 else if (functionName == "lab_myprograme")
                 {
                     Dictionary<string, string> argsDict = new Dictionary<string, string>();
-                    argsDict.Add("label", "lab_road_to_mastery");
+                    argsDict.Add("label", "lab_myprograme");
 
                     bool isBegin = (bool)args[2];
                     if (isBegin)
