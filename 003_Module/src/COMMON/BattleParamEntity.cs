@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -121,13 +122,13 @@ namespace COMMON
         public string GetSeriData()
         {
             StringBuilder data = new StringBuilder();
-            data.Append(RadomSkillCd + ",");
-            data.Append(VertigoTime + ",");
-            data.Append(BlindnessTime + ",");
-            data.Append(SpeedUpTime + ",");
-            data.Append(InvincibleTime + ",");
-            data.Append(DeadToInjured + ",");
-            data.Append(ReviveGodTime + ",");
+            data.Append(RadomSkillCd.ToString(CultureInfo.InvariantCulture) + ",");
+            data.Append(VertigoTime.ToString(CultureInfo.InvariantCulture) + ",");
+            data.Append(BlindnessTime.ToString(CultureInfo.InvariantCulture) + ",");
+            data.Append(SpeedUpTime.ToString(CultureInfo.InvariantCulture) + ",");
+            data.Append(InvincibleTime.ToString(CultureInfo.InvariantCulture) + ",");
+            data.Append(DeadToInjured.ToString(CultureInfo.InvariantCulture) + ",");
+            data.Append(ReviveGodTime.ToString(CultureInfo.InvariantCulture) + ",");
             data.Append(GunSpeed + ",");
             data.Append(ChaosModeSpeed + ",");
             data.Append(KillScore + ",");
@@ -155,8 +156,8 @@ namespace COMMON
             try
             {
                 // A null string throws here; the catch logs it and rethrows. GetSeriData and this
-                // parse both use the current culture, so a culture whose decimal separator is a
-                // comma splits "1,5" into two parts and fails the length check.
+                // parse both use the invariant culture for floats, so the decimal separator is
+                // always a dot and never splits a value.
                 string[] res = data.Split(',');
                 // The count must match the 19 fields written by GetSeriData, in the same order;
                 // adding a field means updating ParamsNum, both index lists and the config keys
@@ -165,13 +166,13 @@ namespace COMMON
                 {
                     // Fields are assigned one by one, so if a later Parse throws, the earlier
                     // fields already hold the new values and the rest keep the old ones.
-                    RadomSkillCd = float.Parse(res[0]);
-                    VertigoTime = float.Parse(res[1]);
-                    BlindnessTime = float.Parse(res[2]);
-                    SpeedUpTime = float.Parse(res[3]);
-                    InvincibleTime = float.Parse(res[4]);
-                    DeadToInjured = float.Parse(res[5]);
-                    ReviveGodTime = float.Parse(res[6]);
+                    RadomSkillCd = float.Parse(res[0], CultureInfo.InvariantCulture);
+                    VertigoTime = float.Parse(res[1], CultureInfo.InvariantCulture);
+                    BlindnessTime = float.Parse(res[2], CultureInfo.InvariantCulture);
+                    SpeedUpTime = float.Parse(res[3], CultureInfo.InvariantCulture);
+                    InvincibleTime = float.Parse(res[4], CultureInfo.InvariantCulture);
+                    DeadToInjured = float.Parse(res[5], CultureInfo.InvariantCulture);
+                    ReviveGodTime = float.Parse(res[6], CultureInfo.InvariantCulture);
                     GunSpeed = int.Parse(res[7]);
                     ChaosModeSpeed = int.Parse(res[8]);
                     KillScore = int.Parse(res[9]);
