@@ -285,10 +285,10 @@ namespace COMMON
             // budget faster than ASCII and the cut depends on the platform encoding.
             if (Encoding.Default.GetBytes(originalText).Length > bytesAfterCut)
             {
-                // The search bounds are character counts: at least half the byte limit fits, since
-                // each char takes at least one byte, and no more than the limit can fit; both are
+                // The search bounds are character counts: the empty prefix always fits, and no more
+                // than the limit can fit, since each char takes at least one byte; both are
                 // clamped to the text length.
-                int left = bytesAfterCut / 2;
+                int left = 0;
                 int right = bytesAfterCut;
                 left = left > originalText.Length ? originalText.Length : left;
                 right = right > originalText.Length ? originalText.Length : right;
@@ -324,7 +324,7 @@ namespace COMMON
                         // One more character is removed to make room for "..."; for example, text
                         // with 20 ASCII characters and a limit of 10 gives 9 characters plus
                         // "...".
-                        finalStr = originalText.Substring(0, left - 1);
+                        finalStr = originalText.Substring(0, Math.Max(left - 1, 0));
                         finalStr += "...";
                     }
                 }
