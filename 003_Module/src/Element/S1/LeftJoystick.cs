@@ -456,9 +456,9 @@ namespace Element.S1
 				root.mCurrStickPos = currStickPos;
 				root.mCurrRockerPos = root.mDefaultPos;
 
-				// This compares absolute screen coordinates, so it is true whenever the default
-				// position is away from the origin, even with no key held.
-				root.mIsTouch = currStickPos.y != 0 || currStickPos.x != 0;
+				// This compares against the default position, so it is true only while a key
+				// moves the stick away from it.
+				root.mIsTouch = currStickPos.y != root.mDefaultPos.y || currStickPos.x != root.mDefaultPos.x;
 			}
 
 			public override void Exit(LeftJoystick root)
