@@ -48,10 +48,13 @@ namespace Element.S1
 
             InitilizeState();
 
-            ControllerTpye.StartListener((value) => {
-                SetControllerType (value);
-            });
+            ControllerTpye.StartListener(SetControllerType);
             SetControllerType (ControllerTpye.GetValue<int>());
+        }
+
+        void OnDestroy()
+        {
+            ControllerTpye.StopListener(SetControllerType);
         }
 
 		void Start()

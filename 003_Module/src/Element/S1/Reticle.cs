@@ -88,19 +88,23 @@ namespace Element.S1
 
             SetReticleType(ReticleTypeData.GetValue<int>());
 
-            ReticleTypeData.StartListener((i) =>
-                {
-                    SetReticleType((int)i);
-                });
+            ReticleTypeData.StartListener(OnReticleTypeChange);
 
             IDataNode fpvFullDisplay = SettingManager.GetSettingData("Display", "FPVFullDisplay");
 
             SetFPVSize (fpvFullDisplay.GetValue<bool>());
 
-            fpvFullDisplay.StartListener((i) =>
-                {
-                    SetFPVSize((bool)i);
-                });
+            fpvFullDisplay.StartListener(OnFPVFullDisplayChange);
+        }
+
+        void OnReticleTypeChange(object i)
+        {
+            SetReticleType((int)i);
+        }
+
+        void OnFPVFullDisplayChange(object i)
+        {
+            SetFPVSize((bool)i);
         }
 
         void OnDestroy()
@@ -109,6 +113,8 @@ namespace Element.S1
             EventMachine.Unregister (CommonEventID.Event_RobotCameraDigitalZoom, OnRobotCameraDigitalZoom);
             EventMachine.Unregister (ElementEventID.Event_SafeModeLock, OnSafeModeChange);
             mController.RemoveListener (BRIRERELKeys.Sight_Position, OnSightPositionUpdate, this);
+            ReticleTypeData.StopListener(OnReticleTypeChange);
+            SettingManager.GetSettingData("Display", "FPVFullDisplay").StopListener(OnFPVFullDisplayChange);
         }
 
         void Update()

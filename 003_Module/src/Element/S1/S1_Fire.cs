@@ -308,6 +308,11 @@ namespace Element.S1
             Controller.PullValue(BRIRERELKeys.GimbalAttitude, OnGimbalUpdate);
         }
 
+        private void OnGunTypeChange(object type)
+        {
+            SetGunType((int)type);
+        }
+
         /// <summary>
         /// Type 0 uses the standard blaster sprites, and any other value uses the virtual-attack
         /// sprites. Only type 0 is subject to the safety lock in Update.
@@ -338,7 +343,7 @@ namespace Element.S1
         {
             mStateMachine = new IStateMachine<S1_Fire, State>(this);
 
-            Guntype.StartListener(type => { SetGunType((int)type); });
+            Guntype.StartListener(OnGunTypeChange);
             // Lab mode always shows the type 0 sprites on start. The listener above can still
             // change them later.
             SetGunType(mMode == Mode.Lab ? 0 : Guntype.GetValue<int>());
@@ -361,6 +366,10 @@ namespace Element.S1
             // Switching to None runs the current state's Exit, which unregisters its events before
             // the object is gone.
             mStateMachine.ChangeState(State.None);
+            Guntype.StopListener(OnGunTypeChange);
+            IsForceTouchData.StopListener(Set3DTouchSetting);
+            ControllerTpye.StopListener(SetControllerType);
+            SafeMode.StopListener(SetSafeMode);
             EventMachine.Unregister(CommonEventID.Event_RobotLockControl, OnLockControl);
             EventMachine.Unregister(CommonEventID.Event_RobotLockGun, OnLockControl);
             EventMachine.Unregister(CommonEventID.Event_RobotIsConnect, OnRobotConnect);

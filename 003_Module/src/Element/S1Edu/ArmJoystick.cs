@@ -71,11 +71,13 @@ namespace Element.S1Edu
 
             // Switches the state machine whenever the setting changes. The direct call below
             // applies the value current at startup.
-            ControllerTpye.StartListener((value) =>
-            {
-                SetControllerType(value);
-            });
+            ControllerTpye.StartListener(SetControllerType);
             SetControllerType(ControllerTpye.GetValue<int>());
+        }
+
+        void OnDestroy()
+        {
+            ControllerTpye.StopListener(SetControllerType);
         }
 
         void Start()
