@@ -693,13 +693,14 @@ namespace Element.S1
             }
 
             /// <summary>
-            /// Clears the right flag. The pad and mouse flags set by this state are not cleared
-            /// here.
+            /// Clears the right flag and the pad and mouse flags set by this state.
             /// </summary>
             public override void Exit()
             {
                 Root.ShowFireButton(true);
                 Root.mIsRightButtonFire = false;
+                Root.mIsPadClick = false;
+                Root.mIsMouseClick = false;
                 EventMachine.Unregister(CommonEventID.Event_GamePadMouseLeftButton, Root.OnFireMouseButton);
                 EventMachine.Unregister(CommonEventID.Event_GamePadFire, Root.OnPadFireButton);
             }
