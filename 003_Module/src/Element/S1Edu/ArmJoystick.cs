@@ -459,8 +459,8 @@ namespace Element.S1Edu
                 }
                 root.mCurrStickPos = pos;
                 root.mCurrRockerPos = root.mDefaultPos;
-                // Compares the absolute position rather than the offset from mDefaultPos.
-                root.mIsTouch = pos.y != 0 || pos.x != 0;
+                // Compares the position with mDefaultPos, so only a pressed key counts as input.
+                root.mIsTouch = pos != root.mDefaultPos;
             }
 
             public override void Exit(ArmJoystick root)
