@@ -12,10 +12,10 @@ using DG.Tweening;
 public class FirmwareUpgradeInfo : MonoBehaviour
 {
     /// <summary>
-    /// Starts as DeviceUpgradeing, so a first state event carrying that same value is ignored and
-    /// leaves the badge as laid out in the scene.
+    /// Starts as DeviceUpgradeing; the first state event is always shown, whatever its value.
     /// </summary>
     FirmwareUpgradeState m_currentState = FirmwareUpgradeState.DeviceUpgradeing;
+    bool mHasState = false;
     Image mInfoBackground;
     Image mInfoTipsLight;
     TextLanguages mInfoStatusText;
@@ -72,8 +72,9 @@ public class FirmwareUpgradeInfo : MonoBehaviour
         bool autoHide = (bool)args[1];
         // Repeated events for the same state are ignored, so a resent Downloading state does not
         // reset the progress text.
-        if(state != m_currentState)
+        if(!mHasState || state != m_currentState)
         {
+            mHasState = true;
             m_currentState = state;
             // Every new state first hides the badge and stops blinking; only the cases below show
             // it again, so unlisted states stay hidden.

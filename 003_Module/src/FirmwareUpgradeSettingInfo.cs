@@ -14,6 +14,7 @@ using static UnityEngine.UI.GridLayoutGroup;
 public class FirmwareUpgradeSettingInfo : MonoBehaviour
 {
     FirmwareUpgradeState m_currentState = FirmwareUpgradeState.DeviceUpgradeing;
+    private bool mHasState = false;
     Image mInfoTipsLight;
     Text mInfoStatusText;
     CanvasGroup mLightCanvasGroup;
@@ -63,8 +64,9 @@ public class FirmwareUpgradeSettingInfo : MonoBehaviour
     {
         // State arrives boxed in args[0]; a repeat of the current state changes nothing.
         FirmwareUpgradeState state =(FirmwareUpgradeState)args[0];
-        if(state != m_currentState)
+        if(!mHasState || state != m_currentState)
         {
+            mHasState = true;
             m_currentState = state;
             mFadeTweener.Pause();
             mInfoTipsLight.sprite = mUpdateBlue;
