@@ -56,9 +56,9 @@ namespace Internal {
 				//激活协议
 				urlInfo = new URLInfo {
 					//debug调试服URL（只在开发时使用）
-					DebugURL = "https://content.example/agreement/robomaster",
+					DebugURL = "https://content.example/agreement/robomaster/",
 					//release正式服URL
-					ReleaseURL = "https://content.example/agreement/robomaster",
+					ReleaseURL = "https://content.example/agreement/robomaster/",
 				};
 				urlInfo.Extras.Add (LocaleController.ZH_ZH_LANGUAGE, "products-term-of-use-cn.html");
 				urlInfo.Extras.Add (LocaleController.EN_US_LANGUAGE, "products-term-of-use-en.html");
@@ -236,7 +236,7 @@ namespace Internal {
 					//release正式服URL
 					ReleaseURL = "https://content.example/agreement/robomaster/",
 				};
-				// This base ends with a slash, unlike the device terms base above, although both
+				// This base ends with a slash, like the device terms base above, and both
 				// take file-name suffixes.
 				urlInfo.Extras.Add (LocaleController.ZH_ZH_LANGUAGE, "app-term-of-use-cn.html");
 				urlInfo.Extras.Add (LocaleController.EN_US_LANGUAGE, "app-term-of-use-en.html");
