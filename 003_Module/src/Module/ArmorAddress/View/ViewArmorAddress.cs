@@ -160,8 +160,11 @@ namespace Module.ArmorAddress.View
             {
                 // Skipping needs user confirmation; the step advances only in the confirm
                 // callback, after the robot is told to skip.
+                int nStep = CurrStep;
                 InfoShow.ShowSelectPrompt(Languages.GetTextByKey("popup_armorerror_desc"), () =>
                 {
+                    if (CurrStep != nStep)
+                        return;
                     mControl.SendArmorResetIDSkip();
                     mIsSkip = true;
                     CurrStep++;
