@@ -17,6 +17,7 @@ namespace Module.Battle.System
         public static NatDiscovery Instance;
         private StateMachine<NatDiscovery> mStateMachine;
         private RoomInfo mHostInfo;
+        private bool mIsHosting;
         public int mPort = 47777;
 
         #endregion
@@ -119,6 +120,7 @@ namespace Module.Battle.System
                     root.StopBroadcast();
                 }
 
+                root.mIsHosting = true;
                 root.SetBroadCastData();
                 root.Initialize();
 
@@ -144,6 +146,8 @@ namespace Module.Battle.System
                     root.StopCoroutine(mBroadcastRoutine);
                     mBroadcastRoutine = null;
                 }
+
+                root.mIsHosting = false;
 
                 if (root.running)
                 {
@@ -290,11 +294,11 @@ namespace Module.Battle.System
 
 
                 // The restart as server is delayed one second so the stopped broadcast has time to
-                // wind down; the check inside skips the start if something already made this a
-                // server in the meantime.
+                // wind down; the check inside skips the start if the host state was left or
+                // something already made this a server in the meantime.
                 Singleton<ClockMachine>.It.CreateClock(1.0f,()=>
                 {
-                    if (isServer == false)
+                    if (mIsHosting && isServer == false)
                     {
                         StartAsServer();
                     }
