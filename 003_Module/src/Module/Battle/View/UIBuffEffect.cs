@@ -24,10 +24,10 @@ namespace Module.Battle.View
             }
         }
         /// <summary>
-        /// Registration happens in OnEnable but removal only here, so disabling and re-enabling
-        /// registers the handler again without unregistering it.
+        /// Registration happens in OnEnable and removal here, so each enable pairs with one
+        /// disable.
         /// </summary>
-        private void OnDestroy()
+        private void OnDisable()
         {
             if (SingleOrBattle)
                 EventMachine.Unregister(SinglePlayer.SPEventID.Event_RobotBuff, OnRobotBuff);
