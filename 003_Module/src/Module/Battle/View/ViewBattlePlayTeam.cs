@@ -782,11 +782,10 @@ namespace Module.Battle.View
 
             RectTransform reviveMarkerget1 = reviverObj1.GetComponent<RectTransform>();
             var widthRatio1 = 1920f / Screen.width;
-            // Screen.width * widthRatio1 reduces to 1920, and the height term to Screen.height *
-            // 1920 / Screen.width. At 1920x1080 both factors are simply 1920 and 1080. This rect
-            // is placed without the centre shift used for the first one.
-            reviveMarkerget1.anchoredPosition = new Vector2((visionRect1.X) * (Screen.width * widthRatio1), -visionRect1.Y * (Screen.height * widthRatio1));
-            reviveMarkerget1.sizeDelta = new Vector2(visionRect1.Width * (Screen.width * widthRatio1), visionRect1.Height * (Screen.height * widthRatio1));
+            // This rect is placed like the first one: normalized, centred on the FPV panel, with
+            // Y flipped.
+            reviveMarkerget1.anchoredPosition = new Vector2((visionRect1.X - 0.5f) * FPVSize.x, -((visionRect1.Y - 0.5f) * FPVSize.y));
+            reviveMarkerget1.sizeDelta = new Vector2(visionRect1.Width * FPVSize.x, visionRect1.Height * FPVSize.y);
 
             reviveMarkerget1.DOPunchScale(Vector3.one * 1.1f, 0.5f, 10, 1).OnComplete(() =>
             {
