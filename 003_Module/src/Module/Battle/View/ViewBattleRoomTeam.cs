@@ -244,7 +244,8 @@ namespace Module.Battle.View
                 // OnChangeGameMaxHp multiplies by 100 again.
                 setting.Find("HostModeSetting/Viewport/Content/Armor/ButtonSelect").GetComponent<ButtonSelect>().mCurrSelect = maxHp / 100 - 1;
                 setting.Find("HostModeSetting/Viewport/Content/Armor/ButtonSelect/Text").GetComponent<Text>().text = maxHp.ToString();
-                setting.Find("HostModeSetting/Viewport/Content/Speed/ButtonSelect").GetComponent<ButtonSelect>().mCurrSelect = speedMode; ;
+                setting.Find("HostModeSetting/Viewport/Content/Speed/ButtonSelect").GetComponent<ButtonSelect>().mCurrSelect = speedMode;
+                mSpeed = speedMode;
                 string speedModeStr = Languages.GetTextByKey("battle_room_race_slow");
                 // Speed 0 is slow and 1 is middle; every other value shows as fast.
                 if (speedMode == 0)
@@ -697,8 +698,8 @@ namespace Module.Battle.View
         public void OnChnageSpeed()
         {
             int speed = transform.Find("RoomSettingPanel/HostModeSetting/Viewport/Content/Speed/ButtonSelect").GetComponent<ButtonSelect>().mCurrSelect;
-            // A speed event is sent only when the index differs from the last one. mSpeed starts
-            // at 1, so choosing index 1 first sends nothing.
+            // A speed event is sent only when the index differs from the last one. mSpeed holds
+            // the last received or sent index, so choosing that same index sends nothing.
             if (speed != mSpeed)
             {
                 mSpeed = speed;
