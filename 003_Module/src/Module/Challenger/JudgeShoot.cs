@@ -120,7 +120,7 @@ namespace Module.Challenger
         {
             // The End state already sends the closing stay-duration event, so it is only sent here
             // when leaving mid-game.
-            if ((state)mStateMachine.CurrentStateKey() != state.End)
+            if (mStateMachine != null && (state)mStateMachine.CurrentStateKey() != state.End)
             {
                 EventMachine.SendEvent(CommonEventID.Event_Analytic, "rm_app_function_stay_duration", "single_challenge_shoot", false);
             }
@@ -132,15 +132,17 @@ namespace Module.Challenger
             // OverheatIncrease is reset to 0 and not to a saved value, unlike the gun type.
             ConfigurationManager.SetValue(0, new string[4] { "SinglePlayerConfigurationData", "JudgeConfiguration", "OverheatIncrease", "value" });
             records = new List<Record>();
-            // mStateMachine is created in RePlay only when the device is connected. If it never
-            // was, this call and the check in OnDisable would hit a null machine.
-            mStateMachine.End();
+            // mStateMachine is created in RePlay only when the device is connected, so it may
+            // still be null here.
+            if (mStateMachine != null)
+                mStateMachine.End();
             EventMachine.Unregister(ChallengerEventID.ReadyAnimaEnd, OnReadyAnimaEnd);
         }
 
         private void Update()
         {
-            mStateMachine.Update();
+            if (mStateMachine != null)
+                mStateMachine.Update();
         }
 
         /// <summary>
