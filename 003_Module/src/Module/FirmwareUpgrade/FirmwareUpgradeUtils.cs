@@ -97,9 +97,8 @@ namespace Module.FirmwareUpgrade
             }
 
             var index = content.IndexOf("<brirerel>");
-            // Rejects the content when the root tag is absent, and also when it is at position 0,
-            // so content must have some prefix before the tag.
-            if (index <= 0)
+            // Rejects the content when the root tag is absent.
+            if (index < 0)
             {
                 Debug.Log("CFG 文件错误");
                 return false;
@@ -139,6 +138,7 @@ namespace Module.FirmwareUpgrade
                     pCfgRelease.version = lastNode.Attributes["version"].Value;
                     pCfgRelease.antirollback = lastNode.Attributes["antirollback"].Value;
                     pCfgRelease.antirollback_ext = lastNode.Attributes["antirollback_ext"].Value;
+                    pCfgRelease.enforce = lastNode.Attributes["enforce"]?.Value;
                     pCfgRelease.enforce_ext = lastNode.Attributes["enforce_ext"].Value;
                     pCfgRelease.enforce_time = lastNode.Attributes["enforce_time"].Value;
                     pCfgRelease.from = lastNode.Attributes["from"].Value;

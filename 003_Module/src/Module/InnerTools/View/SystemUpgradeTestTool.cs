@@ -688,7 +688,7 @@ namespace Module.InnerTools.View
                 pCfgRelease = new FirmwareRelease();
             }
             int sPos = content.IndexOf("<brirerel>");
-            if (sPos <= 0)
+            if (sPos < 0)
             {
                 Debug.Log("CFG 文件错误");
                 return false;
