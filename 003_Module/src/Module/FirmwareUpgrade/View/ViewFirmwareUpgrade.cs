@@ -13,6 +13,7 @@ namespace Module.FirmwareUpgrade.View
         public Sprite mPopupSucced;
 
         FirmwareUpgradeState m_currentState;
+        bool m_hasState;
 
         GameObject mPageChecking;
         GameObject mPageLastVersion;
@@ -152,8 +153,9 @@ namespace Module.FirmwareUpgrade.View
         public void OnStateChange(params object[] args)
         {
             FirmwareUpgradeState state = (FirmwareUpgradeState)(args[0]);
-            if (state != m_currentState)
+            if (!m_hasState || state != m_currentState)
             {
+                m_hasState = true;
                 m_currentState = state;
                 ShowPage(m_currentState, true);
             }
