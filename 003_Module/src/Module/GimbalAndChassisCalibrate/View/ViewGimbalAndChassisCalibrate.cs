@@ -243,7 +243,7 @@ namespace Module.GimbalAndChassisCalibrate.View
                     // on the horizontal side and the mount stage has not begun.
                     if(mIMUCalibrateCurrSide == IMUCalibrationCurrSide.linear_horizontal && mGimbalCalibrateStatus == ECalibrateStatus.EInit)
                     {
-                        mGimbalCalibrateStatus = ECalibrateStatus.EProgress;
+                        mGimbalCalibrateStatus = ECalibrateStatus.EWait;
                         StartCoroutine(startCalibrateGimbal());
                         return;
                     }
@@ -382,9 +382,9 @@ namespace Module.GimbalAndChassisCalibrate.View
 
         private void OnGimbalCalibrateStatusCallBack(params object[] args)
         {
-            // Only the first status event while the camera mount is in progress is handled. The
-            // status is set to EFinish before the switch, so later events are ignored, including
-            // after IN_PROGRESS.
+            // Only status events while the camera mount is in progress are handled. The status
+            // is set to EFinish before the switch and IN_PROGRESS restores it, so later events
+            // are ignored once a result has arrived.
             if (mGimbalCalibrateStatus != ECalibrateStatus.EProgress)
                 return;
             mGimbalCalibrateStatus = ECalibrateStatus.EFinish;
@@ -392,6 +392,7 @@ namespace Module.GimbalAndChassisCalibrate.View
             switch (status)
             {
                 case BRIREREL.GimbalCalibrationStatus.IN_PROGRESS:
+                    mGimbalCalibrateStatus = ECalibrateStatus.EProgress;
                     break;
                 case BRIREREL.GimbalCalibrationStatus.CALIBRATION_FAILED:
                     CalibrateEndStatus(ECalibrateEndStatus.eFaild);
