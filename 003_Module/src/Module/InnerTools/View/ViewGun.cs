@@ -239,14 +239,13 @@ public class ViewGun : UITool
             else if (insfraredCurrentMode == GunFireMode.many)
             {
                 modeType = 2;
-                // This infrared branch reads the water slider and time field rather than the
-                // infrared ones.
-                param = (uint)slider.value;
+                // This infrared branch reads the infrared slider and time field.
+                param = (uint)insfraredSlider.value;
             }
             else if (insfraredCurrentMode == GunFireMode.continuous)
             {
                 modeType = 3;
-                param = uint.Parse(timeField.text);
+                param = uint.Parse(insfraredTimeField.text);
             }
         }
     }
