@@ -3,6 +3,7 @@ using Base.TOOL;
 using COMMON;
 using BRIREREL;
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -340,12 +341,12 @@ namespace Module.InnerTools.View
                 var color = GlobeValue.CommonRobotColors[i];
                 // Components are stored as 0 to 1 floats, not slider values, so ReadData passes
                 // them straight to Color without dividing by 255.
-                sb.Append($"{color.r},{color.g},{color.b},");
+                sb.Append(string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},", color.r, color.g, color.b));
             }
             for (int i = 0; i < 6; i++)
             {
                 var color = GlobeValue.CommonPlayerUIColors[i];
-                sb.Append($"{color.r},{color.g},{color.b},");
+                sb.Append(string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},", color.r, color.g, color.b));
             }
 
             // The data file is overwritten on each save and holds only the latest 36 values that
@@ -379,16 +380,16 @@ namespace Module.InnerTools.View
             // file throws partway and leaves the earlier entries already replaced.
             for (int i = 0; i < 6; i++)
             {
-                float r = float.Parse(str[i * 3]);
-                float g = float.Parse(str[i * 3 + 1]);
-                float b = float.Parse(str[i * 3 + 2]);
+                float r = float.Parse(str[i * 3], CultureInfo.InvariantCulture);
+                float g = float.Parse(str[i * 3 + 1], CultureInfo.InvariantCulture);
+                float b = float.Parse(str[i * 3 + 2], CultureInfo.InvariantCulture);
                 GlobeValue.CommonRobotColors[i] = new Color(r, g, b);
             }
             for (int i = 0; i < 6; i++)
             {
-                float r = float.Parse(str[i * 3 + 18]);
-                float g = float.Parse(str[i * 3 + 1 + 18]);
-                float b = float.Parse(str[i * 3 + 2 + 18]);
+                float r = float.Parse(str[i * 3 + 18], CultureInfo.InvariantCulture);
+                float g = float.Parse(str[i * 3 + 1 + 18], CultureInfo.InvariantCulture);
+                float b = float.Parse(str[i * 3 + 2 + 18], CultureInfo.InvariantCulture);
                 GlobeValue.CommonPlayerUIColors[i] = new Color(r, g, b);
             }
 
