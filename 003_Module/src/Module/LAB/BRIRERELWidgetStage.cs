@@ -110,8 +110,10 @@ namespace Module.LAB
                 case BRIRERELWidgetStageEventType.RemoveWidget:
                     if (attributeInfoParamValue.attributeParams.Count == 2)
                     {
-                        ParseWidgetParamTypeInt(attributeInfoParamValue.attributeParams[0]);
-                        ParseWidgetParamTypeInt(attributeInfoParamValue.attributeParams[1]);
+                        BRIRERELWidgetType widgetType = (BRIRERELWidgetType)ParseWidgetParamTypeInt(attributeInfoParamValue.attributeParams[0]);
+                        int widgetIndex = ParseWidgetParamTypeInt(attributeInfoParamValue.attributeParams[1]);
+
+                        RemoveWidget(widgetType, widgetIndex);
                     }
                     break;
                 default:
