@@ -141,23 +141,27 @@ namespace Module.LAB
                 widgetBase = CreateWidget(attributeInfoParamValue);
                 if (widgetBase != null && AttributeInfoParamCache.ContainsKey(widgetBase.GetWidgetID()))
                 {
+                    // The creating message is handled first so that its Create path registers the
+                    // widget and builds its GameObject before the queued ones are replayed.
+                    widgetBase.HandleAttribute(attributeInfoParamValue);
                     // The count is read once before the loop because Dequeue shrinks the queue
                     // while it runs.
                     var queueCount = AttributeInfoParamCache[widgetBase.GetWidgetID()].Count;
                     for (int i = 0; i < queueCount; i++)
                     {
                         var param = AttributeInfoParamCache[widgetBase.GetWidgetID()].Dequeue();
-                        // Queued messages are applied before the current one, so the widget sees
-                        // them in their original arrival order.
+                        // Queued messages are applied after the creating one, in their original
+                        // arrival order.
                         widgetBase.HandleAttribute(param);
                     }
                     AttributeInfoParamCache.Remove(widgetBase.GetWidgetID());
+                    return;
                 }
             }
 
             if (widgetBase != null)
             {
-                // The creating message itself is handled here, after the queued ones. Its Create
+                // A creating message with nothing queued for it is handled here. Its Create
                 // path is what registers the widget and builds its GameObject.
                 widgetBase.HandleAttribute(attributeInfoParamValue);
             }
