@@ -172,19 +172,23 @@ namespace Module.LAB.System
             }
             #endregion
             #region 安装skill结果
-            // Only these result codes close an install; each takes the oldest queued entry, and
-            // the callback runs only if that entry's guid matches.
+            // Only these result codes close an install; each takes the queued entry whose guid
+            // matches, and drops the older entries ahead of it, whose results never came.
             if (value.resultCode == BRIRERELScratchResult.APMSUCCESS||value.resultCode == BRIRERELScratchResult.APMFAIL||value.resultCode == BRIRERELScratchResult.FTPAIL||value.resultCode == BRIRERELScratchResult.MD5FAIL||value.resultCode == BRIRERELScratchResult.APPFAIL)
             {
                 Action<bool> resultCallBack = null;
                 string key = null;
-                if (installAPMResultCallBackQueue.Count> 0 && installAPMKeyQueue.Count > 0)
+                if (installAPMResultCallBackQueue.Count> 0 && installAPMKeyQueue.Contains(value.key))
                 {
+                    while (installAPMKeyQueue.Peek() != value.key)
+                    {
+                        installAPMResultCallBackQueue.Dequeue();
+                        installAPMKeyQueue.Dequeue();
+                    }
                     resultCallBack =installAPMResultCallBackQueue.Dequeue();
                     key = installAPMKeyQueue.Dequeue();
                 }
-                // On a mismatch the dequeued entry is dropped and its callback never runs, so one
-                // out-of-order result can lose a caller's answer.
+                // A result for a guid that is not queued leaves the queue as it is.
                 if (resultCallBack != null && !String.IsNullOrEmpty(key) && key.Equals(value.key))
                 {
                     if (value.resultCode == BRIRERELScratchResult.APMSUCCESS)
