@@ -358,6 +358,8 @@ public class SimulatorPage : MonoBehaviour
         }
         else if (Input.touchCount == 2)
         {
+            deltaDist1 = Vector2.zero;
+            deltaDist2 = Vector2.zero;
             for (int i = 0; i < 2; i++)
             {
                 var fingerInfo = Input.touches[i];
