@@ -329,6 +329,7 @@ namespace Module.LAB.View
             if(!isRobotConnect)
             {
                 ClearVariableValue();
+                isRuningBlock = false;
                 ModeText.text = Languages.GetTextByKey("lab_module_device_mode_fpv");
                 SpeedValueText.text = "0 m/s";
                 PitchValueText.text = "0";
