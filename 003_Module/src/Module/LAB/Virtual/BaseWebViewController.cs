@@ -1296,7 +1296,7 @@ namespace Module.LAB.Virtual
             }
             // 更改数据结构 录音 自定义音频 列表的数据结构
             string msg = JsonConvert.SerializeObject(new VirtualWebAckMessage(new VirtualWebAudioNodeListDataMessage(audioInfoList)));
-            string code = "jsbridge." + cbID + "(JSON.parse('" + msg + "'));";
+            string code = "jsbridge." + cbID + "(JSON.parse('" + msg.Replace("\\", "\\\\").Replace("'", "\\'") + "'));";
             m_webView.EvaluateJS(code);
         }
 
