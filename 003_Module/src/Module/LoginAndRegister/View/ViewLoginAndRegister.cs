@@ -1409,7 +1409,7 @@ namespace Module.LoginAndRegister.View
                         temp.gender = AccountManager.Instance.GetGenderStringById(sexID);
                             AppServiceAccountManager.updateProfile( temp, (dalmeriaResponse2) =>
                             {
-                                if (response.code == 0)
+                                if (dalmeriaResponse2.code == 0)
                                 {
                                     AccountManager.Instance.SetSignAvatarId(avatarID);
 
@@ -1421,7 +1421,7 @@ namespace Module.LoginAndRegister.View
                                 else
                                 {
                                     Waitting.Value = false;
-                                    Toast.MakeMessage(response.ErrorMsg, ToastSheme.Error);
+                                    Toast.MakeMessage(dalmeriaResponse2.ErrorMsg, ToastSheme.Error);
                                 }
                                
                             }, (error) =>
@@ -1460,7 +1460,7 @@ namespace Module.LoginAndRegister.View
                         temp.gender = AccountManager.Instance.GetGenderStringById(sexID);
                         AppServiceAccountManager.updateProfile(temp, (dalmeriaResponse2) =>
                         {
-                            if (response.code == 0)
+                            if (dalmeriaResponse2.code == 0)
                             {
                                 AccountManager.Instance.SetSignAvatarId(avatarID);
 
@@ -1472,7 +1472,7 @@ namespace Module.LoginAndRegister.View
                             else
                             {
                                 Waitting.Value = false;
-                                Toast.MakeMessage(response.ErrorMsg, ToastSheme.Error);
+                                Toast.MakeMessage(dalmeriaResponse2.ErrorMsg, ToastSheme.Error);
                             }
                         }, (error) =>
                         {
