@@ -63,8 +63,7 @@ namespace Module.MediaLibrary
 
 
         /// <summary>
-        /// Destroys whatever texture is showing at teardown, which may be the loaded thumbnail or
-        /// the default image if no thumbnail was loaded.
+        /// Destroys the loaded thumbnail at teardown; the shared default image is left alone.
         /// </summary>
         private void OnDestroy()
         {
@@ -72,7 +71,7 @@ namespace Module.MediaLibrary
             if (_rawImage != null)
             {
                 Texture texTemp = _rawImage.texture;
-                if (texTemp != null)
+                if (texTemp != null && oldTex != null)
                 {
                     UnityEngine.Object.Destroy(texTemp);
                 }
@@ -216,7 +215,7 @@ namespace Module.MediaLibrary
             if (_rawImage != null)
             {
                 Texture buildInUI = _rawImage.texture;
-                if (buildInUI != null)
+                if (buildInUI != null && oldTex != null)
                 {
                     UnityEngine.Object.Destroy(buildInUI);
                     //换回默认图
