@@ -182,8 +182,8 @@ namespace Module.MessageCenter.System
                 //只展示OSD界面的异常消息
                 ShowMessage(cellItem);
 
-                // Sends the first code of the batch, not the current one, on every shown message.
-                COMMON.EventMachine.SendEvent(COMMON.CommonEventID.Event_Exception,messages[0]);
+                // Sends the current code on every shown message.
+                COMMON.EventMachine.SendEvent(COMMON.CommonEventID.Event_Exception,messages[i]);
             }
 
             // Stores the raw batch, including blocked and unwanted codes, as the reference for the
