@@ -133,6 +133,7 @@ namespace Module.MotorAddress.System
             if (moduleType == ModuleType.MT_MotorAddress)
             {
                 IsMotorAddresing = false;
+                WheelSpeedParamValue = new BRIRERELChassisWheelSpeedParamValue();
                 mControl.SendUnderpanControlMode(ControlMode.FPV);
                 GlobeValue.IsMotorAddressing = false;
                 EventMachine.SendEvent(CommonEventID.Event_GuidanceStep, "MotorAddress", 3);
@@ -169,7 +170,8 @@ namespace Module.MotorAddress.System
         {
             var mode = (ControlMode)(int)args[0];
             mControl.SendUnderpanControlMode(mode, () => { 
-                mControl.SendMainControllerWheelSpeed(new BRIRERELChassisWheelSpeedParamValue());
+                WheelSpeedParamValue = new BRIRERELChassisWheelSpeedParamValue();
+                mControl.SendMainControllerWheelSpeed(WheelSpeedParamValue);
             });
 
             EventMachine.SendEvent(CommonEventID.Event_GuidanceStep, "MotorAddress", 2);
