@@ -164,8 +164,8 @@ namespace Module.MotorAddress.View
             transform.Find("Stage1").gameObject.SetActive(true);
             transform.Find("Stage2").gameObject.SetActive(false);
             AddressStep = 1;
-            // Stops any running test countdown and resets each wheel's visuals, but StopCoroutine
-            // skips the final SendMotorTest(false).
+            // Stops any running test countdown, resets each wheel's visuals and sends
+            // SendMotorTest(false) for each wheel once a test has been started.
             OnTestMotorButtonUp(1);
             OnTestMotorButtonUp(2);
             OnTestMotorButtonUp(3);
@@ -203,6 +203,7 @@ namespace Module.MotorAddress.View
             if (mTestCountDown != null)
             {
                 this.StopCoroutine(mTestCountDown);
+                EventMachine.SendEvent(MotorAddressEventID.SendMotorTest, montorID, false);
             }
         }
         #endregion
