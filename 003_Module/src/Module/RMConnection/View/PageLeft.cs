@@ -75,8 +75,8 @@ namespace Module.RMConnection.View
 
         private void OnEnable()
         {
-            // Highlights only the first toggle on both enable and disable. curIndex is not reset
-            // here.
+            // Highlights only the first toggle on both enable and disable. curIndex is reset
+            // to 0 as well.
             ReSetToogles();
         }
 
@@ -86,6 +86,7 @@ namespace Module.RMConnection.View
         }
 
         void ReSetToogles() {
+            curIndex = 0;
             if (toggles.Length == 0) {
                 return;
             }
