@@ -526,14 +526,21 @@ namespace Module.RMConnection.View
 			if (isConnect)
             {
                 ResetToggleConnectStatus();
-                WifiInfoList[CurSelctSSid].Connected = true;
+                bool isListed = CurSelctSSid != null && WifiInfoList.ContainsKey(CurSelctSSid);
+                if (isListed)
+                {
+                    WifiInfoList[CurSelctSSid].Connected = true;
+                }
                 Toggle toggle = GetSelectSsidItem();
                 if (toggle != null)
                 {
 					toggle.gameObject.transform.Find("Connected").gameObject.SetActive(true);
 				}
 				// Called with one string, which becomes args[0] as the password.
-				OnWifiPassword(CurSelctPassword);
+				if (isListed)
+				{
+					OnWifiPassword(CurSelctPassword);
+				}
 				SetConnectSubpageUI(false, true, false);
 				nConfirmBtn.GetComponentInChildren<Text>().text = Languages.GetTextByKey("setting_connectguide_routerguide2_pc_btn_comfirm");
 				nConfirmBtn.onClick.RemoveAllListeners();
