@@ -97,15 +97,15 @@ namespace Module.RoboticArmAcess
     private void OnArmServoID(params object[] args)
     {
       BRIRERELArmServoIDParamValue param = (BRIRERELArmServoIDParamValue)args[0];
-      // Preselects the robot's current assignment. Main is shown on Panel1 and vice on Panel2, the
-      // reverse of how the pick buttons assign them.
-      if (transform.Find("InstallPanel/Panel1/ItemsPanel/Item" + param.MainServoID) != null)
+      // Preselects the robot's current assignment. Vice is shown on Panel1 and main on Panel2, the
+      // same as how the pick buttons assign them.
+      if (transform.Find("InstallPanel/Panel1/ItemsPanel/Item" + param.ViceServoID) != null)
       {
-        transform.Find("InstallPanel/Panel1/ItemsPanel/Item" + param.MainServoID).GetComponent<Toggle>().isOn = true;
+        transform.Find("InstallPanel/Panel1/ItemsPanel/Item" + param.ViceServoID).GetComponent<Toggle>().isOn = true;
       }
-      if (transform.Find("InstallPanel/Panel2/ItemsPanel/Item" + param.ViceServoID) != null)
+      if (transform.Find("InstallPanel/Panel2/ItemsPanel/Item" + param.MainServoID) != null)
       {
-        transform.Find("InstallPanel/Panel2/ItemsPanel/Item" + param.ViceServoID).GetComponent<Toggle>().isOn = true;
+        transform.Find("InstallPanel/Panel2/ItemsPanel/Item" + param.MainServoID).GetComponent<Toggle>().isOn = true;
       }
     }
     /// <summary>
