@@ -119,17 +119,26 @@ namespace Module.ServoAddress
             if (CurStep == 1 && ids.Count > OnlineIDs.Count)
             {
                 CurStep = 2;
-                // The code treats ids[0] as the new servo and assumes the list is not empty.
+                // The code treats the first ID not online at start as the new servo and assumes the list is not empty.
                 // Because 4 is excluded here, ServoID.SERVO_4 is treated as having the value 4.
-                if (ids[0] != 4)
+                int newId = ids[0];
+                for (int i = 0; i < ids.Count; i++)
                 {
-                    SetSelectItemsSelected(ids[0],true);
+                    if (!startAddressIDs.Contains(ids[i]))
+                    {
+                        newId = ids[i];
+                        break;
+                    }
                 }
-                if (startAddressIDs.Contains(ids[0]))
+                if (newId != 4)
                 {
-                    startAddressIDs.Remove(ids[0]);
+                    SetSelectItemsSelected(newId,true);
                 }
-                // IDs that were already online when addressing started, other than ids[0], are
+                if (startAddressIDs.Contains(newId))
+                {
+                    startAddressIDs.Remove(newId);
+                }
+                // IDs that were already online when addressing started, other than newId, are
                 // cleared and disabled so they cannot be chosen.
                 for (int i = 0; i < startAddressIDs.Count; i++) 
                 {
