@@ -114,6 +114,7 @@ namespace Module.ServoAddress
         {
             List<int> onlineIDs = (List<int>)args[0];
             OnlineIDs = onlineIDs;
+            ResetAllSelectItems();
             ReSetALlTestItems();
         }
 
