@@ -387,8 +387,8 @@ namespace Module.Setting.View
             }
 
             // Sorts by MessageType in descending order, so the most severe messages come first.
-            // The comparer never returns 0, so equal types end up in no fixed order.
-            mMessageList.Sort((Message s1, Message s2) => { return s1.messageEntity.MessageType >= s2.messageEntity.MessageType ? -1 : 1; });
+            // The sort is not stable, so equal types end up in no fixed order.
+            mMessageList.Sort((Message s1, Message s2) => { return s1.messageEntity.MessageType == s2.messageEntity.MessageType ? 0 : (s1.messageEntity.MessageType > s2.messageEntity.MessageType ? -1 : 1); });
 
             //暂时清屏幕上的错误消息
             ClearItemList();
