@@ -882,13 +882,13 @@ namespace Module.Battle.View
                         Debug.LogError(Languages.GetTextByKey("popup_APM_stop_failed"));
                     }
                 };
-                EventMachine.SendEvent(BattleEventID.EventID_UI2RobotCustomSkill, false, cb);
                 IsCustomSkillStoping = true;
                 transform.Find("CustomSkillPanel/Loading").gameObject.SetActive(true);
                 //进行更新loading图的操作
                 transform.Find("CustomSkillPanel/Loading").GetComponent<RectTransform>().rotation = Quaternion.identity;
                 transform.Find("CustomSkillPanel/Loading").DOKill();
                 transform.Find("CustomSkillPanel/Loading").DORotate(Vector3.forward * 360, 1, RotateMode.FastBeyond360).SetLoops(-1).SetEase(Ease.Linear);
+                EventMachine.SendEvent(BattleEventID.EventID_UI2RobotCustomSkill, false, cb);
             }
         }
         #endregion

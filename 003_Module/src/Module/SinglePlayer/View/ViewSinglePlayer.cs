@@ -464,11 +464,6 @@ namespace Module.SinglePlayer.View
                     Debug.LogError(Languages.GetTextByKey("popup_APM_stop_failed"));
                 }
             };
-            // The request is sent before the stopping flag is set. A callback that fails at once
-            // would clear the flag, and the lines below would then set it again and leave the
-            // spinner running.
-            EventMachine.SendEvent((Enum)SPEventID.Event_UI2RobotCustomSkill, false, callback);
-
             IsCustomSkillStoping = true;
             transform.Find("CustomSkillPanel/Loading").gameObject.SetActive(true);
             // The rotation is reset so every new spin starts from upright, rather than from
@@ -478,6 +473,10 @@ namespace Module.SinglePlayer.View
             // This rotation loops forever. It is stopped only by the DOKill calls in the failure
             // callback or in OnRobotBuff.
             transform.Find("CustomSkillPanel/Loading").DORotate(Vector3.forward * 360, 1, RotateMode.FastBeyond360).SetLoops(-1).SetEase(Ease.Linear);
+
+            // The request is sent after the stopping flag and spinner are set, so a callback that
+            // fails at once clears them and they stay cleared.
+            EventMachine.SendEvent((Enum)SPEventID.Event_UI2RobotCustomSkill, false, callback);
         }
 
         //机甲复活
@@ -531,7 +530,7 @@ namespace Module.SinglePlayer.View
 
         public void OnOpenChallenger()
         {
-            transform.Find("ChallengerShoot/ViewChallenger").gameObject.SetActive(true);
+            transform.Find("ChallengerPanel/ViewChallenger").gameObject.SetActive(true);
         }
 
         public void OnGamePadMouseRightButton(params object[] args)
