@@ -161,12 +161,13 @@ namespace UI
         }
 
         /// <summary>
-        /// Each call creates a new object and overwrites ResidentToastObj without destroying the
-        /// earlier one, so the earlier one stays in the scene.
+        /// Each call destroys the earlier pinned object, if any, and creates a new one in
+        /// ResidentToastObj.
         /// </summary>
         void ShowResidentMessage(COMMON.ToastEntity entity)
         {
             Debug.Log("ShowResidentMessage:" + entity.content + " " + entity.iconType);
+            CLearResidentMessage();
             GameObject residentMessageObj = GameObject.Instantiate(MessageObj);
             residentMessageObj.transform.SetParent(ToastRoot);
             residentMessageObj.transform.localScale = Vector3.zero;
