@@ -45,6 +45,8 @@ namespace Module.Tutorial.View
             }
             else
             {
+                currentIndex = 0;
+                items[0].gameObject.SetActive(true);
                 OnCloseButtonClick();
             }
         }
