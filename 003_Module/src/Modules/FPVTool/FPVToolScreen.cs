@@ -216,9 +216,9 @@ namespace Modules.FPVTool
                 renderTex.width = (int)rect.width;
                 renderTex.height = (int)rect.height;
                 camobj.GetComponent<Camera>().targetTexture = renderTex;
-                // The simulator texture is shown through its native pointer, cast to a 32-bit
+                // The simulator texture is shown through its native pointer, cast to a 64-bit
                 // value.
-                onUpdateTexture(renderTex.GetNativeTexturePtr().ToInt32(), renderTex.width, renderTex.height);
+                onUpdateTexture(renderTex.GetNativeTexturePtr().ToInt64(), renderTex.width, renderTex.height);
             }
         }
 
