@@ -83,6 +83,13 @@ namespace RecordAudio
                 if (Microphone.IsRecording(mMicphoneName))
                 {
                     int nTempIndex = Microphone.GetPosition(mMicphoneName);
+                    // The looping clip's position wraps to 0; it is carried on past the clip's
+                    // end, so mLastIndex keeps counting up through a wrap.
+                    nTempIndex += mLastIndex - mLastIndex % mClip.samples;
+                    if (nTempIndex < mLastIndex)
+                    {
+                        nTempIndex += mClip.samples;
+                    }
                     // Only whole frames are consumed. A partial frame stays in the clip until a
                     // later Update gathers enough samples.
                     if ((nTempIndex - mLastIndex) >= mMicrophoneFrameSize)
@@ -96,7 +103,7 @@ namespace RecordAudio
                             }
                             // With no resampling, mMicrophoneFrameData is the same array as
                             // mFrameRecord, so this read fills the frame directly.
-                            mClip.GetData(mMicrophoneFrameData, mLastIndex);
+                            mClip.GetData(mMicrophoneFrameData, mLastIndex % mClip.samples);
                             mLastIndex += mMicrophoneFrameSize;
 
                             if (mSamplingRate != mRecordSamplingRate)
@@ -107,7 +114,10 @@ namespace RecordAudio
                             {
                                 FloatArrayToShortArray(mFrameRecord, (uint)mFrameRecord.Length, ref mShortFrameRecord);
                             }
-                            EncordOneFrame(mShortFrameRecord, 0, mFileStream);
+                            if (mFileStream != null)
+                            {
+                                EncordOneFrame(mShortFrameRecord, 0, mFileStream);
+                            }
                         }
                         // The spectrum is computed once per Update, from the last frame only, not
                         // for every frame encoded.
