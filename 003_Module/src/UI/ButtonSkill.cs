@@ -85,6 +85,7 @@ namespace UI
                     mCDCoroutine = null;
                 }
                 IsWait = false;
+                mClock = 0;
                 mButton.image.fillAmount = 1;
                 mText.text = "";
             }
@@ -111,6 +112,8 @@ namespace UI
                 IsWait = mClock <= 0 ? false : true;
             }
 
+            mClock = 0;
+            mCDCoroutine = null;
             mButton.image.fillAmount = 1;
             mText.text = "";
         }
