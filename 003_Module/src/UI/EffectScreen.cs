@@ -282,6 +282,9 @@ namespace UI
         public void EnableScreenEffect(bool b)
         {
             mIsScreenEffect = b;
+            // The Image is also the video's (FPVScreen.mImageTex), so it stays on; without the
+            // effect it draws with the default material.
+            GetComponent<Image>().material = mIsScreenEffect ? mScreenMat : null;
         }
 
         //效果是否有效
