@@ -209,9 +209,9 @@ namespace UI
 
                 camobj.GetComponent<Camera>().targetTexture = tex;
                 
-                // ToInt32 truncates the native pointer to 32 bits, even though onUpdateTexture
-                // takes a long.
-                onUpdateTexture(tex.GetNativeTexturePtr().ToInt32(), tex.width, tex.height);
+                // ToInt64 keeps the full native pointer, which onUpdateTexture takes as a
+                // long.
+                onUpdateTexture(tex.GetNativeTexturePtr().ToInt64(), tex.width, tex.height);
             }
 
 
