@@ -201,10 +201,11 @@ namespace UI
             mTranPos.x = mButton.transform.position.x;
             mTranPos.y = mButton.transform.position.y;
             // Moves the point from the pivot to the rectangle's centre; with pivot (0,0) and size
-            // (200,80) the point moves by (100,40). sizeDelta is the real size only when the
-            // anchors do not stretch.
-            mTranPos.x += (0.5f - mRectTransform.pivot.x) * mRectTransform.sizeDelta.x;
-            mTranPos.y += (0.5f - mRectTransform.pivot.y) * mRectTransform.sizeDelta.y;
+            // (200,80) the point moves by (100,40) local units, scaled by the transform. sizeDelta
+            // is the real size only when the anchors do not stretch.
+            Vector3 centreOffset = mRectTransform.TransformVector(new Vector3((0.5f - mRectTransform.pivot.x) * mRectTransform.sizeDelta.x, (0.5f - mRectTransform.pivot.y) * mRectTransform.sizeDelta.y, 0f));
+            mTranPos.x += centreOffset.x;
+            mTranPos.y += centreOffset.y;
             mPointerEventData.position = mTranPos;
 
             mRayResultList.Clear();//将存放碰撞目标的列表先清下空

@@ -173,9 +173,11 @@ namespace UI
 
             mTranPos.x = mDragProxy.transform.position.x;
             mTranPos.y = mDragProxy.transform.position.y;
-            // Moves the point from the pivot to the centre of the rectangle.
-            mTranPos.x += (0.5f - mRectTransform.pivot.x) * mRectTransform.sizeDelta.x;
-            mTranPos.y += (0.5f - mRectTransform.pivot.y) * mRectTransform.sizeDelta.y;
+            // Moves the point from the pivot to the centre of the rectangle, in local units scaled
+            // by the transform.
+            Vector3 centreOffset = mRectTransform.TransformVector(new Vector3((0.5f - mRectTransform.pivot.x) * mRectTransform.sizeDelta.x, (0.5f - mRectTransform.pivot.y) * mRectTransform.sizeDelta.y, 0f));
+            mTranPos.x += centreOffset.x;
+            mTranPos.y += centreOffset.y;
             mPointerEventData.position = mTranPos;
 
             mRayResultList.Clear();//将存放碰撞目标的列表先清下空
