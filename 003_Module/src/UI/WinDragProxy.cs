@@ -30,6 +30,7 @@ namespace UI
         private DragProxy mDragProxy;
         private RectTransform mRectTransform;
         private Vector2 mTranPos;
+        private bool mIsKeyPressed;
 
         private void Awake()
         {
@@ -137,16 +138,18 @@ namespace UI
         /// </summary>
         private void Update()
 		{
-			// Down and up are checked separately, so if the handle is covered when the key is
-			// released, OnPointerUp is not sent for that release.
+			// Down is checked against the handle's state; up is sent for any press that was
+			// delivered, even if the handle is covered when the key is released.
 			if(Input.GetKeyDown(mKeyCode) && mDragProxy != null && isCanClick())
 			{
                 // A fresh event with no position is passed, so DragProxy gets no pointer
                 // coordinates from a key press.
                 mDragProxy.OnPointerDown(new PointerEventData(mEventSystem));
+                mIsKeyPressed = true;
             }
-            if (Input.GetKeyUp(mKeyCode) && mDragProxy != null && isCanClick())
+            if (Input.GetKeyUp(mKeyCode) && mDragProxy != null && mIsKeyPressed)
             {
+                mIsKeyPressed = false;
                 mDragProxy.OnPointerUp(new PointerEventData(mEventSystem));
             }
         }
