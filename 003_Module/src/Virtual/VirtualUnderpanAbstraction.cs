@@ -33,18 +33,18 @@ namespace Virtual
 			{
 				case "move":
 					{
-						// float.Parse uses the current culture, and a missing key or bad number
+						// float.Parse uses the invariant culture, and a missing key or bad number
 						// throws out of OnReceivedMessage.
-						float speedX = float.Parse(msg.Args["speedX"]);
-						float speedY = float.Parse(msg.Args["speedY"]);
+						float speedX = float.Parse(msg.Args["speedX"], System.Globalization.CultureInfo.InvariantCulture);
+						float speedY = float.Parse(msg.Args["speedY"], System.Globalization.CultureInfo.InvariantCulture);
 						MoveWithSpeed(speedX, speedY, 0);
 						break;
 					}
 
 				case "movePosition":
 					{
-						float positionX = float.Parse(msg.Args["positionX"]);
-						float positionY = float.Parse(msg.Args["positionY"]);
+						float positionX = float.Parse(msg.Args["positionX"], System.Globalization.CultureInfo.InvariantCulture);
+						float positionY = float.Parse(msg.Args["positionY"], System.Globalization.CultureInfo.InvariantCulture);
 						// The Z component is always 0 here, so only planar position moves are
 						// requested.
 						MoveWithPostion(positionX, positionY, 0);
@@ -59,7 +59,7 @@ namespace Virtual
 
 				case "rotate":
 					{
-						float speedZ = float.Parse(msg.Args["speedZ"]);
+						float speedZ = float.Parse(msg.Args["speedZ"], System.Globalization.CultureInfo.InvariantCulture);
 						MoveWithSpeed(0, 0, speedZ);
 						break;
 					}

@@ -71,7 +71,7 @@ namespace Virtual
                     break;
                 case "rotateAngle":
                     {
-                        float duration = float.Parse(msg.Args["duration"]);
+                        float duration = float.Parse(msg.Args["duration"], System.Globalization.CultureInfo.InvariantCulture);
                         int rotation = int.Parse(msg.Args["rotation"]);
                         
 						int axis = int.Parse(msg.Args["axis"]);
@@ -93,7 +93,7 @@ namespace Virtual
                     break;
 				case "absoluteAngle":
 					{
-						float duration = float.Parse(msg.Args["duration"]);
+						float duration = float.Parse(msg.Args["duration"], System.Globalization.CultureInfo.InvariantCulture);
 						int rotation = int.Parse(msg.Args["rotation"]);
 						int axis = int.Parse(msg.Args["axis"]);
 						// Absolute angle on axis 0 is clamped asymmetrically to -25..35, e.g. -40
