@@ -55,8 +55,8 @@ namespace Virtual
                     evt = VirtualControlEvent.StartPushWifiQuality;
                     break;
                 case "closeWifiSignal":
-                    // Closing the WiFi signal subscription sends the same event as opening it.
-                    evt = VirtualControlEvent.StartPushWifiQuality;
+                    // Closing the WiFi signal subscription stops the quality push.
+                    evt = VirtualControlEvent.StopPushWifiQuality;
                     break;
                 case "bookCarStatus":
                     evt = VirtualControlEvent.StartPushScratchState;
