@@ -23,6 +23,7 @@ public class audioDemo : MonoBehaviour
     {
         mAudioRoot.SetActive(true);
         mRecordRoot.SetActive(false);
+        Init();
         EventMachine.Register(LABEventID.RefreshAudioList, RefreshAudioList);
     }
 
@@ -85,7 +86,7 @@ public class audioDemo : MonoBehaviour
         }
         // Lists recordings saved under RecordAudio in persistent data, matching only .opus files.
         DirectoryInfo directoryInfo = new DirectoryInfo(Common.GetPersistentDataPath + "/RecordAudio/");
-        FileInfo[] fileInfos = directoryInfo.GetFiles("*.opus");
+        FileInfo[] fileInfos = directoryInfo.Exists ? directoryInfo.GetFiles("*.opus") : new FileInfo[0];
         for (int i = 0; i < fileInfos.Length; i++)
         {
             FileInfo fileInfo= fileInfos[i];
