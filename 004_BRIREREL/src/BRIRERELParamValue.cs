@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using System;
+using System.Globalization;
 using UnityEngine;
 using Newtonsoft.Json.Linq;
 
@@ -141,9 +142,9 @@ namespace BRIREREL
                 mLongValue = 0;
                 mBoolValue = false;
             }
-            // float.TryParse uses the current culture, so the decimal separator it accepts depends
-            // on the device locale.
-            if (!float.TryParse(mStringValue, out mFloatValue))
+            // float.TryParse uses the invariant culture, so the decimal separator is always a dot
+            // whatever the device locale.
+            if (!float.TryParse(mStringValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out mFloatValue))
             {
                 mFloatValue = 0f;
             }

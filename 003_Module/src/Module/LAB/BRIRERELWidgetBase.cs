@@ -331,9 +331,8 @@ namespace Module.LAB
             {
                 if (param.type == 2)//0:bool 1:int 2:float 3:string
                 {
-                    // float.Parse follows the current culture, so a decimal separator that differs
-                    // from the sender's will fail to parse and yield 0.
-                    r = float.Parse(param.value);
+                    // The sender writes a dot as the decimal separator, whatever this device's culture.
+                    r = float.Parse(param.value, global::System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else
                 {
