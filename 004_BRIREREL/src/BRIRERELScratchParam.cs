@@ -186,12 +186,12 @@ namespace BRIREREL
         [JsonProperty]
         public float value
         {
-            // Keeps the string Value in step. float.ToString uses the current culture, so the
-            // decimal separator can be a comma on some systems.
+            // Keeps the string Value in step. The invariant culture is used, so the decimal
+            // separator is always a dot.
             set
             {
                 this.mValue = value;
-                this.Value = value.ToString();
+                this.Value = value.ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
             get { return mValue; }
         }
