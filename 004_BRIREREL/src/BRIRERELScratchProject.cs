@@ -442,9 +442,16 @@ namespace BRIREREL
             XmlNode exist_node = GetAudioNodeByID(id);
             if (exist_node != null)
             {
-                // Does not check that the new name is unused, so duplicate names can appear, and
-                // does not regenerate the signature.
+                // A name already used by another clip is rejected, and the signature is
+                // regenerated after renaming.
+                XmlNode same_name_node = GetAudioNode(fileName);
+                if (same_name_node != null && same_name_node != exist_node)
+                {
+                    Debug.LogError("音频文件名重复");
+                    return;
+                }
                 writeNodeAttributeValue(mDoc, exist_node, "name", fileName);
+                RegenerateSign();
             }
             else
             {
@@ -694,6 +701,7 @@ namespace BRIREREL
                 ScratchDescription = this.ScratchDescription,
                 AudioListContent = this.AudioListContent
             };
+            ret.RegenerateSign();
             return ret;
         }
 
