@@ -128,8 +128,8 @@ namespace BRIREREL
         public string GetSkillGuidWithIndex(string index)
         {
             BRIRERELScratchProjectSkillItem skillItems;
-            // Reads the cache without loading, so it returns "" until SkillItems has been read.
-            if (mSkillItems != null && mSkillItems.TryGetValue (index, out skillItems) && skillItems != null)
+            // Reads through SkillItems, so the cache is loaded from the file when needed.
+            if (SkillItems.TryGetValue (index, out skillItems) && skillItems != null)
             {
                 return skillItems.Guid;
             }
