@@ -122,9 +122,9 @@ public enum BRIRERELKeys
     BRIRERELMainControllerChassisCarControlMode,
     [KeyProperty(0x02000009, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read | KeyAccessType.AccessType_Write)]
 	BRIRERELMainControllerRecordState,
-    [KeyProperty(0x0200000a, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read | KeyAccessType.AccessType_Write)]
+    [KeyProperty(0x0200000a, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read)]
 	BRIRERELMainControllerGetRecordSetting,
-    [KeyProperty(0x0200000b, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read)]
+    [KeyProperty(0x0200000b, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read | KeyAccessType.AccessType_Write)]
 	BRIRERELMainControllerSetRecordSetting,
     [KeyProperty(0x0200000c, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read | KeyAccessType.AccessType_Write)]
 	BRIRERELMainControllerPlayRecordAttr,
