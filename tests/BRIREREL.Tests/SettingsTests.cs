@@ -271,6 +271,25 @@ namespace BRIREREL.Tests
         }
 
         [Fact]
+        public void J62_usage_analytics_stop_when_product_improvement_is_turned_off()
+        {
+            StartConnected();
+            OpenSettings("System");
+            string toggle = Setting + "/RightBar/SystemScrollView/Viewport/Content/ProductImproveNode/SwitchButton";
+            string events = Path.Combine(PersistentPath, "data", "events.jsonl");
+            Host.Click(toggle);
+            Host.Run(0.3);
+            EventMachine.SendEvent(CommonEventID.Event_Analytic, "rm_app_function_stay_duration", "single_challenge_shoot", true);
+            int recorded = File.ReadAllLines(events).Length;
+            Assert.Contains("single_challenge_shoot", File.ReadAllText(events));
+
+            Host.Click(toggle);
+            Host.Run(0.3);
+            EventMachine.SendEvent(CommonEventID.Event_Analytic, "rm_app_function_stay_duration", "single_challenge_shoot", true);
+            Assert.Equal(recorded, File.ReadAllLines(events).Length);
+        }
+
+        [Fact]
         public void J52_the_chassis_then_the_gimbal_calibrate_step_by_step_to_success()
         {
             StartConnected();
