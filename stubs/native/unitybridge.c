@@ -207,8 +207,8 @@ static int link_key(uint32_t id)
 /* Stores a value; a listened key whose value changed is pushed. The system connection going true
  * is preceded by the robot reporting again, oldest key first, each listened value it holds (its
  * exceptions last, after its product and working devices, whichever key was made first; not an
- * event's; the link's keys follow as they change), and then its configuration, which waits for the app to listen to its product (see
- * START_LISTEN). */
+ * event's; the link's keys follow as they change), and then its configuration, which waits for the
+ * app to listen to its product (see START_LISTEN). */
 static void store(struct key *k, const char *json)
 {
     if (k->json && strcmp(k->json, json) == 0) return;

@@ -117,8 +117,6 @@ namespace BRIREREL.Tests
             mClient.StandardInput.WriteLine("robot BRIRERELRobomasterSystemIsActivated {\"value\":true}");
         }
 
-        /// <summary>Asks the second Player for its tree at path, about once a second while this app runs
-        /// its frames, until it shows text.</summary>
         /// <summary>A second Player, Bob, enters the Battle tile and joins the host's room of this mode.</summary>
         private void BobJoins(string mode)
         {
@@ -129,6 +127,8 @@ namespace BRIREREL.Tests
             mClient.StandardInput.WriteLine("click " + Lobby + "/BottomBar/Viewport/Content/" + mode + "[127.0.0.1]/ClientPanel/Button");
         }
 
+        /// <summary>Asks the second Player for its tree at path, about once a second while this app runs
+        /// its frames, until it shows text.</summary>
         private bool ClientShows(string path, string text, double seconds)
         {
             for (double waited = 0; waited < seconds; waited += 1)
