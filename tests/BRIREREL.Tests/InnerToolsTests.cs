@@ -84,6 +84,23 @@ namespace BRIREREL.Tests
         }
 
         [Fact]
+        public void J63_the_vision_page_shows_on_the_label_of_the_mode_the_robot_reports()
+        {
+            StartApp();
+            string page = ShowPage("导航", "ViewVrsion");
+            try
+            {
+                StandIns.StandInRobotSet(BRIRERELKeys.VisionSetting, "{\"type\":" + (int)BRIRERELDetectionType.Tracking + "}");
+                Assert.True(Host.RunUntil(() => Host.Find(page + "VisionAutoFollowNode/Button/Text").GetComponent<Text>().text == "ON", 60));
+                Assert.Equal("OFF", Host.Find(page + "VisionAutoAimNode/Button/Text").GetComponent<Text>().text);
+            }
+            finally
+            {
+                StandIns.StandInRobotSet(BRIRERELKeys.VisionSetting, "{}");
+            }
+        }
+
+        [Fact]
         public void J66_the_lab_page_decrypts_the_dsp_projects_and_encrypts_them_again()
         {
             StartApp();

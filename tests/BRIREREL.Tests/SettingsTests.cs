@@ -317,6 +317,8 @@ namespace BRIREREL.Tests
             Host.Click(system + "RoboticArmInstallNode");
             var panels = "UIViewRoot/ViewRoboticArmInstall/InstallPanel/";
             Host.Run(3.5);
+            // The arm's servos are silenced before step 1.
+            Assert.Contains("\"Step\":" + (int)BRIRERELAddressingStep.Stop + ",", Robot(BRIRERELKeys.BRIRERELMainCtrlerGimbalAddressing));
             Host.Click(panels + "Panel1/OkButton");
             Host.Run(4.5);
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterServoOnlineModules, "{\"list\":[1,2,3]}");

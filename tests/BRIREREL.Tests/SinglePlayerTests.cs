@@ -37,7 +37,7 @@ namespace BRIREREL.Tests
                 StandIns.StandInRobotSet(key, "{\"value\":1200}");
             foreach (var key in new[] { BRIRERELKeys.BRIRERELCameraSDCardIsInserted, BRIRERELKeys.BRIRERELRobomasterSystemEnableGyroAttitudeAngleSubscribe, BRIRERELKeys.BRIRERELCameraAudio })
                 StandIns.StandInRobotSet(key, "{\"value\":false}");
-            foreach (var key in new[] { BRIRERELKeys.BRIRERELVisionTrackingRunningStatus, BRIRERELKeys.BRIRERELVisionMarkerRunningStatus, BRIRERELKeys.BRIRERELCameraMode, BRIRERELKeys.BRIRERELCameraDigitalZoomLevel })
+            foreach (var key in new[] { BRIRERELKeys.BRIRERELVisionTrackingRunningStatus, BRIRERELKeys.BRIRERELVisionMarkerRunningStatus, BRIRERELKeys.BRIRERELCameraMode, BRIRERELKeys.BRIRERELCameraDigitalZoomLevel, BRIRERELKeys.BRIRERELCameraSightBeadPosition, BRIRERELKeys.BRIRERELGimbalAttitude })
                 StandIns.StandInRobotSet(key, "{}");
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemBuffs, "{\"Buffs\":[]}");
             StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELRobomasterSystemIsActivated, "{\"value\":false}");
@@ -115,8 +115,15 @@ namespace BRIREREL.Tests
 
             SettingManager.SetValue("#FF0000FF", "Display", "RobotColor");
             Assert.Equal("{\"R\":255,\"G\":0,\"B\":0}", Robot(BRIRERELKeys.BRIRERELRobomasterSystemPlayerColor));
+            // The robot's sight sits right of the centre; zoomed four times, the reticle moves four times as far.
+            StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELCameraDigitalZoomLevel, "{\"value\":100}");
+            StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELCameraSightBeadPosition, "{\"zoomOutSightBeadPositionX\":6000,\"zoomOutSightBeadPositionY\":5000}");
+            var reticle = Host.Find(View + "/ReticlePanel/reticleA").GetComponent<RectTransform>();
+            Assert.True(Host.RunUntil(() => reticle.anchoredPosition.x > 0, 60));
+            float unzoomed = reticle.anchoredPosition.x;
             Host.Click(View + "/ButtonDigitalZoom");
             Assert.True(Host.RunUntil(() => Robot(BRIRERELKeys.BRIRERELCameraDigitalZoomLevel) == "{\"value\":400}", 60));
+            Assert.True(Host.RunUntil(() => Mathf.Abs(reticle.anchoredPosition.x - unzoomed * 4) < 0.01f, 60));
         }
 
         [Fact]
@@ -227,6 +234,13 @@ namespace BRIREREL.Tests
         {
             EnterSinglePlayer();
             StartShootingChallenge();
+            // While the gimbal turns fast, the markers the robot sees are not drawn.
+            var seen = Host.Find(View + "/ChallengerPanel/ViewChallenger/Games/VisionDetection").GetComponentsInChildren<UI.VisionRectMarker>(true);
+            StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELGimbalAttitude, "{\"yawSpeed\":20}");
+            StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELVisionMarkerRunningStatus, "{\"Status\":3,\"Rects\":[{\"X\":0.5,\"Y\":0.5,\"Width\":0.1,\"Height\":0.1,\"Info\":11}]}");
+            Host.Run(0.2);
+            Assert.DoesNotContain(seen, marker => marker.Status == UI.Marker_Status.Detected);
+            StandIns.StandInRobotSet(BRIRERELKeys.BRIRERELGimbalAttitude, "{\"yawSpeed\":0}");
             string shown = Text(Game + "/PlayState/Markers/Marker(Clone)/Text");
             ShootMarker(int.Parse(shown) % 5 + 1);
             Assert.Equal("0", Text(Game + "/PlayState/ScorePanel/Score"));

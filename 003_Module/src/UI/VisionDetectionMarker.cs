@@ -63,12 +63,14 @@ namespace UI
             // The current connection state is pulled once, then followed by the listener.
             mController.PullValue(BRIRERELKeys.SystemConnection, OnSystemConnection);
             mController.AddListener(BRIRERELKeys.SystemConnection, OnSystemConnection,this);
+            mController.AddListener(BRIRERELKeys.GimbalAttitude, OnRobotGimbalAttitude, this);
             COMMON.EventMachine.Register(COMMON.CommonEventID.Event_UIView_DrawMarkerRect, OnDrawMarkerRect);
             COMMON.EventMachine.Register(VisionDetectionEvent.VDEvent_ShowImage, OnShowImage);
         }
         private void OnDisable()
         {
             mController.RemoveListener(BRIRERELKeys.SystemConnection, OnSystemConnection,this);
+            mController.RemoveListener(BRIRERELKeys.GimbalAttitude, OnRobotGimbalAttitude, this);
             EventMachine.Unregister(CommonEventID.Event_UIView_DrawMarkerRect, OnDrawMarkerRect);
             EventMachine.Unregister(VisionDetectionEvent.VDEvent_ShowImage, OnShowImage);
             HideAllRect();
@@ -142,11 +144,11 @@ namespace UI
         private void OnRobotGimbalAttitude(params object[] args)
         {
             var pitch = (float)args[0];
-            var roll = (float)args[1];
-            var yaw = (float)args[2];
-            var pitchVelocity = (float)args[3];
-            var yawVelocity = (float)args[4];
-            var rollVelocity = (float)args[5];
+            var yaw = (float)args[1];
+            var roll = (float)args[2];
+            var pitchVelocity = (float)args[4];
+            var yawVelocity = (float)args[5];
+            var rollVelocity = (float)args[6];
             // Pitch speed above 5 or yaw speed above 8 counts as high speed; roll speed is not
             // checked.
             if (Mathf.Abs(pitchVelocity) > 5 || Mathf.Abs(yawVelocity) > 8)

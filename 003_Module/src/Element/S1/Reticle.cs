@@ -219,10 +219,8 @@ namespace Element.S1
                 zoom *= 10;
             }
             mZoom = zoom;
-            // Here the zoom factor is (400-zoom)/300, so 100 gives 1 and 400 gives 0, unlike the
-            // zoom/100 factor used in SetFPVSize and SetReticleOffset.
-            ReticleA.GetComponent<RectTransform> ().anchoredPosition =  new Vector2 (mReticleOffeset.x * mFPVSize.x * 0.5f * ((400f - zoom) / 300f), mReticleOffeset.y * mFPVSize.y * 0.5f * ((400f - zoom) / 300f));
-            ReticleB.GetComponent<RectTransform> ().anchoredPosition =  new Vector2 (mReticleOffeset.x * mFPVSize.x * 0.5f * ((400f - zoom) / 300f), mReticleOffeset.y * mFPVSize.y * 0.5f * ((400f - zoom) / 300f));
+            ReticleA.GetComponent<RectTransform> ().anchoredPosition =  new Vector2 (mReticleOffeset.x * mFPVSize.x * 0.5f * (mZoom / 100f), mReticleOffeset.y * mFPVSize.y * 0.5f * (mZoom / 100f));
+            ReticleB.GetComponent<RectTransform> ().anchoredPosition =  new Vector2 (mReticleOffeset.x * mFPVSize.x * 0.5f * (mZoom / 100f), mReticleOffeset.y * mFPVSize.y * 0.5f * (mZoom / 100f));
             if (mCurrReticle != null)
             {
                 EventMachine.SendEvent (CommonEventID.Event_ReticleTypeChange, (ReticleType)ReticleTypeData.GetValue<int>(), mCurrReticle.transform);

@@ -69,13 +69,13 @@ namespace Module.DeviceActivation
         /// <param name="cancelAction">取消回调</param>
         public void ShowPrompt(int step, Action okAction = null, Action cancelAction = null)
         {
-            // The animators are played before the object is activated.
+            // The object is activated first: an inactive Animator ignores Play.
+            if (!this.gameObject.activeSelf)
+                this.gameObject.SetActive(true);
+
             Step = step;
             mOKAction = okAction;
             mCancelAction = cancelAction;
-
-            if (!this.gameObject.activeSelf)
-                this.gameObject.SetActive(true);
         }
 
         public void ClosePrompt()

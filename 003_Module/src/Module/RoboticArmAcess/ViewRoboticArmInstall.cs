@@ -25,14 +25,14 @@ namespace Module.RoboticArmAcess
     private bool GripperConnect;
     private void Awake()
     {
-      //初始化机械臂界面
-      InitUI();
       // The control is picked once here. Every send below goes through mControl and does nothing
       // while it is null.
       if (GlobeValue.IsSimulator)
         mControl = ControllerFactory.GetControl(ConnectMode.Simulator);
       else
         mControl = ControllerFactory.GetControl(ConnectMode.Robot);
+      //初始化机械臂界面
+      InitUI();
       mControl.AddListener(BRIRERELKeys.RobotConnectState, OnRobotConnect, this);
       mControl.AddListener(BRIRERELKeys.RoboticArmConnectState, OnRoboticArmConnect, this);
       mControl.AddListener(BRIRERELKeys.GrappleConnectState, OnGripperConnect, this);

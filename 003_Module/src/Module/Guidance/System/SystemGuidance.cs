@@ -179,6 +179,7 @@ namespace Module.Guidance.System {
         class StateNone : State<SystemGuidance> {
             public override void Enter(SystemGuidance root) {
                 root.InitilizeStep();
+                root.mIsNeedDeviceActivation = false;
                 bool isLogin = BRIREREL.Foundations.Singleton<AccountManager>.Instance.isLogin;
             }
             /// <summary>
@@ -199,6 +200,7 @@ namespace Module.Guidance.System {
             IControl mController;
             public override void Enter(SystemGuidance root) {
                 StatisticManager.Set(StatisticType.GuidanceStep, 1);
+                mClock = 5;
                 BRIRERELFunctionEnableParamValue value = new BRIRERELFunctionEnableParamValue();
                 // UAV2HostDetection is turned off for the whole guidance run. StateEnd turns it
                 // back on.

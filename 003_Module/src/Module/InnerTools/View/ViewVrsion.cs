@@ -33,9 +33,7 @@ namespace Module.InnerTools.View
         {
             m_SafeModeText = transform.Find("Viewport/Content/VisionSafeModeNode/Button/Text").GetComponent<Text>();
             m_AutoAimText = transform.Find("Viewport/Content/VisionAutoAimNode/Button/Text").GetComponent<Text>();
-            // The follow label is looked up under the aim node, so m_AutoFollowText and
-            // m_AutoAimText refer to the same Text component.
-            m_AutoFollowText = transform.Find("Viewport/Content/VisionAutoAimNode/Button/Text").GetComponent<Text>();
+            m_AutoFollowText = transform.Find("Viewport/Content/VisionAutoFollowNode/Button/Text").GetComponent<Text>();
             m_MarkerText = transform.Find("Viewport/Content/VisionMarkerNode/Button/Text").GetComponent<Text>();
 
             m_SafeModeText.text = "OFF";

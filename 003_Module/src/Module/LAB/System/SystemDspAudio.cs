@@ -142,12 +142,6 @@ namespace Module.LAB.System
             {
                 DecodeAudioList = new List<short[]>();
             }
-            else
-            {
-                // The list is cleared on the calling thread while a previous decode may still hold
-                // the lock and be reading it.
-                DecodeAudioList.Clear();
-            }
             Thread threadPlay = new Thread(StartDecodeThread);
             threadPlay.Start(new DecodeParam(filedata, isLoop));
         }
@@ -172,6 +166,7 @@ namespace Module.LAB.System
             DecodeParam param = oroccess as DecodeParam;
             lock (Decodelock)
             {
+                DecodeAudioList.Clear();
                 List<byte[]> frameTempDataList = new List<byte[]>();
                 if (param.filedata != null)
                 {

@@ -530,7 +530,7 @@ namespace Module.LAB.View
                 fpvButton.transform.parent.GetComponent<RectTransform>().anchoredPosition = new Vector2(698, originPos.y);
                 webPage.GetComponent<RectTransform>().sizeDelta = ScreenSizeDelta;
                 VirtualControlManager.Instance.SetMargins(0, 0, 0, 0);
-                EventMachine.SendEvent(LABEventID.ModuleWebPageExpand, false);
+                EventMachine.SendEvent(LABEventID.ModuleWebPageExpand, true);
             }
             else
             {
@@ -542,7 +542,7 @@ namespace Module.LAB.View
                 fpvButton.transform.parent.GetComponent<RectTransform>().anchoredPosition = new Vector2(-54, originPos.y);
                 webPage.GetComponent<RectTransform>().sizeDelta = new Vector2(ScreenSizeDelta.x - defaultWebPageRightMargin, ScreenSizeDelta.y);
                 VirtualControlManager.Instance.SetMargins(0, 0, defaultWebPageRightMargin, 0);
-                EventMachine.SendEvent(LABEventID.ModuleWebPageExpand, true);
+                EventMachine.SendEvent(LABEventID.ModuleWebPageExpand, false);
 
             }
         }
